@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class iPhoneSpeaker : MonoBehaviour
+{
+
+    public static void ForceToSpeaker()
+    {
+      
+    }
+    
+}

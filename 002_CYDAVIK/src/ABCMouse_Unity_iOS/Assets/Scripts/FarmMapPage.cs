@@ -1,0 +1,18 @@
+/*
+ * A dynamic page for the farm map whose content-instantiated hook does nothing.
+ */
+using UnityEngine;
+using CYDAVIK.Pages.V1;
+using CYDAVIK.Assets.V2;
+using CYDAVIK.Components.V1;
+
+namespace CYDAVIK.DalneTia.Farm
+{
+    public class FarmMapPage : DynamicBasePage
+    {
+
+        public override void OnAllPendingContentInstantiated()
+        { 
+        }
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Chooses whether a zlib stream compresses or decompresses its data.
+ */
+namespace BestHTTP.Decompression.Zlib
+{
+    public enum CompressionMode
+    {
+        Compress,
+        Decompress
+    }
+}

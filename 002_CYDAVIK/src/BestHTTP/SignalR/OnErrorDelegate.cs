@@ -1,0 +1,7 @@
+/*
+ * Callback that receives a SignalR connection and its error text.
+ */
+namespace BestHTTP.SignalR
+{
+    public delegate void OnErrorDelegate(Connection connection, string error);
+}

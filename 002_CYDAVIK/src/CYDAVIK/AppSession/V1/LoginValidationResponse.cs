@@ -1,0 +1,14 @@
+namespace CYDAVIK.AppSession.V1
+{
+    using ABCMouse.UserData;
+    using WebServices.V1;
+
+    public class LoginValidationResponse : CYDAVIK.WebServices.V1.WebServicesResponse
+    {
+        [Newtonsoft.Json.JsonProperty("success")]
+        public bool success;
+
+        [Newtonsoft.Json.JsonProperty("payload")]
+        public UserDataManager userDataPayload;
+    }
+}

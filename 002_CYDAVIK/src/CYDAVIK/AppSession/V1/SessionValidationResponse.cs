@@ -1,0 +1,14 @@
+namespace CYDAVIK.AppSession.V1
+{
+    using ABCMouse.Models.UserDataPayload;
+    using WebServices.V1;
+    
+    public class SessionValidationResponse : CYDAVIK.WebServices.V1.WebServicesResponse
+    {
+        [Newtonsoft.Json.JsonProperty("success")]
+        public bool success;
+
+        [Newtonsoft.Json.JsonProperty("payload")]
+        public UserDataModel userDataPayload;
+    }
+}

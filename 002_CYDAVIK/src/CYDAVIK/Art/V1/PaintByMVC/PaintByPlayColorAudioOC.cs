@@ -1,0 +1,25 @@
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using CYDAVIK.Utility.Common.V1;
+
+namespace CYDAVIK.Art.V1.PaintByMVC
+{
+    public class PaintByPlayColorAudioOC : OutputCommand
+    {
+        public PaintByPlayColorAudioOC() { }
+
+        public PaintByPlayColorAudioOC(Color color)
+        {
+            this.color = color;
+        }
+
+        public Color color { get; set; }
+
+        protected override float Execute(View view)
+        {
+            return 0;
+        }
+    }
+}

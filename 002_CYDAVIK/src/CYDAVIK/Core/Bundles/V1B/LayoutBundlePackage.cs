@@ -1,0 +1,12 @@
+/*
+ * Layout-content package type that adds nothing to BundlePackage.
+ */
+using CYDAVIK.Utility;
+using CYDAVIK.Core.Bundles.V1B;
+
+namespace CYDAVIK.Core.Bundles.V1B
+{
+	public class LayoutBundlePackage : BundlePackage 
+	{
+	}
+}

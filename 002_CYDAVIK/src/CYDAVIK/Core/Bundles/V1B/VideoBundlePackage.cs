@@ -1,0 +1,9 @@
+/*
+ * Video-content package type that adds nothing to BundlePackage.
+ */
+namespace CYDAVIK.Core.Bundles.V1B
+{
+	public class VideoBundlePackage : BundlePackage 
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace CYDAVIK.Core.Synapse.V1
+{
+    public class BackToLoginSC : SynapseCommand
+    {
+        
+    }
+}

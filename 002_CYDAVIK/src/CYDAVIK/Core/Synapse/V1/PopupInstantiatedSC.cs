@@ -1,0 +1,10 @@
+namespace CYDAVIK.Core.Synapse.V1
+{
+    public class PopupInstantiatedSC : SynapseCommand
+    {
+        public PopupInstantiatedSC()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.Core.V1.Object;
+using UnityEngine;
+using CYDAVIK.Utilities.V1;
+using System;
+
+namespace CYDAVIK.Core.V1.Audio
+{
+    public class AudioPlayerModel : Model
+    {
+        public static AudioPlayerModel Test_Create()
+        {
+            AudioPlayerModel model = new AudioPlayerModel();
+
+            model.activeDocument = AudioPlayerDocument.CreateWithoutSerialization();
+
+            return model;
+        }
+
+        public override Type GetRecomendedDocumentType()
+        {
+            return typeof(AudioPlayerDocument);
+        }
+    }
+}

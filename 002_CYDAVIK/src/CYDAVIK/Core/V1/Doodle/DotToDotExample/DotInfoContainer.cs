@@ -1,0 +1,8 @@
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+
+namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
+{
+	public class DotInfoContainer : SerializableContainer<DotInfo> {
+		
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace CYDAVIK.Sprites
+{
+	public class SpritesManagerCreator : MonoBehaviour
+	{
+	}
+}

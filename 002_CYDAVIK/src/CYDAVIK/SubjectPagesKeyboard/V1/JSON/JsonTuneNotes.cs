@@ -1,0 +1,7 @@
+namespace CYDAVIK.SubjectPagesKeyboard.V1.JSON
+{
+    public class JsonTuneNotes
+    {
+        public JsonNote[] Notes{ get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+using UnityEngine;
+
+namespace CYDAVIK.WebServices.V1
+{
+    public class ResourceEnumerateCYDAVIKWebServicesResponse<T> : CYDAVIKWebServicesResponse<T> where T : Payload
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FooterManager : MonoBehaviour
+{
+
+    #region PRIVATE PARAMS
+
+    #endregion
+    #region PUBLIC PARAMS
+    #endregion
+
+}

@@ -1,0 +1,12 @@
+/*
+ * Empty page type that the furniture shop loader attaches as its controller.
+ */
+using UnityEngine;
+
+using CYDAVIK.Localization.V1;
+using CYDAVIK.Pages.V1;
+using CYDAVIK.WebServices.V1;
+
+public class FurnitureShopLandingPage : BasePageWithParameters
+{
+}

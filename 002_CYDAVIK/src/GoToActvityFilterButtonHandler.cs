@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[ButtonHandlerClass("GoToActvityFilter")]
+public class GoToActvityFilterButtonHandler : ButtonHandler
+{
+    public override void OnButtonClicked(GameObject sender)
+    {
+    }
+}

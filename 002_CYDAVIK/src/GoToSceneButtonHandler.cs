@@ -1,0 +1,14 @@
+using UnityEngine;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.UI.V1;
+using CYDAVIK.Core.V1.MonoUtils;
+
+
+[ButtonHandlerClass("GoToScene")]
+public class GoToSceneButtonHandler : ButtonHandler
+{
+    public override void OnButtonClicked(GameObject sender)
+    {
+        Transmitter.instance.Send(new LoadSceneSC(gameObject.name));
+    }
+}

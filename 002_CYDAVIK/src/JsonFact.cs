@@ -1,0 +1,5 @@
+public class JsonFact
+{
+    public string text;
+    public string voiceOver;
+}

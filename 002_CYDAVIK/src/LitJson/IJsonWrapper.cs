@@ -1,0 +1,7 @@
+/*
+ * Factory delegate that returns an IJsonWrapper when invoked.
+ */
+namespace LitJson
+{
+    public delegate IJsonWrapper WrapperFactory();
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[ButtonHandlerClass("ForwardArrowButton")]
+public class NextAnimalButtonHandler : ButtonHandler {
+
+    public override void OnButtonClicked(GameObject sender) {
+        Debug.Log(">>>>>>>>>>>>");
+        AnimalPageManager.instance.OnNextAnimalButtonClick();
+    }
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[ButtonHandlerClass("NextFactButton")]
+public class NextFactButtonHandler : ButtonHandler {
+
+    public override void OnButtonClicked(GameObject sender)
+    {
+        FactPlayer.instance.GoToFact(true);
+    }
+
+}

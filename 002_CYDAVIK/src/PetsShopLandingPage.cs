@@ -1,0 +1,15 @@
+/*
+ * Empty page type that the pets shop loader attaches as its controller.
+ */
+using UnityEngine;
+
+using CYDAVIK.Localization.V1;
+using CYDAVIK.Pages.V1;
+using CYDAVIK.WebServices.V1;
+using CYDAVIK.DalneTia.Models.PetsPayload;
+using CYDAVIK.DalneTia.UserData;
+
+public class PetsShopLandingPage : BasePageWithParameters
+{
+
+}

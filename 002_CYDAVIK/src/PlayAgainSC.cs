@@ -1,0 +1,7 @@
+using UnityEngine;
+
+using CYDAVIK.Core.Synapse.V1;
+
+public class PlayAgainSC : SynapseCommand
+{
+}

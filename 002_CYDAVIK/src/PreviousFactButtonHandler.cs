@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[ButtonHandlerClass("PreviousFactButton")]
+public class PreviousFactButtonHandler : ButtonHandler
+{
+
+    public override void OnButtonClicked(GameObject sender)
+    {
+        FactPlayer.instance.GoToFact(false);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ShowLabelsButton : MonoBehaviour 
+{
+	public bool m_on;
+}

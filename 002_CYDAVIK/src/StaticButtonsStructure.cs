@@ -1,0 +1,8 @@
+using CYDAVIK.Utilities.V1;
+
+public class StaticButtonsStructure : CYDAVIK.Core.V1.Frameworks.MonoMVC.SerializableObject
+{
+    public bool success { get; set; }
+
+    public StaticButtonsInfo payload { get; set; }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[ButtonHandlerClass("ZooMapButton")]
+public class ZooMapButtonHandler : ButtonHandler
+{
+
+    public override void OnButtonClicked(GameObject sender)
+    {
+        AnimalPageManager.instance.OnZooMapButtonClick();
+    }
+
+}
