@@ -6,7 +6,6 @@ using CYDAVIK.Core.V1.Scenes;
 
 using CYDAVIK.BookPlayer.V1.JSON;
 using CYDAVIK.BookPlayer.V1.Book;
-using CYDAVIK.BookPlayer.V1.Coloring;
 using CYDAVIK.BookPlayer.V1.Audio;
 using CYDAVIK.BookPlayer.V1.Animation;
 using CYDAVIK.BookPlayer.V1.Highlight;

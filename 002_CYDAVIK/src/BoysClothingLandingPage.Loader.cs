@@ -4,7 +4,6 @@
  * BoysClothingLandingPage controller. A failed load only logs the bundle name.
  */
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Localization.V1;
 using UnityEngine;
 using UnityEngine.UI;
 

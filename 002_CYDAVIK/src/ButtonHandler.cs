@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
-using UnityAudio_V1;
 
 [ButtonHandlerClass("ButtonHandler")]
 public class ButtonHandler : MonoBehaviour

@@ -9,10 +9,7 @@ using CYDAVIK.AppSession.V1;
 using CYDAVIK.WebServices;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Models.UserDataPayload;
-using CYDAVIK.Core.Planet.V1;
-using NewABCMouse.ScenesManager.V1;
 using CYDAVIK.DalneTia.Shell;
-using CYDAVIK.DalneTia.Models.Progression;
 
 public class ELAWindow : Window
 {

@@ -4,7 +4,6 @@
  * name and attaches a FurnitureShopLandingPage controller.
  */
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Localization.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
 

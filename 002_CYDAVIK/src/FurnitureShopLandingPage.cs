@@ -3,7 +3,6 @@
  */
 using UnityEngine;
 
-using CYDAVIK.Localization.V1;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.WebServices.V1;
 

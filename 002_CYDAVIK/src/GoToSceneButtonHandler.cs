@@ -1,7 +1,6 @@
 using UnityEngine;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Core.V1.MonoUtils;
 
 
 [ButtonHandlerClass("GoToScene")]

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.MonoUtils;
 using CYDAVIK.UI.V1;
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine;

@@ -2,10 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 
-using CYDAVIK.HTTP;
-using CYDAVIK.Platform;
-using CYDAVIK.Platform.Library;
-using CYDAVIK.Utilities;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.UnityAudio.V1;

@@ -1,8 +1,6 @@
 using CYDAVIK.BasicsSubpages.MonoMVC.V1;
 using Core.Localization.LinguaFranca.Runtime;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Loaders;
-using CYDAVIK.Core.V1.Logging;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.Synapse.V1;
 using System;

@@ -1,14 +1,9 @@
 using CYDAVIK.BasicsSubpages.MonoMVC.V1;
-using CYDAVIK.Core.V1.Frameworks.DataService;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Loaders;
-using CYDAVIK.Core.V1.Logging;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Core.V1.Schedulers;
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.AppData;
 using System;
-using CYDAVIK.WebServices.V1.ApiPayloads;
 using CYDAVIK.WebServices.V1;
 
 public class LandingPageModel : Model

@@ -26,8 +26,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using CYDAVIK.Core.Synapse;
-using CYDAVIK.Core.V1.ABTest;
-using CYDAVIK.Upsell.V1;
 using CYDAVIK.DalneTia.Shell;
 
 // ReSharper disable once CheckNamespace

@@ -6,12 +6,9 @@
  */
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.DalneTia.Body;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.AppSession.V1;
-using CYDAVIK.Content.V3;
-using CYDAVIK.Content.V5;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.V1.Scenes;
@@ -29,10 +26,6 @@ using UnityEngine.UI;
 using Newtonsoft.Json;
 
 // ReSharper disable once CheckNamespace
-using CYDAVIK.DalneTia.AppKernel;
-using CYDAVIK.Core.V1.ABTest;
-using CYDAVIK.Upsell.V1;
-using LobbyData = CYDAVIK.DalneTia.Loader.LobbyData;
 
 public class LoginPageLoader : BasePageLoader
 {
@@ -51,7 +44,7 @@ public class LoginPageLoader : BasePageLoader
         string gui;
         // USA gets the plain prefabs and every other market gets the INTL ones. Any device type
         // other than PHONE uses the tablet layout, so a USA phone loads Pages/LoginUI_Phone.
-        if (MarketAndLanguage.GetMarketLocation() == MarketLocation.USA)
+        if (MarketAndLanguage.GetMarketLocation() == MarketLocation.US)
             gui = QualityManager.GetDeviceType() != HandheldType.PHONE ? PREFAB_NAME_TABLET : PREFAB_NAME_PHONE;
         else
             gui = QualityManager.GetDeviceType() != HandheldType.PHONE ? PREFAB_NAME_TABLET_INTL : PREFAB_NAME_PHONE_INTL;

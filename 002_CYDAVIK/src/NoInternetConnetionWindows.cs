@@ -1,5 +1,4 @@
 using CYDAVIK.Core.Synapse.V1;
-using NewABCMouse.ScenesManager.V1;
 using UnityEngine;
 
 public class NoInternetConnetionWindows : Window

@@ -3,10 +3,8 @@
  */
 using UnityEngine;
 
-using CYDAVIK.Localization.V1;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.DalneTia.Models.PetsPayload;
 using CYDAVIK.DalneTia.UserData;
 
 public class PetsShopLandingPage : BasePageWithParameters

@@ -1,9 +1,6 @@
 using Newtonsoft.Json;
-using CYDAVIK.HTTP;
-using CYDAVIK.Platform.Library;
 using CYDAVIK.WebServices;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.DalneTia.HomePage.CurriculumHistory;
 
 public class ReadToMePayload : Payload
 {

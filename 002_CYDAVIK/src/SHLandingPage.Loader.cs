@@ -7,12 +7,9 @@
 using System.Collections;
 using UnityEngine;
 using CYDAVIK.DalneTia;
-using CYDAVIK.DalneTia.DownloadQueue;
-using CYDAVIK.DalneTia.Library.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Localization.V1;
 using CYDAVIK.StudentHomepage.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;

@@ -17,7 +17,7 @@ public class ShoppingPlazaLandingPage : BasePageWithParameters
 	{
 		base.Awake();
 		SelectBoyOrGirlClothingShop(BUTTON_PATH);
-		StartCoroutine(HighlightButtonsFromLeftToRight(initialHighlight: true));
+		StartCoroutine(HighlightButtonsFromLeftToRight(disableTouchUntilComplete: true));
 	}
 
 	protected override void Start()

@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.HTTP;
-using CYDAVIK.HomePage.V1;
 
 public class ShoppingPlazaLandingPageLoader : BasePageLoader
 {

@@ -1,4 +1,3 @@
-using CYDAVIK.Utilities.V1;
 using System.Collections.Generic;
 
 public class StaticButtonsInfo : CYDAVIK.Core.V1.Frameworks.MonoMVC.SerializableObject

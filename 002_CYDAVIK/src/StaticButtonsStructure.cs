@@ -1,4 +1,3 @@
-using CYDAVIK.Utilities.V1;
 
 public class StaticButtonsStructure : CYDAVIK.Core.V1.Frameworks.MonoMVC.SerializableObject
 {

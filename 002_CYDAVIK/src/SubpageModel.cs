@@ -1,10 +1,6 @@
 using CYDAVIK.BasicsSubpages.MonoMVC.V1;
-using CYDAVIK.Core.V1.Frameworks.DataService;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Loaders;
-using CYDAVIK.Core.V1.Logging;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Core.V1.Schedulers;
 
 public class SubpageModel : Model
 {

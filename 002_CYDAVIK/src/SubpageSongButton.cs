@@ -6,8 +6,6 @@
 using UnityEngine;
 using CYDAVIK.Core.V1.Forms;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.MainLanding.V1;
-using CYDAVIK.Meta.Data;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.BasicsLandingPage.MonoMVC.V1;

@@ -15,7 +15,6 @@ using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.BasicsSubpages;
 using CYDAVIK.BasicsSubpages.Utils;
 using Core.Localization.LinguaFranca.Runtime;
-using Core.Localization.LinguaFranca.Bindings;
 using DG.Tweening;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.UnityAudio.V1;

@@ -4,7 +4,6 @@
  */
 using UnityEngine;
 using Core.Localization.LinguaFranca.Runtime;
-using Core.Localization.LinguaFranca.Bindings;
 using TMPro;
 
 public class TextToTranslate_BasicsSubpages : TextToTranslate {

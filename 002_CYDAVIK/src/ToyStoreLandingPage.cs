@@ -9,9 +9,7 @@ using TMPro;
 
 using CYDAVIK.Assets.V2;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.Core.Extensions;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Localization.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Pages.V1;
 

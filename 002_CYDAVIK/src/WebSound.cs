@@ -130,9 +130,9 @@ public class WebSound
 		
 		if(webSoundInfo.isIndependant)
 		{
-			Core.V1.Audio.AudioPlayerController.instance.PlayIndependantSound(m_audioClip, webSoundInfo.OnPlayFinished);
+			CYDAVIK.Core.V1.Audio.AudioPlayerController.instance.PlayIndependantSound(m_audioClip, webSoundInfo.OnPlayFinished);
 		}else{
-			Core.V1.Audio.AudioPlayerController.instance.PlayDependantSound(m_audioClip, webSoundInfo.OnPlayFinished);
+			CYDAVIK.Core.V1.Audio.AudioPlayerController.instance.PlayDependantSound(m_audioClip, webSoundInfo.OnPlayFinished);
 		}
 
 		if(webSoundInfo.OnPlayStarted!=null)

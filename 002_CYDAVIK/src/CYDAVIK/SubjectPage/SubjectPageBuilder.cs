@@ -19,7 +19,6 @@ using DG.Tweening;
 using System.Collections;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Core.V1.Frameworks.MonoMVCReloaded;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.UI.V1;
 using Newtonsoft.Json.Linq;

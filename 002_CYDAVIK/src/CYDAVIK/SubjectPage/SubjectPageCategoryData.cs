@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using CYDAVIK.Classroom.SubjectPage;
-using Core.Localization.LinguaFranca.Basic;
 using Core.Localization.LinguaFranca.Runtime;
 
 

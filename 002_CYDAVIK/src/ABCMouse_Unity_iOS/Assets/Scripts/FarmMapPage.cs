@@ -4,7 +4,6 @@
 using UnityEngine;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Components.V1;
 
 namespace CYDAVIK.DalneTia.Farm
 {

@@ -8,8 +8,8 @@ namespace CYDAVIK.AppSession.V1
     {
         List<CustomAnalyticsEvent> customAnalyticsEventList = new List<CustomAnalyticsEvent>() {
             
-                new CustomAnalyticsEvent(eventName: "@login:fail", shouldFilterParameterKeys: true),
-                new CustomAnalyticsEvent(eventName: "@login:success", shouldFilterParameterKeys: true),
+                new CustomAnalyticsEvent("@login:fail"),
+                new CustomAnalyticsEvent("@login:success"),
             };
 
         protected override void OnLoginFailure()

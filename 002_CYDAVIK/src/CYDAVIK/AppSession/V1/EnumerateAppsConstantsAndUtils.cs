@@ -1,6 +1,5 @@
 using CYDAVIK.Core.V1.AppData;
 
-using Utils;
 
 namespace CYDAVIK.AppSession.V1
 {

@@ -1,6 +1,6 @@
 namespace CYDAVIK.AppSession.V1
 {
-    using ABCMouse.UserData;
+    using CYDAVIK.DalneTia.Models.UserDataPayload;
     using WebServices.V1;
 
     public class LoginValidationResponse : CYDAVIK.WebServices.V1.WebServicesResponse
@@ -9,6 +9,6 @@ namespace CYDAVIK.AppSession.V1
         public bool success;
 
         [Newtonsoft.Json.JsonProperty("payload")]
-        public UserDataManager userDataPayload;
+        public UserDataModel userDataPayload;
     }
 }

@@ -1,6 +1,6 @@
 namespace CYDAVIK.AppSession.V1
 {
-    using ABCMouse.Models.UserDataPayload;
+    using CYDAVIK.DalneTia.Models.UserDataPayload;
     using WebServices.V1;
     
     public class SessionValidationResponse : CYDAVIK.WebServices.V1.WebServicesResponse

@@ -3,9 +3,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-using CYDAVIK.DalneTia.RES;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.DalneTia.LifeCycle;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Bundles;
 using CYDAVIK.WebServices.V1;
@@ -13,7 +11,6 @@ using CYDAVIK.WebServices.V1;
 
 namespace CYDAVIK.Assets.V2
 {
-  using LifeCycle = CYDAVIK.DalneTia.LifeCycle;
   using CYDAVIK.Bundles.V2;
     public class AssetBundleRequest
     {

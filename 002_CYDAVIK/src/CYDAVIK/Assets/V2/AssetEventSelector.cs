@@ -3,9 +3,7 @@ using CYDAVIK.Error.V1;
 using System;
 using UnityEngine;
 
-using CYDAVIK.DalneTia.RES;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.DalneTia.LifeCycle;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Bundles;
 using CYDAVIK.WebServices.V1;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using CYDAVIK.DalneTia.RES;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.DalneTia.LifeCycle;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Bundles;
 using CYDAVIK.WebServices.V1;

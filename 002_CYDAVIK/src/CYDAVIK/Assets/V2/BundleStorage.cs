@@ -45,7 +45,7 @@ namespace CYDAVIK.Assets.V2
 		    {
 		        if (callback != null)
 		        {
-		            callback(isSuccess, Instantiate(gameObject), request);
+		            callback(isSuccess, isSuccess ? Instantiate(gameObject) : null, request);
 		        }
 
 		        unityObjectRetrieved = true;

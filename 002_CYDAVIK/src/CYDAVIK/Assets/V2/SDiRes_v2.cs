@@ -11,7 +11,6 @@ using System.Security.Cryptography;
 using Object = UnityEngine.Object;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Audio;
-using CYDAVIK.Assets.V1;
 
 namespace CYDAVIK.Assets.V2
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CYDAVIK.Assets.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using Object = UnityEngine.Object;

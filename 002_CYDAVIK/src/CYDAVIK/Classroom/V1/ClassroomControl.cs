@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.ServerGateway;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.Audio.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.DalneTia.Webview;
-using CYDAVIK.Core.SceneNavigation.V1;
 using System;
 using Core.Localization.LinguaFranca.Runtime;
 namespace CYDAVIK.Classroom.V1

@@ -3,7 +3,6 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Settings;
 using UnityEngine;
-using CYDAVIK.Core.SceneNavigation.V1;
 using CYDAVIK.Assets.V2;
 
 namespace CYDAVIK.Classroom.V1

@@ -5,7 +5,6 @@ using UnityEngine;
 using GAF.Core;
 using GAF.Assets;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.UIManager.V1;
 using CYDAVIK.UnityAudio.V1;
 
 namespace CYDAVIK.Classroom.V1

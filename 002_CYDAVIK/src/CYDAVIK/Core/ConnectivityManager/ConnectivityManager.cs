@@ -67,7 +67,7 @@ namespace CYDAVIK.Core.ConnectivityManager
 			}
         }
 
-        public void RetryConnection(bool forcecheck)
+        public void RetryConnection(bool forcecheck = false)
         {
             if(forcecheck)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using CYDAVIK.Core.Synapse.V1;
 
-using RO.QS.UI;
 using CYDAVIK.DalneTia.Popups;
  
 namespace CYDAVIK.Core.ConnectivityManager

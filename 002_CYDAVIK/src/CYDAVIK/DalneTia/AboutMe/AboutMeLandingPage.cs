@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.DalneTia.Models;
+using UserDataPayload = CYDAVIK.DalneTia.Models.UserDataPayload;
 
 namespace CYDAVIK.DalneTia.AboutMe
 {

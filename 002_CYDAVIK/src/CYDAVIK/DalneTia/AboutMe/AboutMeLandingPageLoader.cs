@@ -71,7 +71,7 @@ namespace CYDAVIK.DalneTia.AboutMe
             }
             else
             {
-                m_additionalContentJson = (AppData.Market != default(MarketType)) ? ASSET_ADDITIONAL_CONTENT_INTERNATIONAL : ASSET_ADDITIONAL_CONTENT;
+                m_additionalContentJson = (AppData.Market != default(MarketInfo)) ? ASSET_ADDITIONAL_CONTENT_INTERNATIONAL : ASSET_ADDITIONAL_CONTENT;
 
                 bool isPhone = QualityManager.IsWideScreen();
                 prefab = (isPhone) ? PREFAB_NAME_PHONE : PREFAB_NAME_TABLET;

@@ -10,7 +10,7 @@ using CYDAVIK.Pages.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.DalneTia.Models;
+using UserDataPayload = CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.DalneTia.UsageStatistics;
 using CYDAVIK.WebServices.V1;
 

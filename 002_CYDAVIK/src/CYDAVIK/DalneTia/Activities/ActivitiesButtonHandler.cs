@@ -1,6 +1,5 @@
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine;
-using CYDAVIK.Core.V1.Diagnostics;
 using CYDAVIK.Core.Synapse.V1;
 
 namespace CYDAVIK.DalneTia.Activities

@@ -6,7 +6,6 @@
  * info, list, audio map and bundle name. Every reload goes through the same path from LoadPage to
  * the asset callback, so the fields always hold the most recently requested animal.
  */
-using Assets.Scripts.V1.Pages;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.AssetLoader;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Settings;
@@ -16,6 +15,7 @@ namespace CYDAVIK.DalneTia.AppInit {
 	public class ComponentUpdater : MonoBehaviour,
 		ISynapseListener<ResourceEnumerateSC>,
 		ISynapseListener<LogoutSC>,
+		ISynapseListener<EndSessionSC>,
 		ISynapseListener<UnityWebviewValidatedSC>,
 		ISynapseListener<IntermediaryRotationSceneFinishedSC>
 	{

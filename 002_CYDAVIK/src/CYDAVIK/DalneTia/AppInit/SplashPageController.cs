@@ -6,7 +6,7 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
 using UnityEngine;
 using UnityEngine.UI;
-using CYDAVIK.WebServices.V1.Scripts;
+using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.AppSession.V1;

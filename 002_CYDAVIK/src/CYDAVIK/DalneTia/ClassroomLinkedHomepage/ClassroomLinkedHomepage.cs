@@ -8,7 +8,6 @@
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Account;
 using CYDAVIK.Core.V1.Audio;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Pages.V1;
@@ -43,11 +42,11 @@ namespace CYDAVIK.DalneTia.ClassroomLinkedHomepage
 
             BundleStorage.instance.GetInstantiatedGameObject("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_LearningPathPopup"
                 , OnGetInstantiatedGameObjectLearningPath
-                , parentAssetsLoadedFrom: this);
+                , sender: this);
 
             BundleStorage.instance.GetInstantiatedGameObject("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"
                 , OnGetInstantiatedGameObjectClassroom
-                , parentAssetsLoadedFrom: this);
+                , sender: this);
         }
 
         void CheckLoaded()

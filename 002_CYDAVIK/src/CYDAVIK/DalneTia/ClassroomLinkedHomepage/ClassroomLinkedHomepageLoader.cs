@@ -2,7 +2,6 @@
  * Loads the classroom-linked homepage prefab from bundle storage and attaches the
  * ClassroomLinkedHomepage controller to the instance.
  */
-using CYDAVIK.Core.V1.Account;
 using CYDAVIK.Assets.V2;
 
 using UnityEngine;
@@ -24,7 +23,7 @@ namespace CYDAVIK.DalneTia.ClassroomLinkedHomepage
                 BundleStorage.instance.GetInstantiatedGameObject(
                     PREFAB_NAME,
                     new BundleStorage.GetGameObjectCallback(OnGetInstantiatedGameObject),
-                    parentAssetsLoadedFrom: this);
+                    sender: this);
             }
         }
 

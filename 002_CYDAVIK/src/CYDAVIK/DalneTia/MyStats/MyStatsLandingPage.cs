@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Assets.V2.Utils;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Models.V1;
@@ -126,7 +125,7 @@ namespace CYDAVIK.DalneTia.MyStats
             Dictionary<string, string> assets = response.m_payload.m_assets[ASSETS];
             StartCoroutine(PreloadAudios(assets));
 
-            if (MarketAndLanguage.GetMarketLocation() != MarketLocation.UNITED_STATES)
+            if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
             {
                 GetAudioAssets_INT();
             }

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using System.Collections;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Analytics.V1;
+using CYDAVIK.Pages.V1;
 
 namespace CYDAVIK.DalneTia.ParentHomePage
 {

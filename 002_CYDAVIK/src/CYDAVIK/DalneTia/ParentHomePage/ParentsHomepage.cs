@@ -1,14 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using CYDAVIK.HTTP;
-using CYDAVIK.Platform;
-using CYDAVIK.Platform.Library;
-using CYDAVIK.Utilities;
 using CYDAVIK.DalneTia;
 using Newtonsoft.Json;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Scenes;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.WebServices;
 using CYDAVIK.UI.V1;

@@ -166,7 +166,7 @@ namespace CYDAVIK.DalneTia.Popups
         {
 
             // See if there is an animal page up
-            AnimalPage animalPage = FindObjectOfType<AnimalPage>();
+            AnimalPages.AnimalPage animalPage = FindObjectOfType<AnimalPages.AnimalPage>();
             if (animalPage != null)
             {
                 //create the analytics event string

@@ -8,7 +8,6 @@ using BestHTTP;
 using TMPro;
 using UnityEngine.UI;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Core.V1.Diagnostics;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.UnityAudio;
@@ -211,7 +210,7 @@ namespace CYDAVIK.DalneTia.Popups
         {
 
             // See if there is an animal page up
-            AnimalPage animalPage = FindObjectOfType<AnimalPage>();
+            AnimalPages.AnimalPage animalPage = FindObjectOfType<AnimalPages.AnimalPage>();
             if (animalPage != null)
             {
                 //create the analytics event string

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.AppSession.V1;
-using CYDAVIK.DalneTia.Events.V1;
 
 namespace CYDAVIK.DalneTia.Popups
 {

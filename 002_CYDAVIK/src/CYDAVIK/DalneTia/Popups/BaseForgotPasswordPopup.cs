@@ -4,7 +4,6 @@ namespace CYDAVIK.DalneTia.Popups
     using CYDAVIK.AppSession.V1;
     using CYDAVIK.Assets.V2;
     using CYDAVIK.Core.Synapse.V1;
-    using CYDAVIK.Library.V2;
     using System;
     using System.Collections;
     using System.Linq;

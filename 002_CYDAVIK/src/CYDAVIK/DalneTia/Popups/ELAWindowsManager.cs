@@ -31,6 +31,15 @@ namespace CYDAVIK.DalneTia.Popups
 
         private readonly Dictionary<string, m_delegatePopup> m_popupMap;
 
+        public ELAWindowsManager()
+        {
+            m_webviewSceneName = "GenericEmptyWebview";
+            m_popupMap = new Dictionary<string, m_delegatePopup> {
+                { "POPUP_OFFLINE_WARNING", this.OpenOfflineWarning }, { "POPUP_ONLINE_WARNING", this.OpenOnlineWarning },
+                { "POPUP_FEATURE_UNAVAILABLE", this.OpenFeatureUnavailable }, { "POPUP_ACCOUNT_UNAVAILABLE", this.OpenAccountUnavailable },
+                { "POPUP_END_SESSION_CONFIRM", this.OpenEndSessionConfirmation }, { "POPUP_ERROR_OCCURED", this.OpenErrorOccured } };
+        }
+
         protected override void OnHideAllMessageWindowsReceived(HideAllMessageWindowsSC command)
         {
         }

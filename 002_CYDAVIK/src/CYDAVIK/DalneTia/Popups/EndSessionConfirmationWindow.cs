@@ -1,7 +1,6 @@
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.Core.Synapse.V1;
-using NewABCMouse.ScenesManager.V1;
 using UnityEngine;
 using CYDAVIK.AppSession.V1;
 

@@ -46,7 +46,7 @@ namespace CYDAVIK.DalneTia.Popups
                     JsonConvert.SerializeObject(new object[] { this.EVENT_NAME, payload2 })
                 }
             };
-            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<object>>("popup_response", arguments, new Action<CYDAVIKWebServicesResponse<object>>(this.OnResponseCalled), null, null, WebServicesWrapper.AppURLType.ANALYTICS);
+            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<object>>("popup_response", arguments, new Action<CYDAVIKWebServicesResponse<object>>(this.OnResponseCalled), null, null);
             this.TrackSendButton();
         }
 
@@ -86,7 +86,7 @@ namespace CYDAVIK.DalneTia.Popups
         {
             switch (toggleName)
             {
-                case "ToggleResponse":
+                case "ToggleDoNotNotify":
                     this.m_ToggleResponse = toggleValue;
                     if (!this.m_ToggleResponse)
                     {
@@ -98,7 +98,7 @@ namespace CYDAVIK.DalneTia.Popups
                     }
                     break;
 
-                case "ToggleDoNotNotify":
+                case "ToggleResponse":
                     this.m_ToggleDoNotNotify = toggleValue;
                     if (!this.m_ToggleDoNotNotify)
                     {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using CYDAVIK.DalneTia.Popups;
-using CYDAVIK.DalneTia.DataController;
 
 namespace CYDAVIK.DalneTia.Popups
 {
@@ -74,7 +73,7 @@ namespace CYDAVIK.DalneTia.Popups
             UnityEngine.UI.Button[] m_buttonList = GetComponentsInChildren<UnityEngine.UI.Button>();
             foreach (UnityEngine.UI.Button m_button in m_buttonList)
             {
-                m_button.onClick.AddListener(() => OnClick(name));
+                m_button.onClick.AddListener(() => OnClick(m_button.name));
             }
         }
 

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using CYDAVIK.UI.V1;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Localization.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Analytics.V1;
 

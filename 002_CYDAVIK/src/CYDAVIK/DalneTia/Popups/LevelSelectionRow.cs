@@ -1,7 +1,5 @@
 using UnityEngine;
 using CYDAVIK.DalneTia.Popups;
-using CYDAVIK.DalneTia.DataController;
-using CYDAVIK.DalneTia.ContentData;
 
 namespace CYDAVIK.DalneTia.Popups
 {

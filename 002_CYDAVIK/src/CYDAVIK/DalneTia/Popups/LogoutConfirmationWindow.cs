@@ -1,10 +1,8 @@
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.WebServices.V1;
-using NewABCMouse.ScenesManager.V1;
 using UnityEngine;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Core.Planet.V1;
 
 namespace CYDAVIK.DalneTia.Popups
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.AppConfig.V1;
 using Core.Localization.LinguaFranca.Runtime;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.UnityAudio.V1;

@@ -1,5 +1,3 @@
-using CYDAVIK.DalneTia.Framework;
-using CYDAVIK.DalneTia.Support;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
@@ -21,7 +19,7 @@ namespace CYDAVIK.DalneTia.Popups
     public class NewLevelAnnouncement_Certified : ELAWindow, ISynapseListener<LoadSceneSC>
     {
 
-        public static string SCENE_URL = "html5/abc/mypictures?action=certs";
+        public static string SCENE_URL = "/html5/abc/mypictures?action=certs";
         private const string m_rateRespondEndpoint = "popup_response";
 
         private const string IMAGE_PATH = "Content/UIPanel/PopupContent/Header/Image";

@@ -2,7 +2,6 @@ using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.WebServices.V1;
-using NewABCMouse.ScenesManager.V1;
 using UnityEngine;
 using CYDAVIK.StudentHomepage.V1;
 using System.Collections.Generic;
@@ -55,7 +54,7 @@ namespace CYDAVIK.DalneTia.Popups
 
             if ( UserDataManager.instance.GetCurrentUser().m_id != lAccountMasterID )
             {
-                WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<UserDataModel>>(CHANGE_USER_ENDPOINT, lArguments, OnChangeUser, null, null, ApiSecurity.USER_TOKEN);
+                WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<UserDataModel>>(CHANGE_USER_ENDPOINT, lArguments, OnChangeUser, null, null);
             }
 
             StudentHomepageControl.instance.m_changingUser = true;

@@ -10,7 +10,7 @@
 namespace CYDAVIK.DalneTia.Popups
 {
   using CYDAVIK.DalneTia.Client;
-  using CYDAVIK.DalneTia.Client.Endpoints.Parent;
+  using Endpoints = CYDAVIK.DalneTia.Client.Endpoints;
   using CYDAVIK.DalneTia.Models.Parent;
   using CYDAVIK.DalneTia.UserData;
   using CYDAVIK.Analytics.V1;
@@ -130,7 +130,6 @@ namespace CYDAVIK.DalneTia.Popups
     private void OnSetUserSettingsError(CYDAVIK.WebServices.V1.IEndpointError error)
     {
       Debug.LogError("UserTimeLimitDisableTimeLimitConfirmationPopup | OnSetUserSettingsError error: " + error.ToString());
-      this.DisableUserTimeLimit();
     }
 
     private void OpenTimeLimitExpiredPopup()

@@ -17,7 +17,7 @@ namespace CYDAVIK.DalneTia.Popups
   using UnityEngine;
   using UnityEngine.UI;
   using CYDAVIK.DalneTia.Client;
-  using CYDAVIK.DalneTia.Client.Endpoints.Parent;
+  using Endpoints = CYDAVIK.DalneTia.Client.Endpoints;
   using CYDAVIK.DalneTia.Models.Parent;
 
   public class UserTimeLimitExpiredPopup : ELAWindow, ISynapseListener<UserTimeLimitResetSC>, ISynapseListener<WindowRegisteredOpenSC>

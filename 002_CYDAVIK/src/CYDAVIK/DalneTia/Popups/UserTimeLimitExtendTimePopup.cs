@@ -11,7 +11,7 @@
 namespace CYDAVIK.DalneTia.Popups
 {
   using CYDAVIK.DalneTia.Client;
-  using CYDAVIK.DalneTia.Client.Endpoints.User;
+  using Endpoints = CYDAVIK.DalneTia.Client.Endpoints;
   using CYDAVIK.DalneTia.Models.User;
   using CYDAVIK.DalneTia.UserData;
   using CYDAVIK.Core.Synapse.V1;

@@ -378,7 +378,7 @@ namespace CYDAVIK.DalneTia.Popups
                 requestInProgress = false;
             });
 
-            Parent.ValidatePassword(password, success, failure);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.ValidatePassword(password, success, failure);
         }
 
         /// <summary>

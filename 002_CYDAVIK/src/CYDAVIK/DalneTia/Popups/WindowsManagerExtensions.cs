@@ -1,6 +1,5 @@
 namespace CYDAVIK.DalneTia.Popups
 {
-    using CYDAVIK.DalneTia.ContentPlayer;
     using CYDAVIK.Core.Synapse.V1;
     using System;
     using System.Collections.Generic;

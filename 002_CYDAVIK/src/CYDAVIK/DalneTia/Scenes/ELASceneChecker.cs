@@ -8,7 +8,6 @@
  */
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Analytics;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.UI.V1;

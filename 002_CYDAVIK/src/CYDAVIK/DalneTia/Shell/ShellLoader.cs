@@ -1,12 +1,9 @@
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.AppData;
 using UnityEngine;
-using CYDAVIK.Assets.V1;
 using UnityEngine.UI;
-using CYDAVIK.DalneTia.Environment;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.UI.V1;
-using CYDAVIK.DalneTia.Location;
 
 namespace CYDAVIK.DalneTia.Shell
 {
@@ -26,7 +23,7 @@ namespace CYDAVIK.DalneTia.Shell
                 Destroy(instance.gameObject);
             instance = this;
             DontDestroyOnLoad(this.gameObject);
-            m_additionalContentJson = (AppData.Market != MarketType.USA) 
+            m_additionalContentJson = (AppData.Market != MarketInfo.US) 
             ? ASSET_ADDITIONAL_CONTENT_INTERNATIONAL 
             : ASSET_ADDITIONAL_CONTENT;
             

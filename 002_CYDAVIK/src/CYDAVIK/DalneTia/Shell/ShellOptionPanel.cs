@@ -3,7 +3,7 @@ using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Webview;
 using System.Collections.Generic;
-using CYDAVIK.DalneTia.Models;
+using UserDataPayload = CYDAVIK.DalneTia.Models.UserDataPayload;
 using UnityEngine.UI;
 using System.Collections;
 using CYDAVIK.Analytics.V1;

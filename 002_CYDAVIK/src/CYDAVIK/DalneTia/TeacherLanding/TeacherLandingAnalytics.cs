@@ -96,7 +96,7 @@ namespace CYDAVIK.DalneTia.TeacherLanding
             CYDAVIK.Analytics.V1.ViewAnalyticsEvent pageViewEvent = new CYDAVIK.Analytics.V1.ViewAnalyticsEvent(
                                           url: string.Format(URL, fields),
                                           area: AREA,
-                                          detail: string.Format(PAGE_DETAIL, fields), isMajor: false);
+                                          pageDetail: string.Format(PAGE_DETAIL, fields), forceSend: false);
             AnalyticsReceiver.instance.LogEvent(pageViewEvent);
         }
 
@@ -108,7 +108,7 @@ namespace CYDAVIK.DalneTia.TeacherLanding
             CYDAVIK.Analytics.V1.ViewAnalyticsEvent pageViewEvent = new CYDAVIK.Analytics.V1.ViewAnalyticsEvent(
                                             url: string.Format(POPUP_PAGEVIEW_CHANGEUSER_EVENT, PAGE_CATEGORY, PAGE_SECTION),
                                             area: AREA,
-                                            detail: string.Format(POPUP_PAGEVIEW_CHANGEUSER_EVENT, PAGE_CATEGORY, PAGE_SECTION), isMajor: false);
+                                            pageDetail: string.Format(POPUP_PAGEVIEW_CHANGEUSER_EVENT, PAGE_CATEGORY, PAGE_SECTION), forceSend: false);
             AnalyticsReceiver.instance.LogEvent(pageViewEvent);
         }
 
@@ -120,7 +120,7 @@ namespace CYDAVIK.DalneTia.TeacherLanding
             CYDAVIK.Analytics.V1.ViewAnalyticsEvent pageViewEvent = new CYDAVIK.Analytics.V1.ViewAnalyticsEvent(
                                            url: string.Format(POPUP_PAGEVIEW_LOGOUT_EVENT, PAGE_CATEGORY, PAGE_SECTION),
                                            area: AREA,
-                                           detail: string.Format(POPUP_PAGEVIEW_LOGOUT_EVENT, PAGE_CATEGORY, PAGE_SECTION), isMajor: false);
+                                           pageDetail: string.Format(POPUP_PAGEVIEW_LOGOUT_EVENT, PAGE_CATEGORY, PAGE_SECTION), forceSend: false);
             AnalyticsReceiver.instance.LogEvent(pageViewEvent);
         }
 
@@ -243,7 +243,7 @@ namespace CYDAVIK.DalneTia.TeacherLanding
 
             if (!string.IsNullOrEmpty(eventName))
             {
-                AnalyticsReceiver.instance.LogEvent(new CustomAnalyticsEvent(eventName: eventName));
+                AnalyticsReceiver.instance.LogEvent(new CustomAnalyticsEvent(urlIn: eventName));
             }
         }
 

@@ -3,7 +3,6 @@ using CYDAVIK.DalneTia.Scenes;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Pages.V1;
-using CYDAVIK.Utils.V1;
 using UnityEngine;
 using System.Collections.Generic;
 

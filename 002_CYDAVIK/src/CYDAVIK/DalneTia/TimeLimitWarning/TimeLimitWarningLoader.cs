@@ -22,7 +22,7 @@ namespace CYDAVIK.DalneTia.TimeLimitWarning
 
             m_additionalContentJson = ASSET_ADDITIONAL_CONTENT;
 
-            BundleStorage.instance.GetInstantiatedGameObject(PREFAB_NAME, OnGetInstantiatedGameObject, caller: this);
+            BundleStorage.instance.GetInstantiatedGameObject(PREFAB_NAME, OnGetInstantiatedGameObject, sender: this);
         }
 
         public void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, AssetBundleRequest info)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using CYDAVIK.DalneTia.Logout.V1;
 using CYDAVIK.DalneTia.Webview.Components;
 using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.Core.Utils;
@@ -13,7 +12,6 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.DalneTia.Shared;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 

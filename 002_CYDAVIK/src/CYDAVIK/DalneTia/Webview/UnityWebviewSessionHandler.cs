@@ -7,15 +7,12 @@ using CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.AppSession.V1;
 using System.Linq;
-using CYDAVIK.BuildType.V1;
 using CYDAVIK.Adjust.V1;
 using CYDAVIK.DalneTia.Facebook;
-using CYDAVIK.Audio.V1;
 using Newtonsoft.Json;
 using CYDAVIK.DalneTia.Webview.Components;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Core.V1.AppState;
 
 namespace CYDAVIK.DalneTia.Webview
 {

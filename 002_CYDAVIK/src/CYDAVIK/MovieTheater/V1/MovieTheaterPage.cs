@@ -55,7 +55,7 @@ namespace CYDAVIK.MovieTheater.V1
         private Coroutine m_growPlayAll = null;
 
         private bool m_pageLoadFinish = false;
-        private bool[] m_pageHasAnimated;
+        private bool[] m_pageHasAnimated = new bool[4];
 
         private static int m_currentPage = -1;
         private bool m_isLowMemDevice = false;

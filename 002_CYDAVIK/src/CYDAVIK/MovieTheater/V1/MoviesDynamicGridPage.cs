@@ -6,9 +6,7 @@ using UnityEngine.UI;
 using System.Linq;
 using TMPro;
 using System.Collections;
-using CYDAVIK.TabletServicesSystem.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Utilities.V1;
 
 namespace CYDAVIK.MovieTheater.V1
 {

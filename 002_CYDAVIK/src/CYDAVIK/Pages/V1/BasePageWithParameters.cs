@@ -17,7 +17,6 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UnityAudio.V1;
-using CYDAVIK.UnityCore.V1;
 
 namespace CYDAVIK.Pages.V1
 {

@@ -1,4 +1,3 @@
-using CYDAVIK.Core.V1.Frameworks.MonoMVC.DI;
 using UnityEngine;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using System.Collections.Generic;

@@ -17,7 +17,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Utils.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Models.Parent;
 using CYDAVIK.WebServices.V1;

@@ -2,7 +2,6 @@ using CYDAVIK.WebServices.V1;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using CYDAVIK.My_Tickets.V1;
 
 using CYDAVIK.UI.V1;
 using CYDAVIK.Core.Synapse.V1;

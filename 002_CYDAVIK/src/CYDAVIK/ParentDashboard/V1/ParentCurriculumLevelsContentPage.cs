@@ -1,5 +1,4 @@
 using CYDAVIK.WebServices.V1;
-using core.tween;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using CYDAVIK.DalneTia.Client.Endpoints;
 using CYDAVIK.DalneTia.Models.Homepage;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Assets.V1;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;

@@ -155,7 +155,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
 
                   string currentTitle = string.Empty;
 
-                  foreach (Faq faqItem in ABCMouse.UserData.UserDataManager.instance.MasterUserData.GetDefaultLanguageFAQContentData.faqs) {
+                  foreach (Faq faqItem in CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetDefaultLanguageFAQContentData.faqs) {
                     if (faqItem.analyticsId == p_data.analyticsId) {
                       currentTitle = faqItem.elements[i].videoContent.title;
                     }

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Assets;
-using CYDAVIK.Core.V1.Scene;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;

@@ -1,7 +1,6 @@
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1;
-using CYDAVIK.Core.V1.Log;
 using CYDAVIK.Core.V1.Settings;
 using UnityEngine;
 

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Core.V1.Log;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Core.V1.Serialization;
 using CYDAVIK.Pages.V1;
 using UnityEngine;
 using CYDAVIK.Core.Synapse.V1;
 
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Audio.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.UI.V1;
 using UnityEngine.UI;

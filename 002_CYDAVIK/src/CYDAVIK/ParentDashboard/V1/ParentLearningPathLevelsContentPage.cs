@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Audio.V1;
-using CYDAVIK.Core.V1.Log;
 using CYDAVIK.Pages.V1;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,9 +1,7 @@
-using CYDAVIK.DalneTia.CurriculumSystem;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Core.V1.Serialization;
 using UnityEngine;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;

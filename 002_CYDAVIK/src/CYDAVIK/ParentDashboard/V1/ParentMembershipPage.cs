@@ -79,11 +79,11 @@ namespace CYDAVIK.ParentDashboard.V1 {
 
 		protected override void Awake() {
 			base.Awake();
-			ABCMouse.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfo(OnReceivedSubInfo);
+			CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfo(OnReceivedSubInfo);
 		}
 
 		public void HandleSC(NativeBackButtonPressedSC command) {
-			ABCMouse.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfo(OnReceivedSubInfo);
+			CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfo(OnReceivedSubInfo);
 		}
 
 		void OnReceivedSubInfo(GetSubscriptionInfo payload) {

@@ -15,7 +15,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
 
 		void Start() {
 			InstantiatePrefabs();
-			ABCMouse.UserData.UserDataManager.instance.MasterUserData.GetMyAccountInfo();
+			CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetMyAccountInfo();
 		}
 
 		// maps grouped page name to corresponding script type

@@ -60,7 +60,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
 		}
 
 		void OnMembershipPressed() {
-			if(ABCMouse.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfoData.subscriptionInfo.currentPaymentType.ToLower() == "itunes") {
+			if(CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfoData.subscriptionInfo.currentPaymentType.ToLower() == "itunes") {
 				Transmitter.instance.Send(new LoadPageSC("ParentItunesMembership"));
 			} else {
 				Transmitter.instance.Send(new LoadPageSC("ParentMembership"));

@@ -23,7 +23,7 @@ namespace CYDAVIK.ParentDashboard.V1
         private string m_prefabString                  ;
         private Transform m_transactionsContainer       ;
 
-        List<ABCMouse.Models.Parent.TransactionHistory> m_transactionHistoryItems     ;
+        List<CYDAVIK.DalneTia.Models.Parent.TransactionHistory> m_transactionHistoryItems     ;
 
         private Dictionary<string, string> m_audioAssets = new Dictionary<string, string>();
         private Dictionary<string, Action> m_childActions;
@@ -100,7 +100,7 @@ namespace CYDAVIK.ParentDashboard.V1
             PreloadAudioButtons();
         }
 
-        private void OnReceivedTransactionInfo(ABCMouse.Models.Parent.GetTransactionHistory payload)
+        private void OnReceivedTransactionInfo(CYDAVIK.DalneTia.Models.Parent.GetTransactionHistory payload)
         {
             if(payload.transactionHistory != null)
             {

@@ -7,7 +7,6 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.Environment.V1;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.DalneTia.Models.Parent;
 

@@ -8,7 +8,6 @@ using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
-using Core.Assets.V1;
 using Core.Localization.LinguaFranca.Runtime;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,13 +6,11 @@ using UnityEngine;
 using CYDAVIK.Core.V1.Settings;
 using UnityEngine.UI;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Core.Localization.V1.Extensions;
 using UnityEngine.EventSystems;
 using CYDAVIK.WebServices.V1;
 using System.Collections.Generic;
 using CYDAVIK.UI.V1;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.Tools;
 using CYDAVIK.Core.Synapse.V1;
 
 public class ParentSettingsSelectChildPage : CYDAVIK.Pages.V1.BasePageWithParameters

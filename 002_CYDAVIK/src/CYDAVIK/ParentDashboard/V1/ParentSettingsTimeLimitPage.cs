@@ -8,7 +8,6 @@ using CYDAVIK.Core.V1.Settings;
 using System.Globalization;
 
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Tools;
 using System.Collections.Generic;
 
 using CYDAVIK.WebServices.V1;

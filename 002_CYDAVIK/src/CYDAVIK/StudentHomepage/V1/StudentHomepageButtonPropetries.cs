@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Core.V1.Personalization;
 
 namespace CYDAVIK.StudentHomepage.V1
 {

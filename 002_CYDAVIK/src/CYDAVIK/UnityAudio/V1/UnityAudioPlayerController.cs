@@ -780,7 +780,7 @@ namespace CYDAVIK.UnityAudio.V1
 			{
 				return false;
 			}
-			if (sound.audioGroupType == AudioGroupType.BACKGROUND && UserDataManager.instance.CurrentMasterUserSettings != null && UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic)
+			if (sound.audioGroupType == AudioGroupType.BACKGROUND_AUDIO && UserDataManager.instance.CurrentMasterUserSettings != null && UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic)
 			{
 				return false;
 			}

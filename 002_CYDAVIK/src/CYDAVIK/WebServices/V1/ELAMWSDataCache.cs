@@ -2,9 +2,7 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Synapse.V1;
 using System.Collections.Generic;
 using UnityEngine;
-using CYDAVIK.WebServices.V4;
 using CYDAVIK.Video.V1;
-using Assets.Source.Main.Activities;
 using CYDAVIK.Assets.V2;
 
 namespace CYDAVIK.WebServices.V1
@@ -79,7 +77,7 @@ namespace CYDAVIK.WebServices.V1
             foreach (string animal in ANIMALS_ENUMERATE_ENDPOINTS)
             {
                 WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<AnimalEnumeratePayload>>(animal, new Dictionary<string, string>() { { "arguments", "" } },
-                onSuccess: this.OnAnimalEnumeratePayloadReceived);
+                onComplete: this.OnAnimalEnumeratePayloadReceived);
             } 
         }
 
@@ -107,7 +105,7 @@ namespace CYDAVIK.WebServices.V1
 
             //Making Information api request 
             WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<GetAnimalInfoPayload>>(ANIMAL_INFO_ENDPOINT, apiParams,
-            onSuccess: this.OnAnimalInfoPayloadReceived);
+            onComplete: this.OnAnimalInfoPayloadReceived);
         }
 
         /// <summary>

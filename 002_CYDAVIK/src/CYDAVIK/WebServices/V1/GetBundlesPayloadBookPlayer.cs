@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Span.V1;
 using CYDAVIK.UnityResourcesBundles.V1;
 
 #pragma warning disable 0649

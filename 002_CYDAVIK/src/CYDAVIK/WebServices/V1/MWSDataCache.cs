@@ -7,7 +7,6 @@ using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.ResourceEnumerate;
-using CYDAVIK.X_Monitoring.V1;
 
 namespace CYDAVIK.WebServices.V1
 {

@@ -14,7 +14,6 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.ResourceEnumerate;
 using CYDAVIK.ResourceEnumerate.V1;
-using CYDAVIK.Core.Localization.V1;
 
 namespace CYDAVIK.WebServices.V1
 {

@@ -6,7 +6,6 @@ using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.ApiPayloads;
 using LitJson;
 using System;
 using System.Collections.Generic;

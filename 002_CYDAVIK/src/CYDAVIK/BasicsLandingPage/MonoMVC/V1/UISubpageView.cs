@@ -8,7 +8,6 @@
 using UnityEngine;
 using CYDAVIK.Core.V1.Forms;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using Core.Localization.LinguaFranca.Bindings;
 using Core.Localization.LinguaFranca.Runtime;
 using TMPro;
 using CYDAVIK.BasicsSubpages;

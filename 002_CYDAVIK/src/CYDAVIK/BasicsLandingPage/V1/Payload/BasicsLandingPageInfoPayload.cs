@@ -1,4 +1,3 @@
-using CYDAVIK.Core.V1.Frameworks.DataService;
 using System.Collections.Generic;
 
 using CYDAVIK.Analytics.V1;

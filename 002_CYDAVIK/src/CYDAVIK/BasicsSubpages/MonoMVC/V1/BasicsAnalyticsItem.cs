@@ -5,7 +5,6 @@
 using CYDAVIK.Analytics.V1;
 using UnityEngine;
 using Core.Localization.LinguaFranca.Runtime;
-using Core.Localization.LinguaFranca.Bindings;
 
 namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 {

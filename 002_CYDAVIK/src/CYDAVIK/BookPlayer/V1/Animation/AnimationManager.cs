@@ -1,10 +1,7 @@
 using CYDAVIK.BookPlayer.V1.AssetBundle;
 using CYDAVIK.BookPlayer.V1.Book;
 using CYDAVIK.BookPlayer.V1.JSON;
-using CYDAVIK.BookPlayer.V1.Scenes;
 using CYDAVIK.BookPlayerUI.V1.UI;
-using CYDAVIK.BookPlayerUI.V1.UI.Elements;
-using CYDAVIK.BookPlayerUI.V1.Utils;
 using CYDAVIK.GraphicPlayer.V1.Runtime;
 using System.Collections.Generic;
 using System.Linq;

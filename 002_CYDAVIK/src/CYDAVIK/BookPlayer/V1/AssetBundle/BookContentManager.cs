@@ -1,6 +1,5 @@
 using CYDAVIK.BookPlayer.V1.Audio;
 using CYDAVIK.BookPlayer.V1.Book;
-using CYDAVIK.BookPlayer.V1.UI;
 using CYDAVIK.BookPlayer.V1.Utils;
 using CYDAVIK.Bundles.V2;
 using System;
@@ -220,6 +219,7 @@ namespace CYDAVIK.BookPlayer.V1.AssetBundle
             if (m_glossaryBundle != null)
 			{
                 BundleLoadTool.Instance.UnloadBundle(m_glossaryBundle.name);
+				m_glossaryBundle = null;
 			}
 		}
 

@@ -431,7 +431,7 @@ namespace CYDAVIK.BookPlayer.V1.Audio
 			{
 				if ( PageFlipAnimator != null )
 				{
-					PageFlipAnimator.UpdateTime(currentAudioLengthNormalized);
+					PageFlipAnimator.UpdateTime(currentAudioLengthNormalized, true);
 				}
 				if ( AnimationManager != null )
 				{

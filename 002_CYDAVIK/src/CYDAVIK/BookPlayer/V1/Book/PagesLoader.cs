@@ -37,7 +37,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 
     public void LoadFowardCover(int p_flipCount, PageFlipAnimator.ePageDirection direction)
     {
-      if (direction == PageFlipAnimator.ePageDirection.eFoward)
+      if (direction == PageFlipAnimator.ePageDirection.FOWARD)
       {
         if (p_flipCount == 0)
         {
@@ -99,7 +99,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 
       if (p_flipCount == 0)
       {
-        if (direction == PageFlipAnimator.ePageDirection.eFoward)
+        if (direction == PageFlipAnimator.ePageDirection.FOWARD)
         {
           LoadPageImage(m_pageLeft, null);
           LoadPageImage(m_pageRight, null);
@@ -118,7 +118,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
       else
       {
 
-        if (direction == PageFlipAnimator.ePageDirection.eFoward)
+        if (direction == PageFlipAnimator.ePageDirection.FOWARD)
         {
           LoadPageImage(m_pageRightAnimated, m_bookData.GetPageByPageNumber(p_flipCount * 2 - 1));
           LoadPageImage(m_pageRightNew, m_bookData.GetPageByPageNumber(p_flipCount * 2));

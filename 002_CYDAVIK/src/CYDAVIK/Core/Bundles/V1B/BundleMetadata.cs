@@ -6,9 +6,7 @@
  */
 using System;
 using CYDAVIK.Bundles.V2;
-using CYDAVIK.Core.V1.Backend.API;
 using CYDAVIK.Core.V1.Frameworks.Serialization.PHP;
-using CYDAVIK.Utility;
 using Newtonsoft.Json;
 
 namespace CYDAVIK.Core.Bundles.V1B

@@ -1,7 +1,6 @@
 /*
  * Layout-content package type that adds nothing to BundlePackage.
  */
-using CYDAVIK.Utility;
 using CYDAVIK.Core.Bundles.V1B;
 
 namespace CYDAVIK.Core.Bundles.V1B

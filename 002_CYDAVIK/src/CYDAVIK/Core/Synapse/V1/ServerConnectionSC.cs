@@ -3,7 +3,6 @@
  * into m_hasConnection, which is otherwise false.
  */
 using CYDAVIK.AppSession.V1;
-using CYDAVIK.DalneTia.MessageBox;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using UnityEngine;

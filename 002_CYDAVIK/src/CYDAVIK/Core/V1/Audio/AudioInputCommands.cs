@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Object;
 using UnityEngine;
 
 namespace CYDAVIK.Core.V1.Audio

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.Synapse.V1;
 using UnityEngine;
-using CYDAVIK.Utilities.V1;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 

@@ -1,7 +1,5 @@
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Object;
 using UnityEngine;
-using CYDAVIK.Utilities.V1;
 using System;
 
 namespace CYDAVIK.Core.V1.Audio

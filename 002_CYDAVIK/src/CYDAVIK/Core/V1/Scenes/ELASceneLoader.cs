@@ -8,7 +8,6 @@ using CYDAVIK.DalneTia.Models;
 using CYDAVIK.DalneTia.Scenes;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Webview;
-using CYDAVIK.DalneTia.Webview.Platform;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.Synapse.V1;

@@ -5,7 +5,6 @@ using CYDAVIK.Core.V1.TicketMachine;
 using Core.Localization.LinguaFranca;
 using Core.Localization.LinguaFranca.Runtime;
 using System;
-using CYDAVIK.Sequencer.V1;
 
 namespace CYDAVIK.Core.V1.UI
 {
@@ -83,7 +82,7 @@ namespace CYDAVIK.Core.V1.UI
 
 		private static void OnOkButtonClicked ()
 		{
-			TicketMachine.Find ().TabClicked ();
+			TicketMachine.TicketMachine.Find ().TabClicked ();
 		}
 
 		public override void HandleNativeBackButtonPressed()

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
-using CYDAVIK.Core.Utils.V2;
 
 namespace CYDAVIK.DalneTia.Models.Parent
 {

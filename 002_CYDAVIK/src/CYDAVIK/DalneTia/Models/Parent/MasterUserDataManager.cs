@@ -56,7 +56,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
 			getDefaultLanguageFAQContent = new GetFAQContent ();
 			getLocalizedLanguageFAQContent = new GetFAQContent ();
 			
-			if( AppData.Market == AppMarket.MOBILE_AMAZON )
+			if( AppData.Store == StoreInfo.AMAZON )
 			{
 				SelectedParentLangauge = LanguageToNative.mapping[ AppData.DefaultLanguage ];
 			}
@@ -113,7 +113,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
 				}
 				else
 				{
-					if( AppData.Market == AppMarket.MOBILE_AMAZON )
+					if( AppData.Store == StoreInfo.AMAZON )
 					{
 						return LanguageToNative.mapping[ AppData.DefaultLanguage ];
 					}
@@ -187,7 +187,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
 			Client.Endpoints.Parent.GetBillingInfo( callbackProxy, errorCallback, autoManageProgressIndicator );
 		}
 
-		public void GetMyAccountInfo( System.Action<GetMyAccountInfo> callback, System.Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false )
+		public void GetMyAccountInfo( System.Action<GetMyAccountInfo> callback = null, System.Action<IEndpointError> errorCallback = null, bool autoManageProgressIndicator = false )
 		{
 			System.Action <GetMyAccountInfo> callbackProxy = delegate(GetMyAccountInfo payload)
 			{
@@ -197,7 +197,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
 			Client.Endpoints.Parent.GetMyAccountInfo( callbackProxy, errorCallback, autoManageProgressIndicator );
 		}
 
-		public void GetSubscriptionInfo( System.Action<GetSubscriptionInfo> callback, System.Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false )
+		public void GetSubscriptionInfo( System.Action<GetSubscriptionInfo> callback = null, System.Action<IEndpointError> errorCallback = null, bool autoManageProgressIndicator = false )
 		{
 			System.Action <GetSubscriptionInfo> callbackProxy = delegate(GetSubscriptionInfo payload)
 			{
@@ -207,7 +207,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
 			Client.Endpoints.Parent.GetSubscriptionInfo( callbackProxy, errorCallback, autoManageProgressIndicator );
 		}
 
-		public void GetTransactionHistory( System.Action<GetTransactionHistory> callback, System.Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false )
+		public void GetTransactionHistory( System.Action<GetTransactionHistory> callback = null, System.Action<IEndpointError> errorCallback = null, bool autoManageProgressIndicator = false )
 		{
 			System.Action <GetTransactionHistory> callbackProxy = delegate(GetTransactionHistory payload)
 			{
@@ -315,7 +315,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
 			Client.Endpoints.Parent.GetUserSettings( memberIDs, callbackProxy, errorCallback, autoManageProgressIndicator );
 		}
 
-		public void GetAllUserSettings( System.Action<GetUserSettings> successCallback, System.Action<IEndpointError> errorCallback, bool p_autoManageLoadingIndicator = false )
+		public void GetAllUserSettings( System.Action<GetUserSettings> successCallback = null, System.Action<IEndpointError> errorCallback = null, bool p_autoManageLoadingIndicator = false )
 		{
 			System.Action<GetFamilyInfo> familyInfoCallback = delegate(GetFamilyInfo payload)
 			{

@@ -2,21 +2,9 @@ using System;
 using UnityEngine;
 using Newtonsoft.Json;
 using UnityEngine.SceneManagement;
-using Facebook.Unity;
-using CYDAVIK.Core.Settings;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.Profile.V1;
-using CYDAVIK.Crashlytics;
 using CYDAVIK.DalneTia.Facebook;
-using CYDAVIK.Devzing.Crashlytics;
-using CYDAVIK.WebServices.Queue.Utilities;
-using CYDAVIK.Account.V1;
-using CYDAVIK.DalneTia.Registration;
 using CYDAVIK.Core.Synapse.V1;
-using AppsFlyerSDK;
-using CYDAVIK.DalneTia.Account;
-using CYDAVIK.DalneTia.Persistence.V1;
-using CYDAVIK.Core.V1.Threading;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.V1.Settings;
 
@@ -338,7 +326,7 @@ namespace CYDAVIK.DalneTia.Webview.Components
 				case "stopRecordingAndPlayback":
 					if(mediaAppCalls)
 					{
-						mediaAppCalls.CheckRecording(tJsonObjectStr);
+						mediaAppCalls.StopRecordingAndPlayback();
 					}
 					break;
 				default:

@@ -1,7 +1,5 @@
 using CYDAVIK.DalneTia.Facebook;
 using CYDAVIK.DalneTia.Webview;
-using CYDAVIK.Audio.V1;
-using CYDAVIK.BuildType.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.UI.V1;

@@ -134,7 +134,7 @@ namespace CYDAVIK.Glossary.V1.Core
         private void Initialize(global::CYDAVIK.Glossary.V1.JSON.JsonGlossary jsonGlossary)
         {
 
-            m_bookTitle.GetComponent<Text>().text = jsonGlossary.GlossaryTitle;
+            m_bookTitle.GetComponent<Text>().text = m_bookName = jsonGlossary.GlossaryTitle;
             m_currentAudioId = 0;
             //runtime instantiate cells            
             foreach (var elements in jsonGlossary.Elements)

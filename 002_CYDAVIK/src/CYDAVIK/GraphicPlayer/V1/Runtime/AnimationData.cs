@@ -176,7 +176,7 @@ namespace CYDAVIK.GraphicPlayer.V1.Runtime
 	        AudioData[] result = new AudioData[jsAnimation.audio.Length + spkAudios.Count];
             for (int i = 0; i < jsAnimation.audio.Length; i++)
             {
-                JSSound jsAudio = jsAnimation.audio[i];
+                JSAudio jsAudio = jsAnimation.audio[i];
                 AudioData data = new AudioData();
 
                 data.StartFrame = jsAudio.frame;

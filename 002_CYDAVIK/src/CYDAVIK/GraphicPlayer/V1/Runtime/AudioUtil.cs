@@ -41,7 +41,7 @@ namespace CYDAVIK.GraphicPlayer.V1.Runtime
             
 	        string cdnContentRootURL = WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.CdnContentRootUrl);
 
-	        string pathToClip = cdnContentRootURL + "/" + "Book" + "/" + BookPlayer.m_CID + "/" + clipLocalFullPath;
+	        string pathToClip = cdnContentRootURL + "/" + "Book" + "/" + CYDAVIK.BookPlayer.V1.Book.BookPlayer.m_CID + "/" + clipLocalFullPath;
 
 	        UnityAudioPlayerController.instance.PreloadSound(
 		        new SoundConfigParamObject

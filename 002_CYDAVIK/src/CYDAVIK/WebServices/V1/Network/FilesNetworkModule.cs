@@ -5,7 +5,6 @@ using CYDAVIK.Core.V1.Frameworks.Serialization;
 using System;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.AppSession.V1;
-using CYDAVIK.Core.V1.Tools;
 using UnityEngine.SceneManagement;
 using FileInfo = CYDAVIK.Core.V1.Frameworks.MonoMVC.FileInfo;
 

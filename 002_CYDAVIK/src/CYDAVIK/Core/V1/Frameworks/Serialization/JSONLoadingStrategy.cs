@@ -216,7 +216,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 			SerializableObject obj = null;
 
 
-			JObject importNode = (node is JArray == false) ? node ["import"] as JObject : null;
+			JToken importNode = (node is JArray == false) ? node ["import"] : null;
 
 			if (importNode != null) {
 				string importFileName = (string)(JToken)importNode;

@@ -171,7 +171,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 
 							string val = (string)converter.ConvertTo (null, CultureInfo.InvariantCulture,  
                            	                                        prop.GetValue (obj), typeof(string));
-							if ((val != null) || (val.Length > 0)) {
+							if ((val != null) && (val.Length > 0)) {
 								node.Add(prop.Name, val);
 							}
 						}
@@ -259,7 +259,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 					if ((atrValueAsCollection == null) || (atrValueAsCollection.Count > 0)) {
 						string val = (string)converter.ConvertTo (null, CultureInfo.InvariantCulture,  
 			                                      propertyInfo.GetValue (obj, null), typeof(string));
-						if ((val != null) || (val.Length > 0)) {
+						if ((val != null) && (val.Length > 0)) {
 							return val;
 						}
 					}

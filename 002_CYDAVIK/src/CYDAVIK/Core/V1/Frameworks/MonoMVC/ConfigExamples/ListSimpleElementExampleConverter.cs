@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using CYDAVIK.Core.V1.Frameworks.Serialization;
+using CustomTypeDescriptor = CYDAVIK.Core.V1.Frameworks.Serialization.CustomTypeDescriptor;
 
 namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
 {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using CYDAVIK.Core.V1.Frameworks.Serialization;
+using CustomTypeDescriptor = CYDAVIK.Core.V1.Frameworks.Serialization.CustomTypeDescriptor;
 using UnityEngine;
 
 namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples

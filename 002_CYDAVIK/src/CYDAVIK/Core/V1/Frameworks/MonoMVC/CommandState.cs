@@ -1,0 +1,9 @@
+namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
+{
+    public enum CommandState
+    {
+        CREATED,
+        EXECUTED,
+        UNEXECUTED
+    }
+}

@@ -1,0 +1,8 @@
+namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
+{
+  public enum EnumDataTypeExample
+  {
+    first,
+    second
+  }
+}

@@ -1,0 +1,13 @@
+/*
+ * Something that rewrites its texts when the language is toggled: Translate puts the localized
+ * strings in, TranslateBack restores the source strings (the keys).
+ */
+namespace Core.Localization.LinguaFranca.Runtime
+{
+    public interface ITranslator
+    {
+        void Translate();
+
+        void TranslateBack();
+    }
+}

@@ -1,0 +1,65 @@
+/*
+ * Base of the components that hold one text whose inspector value is its translation key (the
+ * field marked with [TranslationKeyIsValueInInspector] in each subclass). Awake records the keys
+ * in a TranslationKeyInInspectorDump on the same object; while enabled the component follows the
+ * language toggles of TranslationManager, showing the translation when the app is localized and
+ * the key otherwise. RefreshDumpKeyAndTranslate takes a text set from code as the new key.
+ */
+using UnityEngine;
+
+namespace Core.Localization.LinguaFranca.Runtime
+{
+    public class TextToTranslate : MonoBehaviour, ITranslator
+    {
+        private TranslationKeyInInspectorDump m_dump;
+
+        protected virtual void Awake()
+        {
+            m_dump = GetComponent<TranslationKeyInInspectorDump>();
+
+            if (m_dump == null)
+            {
+                m_dump = gameObject.AddComponent<TranslationKeyInInspectorDump>();
+                m_dump.MakeLocalizationKeyInInspectorDump();
+            }
+        }
+
+        protected virtual void OnEnable()
+        {
+            TranslationManager.instance.AddObserver(this);
+            Translate();
+        }
+
+        protected virtual void OnDisable()
+        {
+            TranslationManager.instance.RemoveObserver(this);
+        }
+
+        public virtual void Translate()
+        {
+            if (m_dump != null)
+            {
+                m_dump.ReplaceFieldValueToLocalizationKeys(!TranslationManager.instance.isLocalized);
+            }
+        }
+
+        public virtual void TranslateBack()
+        {
+            if (m_dump != null)
+            {
+                m_dump.ReplaceFieldValueToLocalizationKeys(true);
+            }
+        }
+
+        public virtual void RefreshDumpKeyAndTranslate()
+        {
+            if (m_dump == null)
+            {
+                m_dump = gameObject.AddComponent<TranslationKeyInInspectorDump>();
+            }
+
+            m_dump.MakeLocalizationKeyInInspectorDump();
+            Translate();
+        }
+    }
+}

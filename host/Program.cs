@@ -1,0 +1,207 @@
+// The start: does Unity's part for the app, and no more. It loads the build's first scene, ApplicationEntryPoint,
+// runs frames, and takes typed commands from standard input (or from the file named as the first argument):
+//   click <object path or name>     type <path> <text>     drag <path> <dx> <dy>
+//   frames <n>     wait <seconds>     web <uniwebview://...>     tree     quit
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			Driver driver = new Driver(Console.Out);
+			driver.Start();
+			TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+			string line;
+			while ((line = input.ReadLine()) != null)
+			{
+				if (!driver.Execute(line))
+				{
+					break;
+				}
+			}
+			driver.Stop();
+			return 0;
+		}
+	}
+
+	/// <summary>Boots the app from its first scene and plays a person's typed commands against it.</summary>
+	public class Driver
+	{
+		public const string FirstScene = "ApplicationEntryPoint";
+
+		private readonly TextWriter m_out;
+
+		public Driver(TextWriter output)
+		{
+			m_out = output;
+		}
+
+		/// <summary>Loads the first scene and runs its first frame.</summary>
+		public void Start()
+		{
+			Player.Boot(FirstScene);
+			Player.Frame();
+		}
+
+		public void Stop()
+		{
+			Player.Reset();
+		}
+
+		/// <summary>Runs one command line; false when it was quit.</summary>
+		public bool Execute(string line)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0 || parts[0].StartsWith("#"))
+			{
+				return true;
+			}
+			string rest = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts[0])
+			{
+				case "click":
+					Click(Find(rest));
+					break;
+				case "type":
+					int space = rest.IndexOf(' ');
+					Type(Find(space < 0 ? rest : rest.Substring(0, space)), space < 0 ? "" : rest.Substring(space + 1));
+					break;
+				case "drag":
+					string[] d = rest.Split(' ');
+					Drag(Find(d[0]), float.Parse(d[1], CultureInfo.InvariantCulture), float.Parse(d[2], CultureInfo.InvariantCulture));
+					break;
+				case "frames":
+					Player.Frames(int.Parse(rest));
+					break;
+				case "wait":
+					Player.Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+					break;
+				case "web":
+					UniWebView.SimulateMessage(rest);
+					Player.Frame();
+					break;
+				case "tree":
+					m_out.Write(Tree());
+					break;
+				case "quit":
+					return false;
+				default:
+					m_out.WriteLine("unknown command: " + parts[0]);
+					break;
+			}
+			return true;
+		}
+
+		/// <summary>An active object by path from a root ("Root/Child/Leaf") or by name anywhere.</summary>
+		public static GameObject Find(string pathOrName)
+		{
+			GameObject found = null;
+			foreach (GameObject root in Player.Roots())
+			{
+				found = found ?? FindIn(root.transform, pathOrName, true);
+			}
+			foreach (GameObject root in Player.Roots())
+			{
+				found = found ?? FindIn(root.transform, pathOrName, false);
+			}
+			if (found == null)
+			{
+				throw new ArgumentException("no active object '" + pathOrName + "'");
+			}
+			return found;
+		}
+
+		private static GameObject FindIn(Transform t, string pathOrName, bool asPath)
+		{
+			if (!t.gameObject.activeInHierarchy)
+			{
+				return null;
+			}
+			if (asPath)
+			{
+				int slash = pathOrName.IndexOf('/');
+				if (slash < 0 || t.name != pathOrName.Substring(0, slash))
+				{
+					return null;
+				}
+				Transform child = t.Find(pathOrName.Substring(slash + 1));
+				return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
+			}
+			if (t.name == pathOrName)
+			{
+				return t.gameObject;
+			}
+			for (int i = 0; i < t.childCount; i++)
+			{
+				GameObject found = FindIn(t.GetChild(i), pathOrName, false);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>A tap on the object (pointer enter, down, up, click, exit), then a frame.</summary>
+		public static void Click(GameObject target)
+		{
+			Input.SetMousePosition(UIInput.ScreenPointOf(target));
+			UIInput.Click(target);
+			Player.Frame();
+		}
+
+		/// <summary>Types the text into the input field on (or below) the object and ends the edit, then a frame.</summary>
+		public static void Type(GameObject target, string text)
+		{
+			UIInput.Type(target, text);
+			Player.Frame();
+		}
+
+		/// <summary>A drag by (dx, dy) in five moves, a frame after each.</summary>
+		public static void Drag(GameObject target, float dx, float dy)
+		{
+			UIInput.PointerDrag drag = UIInput.BeginDrag(target);
+			for (int i = 0; i < 5; i++)
+			{
+				drag.Move(new Vector2(dx / 5f, dy / 5f));
+				Player.Frame();
+			}
+			drag.End();
+			Player.Frame();
+		}
+
+		/// <summary>The active objects, indented by depth, with their texts and states.</summary>
+		public static string Tree()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (GameObject root in Player.Roots())
+			{
+				Append(sb, root.transform, 0);
+			}
+			return sb.ToString();
+		}
+
+		private static void Append(StringBuilder sb, Transform t, int depth)
+		{
+			if (!t.gameObject.activeInHierarchy)
+			{
+				return;
+			}
+			sb.Append(' ', depth * 2).Append(t.name).AppendLine(UIInput.Describe(t.gameObject));
+			for (int i = 0; i < t.childCount; i++)
+			{
+				Append(sb, t.GetChild(i), depth + 1);
+			}
+		}
+	}
+}

@@ -1,0 +1,51 @@
+/*
+ * Stand-in for Unity's UI Button, written from the app's callers: onClick (AddListener,
+ * RemoveListener, Invoke). A click delivered to it (IPointerClickHandler, left button) or a submit
+ * invokes onClick when the button is active and interactable.
+ */
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField]
+		private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		protected Button() { }
+
+		public ButtonClickedEvent onClick
+		{
+			get { return m_OnClick; }
+			set { m_OnClick = value; }
+		}
+
+		private void Press()
+		{
+			if (!IsActive() || !IsInteractable())
+			{
+				return;
+			}
+			m_OnClick.Invoke();
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left)
+			{
+				return;
+			}
+			Press();
+		}
+
+		public virtual void OnSubmit(BaseEventData eventData)
+		{
+			Press();
+		}
+	}
+}

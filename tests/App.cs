@@ -1,0 +1,51 @@
+// Test helper: boots the app in-process from ApplicationEntryPoint the way host/ does (through its Driver),
+// and listens on the bus for the commands a test wants to see.
+using System;
+using System.Collections.Generic;
+using CYDAVIK.Core.Synapse.V1;
+using Host;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	public static class App
+	{
+		/// <summary>Starts the app afresh (clean stored data) and runs its first frames.</summary>
+		public static Driver Start(int frames = 3)
+		{
+			Player.PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cydavik-tests", Guid.NewGuid().ToString("N"));
+			PlayerPrefs.DeleteAll();
+			Driver driver = new Driver(Console.Out);
+			driver.Start();
+			Player.Frames(frames);
+			return driver;
+		}
+
+		/// <summary>Records every command of type T sent on the bus from now on.</summary>
+		public static List<T> Record<T>() where T : SynapseCommand
+		{
+			GameObject go = new GameObject("Recorder." + typeof(T).Name);
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			return go.AddComponent<Recorder<T>>().seen;
+		}
+
+		public static string ActiveScene()
+		{
+			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+		}
+	}
+
+	public class Recorder<T> : MonoBehaviour, ISynapseListener<T> where T : SynapseCommand
+	{
+		public readonly List<T> seen = new List<T>();
+
+		public void HandleSC(T command)
+		{
+			seen.Add(command);
+		}
+	}
+}
