@@ -41,14 +41,24 @@ namespace Host
 
 		private readonly TextWriter m_out;
 
+		/// <summary>The server stand-in on 127.0.0.1, shared by every start in this process.</summary>
+		public static StandIn.Server.Server Server { get; private set; }
+
 		public Driver(TextWriter output)
 		{
 			m_out = output;
 		}
 
-		/// <summary>Loads the first scene and runs its first frame.</summary>
+		/// <summary>Starts the server stand-in (port: CYDAVIK_SERVER_PORT, else 8085), points the app's server setting
+		/// at it, loads the first scene and runs its first frame.</summary>
 		public void Start()
 		{
+			if (Server == null)
+			{
+				Server = new StandIn.Server.Server();
+				Server.Start();
+			}
+			PlayerPrefs.SetString("APIServer", Server.Url);
 			Player.Boot(FirstScene);
 			Player.Frame();
 		}
@@ -56,6 +66,8 @@ namespace Host
 		public void Stop()
 		{
 			Player.Reset();
+			Server.Stop();
+			Server = null;
 		}
 
 		/// <summary>Runs one command line; false when it was quit.</summary>

@@ -3,6 +3,7 @@ using System;
 using Newtonsoft.Json;
 using UnityEngine.SceneManagement;
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Pages.V1;
 

@@ -39,7 +39,7 @@ public class BasicsSubpageContent
 	public string GetSoundHover()
 	{
 		string soundHoverForCurrentLanguage = null;
-		if (CYDAVIK.Core.V1.AppData.AppData.Market == CYDAVIK.Core.V1.AppData.Market.America) {
+		if (CYDAVIK.Core.V1.AppData.AppData.Market == CYDAVIK.Core.V1.AppData.MarketInfo.US) {
 			soundHoverForCurrentLanguage = soundHover;
 		} else {
 			//in the case of value free version, if they are in the US return US sound, otherwise return international. This takes into account if a chinese user changes

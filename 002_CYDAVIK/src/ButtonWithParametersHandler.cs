@@ -19,7 +19,7 @@ public class ButtonWithParametersHandler : ButtonHandlerAdditionalContentParamet
 
     public const string POPUP_NAME_PARAM_KEY = "popup_name";
     public const string POPUP_TYPE_PARAM_KEY = "popup_type";
-    public const string POPUP_TYPE_NAMESPACE = "CYDAVIK.ABCMouse.Popups.";
+    public const string POPUP_TYPE_NAMESPACE = "CYDAVIK.DalneTia.Popups.";
 
     public const string AUDIO_WAIT_KEY = "audio_wait";
     public const string BASE_AUDIO_HOLD_KEY = "audio_config_hold";

@@ -71,7 +71,7 @@ public class SubpageView : BindedObject, IListener, IMonoListener<LandingPageOC>
 			{
 				// In the MARKET_H_US market the header title is not written into the text, so the
 				// text the item already shows stays.
-				if (AppData.Market != Markets.MARKET_H_US)
+				if (AppData.Market != MarketInfo.US)
 				{
 					string l_str = l_item.headerTitle;
 					l_newInstance.GetComponentInChildren<Text> ().text = l_str[0].ToString().ToUpper() + l_str.Substring(1, l_str.Length-1);

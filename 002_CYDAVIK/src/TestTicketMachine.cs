@@ -48,7 +48,7 @@ public class TestTicketMachine : MonoBehaviour
 
     public void ChangeLanguage()
     {
-        Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.SelectLanguage(m_languageFlag ? Core.Localization.LinguaFranca.Runtime.Language.en : Core.Localization.LinguaFranca.Runtime.Language.fr_BE, true);
+        Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.SelectLanguage(m_languageFlag ? Core.Localization.LinguaFranca.Runtime.Language.en_US : Core.Localization.LinguaFranca.Runtime.Language.fr_FR, true);
         m_languageFlag = !m_languageFlag;
     }
 

@@ -10,6 +10,9 @@ using CYDAVIK.Core.V1.UI;
 public class Window : MonoBehaviour
 {
     public const string DEFAULT_AREA_OUTSIDE_PAYWALL = "native non-member::native login";
+    protected const string cancelButtonName = "CancelButton";
+    protected const string CloseButtonName = "CloseButton";
+    protected const string confirmButtonName = "ConfirmButton";
 
     public string uniqueId = string.Empty;
 

@@ -148,16 +148,23 @@ namespace BestHTTP
 
 			if (m_binaryFields.Count > 0)
 			{
-				MultipartFormDataContent multipart = new MultipartFormDataContent();
+				// Written as browsers write it: an unquoted boundary and quoted part names.
+				string boundary = "BestHTTP" + Guid.NewGuid().ToString("N");
+				MultipartFormDataContent multipart = new MultipartFormDataContent(boundary);
+				multipart.Headers.ContentType = MediaTypeHeaderValue.Parse("multipart/form-data; boundary=" + boundary);
 				foreach (KeyValuePair<string, string> field in m_fields)
 				{
-					multipart.Add(new StringContent(field.Value), field.Key);
+					StringContent part = new StringContent(field.Value);
+					part.Headers.ContentType = null;
+					part.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = Quote(field.Key) };
+					multipart.Add(part);
 				}
 				foreach (BinaryField binary in m_binaryFields)
 				{
 					ByteArrayContent part = new ByteArrayContent(binary.Content);
 					part.Headers.ContentType = MediaTypeHeaderValue.Parse(binary.MimeType);
-					multipart.Add(part, binary.Name, binary.FileName);
+					part.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = Quote(binary.Name), FileName = Quote(binary.FileName) };
+					multipart.Add(part);
 				}
 				message.Content = multipart;
 			}
@@ -287,6 +294,11 @@ namespace BestHTTP
 				}
 			}
 			return false;
+		}
+
+		private static string Quote(string text)
+		{
+			return "\"" + (text ?? string.Empty).Replace("\"", "%22") + "\"";
 		}
 
 		private static HttpMethod ToHttpMethod(HTTPMethods method)

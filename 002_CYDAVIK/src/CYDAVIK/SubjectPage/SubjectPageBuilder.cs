@@ -706,7 +706,7 @@ namespace CYDAVIK.SubjectPage
 					GetDataForAnalytics(out gradeLevel, out pageArea, out pageWall, out pageCategory, out pageSection, out pageDetail, out subject, category, subcategory);
 					Dictionary<string, string> customData = new Dictionary<string, string>();
 					customData.Add("linkName", id);
-					this.analyticsId = new BuiltInAnalyticsEvent(AnalyticsEventTypeEnum.CLICK, customData :customData, subject : subject, gradeLevel : gradeLevel);
+					this.analyticsId = new BuiltInAnalyticsEvent(AnalyticsEventTypeEnum.CLICK, kvp :customData, subject : subject, contentGradeLevel : gradeLevel);
 				}
 				else if(eventType == AnalyticsEventTypeEnum.VIEW)
 				{
@@ -1027,7 +1027,7 @@ namespace CYDAVIK.SubjectPage
 			Dictionary<string, string> customData = new Dictionary<string, string>();
 			customData["linkName"] = id.ToLower();
 
-			analyticsId = new BuiltInAnalyticsEvent(AnalyticsEventTypeEnum.CLICK, customData : customData );
+			analyticsId = new BuiltInAnalyticsEvent(AnalyticsEventTypeEnum.CLICK, kvp : customData );
 		}
 
 		private static void AdjustPopUpPosition(CategoryPopUp popUp)
@@ -1073,7 +1073,7 @@ namespace CYDAVIK.SubjectPage
 
 				Dictionary<string, string> arguments = new Dictionary<string, string>();
 				arguments.Add("arguments", "[" + payload.m_id + "]");
-				WebServicesWrapper.instance.ApiRequestWithEndpoint<ClassroomCYDAVIKWebServicesResponse<ActivityGroupInfoPayload>>(GET_ACTIVITYGROUP_INFO, arguments, OnActivityPopupDataReady, null, null, ConnectionType.Async);
+				WebServicesWrapper.instance.ApiRequestWithEndpoint<ClassroomCYDAVIKWebServicesResponse<ActivityGroupInfoPayload>>(GET_ACTIVITYGROUP_INFO, arguments, OnActivityPopupDataReady, null, null);
 				UpdateSession();
 				SetCookie();
 			}

@@ -10,6 +10,7 @@ using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.TicketMachine;
@@ -18,7 +19,6 @@ using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using CYDAVIK.Activity.V1;
 
 namespace CYDAVIK.Art.V1
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using H.Utilities.V1;
 using UnityEngine.EventSystems;
 using CYDAVIK.ArtActivities.UI;
 

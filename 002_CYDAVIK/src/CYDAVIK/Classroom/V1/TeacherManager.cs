@@ -4,6 +4,7 @@ using UnityEngine;
 using GAF.Core;
 using GAF.Assets;
 using CYDAVIK.Assets.V2;
+using CYDAVIK.Core.V1.Utils;
 
 namespace CYDAVIK.Classroom.V1
 {

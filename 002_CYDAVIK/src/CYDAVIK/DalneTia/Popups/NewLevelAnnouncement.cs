@@ -25,6 +25,8 @@ namespace CYDAVIK.DalneTia.Popups
 		private const string WEVE_SEPARATED = "weve_separated_the_often";
 		private const string VISIT_THE_LEARNING_PATH = "visit_the_learning";
 		private const string GO_TO_THE_LEARNING_PATH = "go_to_the_learning";
+		private const string CTA_BUTTON_RIGHT = "CTAButtonRight";
+		private const string CLOSE_BUTTON = "CloseButton";
 
 		private string GET_ASSETS_ENDPOINT = "unity_get_assets";
 		private List<SoundConfigParamObject> m_configs_announcement = new List<SoundConfigParamObject>();

@@ -28,9 +28,6 @@ namespace CYDAVIK.DalneTia.Popups
 
         private SynapseCommand m_commandAfterPassword;
         private RequiredPasswordType m_passwordType = RequiredPasswordType.PARENTS;
-        private TMP_InputField m_passwordInputTMP;
-        private InputField m_passwordInput;
-        private GameObject m_errorText;
         private bool m_requestInProgress;
 
         public override void HandleArguments(List<object> arguments)
@@ -53,16 +50,7 @@ namespace CYDAVIK.DalneTia.Popups
 
         public override void InitAndShowWidow(string title, string message, string windowsStyle, Action<string> externalCallBack, List<string> lables, List<Texture2D> images, bool blockClose = false)
         {
-            m_passwordInputTMP = WindowsUtils.FindELAChild<TMP_InputField>(gameObject, PASSWORD_INPUT_OBJECT_NAME);
-            m_passwordInput = WindowsUtils.FindELAChild<InputField>(gameObject, PASSWORD_INPUT_OBJECT_NAME);
-
-            Transform errorText = FindDescendant(transform, ERROR_TEXT_OBJECT_NAME);
-            if (errorText != null)
-            {
-                m_errorText = errorText.gameObject;
-                m_errorText.SetActive(false);
-            }
-
+            ShowError(false);
             base.InitAndShowWidow(title, message, windowsStyle, externalCallBack, lables, images, blockClose);
         }
 
@@ -72,6 +60,7 @@ namespace CYDAVIK.DalneTia.Popups
             {
                 case CONFIRM_BUTTON_NAME:
                 case SUBMIT_BUTTON_NAME:
+                    AnalyticsReportClick(buttonName);
                     SubmitPassword();
                     return;
 
@@ -90,14 +79,16 @@ namespace CYDAVIK.DalneTia.Popups
 
         private string GetTypedPassword()
         {
-            if (m_passwordInputTMP != null)
+            TMP_InputField passwordInputTMP = WindowsUtils.FindELAChild<TMP_InputField>(gameObject, PASSWORD_INPUT_OBJECT_NAME);
+            if (passwordInputTMP != null)
             {
-                return m_passwordInputTMP.text;
+                return passwordInputTMP.text;
             }
 
-            if (m_passwordInput != null)
+            InputField passwordInput = WindowsUtils.FindELAChild<InputField>(gameObject, PASSWORD_INPUT_OBJECT_NAME);
+            if (passwordInput != null)
             {
-                return m_passwordInput.text;
+                return passwordInput.text;
             }
 
             return string.Empty;
@@ -193,22 +184,14 @@ namespace CYDAVIK.DalneTia.Popups
 
         private void ShowError(bool show)
         {
-            if (m_errorText != null)
+            foreach (Transform child in GetComponentsInChildren<Transform>(true))
             {
-                m_errorText.SetActive(show);
-            }
-        }
-
-        private static Transform FindDescendant(Transform root, string childName)
-        {
-            foreach (Transform child in root.GetComponentsInChildren<Transform>(true))
-            {
-                if (child.name == childName)
+                if (child.name == ERROR_TEXT_OBJECT_NAME)
                 {
-                    return child;
+                    child.gameObject.SetActive(show);
+                    return;
                 }
             }
-            return null;
         }
     }
 }

@@ -11,6 +11,7 @@
 namespace CYDAVIK.DalneTia.Popups
 {
   using CYDAVIK.DalneTia.Client;
+  using CYDAVIK.Core.V1.Localization;
   using Endpoints = CYDAVIK.DalneTia.Client.Endpoints;
   using CYDAVIK.DalneTia.Models.User;
   using CYDAVIK.DalneTia.UserData;

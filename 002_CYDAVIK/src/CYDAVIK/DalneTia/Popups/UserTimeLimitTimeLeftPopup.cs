@@ -22,6 +22,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Text;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Localization;
 
 namespace CYDAVIK.DalneTia.Popups
 {

@@ -6,6 +6,7 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.DalneTia.Activities.V1;
 
+using ControlFreak2;
 
 namespace CYDAVIK.DalneTia.ReadToMe
 {

@@ -19,7 +19,6 @@ namespace CYDAVIK.DalneTia.Webview
 
         // URLs that the site navigates to and the app turns into one of its own scenes (the native side intercepts them).
         private readonly List<string> m_redirectUrls = new List<string>();
-        private bool m_isHidden = true;
         private bool m_isLoading;
 
         protected virtual void Awake()
@@ -40,33 +39,9 @@ namespace CYDAVIK.DalneTia.Webview
 
         #region Visibility
 
-        public new void Show()
-        {
-            m_isHidden = false;
-            base.Show();
-        }
-
-        public new void Show(bool fade, UniWebViewTransitionEdge direction, float duration)
-        {
-            m_isHidden = false;
-            base.Show(fade, direction, duration);
-        }
-
-        public new void Hide()
-        {
-            m_isHidden = true;
-            base.Hide();
-        }
-
-        public new void Hide(bool fade, UniWebViewTransitionEdge direction, float duration)
-        {
-            m_isHidden = true;
-            base.Hide(fade, direction, duration);
-        }
-
         public bool IsHidden()
         {
-            return m_isHidden;
+            return !Visible;
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using CYDAVIK.DalneTia.AssetLoader;
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using Newtonsoft.Json;

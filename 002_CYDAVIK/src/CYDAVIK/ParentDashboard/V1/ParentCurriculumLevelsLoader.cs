@@ -55,7 +55,7 @@ namespace CYDAVIK.ParentDashboard.V1
         {
             pages[pageName].ShowPage();
 
-            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+            CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
         }
         
         /// <summary>

@@ -174,7 +174,7 @@ namespace CYDAVIK.ParentDashboard.V1
         /// </summary>
         public void SaveSeenIntro()
         {
-            Popup.Respond(this.PARENT_ANNOUNCEMENT_API_PARAM);
+            CYDAVIK.DalneTia.Client.Endpoints.Popup.Respond(this.PARENT_ANNOUNCEMENT_API_PARAM);
         }
 
         /// <summary>

@@ -192,10 +192,10 @@ namespace CYDAVIK.ParentDashboard.V1 {
       }
 
       // Setup Text Prefab
-      BundleStorage.instance.GetInstantiatedGameObject( GetPlatformPrefabName( TEXT_PREFAB_BASE ), OnTextPrefabLoaded, null, this, assetSource: AssetSourceType.REGULAR );
+      BundleStorage.instance.GetInstantiatedGameObject( GetPlatformPrefabName( TEXT_PREFAB_BASE ), OnTextPrefabLoaded, null, this, recomendedSource: AssetSourceType.REGULAR );
       // Setup Video Prefab
 
-      BundleStorage.instance.GetInstantiatedGameObject( GetPlatformPrefabName( VIDEO_PREFAB_BASE ), OnVideoPrefabLoaded, null, this, assetSource: AssetSourceType.REGULAR );
+      BundleStorage.instance.GetInstantiatedGameObject( GetPlatformPrefabName( VIDEO_PREFAB_BASE ), OnVideoPrefabLoaded, null, this, recomendedSource: AssetSourceType.REGULAR );
     }
     private void OnTextPrefabLoaded( bool success, GameObject go, AssetBundleRequest request ) {
       if ( success ) {

@@ -81,7 +81,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
         m_contentTransform = item;
       }
 
-      BundleStorage.instance.GetInstantiatedGameObject( GetPlatformPrefabName( QUESTION_PREFAB_BASE ), OnPrefabLoaded, null, this, assetSource: AssetSourceType.REGULAR );
+      BundleStorage.instance.GetInstantiatedGameObject( GetPlatformPrefabName( QUESTION_PREFAB_BASE ), OnPrefabLoaded, null, this, recomendedSource: AssetSourceType.REGULAR );
 		}
 
     private void GetFaqData() {

@@ -85,7 +85,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
         public void HandleSC(LoadPageSC command)
         {
-            if (command.m_scene == "ParentHowToVideos")
+            if (command.m_page == "ParentHowToVideos")
             {
                 ViewAnalyticsEvent viewEvent = new ViewAnalyticsEvent(
                     "native member::native parents::native customer support::native how to videos",

@@ -4,7 +4,6 @@ namespace CYDAVIK.ParentDashboard.V1 {
 	using CYDAVIK.Core.Synapse.V1;
 	using CYDAVIK.DalneTia.Models.Parent;
 	using TMPro;
-	using ConnectionManager.V4;
 	using UnityEngine;
 
 	public class ParentMembershipPage : GroupedPage, ISynapseListener<LoadPageSC>, ISynapseListener<NativeBackButtonPressedSC> {

@@ -4,7 +4,6 @@ namespace CYDAVIK.ParentDashboard.V1 {
 	using CYDAVIK.Core.Synapse.V1;
 	using UnityEngine;
 	using System.Collections.Generic;
-	using connection = ConnectionManager.V4;
 	using WebServices.V1;
 
 	public class ParentMyAccountPage : GroupedPage, ISynapseListener<LoadPageSC>{

@@ -34,15 +34,15 @@ namespace CYDAVIK.ParentDashboard.V1
 
             ToggleButtonAnimatorController.ToggleStateValues musicToggleState =
                     ((UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic == true)
-                        ? ToggleButtonAnimatorController.ToggleStateValues.IS_ON
-                        : ToggleButtonAnimatorController.ToggleStateValues.IS_OFF);
-            MusicToggle.SetToggleState(musicToggleState, isAnimated: false);
+                        ? ToggleButtonAnimatorController.ToggleStateValues.On
+                        : ToggleButtonAnimatorController.ToggleStateValues.Off);
+            MusicToggle.SetToggleState(musicToggleState, updateDirty: false);
 
             ToggleButtonAnimatorController.ToggleStateValues ticketToggleState =
                     ((UserDataManager.instance.CurrentMasterUserSettings.audioTicketEffects == true)
-                    ? ToggleButtonAnimatorController.ToggleStateValues.IS_OFF
-                    : ToggleButtonAnimatorController.ToggleStateValues.IS_ON);
-            TicketMachineSoundToggle.SetToggleState(ticketToggleState, isAnimated: false);
+                    ? ToggleButtonAnimatorController.ToggleStateValues.Off
+                    : ToggleButtonAnimatorController.ToggleStateValues.On);
+            TicketMachineSoundToggle.SetToggleState(ticketToggleState, updateDirty: false);
         }
 
         protected override void Start()
@@ -167,7 +167,7 @@ namespace CYDAVIK.ParentDashboard.V1
             bool test;
             if (MusicToggle.IsDirty)
             {
-                test = ((MusicToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.IS_OFF)
+                test = ((MusicToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.Off)
                     ? false
                     : true);
                 if (UserDataManager.instance.CurrentMasterUserSettings != null)
@@ -182,12 +182,12 @@ namespace CYDAVIK.ParentDashboard.V1
             }
             if (TicketMachineSoundToggle.IsDirty)
             {
-                test = ((TicketMachineSoundToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.IS_OFF)
+                test = ((TicketMachineSoundToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.Off)
                     ? true
                     : false);
                 if (UserDataManager.instance.CurrentMasterUserSettings != null)
                 {
-                    UserDataManager.instance.CurrentMasterUserSettings.allowSpendTickets = test;
+                    UserDataManager.instance.CurrentMasterUserSettings.audioTicketEffects = test;
                 }
                 optional.audioTicketEffects = test;
 

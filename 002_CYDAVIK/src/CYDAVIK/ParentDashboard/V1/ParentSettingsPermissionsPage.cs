@@ -59,10 +59,10 @@ namespace CYDAVIK.ParentDashboard.V1
                 yield return null;
             }
 
-            ToggleButtonAnimatorController.ToggleStateValues languageToggleState = UserDataManager.instance.CurrentMasterUserSettings.allowLangToggle ? ToggleButtonAnimatorController.ToggleStateValues.kToggleStateOn : ToggleButtonAnimatorController.ToggleStateValues.kToggleStateOff;
+            ToggleButtonAnimatorController.ToggleStateValues languageToggleState = UserDataManager.instance.CurrentMasterUserSettings.allowLangToggle ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off;
             LanguageToggle.SetToggleState(languageToggleState, false);
 
-            ToggleButtonAnimatorController.ToggleStateValues spendingToggleState = UserDataManager.instance.CurrentMasterUserSettings.allowSpendTickets ? ToggleButtonAnimatorController.ToggleStateValues.kToggleStateOn : ToggleButtonAnimatorController.ToggleStateValues.kToggleStateOff;
+            ToggleButtonAnimatorController.ToggleStateValues spendingToggleState = UserDataManager.instance.CurrentMasterUserSettings.allowSpendTickets ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off;
             SpendingTicketsToggle.SetToggleState(spendingToggleState, false);
         }
 
@@ -239,7 +239,7 @@ namespace CYDAVIK.ParentDashboard.V1
 			SetUserSettingsInput.Optional optional = new SetUserSettingsInput.Optional ();
             if (this.LanguageToggle.IsDirty)
             {
-                bool newValue = (this.LanguageToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.kToggleStateOn);
+                bool newValue = (this.LanguageToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On);
                 if(UserDataManager.instance.CurrentMasterUserSettings != null)
                 {
                     UserDataManager.instance.CurrentMasterUserSettings.allowLangToggle = newValue;
@@ -251,7 +251,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
             if (this.SpendingTicketsToggle.IsDirty)
             {
-                bool newValue = (this.SpendingTicketsToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.kToggleStateOn);
+                bool newValue = (this.SpendingTicketsToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On);
                 if(UserDataManager.instance.CurrentMasterUserSettings != null)
                 {
                     UserDataManager.instance.CurrentMasterUserSettings.allowSpendTickets = newValue;

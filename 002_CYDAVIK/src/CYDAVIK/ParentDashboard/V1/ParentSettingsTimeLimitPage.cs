@@ -204,7 +204,7 @@ public class ParentSettingsTimeLimitPage : GroupedPage, ISynapseListener<NativeB
         if (TimeLimitToggle != null)
         {
             var value = UserDataManager.instance.CurrentMasterUserSettings.siteTimeLimitActive;
-            var toggleVal = (value) ? ToggleButtonAnimatorController.ToggleStateValues.ON : ToggleButtonAnimatorController.ToggleStateValues.OFF;
+            var toggleVal = (value) ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off;
             TimeLimitToggle.SetToggleState(toggleVal, false);
             m_timeLimitPicker.SetActiveState(value);
 
@@ -387,7 +387,7 @@ public class ParentSettingsTimeLimitPage : GroupedPage, ISynapseListener<NativeB
 
         if (TimeLimitToggle.IsDirty)
         {
-            var value = ((TimeLimitToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.ON) ? true : false);
+            var value = ((TimeLimitToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On) ? true : false);
             optional.siteTimeLimitActive = value;
 
             if (!m_analyticsKVP.ContainsKey("siteTimeLimitActive"))

@@ -27,7 +27,7 @@ namespace CYDAVIK.ParentDashboard.V1
             }
 
             // load it
-            BundleStorage.instance.GetInstantiatedGameObject(prefabToLoad, OnGetInstantiatedGameObject, caller: this);
+            BundleStorage.instance.GetInstantiatedGameObject(prefabToLoad, OnGetInstantiatedGameObject, sender: this);
         }
 
         private void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, AssetBundleRequest info)

@@ -40,11 +40,11 @@ namespace CYDAVIK.ParentDashboard.V1
 
                 if (!string.IsNullOrEmpty(p_prefabName))
                 {
-                    BundleStorage.instance.GetInstantiatedGameObject(p_prefabName, OnGetInstantiatedGameObject, caller: this);
+                    BundleStorage.instance.GetInstantiatedGameObject(p_prefabName, OnGetInstantiatedGameObject, sender: this);
                 }
                 else
                 {
-                    BundleStorage.instance.GetInstantiatedGameObject(DEFAULT_PREFAB_NAME, OnGetInstantiatedGameObject, caller: this);
+                    BundleStorage.instance.GetInstantiatedGameObject(DEFAULT_PREFAB_NAME, OnGetInstantiatedGameObject, sender: this);
                 }
             }
             else

@@ -2,7 +2,6 @@ using DG.Tweening;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Art.V1.UI;
 using CYDAVIK.ArtActivities.UI;
-using CYDAVIK.ArtActivities.V1;
 using CYDAVIK.Core.V1.Audio;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Settings;

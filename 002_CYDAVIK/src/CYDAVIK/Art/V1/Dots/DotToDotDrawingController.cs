@@ -383,6 +383,35 @@ namespace CYDAVIK.Art.V1.Dots
 			return result / dotsPositions.Length;
 		}
 
+		/// <summary>
+		/// Zoom target for the next dots: x,y is the board position that brings the center of the
+		/// dots' bounding box to the middle, width and height the scale (at least 1) at which that
+		/// box, with a margin, fills the visible board.
+		/// </summary>
+		void CalculateBoardScaleAndRect (Vector3[] dotLocalPositions, out Rect result)
+		{
+			result = new Rect (0, 0, 1, 1);
+			if (dotLocalPositions == null || dotLocalPositions.Length == 0)
+				return;
+
+			Vector2 min = dotLocalPositions [0];
+			Vector2 max = dotLocalPositions [0];
+			foreach (Vector3 p in dotLocalPositions) {
+				min = new Vector2 (Mathf.Min (min.x, p.x), Mathf.Min (min.y, p.y));
+				max = new Vector2 (Mathf.Max (max.x, p.x), Mathf.Max (max.y, p.y));
+			}
+
+			float visibleWidth = document != null ? document.width : 1f;
+			float visibleHeight = document != null ? document.height : 1f;
+			const float MARGIN = 1.5f;
+			const float MAX_SCALE = 2.5f;
+			float boxWidth = Mathf.Max (1f, (max.x - min.x) * MARGIN);
+			float boxHeight = Mathf.Max (1f, (max.y - min.y) * MARGIN);
+			float scale = Mathf.Clamp (Mathf.Min (visibleWidth / boxWidth, visibleHeight / boxHeight), 1f, MAX_SCALE);
+			Vector2 center = (min + max) * 0.5f;
+			result = new Rect (-center.x * scale, -center.y * scale, scale, scale);
+		}
+
 		public void SetNewBoardScaleAndRect ()
 		{
 			Rect scaleAndPositionBoard = new Rect ();

@@ -1,4 +1,3 @@
-using CYDAVIK.Art.V1.Background;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using UnityEngine;

@@ -174,7 +174,7 @@ namespace CYDAVIK.Art.V1.Dots
 
             foreach (DotInfo d in dots.children.Values)
             {
-                GameObject prefab = m_dotShape == DotToDotDocument.DotShapes.Star ? m_starPrefab : m_dotPrefab;
+                GameObject prefab = m_dotShape == DotToDotDocument.DotShapes.STAR ? m_starPrefab : m_dotPrefab;
                 GameObject gmObj = Instantiate(prefab) as GameObject;
                 DotView dv = gmObj.AddComponent<DotView>();
                 m_dots.Add(dv);
@@ -299,7 +299,7 @@ namespace CYDAVIK.Art.V1.Dots
             var uiLayer = UILayer.Find();
             var ctrlr = GameObject.FindObjectOfType<DotToDotSceneController>();
             ctrlr.SetEndDialogBlocker(true);
-            var modal = ArtActivityEndDilaog.Create(uiLayer, isSharable: true);
+            var modal = ArtActivityEndDilaog.Create(uiLayer, isActiveMakePuzzle: true);
             modal.Cancel = OnCloseEndDialogs;
             modal.ClosePrintConfirmationModal = OnCloseEndDialogs;
             modal.CloseSaveConfirmationModal = OnCloseEndDialogs;

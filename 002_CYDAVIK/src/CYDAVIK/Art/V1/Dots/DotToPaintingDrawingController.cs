@@ -5,7 +5,6 @@ using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Art.V1.PaintingPages;
-using CYDAVIK.Art.V1.Core;
 
 namespace CYDAVIK.Art.V1.Dots
 {

@@ -1,18 +1,12 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using CYDAVIK.Core.Constants;
-using CYDAVIK.Core.Bundles.V1;
 using CYDAVIK.Core.Bundles.V1B;
-using CYDAVIK.Core.Paths;
-using CYDAVIK.Core.Page;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Parser;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Art.V1.PaintingPages;
-using CYDAVIK.Art.V1.Core;
 
 namespace CYDAVIK.Art.V1.Dots
 {

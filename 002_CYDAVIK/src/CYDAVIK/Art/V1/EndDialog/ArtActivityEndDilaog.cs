@@ -10,10 +10,8 @@ using CYDAVIK.UI.V1;
 
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Creative.V1.UI;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Core.V1.Util;
 
 namespace CYDAVIK.Art.V1.EndDialog
 {

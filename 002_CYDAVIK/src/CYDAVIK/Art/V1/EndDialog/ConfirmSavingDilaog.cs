@@ -3,12 +3,9 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Util;
 using CYDAVIK.Core.V1.Doodle;
-using CYDAVIK.Core.V1.Social;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Core.V1.Resource;
 
 namespace CYDAVIK.Art.V1.EndDialog
 {

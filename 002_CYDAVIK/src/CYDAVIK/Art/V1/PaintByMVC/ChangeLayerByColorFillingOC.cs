@@ -49,7 +49,7 @@ namespace CYDAVIK.Art.V1.PaintByMVC
 
             int i = Random.Range(0, 20) % 2;
 
-            FillingTextureRotation rotation = i == 1 ? FillingTextureRotation.NoRotation : FillingTextureRotation.RandomRotation;
+            FillingTextureRotation rotation = i == 1 ? FillingTextureRotation.NO_ROTATION : (FillingTextureRotation)Random.Range(1, 6);
 
             if (Drawing.Mode == Drawing.DrawingMode.GL)
             {

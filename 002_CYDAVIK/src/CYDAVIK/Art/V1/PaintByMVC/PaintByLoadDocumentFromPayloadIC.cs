@@ -1,8 +1,6 @@
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Utility.Common.V1;
-using Doozy.Toolkit.Audio;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using Doozy.Toolkit.Audio;
 using System.Collections.Generic;
-using CYDAVIK.Utility.Common.V1;
 using UnityEngine;
 
 namespace CYDAVIK.Art.V1.PaintByMVC

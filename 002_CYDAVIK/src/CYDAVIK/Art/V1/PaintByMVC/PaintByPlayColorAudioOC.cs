@@ -2,7 +2,6 @@ using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using CYDAVIK.Utility.Common.V1;
 
 namespace CYDAVIK.Art.V1.PaintByMVC
 {

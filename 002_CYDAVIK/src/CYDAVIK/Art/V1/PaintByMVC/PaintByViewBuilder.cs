@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Activity;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.DalneTia.Activities.V1;

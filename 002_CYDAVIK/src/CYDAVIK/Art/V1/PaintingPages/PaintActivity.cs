@@ -1,6 +1,5 @@
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Doodle;
-using CYDAVIK.Core.V1.Activity;
 using CYDAVIK.Core.Bundles.V1B;
 using CYDAVIK.DalneTia.Activities.V1;
 using System.Linq;

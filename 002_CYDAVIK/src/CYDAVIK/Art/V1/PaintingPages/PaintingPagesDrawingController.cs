@@ -1,5 +1,4 @@
 using UnityEngine;
-using GAF.Events;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Doodle;
 using UnityEngine.EventSystems;
@@ -45,7 +44,7 @@ namespace CYDAVIK.Art.V1.PaintingPages {
 				m_savedTexture2D = m_drawingTexture;
 
 				Facade.instance.Run(new SelectLayerIC(rasterizedLayerId));
-				Facade.instance.Run(new SelectDrawingModeIC(Doodle.DrawingMode.NORMAL, -1));
+				Facade.instance.Run(new SelectDrawingModeIC(DrawingMode.NORMAL, -1));
 				
 				drawSurfRect.SetParent(targetRect);
 				drawSurfRect.SetAsFirstSibling();

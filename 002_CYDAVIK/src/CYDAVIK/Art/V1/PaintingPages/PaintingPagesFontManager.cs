@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYDAVIK.Core.V1;
-using CYDAVIK.Core.V1.Injection;
 using CYDAVIK.Core.V1.Utils;
 
 namespace CYDAVIK.Art.V1.PaintingPages

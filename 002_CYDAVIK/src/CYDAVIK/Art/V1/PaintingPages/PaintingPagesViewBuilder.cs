@@ -3,7 +3,6 @@ using UnityEngine;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Core.V1.Layers;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Art.V1.Dots;
 using CYDAVIK.Art.V1.EndDialog;

@@ -10,6 +10,8 @@ using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Art.V1.PaintingPages;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using Frameworks = CYDAVIK.Core.V1.Frameworks;
+using ArtTollBox = CYDAVIK.ArtActivities.UI.ArtTollBox;
 
 
 namespace CYDAVIK.Art.V1.UI
@@ -327,8 +329,8 @@ namespace CYDAVIK.Art.V1.UI
 
         private void OnRemoveButtonPressed()
         {
-            Facade.instance.Run(new ArtTollBox.SelectDrawingModeContainerIC((int)ArtToolBox.DrawingMode.None));
-            Facade.instance.Run(new SelectToolContainerIC((int)ArtToolBox.ToolsContainerType.Default));
+            Facade.instance.Run(new ArtTollBox.SelectDrawingModeContainerIC((int)ArtToolBox.DrawingModeState.NONE));
+            Facade.instance.Run(new SelectToolContainerIC((int)ArtToolBox.ToolContainerState.DRAW_TOOL));
             Facade.instance.Run(new SelectToolIC(0));
             StartCoroutine(Remove());
 
@@ -341,8 +343,8 @@ namespace CYDAVIK.Art.V1.UI
 
         private void OnConfirmButtonPressed()
         {
-            Facade.instance.Run(new ArtTollBox.SelectDrawingModeContainerIC((int)ArtToolBox.DrawingMode.None));
-            Facade.instance.Run(new SelectToolContainerIC((int)ArtToolBox.ToolsContainerType.Default));
+            Facade.instance.Run(new ArtTollBox.SelectDrawingModeContainerIC((int)ArtToolBox.DrawingModeState.NONE));
+            Facade.instance.Run(new SelectToolContainerIC((int)ArtToolBox.ToolContainerState.DRAW_TOOL));
             Facade.instance.Run(new SelectToolIC(0));
             StartCoroutine(Confirm());
         }

@@ -386,7 +386,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
             string[] basics = new string[1];
             if (CYDAVIK.Core.V1.AppData.AppData.isOldComVersion())
                 basics[0] = "basics_payload";
-            else if (CYDAVIK.Core.V1.Utils.MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.AppData.Market.America)
+            else if (CYDAVIK.Core.V1.Utils.MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.Utils.MarketLocation.US)
                 basics[0] = PAYLOAD_KEY + "en-US";
             else
                 basics[0] = PAYLOAD_KEY + "zh-CN";
@@ -398,7 +398,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
             jsonParams.Add("arguments", JsonConvert.SerializeObject(myList));
 
             WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<CYDAVIK.BasicsLandingPage.V1.Payload.BasicsPayload>>
-                (ASSETS_ENDPOINT, jsonParams, OnPayloadListLoaded, null, null, (int)WebServicesWrapper.CacheType.DONT_CACHE);
+                (ASSETS_ENDPOINT, jsonParams, OnPayloadListLoaded, null, null);
 
             while (this.m_payload == null
                 || this.m_payload.analyticsPageView == null
@@ -457,7 +457,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 
             string prefabName = m_payload.subpageName;
             // there's a special case for the international sight words version, add the USInt extension for this case
-            if (!CYDAVIK.Core.V1.AppData.AppData.isOldComVersion() && CYDAVIK.Core.V1.AppData.AppData.Market != CYDAVIK.Core.V1.AppData.Market.America && m_payload.subpageName.Contains("sightwords"))
+            if (!CYDAVIK.Core.V1.AppData.AppData.isOldComVersion() && CYDAVIK.Core.V1.AppData.AppData.Market != CYDAVIK.Core.V1.AppData.MarketInfo.US && m_payload.subpageName.Contains("sightwords"))
             {
                 prefabName += "_INT";
                 Debug.Log("Loading the sightwords main landing page for international version");

@@ -192,7 +192,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 				yield break;
 			}
 			
-			AssetBundleRequest request = bundle.LoadAssetAsync(metadata.m_packageName, typeof(GameObject));
+			var request = bundle.LoadAssetAsync(metadata.m_packageName, typeof(GameObject));
 			yield return request;
 			
 			if(request != null && request.asset != null)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Services;
 using UnityEngine;
 
 namespace CYDAVIK.Core.V1.Doodle
@@ -53,7 +52,7 @@ namespace CYDAVIK.Core.V1.Doodle
 				UnityEngine.Object.DestroyImmediate(origLayer.texture, false);
 			}
 
-			origLayer.texture = Layer.CreateMonoColorTexture(width, height);
+			origLayer.texture = Layer.CreateMonoColorTexture(width, height, new Color(.5f, .5f, .5f, 0));
 			origLayer.texture.name = "NEW " + origLayer.name;
 
 			List<OutputCommand> commandList = new List<OutputCommand>();

@@ -5,7 +5,6 @@
  * relativePoints field, so whichever runs last decides the outline.
  */
 using UnityEngine;
-using CYDAVIK.Core.V1.Mechanics.InteractiveDrawing;
 using System.Collections.Generic;
 
 namespace CYDAVIK.Core.V1.Doodle

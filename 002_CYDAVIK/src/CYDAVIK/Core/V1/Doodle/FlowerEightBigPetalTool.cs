@@ -5,7 +5,6 @@
  * overwrite the shared relativePoints field, so the most recent call determines the shape.
  */
 using UnityEngine;
-using CYDAVIK.Core.V1.Mechanics.InteractiveDrawing;
 using System.Collections.Generic;
 
 namespace CYDAVIK.Core.V1.Doodle

@@ -5,6 +5,7 @@
  * membership comes from ELASceneChecker.
  */
 using CYDAVIK.DalneTia.Models;
+using UserDataPayload = CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.DalneTia.Scenes;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Webview;

@@ -1,11 +1,8 @@
 using UnityEngine;
 
-using CYDAVIK.Core.V1.Exam;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Foundation.V1.Entry;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Analytics.V1;
-using Exam = CYDAVIK.Core.V1.Exam.Exam;
 
 namespace CYDAVIK.Core.V1.TicketMachine
 {

@@ -3,9 +3,7 @@ using UnityEngine;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Analytics.V1;
 
-using CYDAVIK.Core.V1.Exam;
 using CYDAVIK.Core.V1.UI;
-using Exam = CYDAVIK.Core.V1.Exam.Exam;
 
 namespace CYDAVIK.Core.V1.TicketMachine
 {

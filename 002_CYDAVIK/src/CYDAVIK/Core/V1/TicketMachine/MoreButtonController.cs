@@ -8,7 +8,6 @@ using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.Common;
 using Core.Localization.LinguaFranca;
 using CYDAVIK.Analytics.V1;
 
@@ -213,7 +212,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
 						SessionManager.SetSubjectPageIdAndParams (GetInternationalID(InternationalSubjects.SONGS), kInternationalLibraryPage);
 						break;
 					case "Basics":
-						LandingPageIC landingPageIC = new LandingPageIC (ALPHABET_ID_INT);
+						LandingPageIC landingPageIC = new LandingPageIC (ALPHABET_ID_INT, null);
 						Facade.instance.Run (landingPageIC);
 						return;
 					default:
@@ -268,7 +267,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
 						}
 						break;
 					case "Basics":
-						LandingPageIC landingPageIC = new LandingPageIC (ALPHABET_ID);
+						LandingPageIC landingPageIC = new LandingPageIC (ALPHABET_ID, null);
 						Facade.instance.Run (landingPageIC);
 						return;
 					default:

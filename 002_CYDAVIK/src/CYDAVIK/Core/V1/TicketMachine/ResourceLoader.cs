@@ -1,7 +1,6 @@
 using UnityEngine;
 using CYDAVIK.Core.Bundles.V1B;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.Common;
 
 using System;
 using System.Collections.Generic;

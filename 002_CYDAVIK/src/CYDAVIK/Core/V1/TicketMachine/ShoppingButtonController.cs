@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.Common;
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.Core.V1.UI;

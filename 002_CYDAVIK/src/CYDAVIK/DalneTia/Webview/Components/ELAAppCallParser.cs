@@ -2,9 +2,11 @@ using System;
 using UnityEngine;
 using Newtonsoft.Json;
 using UnityEngine.SceneManagement;
+using Facebook.Unity;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Facebook;
 using CYDAVIK.Core.Synapse.V1;
+using AppsFlyerSDK;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.V1.Settings;
 

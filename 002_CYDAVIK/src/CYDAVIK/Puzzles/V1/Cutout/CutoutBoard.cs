@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Puzzles.V1.Jigsaw.Constants;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

@@ -7,13 +7,11 @@ using CYDAVIK.Core.V1.UI;
 using System.Linq;
 using CYDAVIK.DalneTia.Activities.V1;
 using UnityEngine;
-using CYDAVIK.Puzzles.V1.Jigsaw.Constants;
 using CYDAVIK.Puzzles.V1.Jigsaw;
 using UnityEngine.EventSystems;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Activities2.V1.Common;
 using Newtonsoft.Json;
 using System;
 

@@ -7,6 +7,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 	{
 		Flat,
 		CutIn,
-		CutOut
+		CutOut,
+		NoCut = Flat
 	}
 }

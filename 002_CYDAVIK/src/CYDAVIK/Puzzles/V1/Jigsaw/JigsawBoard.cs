@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using System.Linq;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Puzzles.V1.DataTypes;
+using Vector2Int = CYDAVIK.Puzzles.V1.DataTypes.Vector2Int;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.V1.Audio;
 using CYDAVIK.Core.V1.Settings;

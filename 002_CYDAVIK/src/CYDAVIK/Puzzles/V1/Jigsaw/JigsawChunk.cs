@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Utils.V1.Events;
 
 namespace CYDAVIK.Puzzles.V1.Jigsaw
 {

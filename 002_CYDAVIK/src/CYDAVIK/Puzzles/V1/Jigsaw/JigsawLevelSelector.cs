@@ -1,6 +1,8 @@
 using UnityEngine;
 using CYDAVIK.Puzzles.V1.DataTypes;
+using Vector2Int = CYDAVIK.Puzzles.V1.DataTypes.Vector2Int;
 using CYDAVIK.Puzzles.V1.UI;
+using CYDAVIK.Core.V1.UI;
 
 namespace CYDAVIK.Puzzles.V1.Jigsaw
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Puzzles.V1.DataTypes;
+using Vector2Int = CYDAVIK.Puzzles.V1.DataTypes.Vector2Int;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -156,6 +157,54 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
             //Adjust Pivot point
             m_image.rectTransform.pivot = GetImagePivot();
+        }
+
+        /// <summary>
+        /// Makes the piece: its part of the board picture (cut by the mask), its preview in the tray
+        /// and the icon dragged out of it; then adds it to the board and tells that it was created.
+        /// </summary>
+        public void Initialize(JigsawBoard board, EdgesConfiguration edges, Vector2Int coords, PieceSize size, Texture2D maskTexture, Vector2Int positionInTexture)
+        {
+            m_edgeDefinition = edges;
+            m_pieceCoordinates = coords;
+            m_size = size;
+            SetupPiece(board, size.mainRectSize.x, size.mainRectSize.y);
+            m_amountToSnap = board.activity.GetLevel<DalneTia.Activities.V1.JigsawLevel>(board.levelIndex).m_amountToSnap;
+
+            gameObject.transform.SetParent(board.transform, false);
+            m_originalRotation = gameObject.transform.rotation.eulerAngles;
+            SetupMainSprite(board.boardTexture, maskTexture, positionInTexture);
+
+            // the icon that follows the pointer while the preview is dragged out of the tray
+            dragPieceGo = new GameObject(name + "_Drag");
+            Image dragImage = dragPieceGo.AddComponent<Image>();
+            dragImage.sprite = m_image.sprite;
+            dragImage.material = m_image.material;
+            dragImage.raycastTarget = false;
+            dragImage.rectTransform.sizeDelta = m_image.rectTransform.sizeDelta;
+            dragImage.rectTransform.pivot = m_image.rectTransform.pivot;
+            dragPieceGo.transform.SetParent(board.transform, false);
+            dragPieceGo.SetActive(false);
+
+            GameObject preview = SetupPiecePreview();
+            Image previewImage = preview.GetComponent<Image>();
+            if (previewImage != null)
+            {
+                previewImage.sprite = m_image.sprite;
+            }
+            SetupDragItems(preview, dragPieceGo);
+            m_previewDragItem.DropSuccess += OnDropPreviewItemSuccess;
+
+            // the piece shows on the board once dropped there
+            gameObject.SetActive(false);
+
+            PiecePlaced += OnPiecePlace;
+            board.AddPiece(this);
+
+            if (PieceCreated != null)
+            {
+                PieceCreated(this);
+            }
         }
 
         //Destroying materials created for each piece

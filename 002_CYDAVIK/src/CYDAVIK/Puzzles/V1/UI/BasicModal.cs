@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Core.V1.Config;
 
 using CYDAVIK.UI.V1;
 

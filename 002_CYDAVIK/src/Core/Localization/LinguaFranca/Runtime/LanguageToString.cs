@@ -12,7 +12,7 @@ namespace Core.Localization.LinguaFranca.Runtime
         {Language.ru_RU , "ru-RU" },
         {Language.fr_FR , "fr-FR" },
         {Language.ja_JP , "ja-JP" },
-        {Language.ko_KR , "ko_KR" },
+        {Language.ko_KR , "ko-KR" },
     };
     }
     

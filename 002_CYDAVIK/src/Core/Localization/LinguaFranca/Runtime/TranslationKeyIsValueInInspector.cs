@@ -14,7 +14,7 @@ namespace Core.Localization.LinguaFranca.Runtime
         public string inDomainKey;
         public bool guiReadOnly;
 
-        public TranslationKeyIsValueInInspector(string _domainName, string _inDomainKey = null, bool _guiReadOnly = false)
+        public TranslationKeyIsValueInInspector(string _domainName = null, string _inDomainKey = null, bool _guiReadOnly = false)
         {
             domainName = _domainName;
             inDomainKey = _inDomainKey;

@@ -1,0 +1,176 @@
+/*
+ * Builds the student homepage (persistent scene "StudentHomepageMain"): loads the homepage UI,
+ * fetches the homepage payload and hands every tile its school level and market. The payload is
+ * fetched again when the user data changes (another child logged in). Without a payload the tiles
+ * are still set up and fall back to their defaults.
+ */
+using System.Collections.Generic;
+using CYDAVIK.Assets.V2;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1;
+using CYDAVIK.Core.V1.Utils;
+using CYDAVIK.UI.V1;
+using CYDAVIK.WebServices.V1;
+using UnityEngine;
+using ClassroomType = CYDAVIK.Classroom.V1.Classroom.Type;
+
+namespace CYDAVIK.StudentHomepage.V1
+{
+    public class StudentHomepageControl : MonoBehaviour, ISynapseListener<UserDataUpdatedSC>
+    {
+        public const string HOMEPAGE_ENDPOINT = "homepage_build_student";
+
+        // Path level up to which the pre-k classroom is shown (same rule as the classroom).
+        private const int PRE_K_MAX_LEVEL = 6;
+
+        public static StudentHomepageControl instance { get; private set; }
+
+        public static StudentHomepageInfoPayload homepagePayload;
+
+        public static StudentHomepage homepageInstance;
+
+        public bool b_ChangeUserLastSession;
+        public bool m_changingUser;
+        public HomepageLocationEnum m_homepageLocation = HomepageLocationEnum.StudentHomepage;
+
+        private bool m_requestPending;
+
+        public static StudentHomepageControl Find()
+        {
+            if (instance == null)
+            {
+                instance = FindObjectOfType<StudentHomepageControl>();
+            }
+            return instance;
+        }
+
+        private void Awake()
+        {
+            instance = this;
+            gameObject.name = "StudentHomepageControl";
+        }
+
+        private void Start()
+        {
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(true);
+            BundleStorage.instance.GetInstantiatedGameObject(StudentHomeLandingPageLoader.PREFAB_NAME, OnHomepageLoaded, null, this);
+        }
+
+        private void OnEnable()
+        {
+            if (homepageInstance != null)
+            {
+                Transmitter.instance.Send(new ChangeShellPanelSC(true));
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (instance == this)
+            {
+                instance = null;
+                homepageInstance = null;
+            }
+        }
+
+        private void OnHomepageLoaded(bool isSuccess, GameObject homepage, AssetBundleRequest request)
+        {
+            if (!isSuccess || homepage == null)
+            {
+                Debug.LogError("StudentHomepageControl could not load " + StudentHomeLandingPageLoader.PREFAB_NAME);
+                LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+                return;
+            }
+
+            homepage.transform.SetParent(transform, false);
+            homepageInstance = homepage.GetComponent<StudentHomepage>();
+            if (homepageInstance == null)
+            {
+                homepageInstance = homepage.AddComponent<StudentHomepage>();
+            }
+
+            Transmitter.instance.Send(new ChangeShellPanelSC(true));
+            RequestHomepagePayload();
+        }
+
+        private void RequestHomepagePayload()
+        {
+            if (m_requestPending)
+            {
+                return;
+            }
+
+            m_requestPending = true;
+            WebServicesWrapper.instance.ApiRequestWithEndpoint<StudentHomepageCYDAVIKWebServicesResponse<StudentHomepageInfoPayload>>(
+                HOMEPAGE_ENDPOINT, new Dictionary<string, string>(), OnHomepagePayload, OnHomepagePayloadFailed, OnHomepagePayloadFailed);
+        }
+
+        private void OnHomepagePayload(StudentHomepageCYDAVIKWebServicesResponse<StudentHomepageInfoPayload> response)
+        {
+            homepagePayload = (response != null && response.m_success) ? response.m_payload : null;
+            if (homepagePayload == null)
+            {
+                Debug.LogWarning("StudentHomepageControl: no homepage payload, the tiles use their defaults");
+            }
+            OnPayloadDone();
+        }
+
+        private void OnHomepagePayloadFailed()
+        {
+            Debug.LogWarning("StudentHomepageControl: homepage request failed, the tiles use their defaults");
+            homepagePayload = null;
+            OnPayloadDone();
+        }
+
+        private void OnPayloadDone()
+        {
+            m_requestPending = false;
+            b_ChangeUserLastSession = false;
+            InitButtons();
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+        }
+
+        private void InitButtons()
+        {
+            if (homepageInstance == null)
+            {
+                return;
+            }
+
+            School school = GetSchool();
+            MarketLocation location = MarketAndLanguage.GetMarketLocation();
+
+            foreach (StudentHomepageButtonViewController button in homepageInstance.GetComponentsInChildren<StudentHomepageButtonViewController>(true))
+            {
+                button.Init(school, location);
+            }
+        }
+
+        /// <summary>
+        /// The classroom the student last saw, else the one the learning-path level calls for.
+        /// </summary>
+        private School GetSchool()
+        {
+            ClassroomType lastType;
+            if (ClassroomSaveState.GetLastType(out lastType))
+            {
+                return lastType == ClassroomType.FIRST_AND_SECOND_GRADE ? School.FIRST_GRADE : School.PRE_K;
+            }
+
+            if (homepagePayload != null && homepagePayload.m_pathInfo != null && homepagePayload.m_pathInfo.m_level > PRE_K_MAX_LEVEL)
+            {
+                return School.FIRST_GRADE;
+            }
+
+            return School.PRE_K;
+        }
+
+        public void HandleSC(UserDataUpdatedSC command)
+        {
+            if (homepageInstance != null)
+            {
+                RequestHomepagePayload();
+            }
+        }
+    }
+}

@@ -1,0 +1,57 @@
+/*
+ * The app's bridge to the phone's own services: printing an image, saving an image to the
+ * device's photo store, and the microphone permission. This platform has none of those services,
+ * so each call is logged and does nothing, and no recording permission is granted (as with the
+ * engine's own authorization request here).
+ */
+using UnityEngine;
+
+namespace CYDAVIK.UI.V1
+{
+	public class MobilePluginControl
+	{
+		private static MobilePluginControl m_instance;
+
+		public static MobilePluginControl instance
+		{
+			get
+			{
+				if (m_instance == null)
+				{
+					m_instance = new MobilePluginControl();
+				}
+				return m_instance;
+			}
+		}
+
+		/// <summary>Prints an image given as base64 text.</summary>
+		public void SendToPrinter(string base64Image)
+		{
+			Debug.Log("MobilePluginControl: no printer on this platform; image not printed.");
+		}
+
+		/// <summary>Prints the image found at the given URL.</summary>
+		public void SendToPrinter_URL(string url)
+		{
+			Debug.Log("MobilePluginControl: no printer on this platform; image not printed: " + url);
+		}
+
+		/// <summary>Prints an encoded image.</summary>
+		public void SendToPrinter_Bytes(byte[] imageData)
+		{
+			Debug.Log("MobilePluginControl: no printer on this platform; image not printed (" + (imageData == null ? 0 : imageData.Length) + " bytes).");
+		}
+
+		/// <summary>Saves an image (a URL or base64 text) to the device's picture store.</summary>
+		public void SaveImageToLocalDrive(string image, string fileName)
+		{
+			Debug.Log("MobilePluginControl: no picture store on this platform; image not saved: " + fileName);
+		}
+
+		/// <summary>Whether the user allowed the app to record from the microphone.</summary>
+		public bool HasRecordingPermission()
+		{
+			return false;
+		}
+	}
+}

@@ -1,0 +1,146 @@
+// Stand-in for the app's web server: what the server knows and keeps. It starts from stubs/Server/seed.json (one
+// parent account with its members, their settings and tickets, activities, assets, glossary, page content) and keeps
+// in memory what the app writes (sessions, settings, tickets, plays, favourites, saved art, popup answers, analytics
+// events), so that a change can be read back.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIn.Server
+{
+	/// <summary>A login session: the token and the content hash the server issued, bound to the device name.</summary>
+	public class Session
+	{
+		public string Token;
+		public string ContentHash;
+		public string Device;
+		public string MasterId;
+		public string UserId;
+	}
+
+	public class ServerState
+	{
+		public readonly object Lock = new object();
+
+		public ServerState(JObject seed)
+		{
+			Seed = seed;
+			Account = (JObject)seed["account"] ?? new JObject();
+			foreach (JObject member in (seed["members"] as JArray ?? new JArray()).OfType<JObject>())
+			{
+				Members.Add(member);
+			}
+			JObject plays = seed["plays"] as JObject;
+			if (plays != null)
+			{
+				foreach (JProperty play in plays.Properties())
+				{
+					Plays[play.Name] = (int)play.Value;
+				}
+			}
+		}
+
+		public JObject Seed { get; private set; }
+
+		/// <summary>The master (parent) account: master_id, email, password, phone, settings language, subscription...</summary>
+		public JObject Account { get; private set; }
+
+		/// <summary>The family: the parent member (id = master_id) and the children, each with its settings and stats.</summary>
+		public readonly List<JObject> Members = new List<JObject>();
+
+		public readonly Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
+		public readonly List<JObject> Events = new List<JObject>();
+		public readonly List<string> Requests = new List<string>();
+		public readonly Dictionary<string, byte[]> Art = new Dictionary<string, byte[]>();
+		public readonly Dictionary<string, int> Plays = new Dictionary<string, int>();
+		public readonly Dictionary<long, JObject> GameResults = new Dictionary<long, JObject>();
+		public readonly Dictionary<string, List<string>> Favorites = new Dictionary<string, List<string>>();
+		public readonly List<string> PopupResponses = new List<string>();
+		public long NextGameResultId = 1;
+
+		public string MasterId { get { return (string)Account["master_id"]; } }
+
+		public List<T> Snapshot<T>(List<T> list)
+		{
+			lock (Lock)
+			{
+				return new List<T>(list);
+			}
+		}
+
+		public void Log(string key)
+		{
+			lock (Lock)
+			{
+				Requests.Add(key);
+			}
+		}
+
+		public Session FindSession(string token)
+		{
+			if (string.IsNullOrEmpty(token))
+			{
+				return null;
+			}
+			lock (Lock)
+			{
+				Session session;
+				return Sessions.TryGetValue(token, out session) ? session : null;
+			}
+		}
+
+		public JObject Member(string id)
+		{
+			return Members.FirstOrDefault(m => (string)m["id"] == id);
+		}
+
+		public bool IsParent(JObject member)
+		{
+			return member != null && (string)member["id"] == MasterId;
+		}
+
+		/// <summary>A member's settings (the parent dashboard's user settings), created empty if the seed has none.</summary>
+		public JObject Settings(JObject member)
+		{
+			JObject settings = member["settings"] as JObject;
+			if (settings == null)
+			{
+				settings = new JObject();
+				member["settings"] = settings;
+			}
+			return settings;
+		}
+
+		/// <summary>A member's counters: tickets_today, white_stars, gold_stars, completed (per category), timer seconds.</summary>
+		public JObject Stats(JObject member)
+		{
+			JObject stats = member["stats"] as JObject;
+			if (stats == null)
+			{
+				stats = new JObject();
+				member["stats"] = stats;
+			}
+			return stats;
+		}
+
+		public byte[] GetArt(string name)
+		{
+			lock (Lock)
+			{
+				byte[] bytes;
+				return Art.TryGetValue(name, out bytes) ? bytes : null;
+			}
+		}
+
+		/// <summary>A copy of a member record (settings and stats included), for reading back what the app wrote.</summary>
+		public JObject GetMember(string id)
+		{
+			lock (Lock)
+			{
+				JObject member = Member(id);
+				return member == null ? null : (JObject)member.DeepClone();
+			}
+		}
+	}
+}
