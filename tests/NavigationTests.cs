@@ -1,6 +1,8 @@
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.DalneTia.Models.UserDataPayload;
+using CYDAVIK.DalneTia.UserData;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -35,6 +37,8 @@ namespace Tests
 		public void BackGoesToThePreviousSceneWithItsParametersAndReportsAnEmptyStack()
 		{
 			App.Start();
+			// Back is allowed once the user has reached the go-to location that the login gave.
+			UserDataManager.instance.UpdateUserDataModel(new UserDataModel { m_goTo = "PetsShopLanding" });
 			Load(new LoadSceneSC("PetsShopLanding"));
 			Load(new LoadSceneSC("ToyStore"));
 			var empty = App.Record<ActionStackIsEmptySC>();
@@ -56,10 +60,11 @@ namespace Tests
 		public void ASecondLoadWhileOneIsActiveIsRefused()
 		{
 			App.Start();
-			Transmitter.instance.Send(new LoadSceneSC("ToyStore"));
+			Load(new LoadSceneSC("ToyStore"));
 			Transmitter.instance.Send(new LoadSceneSC("PetsShop"));
+			Transmitter.instance.Send(new LoadSceneSC("ToyStore"));
 			Player.Frames(5);
-			Assert.Equal("ToyStore", App.ActiveScene());
+			Assert.Equal("PetsShop", App.ActiveScene());
 		}
 	}
 }

@@ -77,8 +77,8 @@ public class UniWebView : MonoBehaviour
 	/// <summary>The URL that Load() loads.</summary>
 	public string url { get; set; }
 
-	/// <summary>The URL of the page on display (set when its load begins).</summary>
-	public string currentUrl { get; private set; }
+	/// <summary>The URL of the page on display (set when its load begins; a new view shows the blank page).</summary>
+	public string currentUrl { get; private set; } = "about:blank";
 
 	public string userAgent
 	{

@@ -24,8 +24,8 @@ namespace UnityEngine.StandIn
 		/// <summary>Game seconds per frame (default 0.05).</summary>
 		public static float FrameSeconds = 0.05f;
 
-		/// <summary>Application.platform (default IPhonePlayer).</summary>
-		public static RuntimePlatform Platform = RuntimePlatform.IPhonePlayer;
+		/// <summary>Application.platform (default Android: the app's plugin calls go to the Android stand-ins, which do nothing).</summary>
+		public static RuntimePlatform Platform = RuntimePlatform.Android;
 
 		/// <summary>Application.version (default "1.0.0").</summary>
 		public static string Version = "1.0.0";
