@@ -1,6 +1,6 @@
 // The start: does Unity's part for the app, and no more. It loads the build's first scene, ApplicationEntryPoint,
 // runs frames, and takes typed commands from standard input (or from the file named as the first argument):
-//   click <object path or name>     type <path> <text>     drag <path> <dx> <dy>
+//   click <object path or name, or an OnGUI button's label>     type <path> <text>     drag <path> <dx> <dy>
 //   frames <n>     wait <seconds>     web <uniwebview://...>     tree     quit
 using System;
 using System.Collections.Generic;
@@ -82,7 +82,15 @@ namespace Host
 			switch (parts[0])
 			{
 				case "click":
-					Click(Find(rest));
+					if (GUI.siButtons.Contains(rest))
+					{
+						GUI.siClick = rest;
+						Player.Frame();
+					}
+					else
+					{
+						Click(Find(rest));
+					}
 					break;
 				case "type":
 					int space = rest.IndexOf(' ');
@@ -114,7 +122,7 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>An active object by path from a root ("Root/Child/Leaf") or by name anywhere.</summary>
+		/// <summary>An active object by path from a root ("Root/Child/Leaf"), by name anywhere, or by the text it shows.</summary>
 		public static GameObject Find(string pathOrName)
 		{
 			GameObject found = null;
@@ -125,6 +133,10 @@ namespace Host
 			foreach (GameObject root in Player.Roots())
 			{
 				found = found ?? FindIn(root.transform, pathOrName, false);
+			}
+			foreach (GameObject root in Player.Roots())
+			{
+				found = found ?? FindByText(root.transform, pathOrName);
 			}
 			if (found == null)
 			{
@@ -156,6 +168,29 @@ namespace Host
 			for (int i = 0; i < t.childCount; i++)
 			{
 				GameObject found = FindIn(t.GetChild(i), pathOrName, false);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		private static GameObject FindByText(Transform t, string text)
+		{
+			if (!t.gameObject.activeInHierarchy)
+			{
+				return null;
+			}
+			Text label = t.GetComponent<Text>();
+			TMPro.TMP_Text tmpLabel = t.GetComponent<TMPro.TMP_Text>();
+			if ((label != null && label.text == text) || (tmpLabel != null && tmpLabel.text == text))
+			{
+				return t.gameObject;
+			}
+			for (int i = 0; i < t.childCount; i++)
+			{
+				GameObject found = FindByText(t.GetChild(i), text);
 				if (found != null)
 				{
 					return found;
@@ -199,6 +234,10 @@ namespace Host
 			foreach (GameObject root in Player.Roots())
 			{
 				Append(sb, root.transform, 0);
+			}
+			foreach (string label in GUI.siButtons)
+			{
+				sb.Append("[button] ").AppendLine(label);
 			}
 			return sb.ToString();
 		}

@@ -350,7 +350,7 @@ public class LoginPage : BasePageWithParameters, IAdditionalContentParametersHan
         string SUB_PAGE_MARKET;
         // Builds the subscription scene name: SubscriptionPage alone when the market is None,
         // otherwise SubscriptionPage followed by the market's enum name.
-        if (AppData.Market != MarketInternationalRegulatory.None)
+        if (AppData.Market != MarketInfo.None)
             SUB_PAGE_MARKET = SUBSCRIPTION_SCENE_NAME + AppData.Market;
         else
             SUB_PAGE_MARKET = SUBSCRIPTION_SCENE_NAME;

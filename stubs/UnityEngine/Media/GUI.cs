@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.GUI and GUIStyle (Unity engine immediate-mode GUI, used by debug overlays in OnGUI).
-// Nothing is drawn headless and no control is ever clicked: Button is false, text fields give their text back.
+// Nothing is drawn headless: text fields give their text back, and a text button is clicked only when the host
+// names its label (siClick), on the next OnGUI pass, once.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -26,9 +28,25 @@ namespace UnityEngine
 	{
 		public static Color color { get; set; } = Color.white;
 
-		public static bool Button(Rect position, string text) { return false; }
+		/// <summary>The labels of the text buttons drawn in the last OnGUI pass.</summary>
+		public static readonly List<string> siButtons = new List<string>();
+
+		/// <summary>The label of the button that the next OnGUI pass reports as clicked.</summary>
+		public static string siClick;
+
+		public static bool Button(Rect position, string text)
+		{
+			siButtons.Add(text);
+			if (siClick != text)
+			{
+				return false;
+			}
+			siClick = null;
+			return true;
+		}
+
 		public static bool Button(Rect position, Texture image) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
 
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }

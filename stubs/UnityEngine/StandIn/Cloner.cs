@@ -185,6 +185,29 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		/// <summary>As Unity's serializer leaves a new component: its serialized lists and arrays are empty, not null.</summary>
+		internal static void FillEmptyCollections(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(Declared))
+				{
+					if (!IsSerialized(f) || f.GetValue(c) != null)
+					{
+						continue;
+					}
+					if (f.FieldType.IsArray)
+					{
+						f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					}
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						f.SetValue(c, Activator.CreateInstance(f.FieldType));
+					}
+				}
+			}
+		}
+
 		private static bool IsSerialized(FieldInfo f)
 		{
 			return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized

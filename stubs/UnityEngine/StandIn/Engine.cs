@@ -352,6 +352,7 @@ namespace UnityEngine.StandIn
 				Debug.LogException(e.InnerException ?? e);
 				return null;
 			}
+			Cloner.FillEmptyCollections(c);
 			c.siGameObject = go;
 			go.siComponents.Add(c);
 			if (go.siState == ObjectState.Live)

@@ -13,6 +13,7 @@ namespace UnityEngine.StandIn
 		public MethodInfo Start;
 		public MethodInfo Update;
 		public MethodInfo LateUpdate;
+		public MethodInfo OnGUI;
 		public MethodInfo FixedUpdate;
 		public MethodInfo OnEnable;
 		public MethodInfo OnDisable;
@@ -36,6 +37,7 @@ namespace UnityEngine.StandIn
 				info.Start = Find(type, "Start", Type.EmptyTypes);
 				info.Update = Find(type, "Update", Type.EmptyTypes);
 				info.LateUpdate = Find(type, "LateUpdate", Type.EmptyTypes);
+				info.OnGUI = Find(type, "OnGUI", Type.EmptyTypes);
 				info.FixedUpdate = Find(type, "FixedUpdate", Type.EmptyTypes);
 				info.OnEnable = Find(type, "OnEnable", Type.EmptyTypes);
 				info.OnDisable = Find(type, "OnDisable", Type.EmptyTypes);

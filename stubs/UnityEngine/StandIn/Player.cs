@@ -3,7 +3,7 @@
 // Frame() and helpers, Post() for callbacks from other threads, and the list of live root objects.
 //
 // One frame: the posted callbacks; pending scene loads; Start of the components that have not started; FixedUpdate
-// (fixed step); Update; due Invokes; coroutines; LateUpdate; WaitForEndOfFrame coroutines; due Destroys; then the
+// (fixed step); Update; due Invokes; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame coroutines; due Destroys; then the
 // game clock advances one step and frameCount by one.
 using System;
 using System.Collections.Concurrent;
@@ -179,6 +179,8 @@ namespace UnityEngine.StandIn
 			Engine.RunInvokes();
 			CoroutineRunner.RunFramePass();
 			CallAll(components.ToArray(), l => l.LateUpdate);
+			GUI.siButtons.Clear();
+			CallAll(components.ToArray(), l => l.OnGUI);
 			CoroutineRunner.RunEndOfFramePass();
 			Engine.ProcessPendingDestroys();
 			Engine.Compact();

@@ -9,6 +9,7 @@ namespace CYDAVIK.Core.V1.AppData
         CN,
         JP,
         TW,
-        KR
+        KR,
+        None
     }
 }
