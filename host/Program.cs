@@ -1,7 +1,7 @@
 // The start: does Unity's part for the app, and no more. It loads the build's first scene, ApplicationEntryPoint,
 // runs frames, and takes typed commands from standard input (or from the file named as the first argument):
 //   click <object path or name, or an OnGUI button's label>     type <path> <text>     drag <path> <dx> <dy>
-//   frames <n>     wait <seconds>     web <uniwebview://...>     tree     quit
+//   frames <n>     wait <seconds>     web <uniwebview://...>     back (the device's back key)     tree     quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -110,6 +110,12 @@ namespace Host
 					UniWebView.SimulateMessage(rest);
 					Player.Frame();
 					break;
+				case "back":
+					Input.SimulateKeyDown(KeyCode.Escape);
+					Player.Frame();
+					Input.SimulateKeyUp(KeyCode.Escape);
+					Player.Frame();
+					break;
 				case "tree":
 					m_out.Write(Tree());
 					break;
@@ -122,7 +128,7 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>An active object by path from a root ("Root/Child/Leaf"), by name anywhere, or by the text it shows.</summary>
+		/// <summary>An active object by path from a root ("Root/Child/Leaf") or by name anywhere.</summary>
 		public static GameObject Find(string pathOrName)
 		{
 			GameObject found = null;
@@ -133,10 +139,6 @@ namespace Host
 			foreach (GameObject root in Player.Roots())
 			{
 				found = found ?? FindIn(root.transform, pathOrName, false);
-			}
-			foreach (GameObject root in Player.Roots())
-			{
-				found = found ?? FindByText(root.transform, pathOrName);
 			}
 			if (found == null)
 			{
@@ -168,29 +170,6 @@ namespace Host
 			for (int i = 0; i < t.childCount; i++)
 			{
 				GameObject found = FindIn(t.GetChild(i), pathOrName, false);
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return null;
-		}
-
-		private static GameObject FindByText(Transform t, string text)
-		{
-			if (!t.gameObject.activeInHierarchy)
-			{
-				return null;
-			}
-			Text label = t.GetComponent<Text>();
-			TMPro.TMP_Text tmpLabel = t.GetComponent<TMPro.TMP_Text>();
-			if ((label != null && label.text == text) || (tmpLabel != null && tmpLabel.text == text))
-			{
-				return t.gameObject;
-			}
-			for (int i = 0; i < t.childCount; i++)
-			{
-				GameObject found = FindByText(t.GetChild(i), text);
 				if (found != null)
 				{
 					return found;

@@ -14,11 +14,15 @@ namespace Tests
 {
 	public static class App
 	{
-		/// <summary>Starts the app afresh (clean stored data) and runs its first frames.</summary>
-		public static Driver Start(int frames = 3)
+		/// <summary>Starts the app afresh (clean stored data, unless keepData: a second start on the same device) and
+		/// runs its first frames.</summary>
+		public static Driver Start(int frames = 3, bool keepData = false)
 		{
-			Player.PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cydavik-tests", Guid.NewGuid().ToString("N"));
-			PlayerPrefs.DeleteAll();
+			if (!keepData)
+			{
+				Player.PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cydavik-tests", Guid.NewGuid().ToString("N"));
+				PlayerPrefs.DeleteAll();
+			}
 			Driver driver = new Driver(Console.Out);
 			driver.Start();
 			Player.Frames(frames);

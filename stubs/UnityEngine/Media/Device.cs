@@ -66,7 +66,7 @@ namespace UnityEngine
 	{
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return "Headless"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		public static string operatingSystem { get { return StandIn.Player.Platform == RuntimePlatform.Android ? "Android OS 13" : Environment.OSVersion.ToString(); } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 		public static int graphicsMemorySize { get { return 1024; } }
 		public static int maxTextureSize { get { return 8192; } }

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Core.Localization.LinguaFranca.Runtime;
+using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.DalneTia.Models.Parent;
 using CYDAVIK.DalneTia.Models.UserDataPayload;
@@ -61,6 +62,7 @@ namespace CYDAVIK.DalneTia.UserData
             m_currentUser = model != null ? model.m_userInfo : null;
             m_targetChildId = null;
             MasterUserData = new MasterUserDataManager();
+            Transmitter.instance.Send(new UserDataUpdatedSC());
         }
 
         public void UpdateUserDataModel(UserDataModel model)
@@ -70,11 +72,13 @@ namespace CYDAVIK.DalneTia.UserData
             {
                 m_currentUser = model.m_userInfo;
             }
+            Transmitter.instance.Send(new UserDataUpdatedSC());
         }
 
         public void UpdateActiveUser(AccountData user)
         {
             m_currentUser = user;
+            Transmitter.instance.Send(new UserDataUpdatedSC());
         }
 
         public AccountData GetCurrentUser()
@@ -87,9 +91,12 @@ namespace CYDAVIK.DalneTia.UserData
             return m_userDataModel != null && m_userDataModel.m_cookies != null ? m_userDataModel.m_cookies : new List<Cookie>();
         }
 
+        /// <summary>
+        /// The signed-in user's go-to location; with no user data, the non-member home page.
+        /// </summary>
         public string GetUserGoToLocation()
         {
-            return m_userDataModel != null ? m_userDataModel.m_goTo : null;
+            return m_userDataModel != null ? m_userDataModel.m_goTo : "NonMemberHomePage";
         }
 
         public string GetUserPopupValue()

@@ -1,0 +1,194 @@
+// Issue 3's jobs: splash and kill switch, log in, session restore, log out, version wipe, analytics, placeholder
+// pages; each from the start, through the app's own scenes and the server stand-in.
+using System.Linq;
+using CYDAVIK.AppSession.V1;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Killswitch;
+using Host;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	public class AccountTests
+	{
+		private const string EMAIL = "parent@example.com";
+		private const string PASSWORD = "garden42";
+
+		/// <summary>From the start to the non-member home page (splash video ended, server init answered).</summary>
+		private static void StartToHomePage(bool keepData = false)
+		{
+			App.Start(3, keepData);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+		}
+
+		/// <summary>From the non-member home page to the login form, then types the two fields and taps login.</summary>
+		private static void LogIn(string email, string password)
+		{
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), email);
+			Driver.Type(Driver.Find("InputFieldPassword"), password);
+			Driver.Click(Driver.Find("LoginButton"));
+		}
+
+		private static string ErrorText()
+		{
+			return Driver.Find("ErrorText").GetComponent<TextMeshProUGUI>().text;
+		}
+
+		[Fact]
+		public void SplashWaitsForServerInitThenGoesToTheNonMemberHomePage()
+		{
+			App.Start(0);
+			var inits = App.Record<UpdateAfterServerInitSC>();
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			Assert.True(Assert.Single(inits).success);
+			Assert.Contains("[button] Go to login Server Ok", Driver.Tree());
+		}
+
+		[Fact]
+		public void RestrictiveKillSwitchForThisVersionShowsTheUpdatePopupAndTheAppStays()
+		{
+			App.Start(0);
+			JObject killSwitch = (JObject)Driver.Server.State.Seed["kill_switch"];
+			killSwitch["restrictive"] = new JArray(new JObject { ["identifier"] = "old", ["title"] = "Update", ["message"] = "Please update.", ["app_version_min"] = "1.0.0", ["app_version_max"] = "1.0.0" });
+			try
+			{
+				var messages = App.Record<ShowMessageSC>();
+				Player.Frames(300);
+				Assert.True(KillSwitch.hasRestrictive);
+				Assert.Contains(messages, m => m.windowStyle == "Popup_KillSwitchRestrictive");
+				Assert.Equal("InitBeforeLoginSplashPage", App.ActiveScene());
+			}
+			finally
+			{
+				killSwitch["restrictive"] = new JArray();
+				KillSwitch.hasRestrictive = false;
+			}
+		}
+
+		[Fact]
+		public void LoginStoresTheSessionAndRunsTheAfterLoginChainToTheGoToScene()
+		{
+			StartToHomePage();
+			var loads = App.Record<LoadSceneSC>();
+			LogIn(EMAIL, PASSWORD);
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no go-to scene");
+			Assert.Equal(new[] { "LoginPage", "IntermediaryRotationScene", "InitAfterLogin", "StudentHomepageMain" }, loads.Select(l => l.m_scene).Distinct().ToArray());
+			Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS)));
+			Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS)));
+			Assert.True(Player.RunUntil(() => PlayerPrefs.HasKey("LoadingSceneFacts"), 200), "facts not fetched");
+		}
+
+		[Fact]
+		public void WrongPasswordShowsTheIncorrectTextAndEmptyFieldsAreCaughtBeforeAnyRequest()
+		{
+			StartToHomePage();
+			LogIn(EMAIL, "wrong-one");
+			Assert.True(Player.RunUntil(() => ErrorText().Contains("incorrect"), 200), "no error text");
+			Assert.False(CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing());
+			Assert.Equal("LoginPage", App.ActiveScene());
+
+			int logins = Driver.Server.RequestLog.Count(r => r == "member_login");
+			Driver.Type(Driver.Find("InputFieldEmail"), "");
+			Driver.Type(Driver.Find("InputFieldPassword"), "");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.Equal("Please enter an email address and password.", ErrorText());
+			Driver.Type(Driver.Find("InputFieldEmail"), EMAIL);
+			Assert.Equal("Please enter a password.", ErrorText());
+			Player.Frames(20);
+			Assert.Equal(logins, Driver.Server.RequestLog.Count(r => r == "member_login"));
+		}
+
+		[Fact]
+		public void SecondStartRevalidatesTheStoredSessionAndARefusedOneLogsOut()
+		{
+			StartToHomePage();
+			LogIn(EMAIL, PASSWORD);
+			Assert.True(Player.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "InitAfterLogin", 600));
+			Player.Frames(100);
+
+			var loads = App.Record<LoadSceneSC>();
+			App.Start(3, true);
+			loads = App.Record<LoadSceneSC>();
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "no go-to scene after restore");
+			Assert.DoesNotContain(loads, l => l.m_scene == "LoginPage" || l.m_scene == "NonMemberHomePage");
+			Assert.Contains("member_revalidate", Driver.Server.RequestLog);
+
+			PlayerPrefs.SetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS, "from-another-device");
+			StartToHomePage(true);
+			Assert.False(PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS));
+		}
+
+		[Fact]
+		public void LogoutClearsTheSessionAndTheBackKeyOnAnEmptyStackAsksToEndTheSession()
+		{
+			StartToHomePage();
+			LogIn(EMAIL, PASSWORD);
+			Assert.True(Player.RunUntil(() => PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS), 300));
+			Player.Frames(100);
+
+			Transmitter.instance.Send(new LogoutSC());
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
+			Assert.False(PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS));
+
+			var popups = App.Record<ShowMessageSC>();
+			new Driver(System.Console.Out).Execute("back");
+			Player.Frames(5);
+			Assert.Contains(popups, m => m.windowStyle == "Popup_EndSessionConfirmation");
+		}
+
+		[Fact]
+		public void StoredVersionBelowClearDataBelowVersionWipesTheStoredDataOnce()
+		{
+			App.Start(3);
+			Player.Frames(10);
+			PlayerPrefs.SetString("appVersion", "0.9.0");
+			PlayerPrefs.SetString(AppSessionManager.TOKEN_PLAYER_PREFS, "old-token");
+			App.Start(10, true);
+			Assert.False(PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS));
+			Assert.Equal(Application.version, PlayerPrefs.GetString("appVersion"));
+
+			PlayerPrefs.SetString("LoadingSceneFacts", "{}");
+			App.Start(10, true);
+			Assert.Equal("{}", PlayerPrefs.GetString("LoadingSceneFacts"));
+		}
+
+		[Fact]
+		public void PageViewsAndLoginOutcomesReachTheServer()
+		{
+			StartToHomePage();
+			int before = Driver.Server.ReceivedEvents.Count;
+			LogIn(EMAIL, "wrong-one");
+			Player.Frames(50);
+			Driver.Type(Driver.Find("InputFieldPassword"), PASSWORD);
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => Driver.Server.ReceivedEvents.Skip(before).Any(e => e.ToString().Contains("@login:success")), 900), "no login success event");
+			string sent = string.Join("\n", Driver.Server.ReceivedEvents.Skip(before));
+			Assert.Contains("@login:fail", sent);
+			Assert.Contains("native login page", sent);
+		}
+
+		[Fact]
+		public void PlaceholderPagesGoWhereTheirButtonsSay()
+		{
+			StartToHomePage();
+			Player.Frame();
+			Driver driver = new Driver(System.Console.Out);
+			driver.Execute("click got to subscription");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "SubscriptionPage", 100));
+			Player.Frame();
+			driver.Execute("click Buy subcription!");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "MarketingPage", 100));
+			Player.Frame();
+			driver.Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "LoginPage", 100));
+		}
+	}
+}
