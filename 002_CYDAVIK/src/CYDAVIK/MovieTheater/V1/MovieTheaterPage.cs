@@ -147,7 +147,7 @@ namespace CYDAVIK.MovieTheater.V1
                 foreach (KeyValuePair<string, ActivityInfo> kvp in payload.activityInfo)
                 {
                     LoadWebAssetRequest<Texture2DReadable> assetData = new LoadWebAssetRequest<Texture2DReadable>();
-                    assetData.SetParams("id", kvp.Value.id);
+                    assetData.AddCallbackParams("id", new object[] { kvp.Value.id });
                     WebServicesWrapper.instance.LoadTextureWithUrl(
                             WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.CdnContentRootUrl) + kvp.Value.iconUri,
                             (isSuccess, assetLoaded, assetLoadRequest) =>

@@ -488,6 +488,16 @@ namespace CYDAVIK.WebServices.V1
             }
         }
 
+        /// <summary>
+        /// Fetches the texture at the url into the request (its callback parameters kept) and hands it to the callback.
+        /// </summary>
+        public void LoadTextureWithUrl(string url, Action<bool, Texture2DReadable, LoadWebAssetRequest<Texture2DReadable>> callback, LoadWebAssetRequest<Texture2DReadable> request)
+        {
+            request.m_url = url;
+            request.m_callback = callback;
+            GetAsset(request);
+        }
+
         public void GetAsset<T>(LoadWebAssetRequest<T> request) where T : UnityEngine.Object
         {
             

@@ -59,7 +59,7 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
         public GameObject[] m_secondSectionActivities;
         private void Awake()
         {
-            if (MarketAndLanguage.GetMarketLocation() == MarketInfo.US)
+            if (MarketAndLanguage.GetMarketLocation() == MarketLocation.US)
             {
                 PAYLOAD_KEY = "basics_payload_en-US";
             }

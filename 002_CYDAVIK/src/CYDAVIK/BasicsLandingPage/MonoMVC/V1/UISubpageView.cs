@@ -14,6 +14,7 @@ using CYDAVIK.BasicsSubpages;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.BasicsSubpages.Utils;
 using CYDAVIK.BasicsLandingPage.V1;
+using Payload = CYDAVIK.BasicsLandingPage.V1.Payload;
 
 namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
 {
