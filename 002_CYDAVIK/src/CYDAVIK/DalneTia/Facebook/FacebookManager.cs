@@ -65,7 +65,10 @@ namespace CYDAVIK.DalneTia.Facebook
             FB.LogAppEvent(eventName);
         }
 
-        private static string ReadEventName(string eventData)
+        /// <summary>
+        /// The event name of an app call's event data: its "eventName" when it is JSON, else the text itself.
+        /// </summary>
+        internal static string ReadEventName(string eventData)
         {
             if (string.IsNullOrEmpty(eventData))
             {
