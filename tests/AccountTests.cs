@@ -57,7 +57,7 @@ namespace Tests
 		{
 			App.Start(0);
 			JObject killSwitch = (JObject)Driver.Server.State.Seed["kill_switch"];
-			killSwitch["restrictive"] = new JArray(new JObject { ["identifier"] = "old", ["title"] = "Update", ["message"] = "Please update.", ["app_version_min"] = "1.0.0", ["app_version_max"] = "1.0.0" });
+			killSwitch["restrictive"] = new JArray(new JObject { ["identifier"] = "old", ["title"] = "Update", ["message"] = "Please update.", ["app_version_min"] = "1.0.0" });
 			try
 			{
 				var messages = App.Record<ShowMessageSC>();

@@ -292,8 +292,8 @@ namespace CYDAVIK.DalneTia.Killswitch
             for (int index = 0; index < currentSplit.Length; index++)
             {
                 current = int.Parse(currentSplit[index]);
-                min = int.Parse(minSplit[index]);
-                max = int.Parse(maxSplit[index]);
+                min = index < minSplit.Length ? int.Parse(minSplit[index]) : 0;
+                max = index < maxSplit.Length ? int.Parse(maxSplit[index]) : 0;
 
                 minFound = minFound || current > min ? true : false;
                 maxFound = maxFound || current < max ? true : false;
