@@ -111,12 +111,11 @@ namespace Tests
 		{
 			StartToHomePage();
 			LogIn(EMAIL, PASSWORD);
-			Assert.True(Player.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "InitAfterLogin", 600));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600));
 			Player.Frames(100);
 
-			var loads = App.Record<LoadSceneSC>();
 			App.Start(3, true);
-			loads = App.Record<LoadSceneSC>();
+			var loads = App.Record<LoadSceneSC>();
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "no go-to scene after restore");
 			Assert.DoesNotContain(loads, l => l.m_scene == "LoginPage" || l.m_scene == "NonMemberHomePage");
 			Assert.Contains("member_revalidate", Driver.Server.RequestLog);
