@@ -41,7 +41,7 @@ namespace Host
 
 		private readonly TextWriter m_out;
 
-		/// <summary>The server stand-in on 127.0.0.1, shared by every start in this process.</summary>
+		/// <summary>The server stand-in on 127.0.0.1 of the latest start; it keeps its state in the app's data folder.</summary>
 		public static StandIn.Server.Server Server { get; private set; }
 
 		public Driver(TextWriter output)
@@ -49,15 +49,16 @@ namespace Host
 			m_out = output;
 		}
 
-		/// <summary>Starts the server stand-in (port: CYDAVIK_SERVER_PORT, else 8085), points the app's server setting
-		/// at it, loads the first scene and runs its first frame.</summary>
+		/// <summary>Starts the server stand-in afresh on the app's data folder (port: CYDAVIK_SERVER_PORT, else 8085),
+		/// points the app's server setting at it, loads the first scene and runs its first frame.</summary>
 		public void Start()
 		{
-			if (Server == null)
+			if (Server != null)
 			{
-				Server = new StandIn.Server.Server();
-				Server.Start();
+				Server.Stop();
 			}
+			Server = new StandIn.Server.Server(null, Player.PersistentDataPath);
+			Server.Start();
 			PlayerPrefs.SetString("APIServer", Server.Url);
 			Player.Boot(FirstScene);
 			Player.Frame();

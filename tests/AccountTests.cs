@@ -107,7 +107,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SecondStartRevalidatesTheStoredSessionAndARefusedOneLogsOut()
+		public void SecondStartOnAFreshServerRevalidatesTheKeptSessionAndATokenItDoesNotKnowLogsOut()
 		{
 			StartToHomePage();
 			LogIn(EMAIL, PASSWORD);
@@ -120,7 +120,7 @@ namespace Tests
 			Assert.DoesNotContain(loads, l => l.m_scene == "LoginPage" || l.m_scene == "NonMemberHomePage");
 			Assert.Contains("member_revalidate", Driver.Server.RequestLog);
 
-			PlayerPrefs.SetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS, "from-another-device");
+			System.IO.File.Delete(System.IO.Path.Combine(Player.PersistentDataPath, StandIn.Server.Server.StateFileName));
 			StartToHomePage(true);
 			Assert.False(PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS));
 		}

@@ -1,7 +1,8 @@
 // Stand-in for the app's web server: an HttpListener on 127.0.0.1 that answers the resource-enumerate POST, the
 // API endpoints (form POSTs to <api_root_url>/<endpoint key>) and the content GETs (text files, saved art and the
 // asset bundles, which it builds in memory as zips of plain files), in the reply shapes the app's payload
-// classes read. Data comes from stubs/Server/seed.json; what the app writes is kept in memory (ServerState).
+// classes read. Data comes from stubs/Server/seed.json; what the app writes is kept in ServerState, and in a file in
+// the app's data folder that the next start of the server reads back.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,11 +42,20 @@ namespace StandIn.Server
 		private HttpListener m_listener;
 		private Thread m_thread;
 
-		public Server(string seedPath = null)
+		/// <summary>The file in the data folder in which the server keeps what the app wrote across its starts.</summary>
+		public const string StateFileName = "server-state.json";
+
+		/// <summary>A server on the seed; with a data folder, what an earlier start kept there is read back and kept
+		/// there again as it changes.</summary>
+		public Server(string seedPath = null, string dataFolder = null)
 		{
 			m_seedPath = seedPath ?? FindSeed();
 			m_root = Path.GetDirectoryName(Path.GetFullPath(m_seedPath));
 			State = new ServerState(JObject.Parse(File.ReadAllText(m_seedPath)));
+			if (dataFolder != null)
+			{
+				State.KeepIn(Path.Combine(dataFolder, StateFileName));
+			}
 		}
 
 		public int Port { get; private set; }
@@ -232,6 +242,7 @@ namespace StandIn.Server
 			{
 				reply = handler(request, call);
 			}
+			State.Save();
 			ReplyJson(context, 200, reply);
 		}
 

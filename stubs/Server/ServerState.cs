@@ -1,10 +1,13 @@
 // Stand-in for the app's web server: what the server knows and keeps. It starts from stubs/Server/seed.json (one
 // parent account with its members, their settings and tickets, activities, assets, glossary, page content) and keeps
-// in memory what the app writes (sessions, settings, tickets, plays, favourites, saved art, popup answers, analytics
-// events), so that a change can be read back.
+// what the app writes (sessions, settings, tickets, plays, favourites, saved art, popup answers, analytics events),
+// so that a change can be read back: in memory, and in a file (KeepIn) that a later start of the server reads back.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace StandIn.Server
@@ -19,9 +22,15 @@ namespace StandIn.Server
 		public string UserId;
 	}
 
+	/// <summary>What the server knows: the seed, and what the app wrote. Save keeps the account and every public field
+	/// but the logs ([JsonIgnore]) in the file given to KeepIn.</summary>
 	public class ServerState
 	{
+		[JsonIgnore]
 		public readonly object Lock = new object();
+
+		private string m_file;
+		private string m_saved;
 
 		public ServerState(JObject seed)
 		{
@@ -50,7 +59,9 @@ namespace StandIn.Server
 		public readonly List<JObject> Members = new List<JObject>();
 
 		public readonly Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
+		[JsonIgnore]
 		public readonly List<JObject> Events = new List<JObject>();
+		[JsonIgnore]
 		public readonly List<string> Requests = new List<string>();
 		public readonly Dictionary<string, byte[]> Art = new Dictionary<string, byte[]>();
 		public readonly Dictionary<string, int> Plays = new Dictionary<string, int>();
@@ -60,6 +71,48 @@ namespace StandIn.Server
 		public long NextGameResultId = 1;
 
 		public string MasterId { get { return (string)Account["master_id"]; } }
+
+		/// <summary>Reads back the state kept in the file, where there is one; from now on Save writes to it.</summary>
+		public void KeepIn(string file)
+		{
+			m_file = file;
+			if (!File.Exists(file))
+			{
+				return;
+			}
+			JObject kept = JObject.Parse(File.ReadAllText(file));
+			Account = (JObject)kept["Account"] ?? Account;
+			foreach (FieldInfo field in KeptFields().Where(f => kept[f.Name] != null))
+			{
+				field.SetValue(this, kept[field.Name].ToObject(field.FieldType));
+			}
+		}
+
+		/// <summary>Writes the account and the kept fields to the file, when they changed since the last write.</summary>
+		public void Save()
+		{
+			if (m_file == null)
+			{
+				return;
+			}
+			lock (Lock)
+			{
+				Dictionary<string, object> kept = KeptFields().ToDictionary(f => f.Name, f => f.GetValue(this));
+				kept["Account"] = Account;
+				string text = JsonConvert.SerializeObject(kept);
+				if (text != m_saved)
+				{
+					Directory.CreateDirectory(Path.GetDirectoryName(m_file));
+					File.WriteAllText(m_file, text);
+					m_saved = text;
+				}
+			}
+		}
+
+		private IEnumerable<FieldInfo> KeptFields()
+		{
+			return GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => !f.IsDefined(typeof(JsonIgnoreAttribute)));
+		}
 
 		public List<T> Snapshot<T>(List<T> list)
 		{
