@@ -1,0 +1,143 @@
+// Issue 8's jobs: the shell's nav bar and options panel with the parent password gate, web view pages and the
+// site's calls to the app, popups, time limits and language; each from the start, after a login through the app.
+using System.Linq;
+using CYDAVIK.AppSession.V1;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Shell;
+using CYDAVIK.DalneTia.UserData;
+using Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class ShellTests
+	{
+		/// <summary>From the start through the login page to the go-to scene, then (the student home page being
+		/// another issue's) to a web page through the app's own scene-load command, where the shell shows.</summary>
+		public static void LogInToAWebPage()
+		{
+			App.Start(3);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain") && Shell.instance != null, 900), "no go-to scene");
+			Player.Frames(30);
+			Transmitter.instance.Send(new LoadSceneSC("/html5/abc/path_section"));
+			Assert.True(Player.RunUntil(() => Shell.instance.isActive, 300), "no shell on the web page");
+			Player.Frames(10);
+		}
+
+		public static string Text(string name)
+		{
+			return Driver.Find(name).GetComponent<TMP_Text>().text;
+		}
+
+		public static bool Shown(string name)
+		{
+			return GameObject.Find(name) != null;
+		}
+
+		[Fact]
+		public void NavBarShowsTheChildAndItsButtonsGoWhereTheySay()
+		{
+			JObjectName("1001", "Alexandrinaberta");
+			try
+			{
+				LogInToAWebPage();
+			}
+			finally
+			{
+				JObjectName("1001", "Sam");
+			}
+			Assert.Equal("Alexandrinaber", Text("AvatarNameText"));
+			Assert.Equal("120", Text("TicketsText"));
+			Assert.True(Shown("ChangeUserButton") && Shown("SearchButton") && Shown("HomeButton"));
+			Assert.False(Shown("NewSessionButton") || Shown("LanguageButton"));
+
+			var loads = App.Record<LoadSceneSC>();
+			var backs = App.Record<NativeBackButtonPressedSC>();
+			foreach (string button in new[] { "AvatarButton", "SearchButton", "HomeButton", "BackButton" })
+			{
+				Driver.Click(Driver.Find(button));
+				Player.Frames(40);
+			}
+			// the scene mapper turns Search and the go-to location into what they stand for
+			Assert.Equal(new[] { "AboutMe", "/html5/abc/search", "StudentHomepageMain" }, loads.Select(l => l.m_scene).Take(3).ToArray());
+			Assert.NotEmpty(backs);
+
+			Transmitter.instance.Send(new LogoutSC());
+			Player.Frames(2);
+			Assert.False(Shell.instance.isActive);
+		}
+
+		/// <summary>Types the password into the open password popup and confirms it.</summary>
+		public static void EnterPassword(string password)
+		{
+			Assert.True(Player.RunUntil(() => Shown("PasswordInputField"), 100), "no password popup");
+			Driver.Type(Driver.Find("PasswordInputField"), password);
+			Driver.Click(Driver.Find("ConfirmButton"));
+			Player.Frames(60);
+		}
+
+		private static void Option(string button)
+		{
+			Player.Wait(1f);
+			Driver.Click(Driver.Find("OptionsButton"));
+			Player.Frames(2);
+			Driver.Click(Driver.Find(button));
+			Player.Frames(30);
+		}
+
+		[Fact]
+		public void OptionsPanelOpensClosesAndAsksTheParentPasswordBeforeTheParentPages()
+		{
+			LogInToAWebPage();
+			Driver.Click(Driver.Find("OptionsButton"));
+			Assert.True(Shown("ParentButton") && Shown("TimeLimitButton") && Shown("OptionPanelBlocker"));
+			Assert.False(Shown("TeacherButton"));
+			Driver.Click(Driver.Find("OptionPanelBlocker"));
+			Assert.False(Shown("ParentButton") || Shown("OptionPanelBlocker"));
+
+			var loads = App.Record<LoadSceneSC>();
+			Option("ParentButton");
+			EnterPassword("not-it");
+			Assert.True(Shown("ErrorText"));
+			Assert.Empty(loads);
+			EnterPassword("garden42");
+			Assert.Equal("ParentDashHome", Assert.Single(loads).m_scene);
+			Assert.Equal("True", loads[0].m_parameters["AUTH_PASSWORD_MODAL"]);
+			Assert.False(Shown("PasswordInputField"));
+
+			loads.Clear();
+			Option("TimeLimitButton");
+			EnterPassword("garden42");
+			Option("PrivacyButton");
+			Option("PrintablesButton");
+			Assert.Equal(new[] { "ParentTimeLimitPage", "/html5/privacy_policy", "/html5/abc/printables" }, loads.Select(l => l.m_scene).ToArray());
+
+			var webview = CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview;
+			string domain = CYDAVIK.DalneTia.Webview.UnityWebviewController.m_primaryDomain;
+			ShellOptionPanel.instance.OnImageSettingsPressed();
+			Assert.Equal("high", webview.GetCookie(domain, "speedsetting"));
+			ShellOptionPanel.instance.OnImageSettingsPressed();
+			Assert.True(string.IsNullOrEmpty(webview.GetCookie(domain, "speedsetting")));
+		}
+
+		private static void JObjectName(string id, string name)
+		{
+			if (Driver.Server == null)
+			{
+				App.Start(0);
+			}
+			Driver.Server.State.Member(id)["firstname"] = name;
+		}
+	}
+}
