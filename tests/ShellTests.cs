@@ -31,8 +31,13 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain") && Shell.instance != null, 900), "no go-to scene");
 			Player.Frames(30);
 			Transmitter.instance.Send(new LoadSceneSC("/html5/abc/path_section"));
-			Assert.True(Player.RunUntil(() => Shell.instance.isActive, 300), "no shell on the web page");
+			Assert.True(Player.RunUntil(() => Shell.instance.isActive && !Loading(), 300), "no shell on the web page");
 			Player.Frames(10);
+		}
+
+		public static bool Loading()
+		{
+			return CYDAVIK.Core.V1.Scenes.SceneLoader.instance.IsLoadingProcessActive;
 		}
 
 		public static string Text(string name)
