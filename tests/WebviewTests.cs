@@ -54,5 +54,51 @@ namespace Tests
 			Assert.EndsWith("/OfflineContent/offline.html", View.currentUrl);
 			Assert.StartsWith("file://", View.currentUrl);
 		}
+
+		private static void Web(string message, int frames = 30)
+		{
+			new Driver(System.Console.Out).Execute("web uniwebview://" + message);
+			Player.Frames(frames);
+		}
+
+		[Fact]
+		public void TheSiteCallsTheAppToLoadScenesPlayMediaAndRunAccountActions()
+		{
+			ShellTests.LogInToAWebPage();
+			var loads = App.Record<LoadSceneSC>();
+			var restores = App.Record<CYDAVIK.AppSession.V1.RestoreSessionSC>();
+			var purchases = App.Record<IAPPurchaseSC>();
+			Web("loadscene:/html5/abc/storybooks");
+			Assert.Equal("/html5/abc/storybooks", Assert.Single(loads).m_scene);
+			Player.RunUntil(() => !ShellTests.Loading(), 300);
+
+			Web("{\"action\":\"addSound\",\"audioPath\":\"/audio/song.mp3?v=1\",\"soundId\":5,\"type\":\"content\"}", 60);
+			Assert.Contains("WebviewToSiteAudioMessage(5, 'loaded', 1)", View.EvaluatedScripts);
+			Web("{\"action\":\"play\",\"playerId\":5,\"position\":0}", 90);
+			Assert.Contains("WebviewToSiteAudioMessage(5, 'playing', 'nil')", View.EvaluatedScripts);
+			Assert.Contains("WebviewToSiteAudioMessage(5, 'complete', 'nil')", View.EvaluatedScripts);
+			Web("{\"action\":\"showVideo\",\"videoPath\":\"/video/a.mp4\",\"showControl\":true,\"movieId\":3}", 60);
+			Assert.Contains("videoEnded()", View.EvaluatedScripts);
+			Web("{\"action\":\"noSuchAction\"}");
+
+			Web("{\"action\":\"setUserTickets\",\"numberOfTickets\":\"7\"}");
+			Assert.Equal(7, CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_points);
+			Web("{\"action\":\"validateLogin\",\"isGoTo\":false}");
+			Web("{\"action\":\"login\",\"emailAddress\":\"parent@example.com\",\"password\":\"garden42\"}");
+			Assert.Equal(2, restores.Count);
+
+			Web("{\"action\":\"inAppPurchase\",\"productId\":\"abc.monthly\",\"userId\":\"1000\"}");
+			Assert.Equal("abc.monthly", Assert.Single(purchases).productId);
+			// the store stand-in never completes a purchase: a test hands the receipt on as if it had
+			Transmitter.instance.Send(new IAPPurchaseSucceedSC("{\"Payload\":\"receipt\",\"TransactionID\":\"t1\"}"));
+			Assert.True(Player.RunUntil(() => Driver.Server.RequestLog.Contains("process_purchase"), 200), "no purchase verification");
+			Player.Frames(20);
+			Assert.DoesNotContain(loads, l => l.m_scene == "LoginPage");
+
+			Web("{\"action\":\"openPopup\",\"type\":\"libraryLogin\"}");
+			Assert.True(ShellTests.Shown("ClickHereButton"));
+			Web("{\"action\":\"logout\"}");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
+		}
 	}
 }

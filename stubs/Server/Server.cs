@@ -159,6 +159,10 @@ namespace StandIn.Server
 					State.Log("enumerate");
 					ReplyJson(context, 200, ResourceEnumerate(request));
 				}
+				else if (request.Method == "POST" && path == PURCHASE_PATH)
+				{
+					ReplyJson(context, 200, ProcessPurchase(request));
+				}
 				else if (request.Method == "POST" && path.StartsWith(API_PREFIX, StringComparison.Ordinal))
 				{
 					ServeApi(context, request, path.Substring(API_PREFIX.Length));

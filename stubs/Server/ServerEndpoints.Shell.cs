@@ -1,0 +1,18 @@
+// Stand-in for the app's web server, the shell's part: the site's purchase verification page, which the web view
+// controller posts a store receipt to (member_Id, receipt-data, transaction_id). No store can be asked here, so no
+// purchase is ever verified: the reply is the page's failure answer.
+using Newtonsoft.Json.Linq;
+
+namespace StandIn.Server
+{
+	public partial class Server
+	{
+		private const string PURCHASE_PATH = "/xml/service/ela/process_purchase.php";
+
+		private JObject ProcessPurchase(Request request)
+		{
+			State.Log("process_purchase");
+			return new JObject { ["success"] = "FALSE", ["error"] = "the purchase of member " + request.Field("member_Id") + " could not be verified" };
+		}
+	}
+}
