@@ -17,9 +17,10 @@ namespace Tests
 	{
 		/// <summary>From the start through the login page to the go-to scene, then (the student home page being
 		/// another issue's) to a web page through the app's own scene-load command, where the shell shows.</summary>
-		public static void LogInToAWebPage()
+		public static void LogInToAWebPage(System.Action onTheServer = null)
 		{
 			App.Start(3);
+			onTheServer?.Invoke();
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
 			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
@@ -53,15 +54,7 @@ namespace Tests
 		[Fact]
 		public void NavBarShowsTheChildAndItsButtonsGoWhereTheySay()
 		{
-			JObjectName("1001", "Alexandrinaberta");
-			try
-			{
-				LogInToAWebPage();
-			}
-			finally
-			{
-				JObjectName("1001", "Sam");
-			}
+			LogInToAWebPage(() => Driver.Server.State.Member("1001")["firstname"] = "Alexandrinaberta");
 			Assert.Equal("Alexandrinaber", Text("AvatarNameText"));
 			Assert.Equal("120", Text("TicketsText"));
 			Assert.True(Shown("ChangeUserButton") && Shown("SearchButton") && Shown("HomeButton"));
@@ -134,15 +127,6 @@ namespace Tests
 			Assert.Equal("high", webview.GetCookie(domain, "speedsetting"));
 			ShellOptionPanel.instance.OnImageSettingsPressed();
 			Assert.True(string.IsNullOrEmpty(webview.GetCookie(domain, "speedsetting")));
-		}
-
-		private static void JObjectName(string id, string name)
-		{
-			if (Driver.Server == null)
-			{
-				App.Start(0);
-			}
-			Driver.Server.State.Member(id)["firstname"] = name;
 		}
 	}
 }
