@@ -98,7 +98,7 @@ namespace Host
 					break;
 				case "drag":
 					string[] d = rest.Split(' ');
-					Drag(Find(d[0]), float.Parse(d[1], CultureInfo.InvariantCulture), float.Parse(d[2], CultureInfo.InvariantCulture));
+					Drag(Find(string.Join(" ", d, 0, d.Length - 2)), float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture));
 					break;
 				case "frames":
 					Player.Frames(int.Parse(rest));

@@ -60,6 +60,7 @@ namespace StandIn.Server
 				case "user_start_activity": handler = StartActivity; break;
 				case "user_end_activity": handler = EndActivity; break;
 				case "user_cancel_activity": handler = CancelActivity; break;
+				case "user_start_user_art": handler = StartUserArt; break;
 				case "stats_activity_plays": handler = ActivityPlays; break;
 				case "activitygroup_getactivityinfo": handler = ActivityGroupInfo; break;
 				case "activity_get_glossary_info": handler = GlossaryInfo; break;
@@ -118,7 +119,7 @@ namespace StandIn.Server
 				"parent_validate_password", "parent_get_subscription_info", "parent_get_billing_info",
 				"parent_get_transaction_history", "parent_update_billing_method", "parent_get_children_info",
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
-				"parent_get_faq_content"
+				"parent_get_faq_content", "user_start_user_art"
 			};
 			JObject content = State.Seed["content"] as JObject;
 			return content == null ? keys : keys.Concat(content.Properties().Select(p => p.Name)).Distinct();
@@ -420,7 +421,7 @@ namespace StandIn.Server
 		private JObject Activity(string id)
 		{
 			JObject activities = State.Seed["activities"] as JObject;
-			return id == null || activities == null ? null : activities[id] as JObject;
+			return (id == null || activities == null ? null : activities[id] as JObject) ?? PuzzleSeed("activities", id);
 		}
 
 		/// <summary>
@@ -442,7 +443,7 @@ namespace StandIn.Server
 			State.Plays[cid] = plays + 1;
 
 			JObject table = ContentTable("user_start_activity");
-			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? new JObject()).DeepClone();
+			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? PuzzleSeed("start", cid) ?? new JObject()).DeepClone();
 			payload["game_result_id"] = id;
 			return Ok(payload);
 		}
@@ -478,7 +479,7 @@ namespace StandIn.Server
 					stats["completed"] = completed;
 				}
 			}
-			return Ok(new JObject { ["tickets_earned"] = tickets, ["points"] = member != null ? member["points"] : 0 });
+			return Ok(new JObject { ["points"] = tickets, ["total_points"] = member != null ? member["points"] : 0, ["meta_type"] = activity["category"] });
 		}
 
 		private JObject CancelActivity(Request request, Call call)

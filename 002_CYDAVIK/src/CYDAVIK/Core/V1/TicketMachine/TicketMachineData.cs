@@ -30,6 +30,6 @@ namespace CYDAVIK.Core.V1.TicketMachine
 
 		public bool activityCompleted;
 		public bool doNotPlayFiveTimeAudio;
-		public bool hasFavoritesButton;
+		public bool hasFavoritesButton = true;
 	}
 }

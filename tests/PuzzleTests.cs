@@ -1,0 +1,132 @@
+// Issue 13's jobs: the jigsaw (from a server payload and from saved user art), the cutout, the ticket machine at the
+// end of an activity and its buttons; each after a login, the puzzle scene reached by the app's own scene-load command.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.TicketMachine;
+using CYDAVIK.Puzzles.V1;
+using CYDAVIK.Puzzles.V1.Cutout;
+using CYDAVIK.Puzzles.V1.DataTypes;
+using CYDAVIK.Puzzles.V1.Jigsaw;
+using Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	public class PuzzleTests
+	{
+		/// <summary>Starts the app, logs Sam in, then loads the scene with the parameters as the site's links do.</summary>
+		private static void LogInAndLoad(string scene, Dictionary<string, string> parameters)
+		{
+			App.Start(3);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			var loads = App.Record<LoadSceneSC>();
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no login");
+			Player.Frames(30);
+			Transmitter.instance.Send(new LoadSceneSC(scene, parameters));
+		}
+
+		/// <summary>Drags the object so that the piece it carries lands on the world position.</summary>
+		private static void DragTo(GameObject item, Vector3 from, Vector2 to)
+		{
+			Driver.Drag(item, to.x - from.x, to.y - from.y);
+			Player.Frames(30);
+		}
+
+		private static void DropPreview(Piece piece, Vector2 at)
+		{
+			DragTo(piece.previewDragItem.gameObject, UIInput.ScreenPointOf(piece.previewDragItem.gameObject), at);
+		}
+
+		private static string Text(TicketMachine machine, string path)
+		{
+			return machine.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
+		}
+
+		/// <summary>The ticket machine once it has counted: the tickets earned and the new balance.</summary>
+		private static TicketMachine CountedTicketMachine()
+		{
+			Assert.True(Player.RunUntil(() => TicketMachine.Find() != null && !TicketMachine.Find().awardingTickets
+				&& TicketMachine.Find().playAgain.gameObject.activeSelf, 3000), "no ticket machine");
+			Player.Frames(60);
+			return TicketMachine.Find();
+		}
+
+		private static JigsawBoard JigsawWithPieces(int count)
+		{
+			Assert.True(Player.RunUntil(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null
+				&& JigsawGameControl.instance.board.pieces.Count == count, 600), "no jigsaw pieces");
+			Player.Frames(10);
+			return JigsawGameControl.instance.board;
+		}
+
+		[Fact]
+		public void JigsawCutsThePictureWithMatchingEdgesSnapsNearPiecesAndTheLastEndsItWithTheTicketMachine()
+		{
+			LogInAndLoad("JigsawMain", new Dictionary<string, string> { ["cid"] = "2002" });
+			JigsawBoard board = JigsawWithPieces(4);
+			Assert.Equal(2, board.boardX);
+			Assert.Equal(4, Driver.Find("Content").transform.childCount);
+
+			int w = board.boardTexture.width / 2, h = board.boardTexture.height / 2;
+			foreach (JigsawPiece piece in board.pieces)
+			{
+				Vector2Int at = PieceCoordinates(board, piece);
+				EdgesConfiguration edges = piece.edgeDefinition;
+				Assert.Equal(at.y == 0, edges[EdgeEnum.Top] == EdgeTypeEnum.Flat);
+				Assert.Equal(at.x == 0, edges[EdgeEnum.Left] == EdgeTypeEnum.Flat);
+				if (at.x == 0)
+				{
+					JigsawPiece right = board.pieces.First(p => PieceCoordinates(board, p).Equals(new Vector2Int(1, at.y)));
+					Assert.NotEqual(EdgeTypeEnum.Flat, edges[EdgeEnum.Right]);
+					Assert.NotEqual(edges[EdgeEnum.Right], right.edgeDefinition[EdgeEnum.Left]);
+					// the cut mask, in real pixels: white inside this piece where its right side is cut in
+					Texture2D mask = (Texture2D)piece.GetComponent<Image>().material.GetTexture("_MaskTex");
+					Color inside = mask.GetPixel(w - 4, (1 - at.y) * h + h / 2);
+					Assert.Equal(edges[EdgeEnum.Right] == EdgeTypeEnum.CutIn, inside.a > 0.5f);
+				}
+			}
+
+			List<JigsawPiece> pieces = board.pieces;
+			JigsawPiece first = pieces[0];
+			DropPreview(first, first.worldPosition + new Vector2(120f, -90f));
+			Assert.False(first.isPlaced);
+			Assert.True(first.gameObject.activeSelf);
+			GameObject tray = Driver.Find("ToolBox");
+			DragTo(first.gameObject, first.transform.position, UIInput.ScreenPointOf(tray));
+			Assert.False(first.gameObject.activeSelf);
+			Assert.Equal(Driver.Find("Content").transform, first.previewDragItem.transform.parent);
+
+			Player.Frames(60);
+			Assert.DoesNotContain("user_end_activity", Driver.Server.RequestLog);
+			foreach (JigsawPiece piece in pieces)
+			{
+				DropPreview(piece, piece.worldPosition);
+				Assert.True(piece.isPlaced);
+				Assert.True(Vector2.Distance(piece.transform.position, piece.worldPosition) < 0.01f);
+			}
+
+			TicketMachine machine = CountedTicketMachine();
+			Assert.Equal("5", Text(machine, "Machine/TicketIcon/Count"));
+			Assert.Equal("125", Text(machine, "Machine/TotalTickets"));
+			Assert.Equal(125, (int)Driver.Server.State.GetMember("1001")["points"]);
+		}
+
+		private static Vector2Int PieceCoordinates(JigsawBoard board, JigsawPiece piece)
+		{
+			int index = board.pieces.IndexOf(piece);
+			return new Vector2Int(index % board.boardX, index / board.boardX);
+		}
+	}
+}
