@@ -20,8 +20,8 @@ namespace Tests
 {
 	public class PuzzleTests
 	{
-		/// <summary>Starts the app, logs Sam in, then loads the scene with the parameters as the site's links do.</summary>
-		private static void LogInAndLoad(string scene, Dictionary<string, string> parameters)
+		/// <summary>Starts the app and logs Sam in; his ticket balance on the server then.</summary>
+		private static int LogIn()
 		{
 			App.Start(3);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
@@ -34,6 +34,12 @@ namespace Tests
 			Driver.Click(Driver.Find("LoginButton"));
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no login");
 			Player.Frames(30);
+			return (int)Driver.Server.State.GetMember("1001")["points"];
+		}
+
+		/// <summary>Loads the scene with the parameters, as the site's links do.</summary>
+		private static void Load(string scene, Dictionary<string, string> parameters)
+		{
 			Transmitter.instance.Send(new LoadSceneSC(scene, parameters));
 		}
 
@@ -74,7 +80,8 @@ namespace Tests
 		[Fact]
 		public void JigsawCutsThePictureWithMatchingEdgesSnapsNearPiecesAndTheLastEndsItWithTheTicketMachine()
 		{
-			LogInAndLoad("JigsawMain", new Dictionary<string, string> { ["cid"] = "2002" });
+			int balance = LogIn();
+			Load("JigsawMain", new Dictionary<string, string> { ["cid"] = "2002" });
 			JigsawBoard board = JigsawWithPieces(4);
 			Assert.Equal(2, board.boardX);
 			Assert.Equal(4, Driver.Find("Content").transform.childCount);
@@ -108,8 +115,9 @@ namespace Tests
 			Assert.False(first.gameObject.activeSelf);
 			Assert.Equal(Driver.Find("Content").transform, first.previewDragItem.transform.parent);
 
+			int requests = Driver.Server.RequestLog.Count;
 			Player.Frames(60);
-			Assert.DoesNotContain("user_end_activity", Driver.Server.RequestLog);
+			Assert.DoesNotContain("user_end_activity", Driver.Server.RequestLog.Skip(requests));
 			foreach (JigsawPiece piece in pieces)
 			{
 				DropPreview(piece, piece.worldPosition);
@@ -119,8 +127,35 @@ namespace Tests
 
 			TicketMachine machine = CountedTicketMachine();
 			Assert.Equal("5", Text(machine, "Machine/TicketIcon/Count"));
-			Assert.Equal("125", Text(machine, "Machine/TotalTickets"));
-			Assert.Equal(125, (int)Driver.Server.State.GetMember("1001")["points"]);
+			Assert.Equal((balance + 5).ToString("N0"), Text(machine, "Machine/TotalTickets"));
+			Assert.Equal(balance + 5, (int)Driver.Server.State.GetMember("1001")["points"]);
+		}
+
+		[Fact]
+		public void JigsawOfSavedUserArtCutsThatPictureAndAHarderLevelPickedInTheSelectorGivesMorePieces()
+		{
+			Texture2D art = new Texture2D(90, 90, TextureFormat.ARGB32, false);
+			art.SetPixels(Enumerable.Repeat(new Color(0.2f, 0.6f, 0.4f, 1f), 90 * 90).ToArray());
+			art.Apply();
+			LogIn();
+			int requests = Driver.Server.RequestLog.Count;
+			Driver.Server.State.Art["1001/mine.png"] = art.EncodeToPNG();
+			Load("JigsawMain", new Dictionary<string, string> { ["imgurl"] = "1001/mine.png" });
+			JigsawBoard board = JigsawWithPieces(4);
+			Assert.Equal(90, board.boardTexture.width);
+			Color corner = board.boardTexture.GetPixel(2, 2);
+			Assert.True(Mathf.Abs(corner.g - 0.6f) < 0.02f && Mathf.Abs(corner.r - 0.2f) < 0.02f, corner.ToString());
+
+			Driver.Click(Driver.Find("HeaderButton"));
+			Driver.Click(Driver.Find("Level2"));
+			Driver.Click(Driver.Find("AcceptButton"));
+			board = JigsawWithPieces(9);
+			Assert.Equal(3, board.boardX);
+			Assert.Equal(9, Driver.Find("Content").transform.childCount);
+			Assert.Equal("2", Driver.Find("UILayer/ToolBox/HeaderButton/Label").GetComponent<Text>().text);
+			List<string> log = Driver.Server.RequestLog.Skip(requests).ToList();
+			Assert.Contains("user_cancel_activity", log);
+			Assert.Equal(2, log.Count(r => r == "user_start_user_art"));
 		}
 
 		private static Vector2Int PieceCoordinates(JigsawBoard board, JigsawPiece piece)
