@@ -78,7 +78,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void JigsawCutsThePictureWithMatchingEdgesSnapsNearPiecesAndTheLastEndsItWithTheTicketMachine()
+		public void JigsawCutsThePictureWithMatchingEdgesSnapsNearPiecesAndTheLastEndsItWithTheTicketMachineWhoseButtonsLeadOn()
 		{
 			int balance = LogIn();
 			Load("JigsawMain", new Dictionary<string, string> { ["cid"] = "2002" });
@@ -129,6 +129,13 @@ namespace Tests
 			Assert.Equal("5", Text(machine, "Machine/TicketIcon/Count"));
 			Assert.Equal((balance + 5).ToString("N0"), Text(machine, "Machine/TotalTickets"));
 			Assert.Equal(balance + 5, (int)Driver.Server.State.GetMember("1001")["points"]);
+
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(machine.shopping.gameObject);
+			Assert.Contains(loads, l => l.m_scene == "ShoppingPlaza");
+			Driver.Click(machine.playAgain.gameObject);
+			Assert.Contains(loads, l => l.m_scene == "JigsawMain" && l.m_doNotStack && l.m_parameters["cid"] == "2002");
+			Assert.NotSame(board, JigsawWithPieces(4));
 		}
 
 		[Fact]
@@ -156,6 +163,37 @@ namespace Tests
 			List<string> log = Driver.Server.RequestLog.Skip(requests).ToList();
 			Assert.Contains("user_cancel_activity", log);
 			Assert.Equal(2, log.Count(r => r == "user_start_user_art"));
+		}
+
+		[Fact]
+		public void CutoutPiecesGoOntoTheirOutlinesAWrongPlaceIsRefusedAndTheLastEndsItThenContinueGoesBack()
+		{
+			int balance = LogIn();
+			Load("CutoutMain", new Dictionary<string, string> { ["cid"] = "2004" });
+			Assert.True(Player.RunUntil(() => CutoutGameControl.instance != null && CutoutGameControl.instance.board != null
+				&& CutoutGameControl.instance.board.pieces.Count == 3, 600), "no cutout pieces");
+			Player.Frames(10);
+			CutoutBoard board = CutoutGameControl.instance.board;
+			List<CutoutPiece> pieces = board.pieces;
+			Assert.Equal(3, Driver.Find("Content").transform.childCount);
+			System.Func<CutoutPiece, Vector2> outline = p => board.PiecePositionToWorld(p, new Vector2(p.pieceInfo.m_X, p.pieceInfo.m_Y));
+
+			DropPreview(pieces[0], outline(pieces[1]));
+			Assert.False(pieces[0].isPlaced);
+			DragTo(pieces[0].gameObject, pieces[0].transform.position, outline(pieces[0]) + new Vector2(20f, -10f));
+			Assert.True(pieces[0].isPlaced);
+			Assert.True(Vector2.Distance(pieces[0].transform.position, outline(pieces[0])) < 0.01f);
+			var backs = App.Record<NativeBackButtonPressedSC>();
+			DropPreview(pieces[1], outline(pieces[1]));
+			DropPreview(pieces[2], outline(pieces[2]));
+			Assert.True(pieces.All(p => p.isPlaced));
+
+			TicketMachine machine = CountedTicketMachine();
+			Assert.Equal("4", Text(machine, "Machine/TicketIcon/Count"));
+			Assert.Equal((balance + 4).ToString("N0"), Text(machine, "Machine/TotalTickets"));
+			Assert.Empty(backs);
+			Driver.Click(machine.continueButton.gameObject);
+			Assert.Single(backs);
 		}
 
 		private static Vector2Int PieceCoordinates(JigsawBoard board, JigsawPiece piece)
