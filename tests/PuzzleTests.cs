@@ -41,6 +41,7 @@ namespace Tests
 		private static void Load(string scene, Dictionary<string, string> parameters)
 		{
 			Transmitter.instance.Send(new LoadSceneSC(scene, parameters));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == scene, 200), "no " + scene);
 		}
 
 		/// <summary>Drags the object so that the piece it carries lands on the world position.</summary>

@@ -1,0 +1,58 @@
+// Issue 13's My Tickets job: the balance and today's tickets, counting them, the shop links and the back button;
+// after a login, the page reached by the app's own scene-load command (the way in belongs to the About Me page).
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using Host;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class MyTicketsTests
+	{
+		private static string Text(string name)
+		{
+			return Driver.Find(name).GetComponent<TextMeshProUGUI>().text;
+		}
+
+		[Fact]
+		public void MyTicketsShowsTheBalanceAndTodaysTicketsCountsThemByFiveAndLeadsToTheShopsAndBack()
+		{
+			App.Start(3);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			var loads = App.Record<LoadSceneSC>();
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no login");
+			Player.Frames(30);
+			JObject sam = Driver.Server.State.Member("1001");
+			Driver.Server.State.Stats(sam)["tickets_today"] = 7;
+
+			Transmitter.instance.Send(new LoadSceneSC("MyTickets"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("TicketsLabel") != null && Text("TicketsLabel") == "7", 300), "no My Tickets page");
+			Assert.Equal(((int)sam["points"]).ToString(), Text("Tickets"));
+
+			Transform tickets = Driver.Find("TicketArea").transform;
+			System.Func<int, bool> shown = n => tickets.childCount == n && tickets.GetChild(n - 1).GetComponentInChildren<TextMeshProUGUI>().text == n.ToString();
+			Assert.True(Player.RunUntil(() => shown(7), 300), "today's tickets not shown");
+			Player.Frames(5);
+			Driver.Click(Driver.Find("Count By (5)"));
+			Assert.True(Player.RunUntil(() => shown(5), 300), "not counted by five");
+			Assert.True(Player.RunUntil(() => shown(7), 600), "not counted to seven");
+			Assert.Equal(7, Driver.Find("TicksArea").GetComponentsInChildren<Transform>().Count(t => t.parent.name.StartsWith("Tally")));
+
+			Driver.Click(Driver.Find("BoysClothing"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "BoysClothing"), 200), "no shop");
+			var backs = App.Record<NativeBackButtonPressedSC>();
+			Driver.Click(Driver.Find("BackButton"));
+			Assert.Single(backs);
+		}
+	}
+}
