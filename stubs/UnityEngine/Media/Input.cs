@@ -105,6 +105,19 @@ namespace UnityEngine
 			s_touches = touches != null ? (Touch[])touches.Clone() : new Touch[0];
 		}
 
+		/// <summary>Forgets keys, buttons and touches (Player.Reset): a new start's frame count begins again, so an old
+		/// "down" frame would otherwise be seen again.</summary>
+		internal static void Reset()
+		{
+			lock (s_lock)
+			{
+				s_held.Clear();
+				s_downFrame.Clear();
+				s_upFrame.Clear();
+			}
+			s_touches = new Touch[0];
+		}
+
 		// ---- app side ----
 
 		public static bool GetKey(KeyCode key)
