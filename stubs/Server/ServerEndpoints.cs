@@ -88,6 +88,7 @@ namespace StandIn.Server
 				case "parent_delete_child": handler = DeleteChild; break;
 				case "parent_reset_child_path": handler = ResetChildPath; break;
 				case "parent_get_faq_content": handler = FaqContent; break;
+				case "homepage_build_parent": handler = BuildParent; break;
 				default:
 					if (ContentTable(key) != null)
 					{

@@ -62,6 +62,11 @@ namespace CYDAVIK.DalneTia.UserData
             m_currentUser = model != null ? model.m_userInfo : null;
             m_targetChildId = null;
             MasterUserData = new MasterUserDataManager();
+            if (m_currentUser != null)
+            {
+                // The parent dashboard reads the account's cached data (children, settings, FAQs, subscription).
+                MasterUserData.CallAllGetterEndpoints(MemberId);
+            }
             Transmitter.instance.Send(new UserDataUpdatedSC());
         }
 

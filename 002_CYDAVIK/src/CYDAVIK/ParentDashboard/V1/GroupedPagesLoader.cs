@@ -8,7 +8,7 @@ using UnityEngine;
 namespace CYDAVIK.ParentDashboard.V1
 {
     /// <summary>
-    /// Loads the pages of a grouped-pages scene one after the other (in the order of m_pagePrefabs),
+    /// Loads the pages of a grouped-pages scene (handed on in the order of m_pagePrefabs),
     /// keeps them by name and switches between them on LoadPageSC. The first page of the list (or the
     /// page named by the scene's "pageName" parameter) is shown once every page is in.
     /// </summary>
@@ -24,36 +24,52 @@ namespace CYDAVIK.ParentDashboard.V1
 
         protected string m_currentPage;
 
-        private int m_nextPrefab;
+        /// <summary>Additional-content names of the pages, by the index of m_pagePrefabs (empty: none; set in the scene).</summary>
+        public List<string> m_pageAdditionalContents = new List<string>();
 
+        private GameObject[] m_loadedPrefabs;
+        private int m_answeredPrefabs;
+
+        /// <summary>
+        /// Asks for every page at once, so that all are in before the first of them starts; they are handed on in
+        /// the order of m_pagePrefabs, each with its additional content, once the last one is in.
+        /// </summary>
         protected void InstantiatePrefabs()
         {
-            m_nextPrefab = 0;
-            LoadNextPrefab();
-        }
-
-        private void LoadNextPrefab()
-        {
-            if (m_nextPrefab >= m_pagePrefabs.Count)
+            m_loadedPrefabs = new GameObject[m_pagePrefabs.Count];
+            m_answeredPrefabs = 0;
+            if (m_pagePrefabs.Count == 0)
             {
                 OnPrefabsLoaded();
-                return;
             }
-
-            string pageName = m_pagePrefabs[m_nextPrefab++];
-            BundleStorage.instance.GetInstantiatedGameObject(pageName, (isSuccess, obj, info) =>
+            for (int i = 0; i < m_pagePrefabs.Count; i++)
             {
-                if (isSuccess && obj != null)
+                int index = i;
+                BundleStorage.instance.GetInstantiatedGameObject(m_pagePrefabs[index], (isSuccess, obj, info) =>
                 {
-                    obj.name = pageName;
-                    OnGetInstantiatedGameObject(isSuccess, obj, info);
-                }
-                else
-                {
-                    Debug.LogError("Grouped pages loader cannot load page: " + pageName);
-                }
-                LoadNextPrefab();
-            }, null, this, false, false, AssetSourceType.REGULAR);
+                    if (isSuccess && obj != null)
+                    {
+                        obj.name = m_pagePrefabs[index];
+                        m_loadedPrefabs[index] = obj;
+                    }
+                    else
+                    {
+                        Debug.LogError("Grouped pages loader cannot load page: " + m_pagePrefabs[index]);
+                    }
+                    if (++m_answeredPrefabs == m_pagePrefabs.Count)
+                    {
+                        for (int page = 0; page < m_loadedPrefabs.Length; page++)
+                        {
+                            if (m_loadedPrefabs[page] != null)
+                            {
+                                m_additionalContentJson = page < m_pageAdditionalContents.Count ? m_pageAdditionalContents[page] : null;
+                                OnGetInstantiatedGameObject(true, m_loadedPrefabs[page], info);
+                            }
+                        }
+                        OnPrefabsLoaded();
+                    }
+                }, null, this, false, false, AssetSourceType.REGULAR);
+            }
         }
 
         /// <summary>

@@ -253,8 +253,20 @@ namespace CYDAVIK.ParentDashboard.V1
             this.lgr = lgr;
             
             this.SetupLocalizedGraphics();
+
+            // The intro's buttons close it: the announcement is answered and the dashboard loads.
+            foreach (Button button in GetComponentsInChildren<Button>())
+            {
+                button.onClick.AddListener(OnIntroClosed);
+            }
             
             AnalyticsReceiver.instance.LogEvent(new CustomAnalyticsEvent("@parents:parentAnnouncementPop"));
+        }
+
+        private void OnIntroClosed()
+        {
+            ParentDashboardHomeLoader.instance.SaveSeenIntro();
+            ParentDashboardHomeLoader.instance.Init(true);
         }
         
         /// <summary>

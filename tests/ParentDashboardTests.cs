@@ -1,0 +1,103 @@
+// Issue 10's jobs: the parent dashboard, from the start through the login page, then into the parent section with the
+// app's own scene-load command (as the password gate sends it after a right password), against the server stand-in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Webview;
+using CYDAVIK.ParentDashboard.V1;
+using Host;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class ParentDashboardTests
+	{
+		/// <summary>From the start through the login page, then into the parent scene as the password gate does.</summary>
+		internal static void LogInAndEnter(string scene)
+		{
+			App.Start(3);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			var loads = App.Record<LoadSceneSC>();
+			new Driver(Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "not logged in");
+			Player.Frames(30);
+			Transmitter.instance.Send(new LoadSceneSC(scene, new Dictionary<string, string> { { "AUTH_PASSWORD_MODAL", "True" } }));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == scene, 300), "no " + scene);
+			Player.Frames(30);
+		}
+
+		internal static void Click(string pathOrName)
+		{
+			Click(Driver.Find(pathOrName));
+		}
+
+		internal static void Click(GameObject target)
+		{
+			Assert.True(target != null && target.activeInHierarchy, "nothing to click");
+			Driver.Click(target);
+			Player.Frames(10);
+		}
+
+		/// <summary>The object at the path under the first live component of type T, once there is one.</summary>
+		internal static GameObject Under<T>(string path) where T : Component
+		{
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 200), "no " + typeof(T).Name);
+			Player.Frames(10);
+			Transform found = UnityEngine.Object.FindObjectOfType<T>().transform.Find(path);
+			return found != null ? found.gameObject : null;
+		}
+
+		[Fact]
+		public void ParentHomeShowsTheIntroOnceThenItsTilesOpenPopupsWeChatLinksAndSettings()
+		{
+			Driver.Server?.State.PopupResponses.Clear();
+			LogInAndEnter("ParentDashHome");
+			Click(Under<ParentIntroduction>("Content/ContinueButton"));
+			Assert.NotNull(Under<ParentDashboardHome>("Content"));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ParentIntroduction>());
+			Assert.Contains("parent_announcement", Driver.Server.State.PopupResponses);
+
+			Assert.NotNull(GameObject.Find("ImageBG_CN"));
+			Click("LanguageToggle");
+			Assert.NotNull(GameObject.Find("ImageBG_CN"));
+
+			var popups = App.Record<LoadWebviewPopupSC>();
+			foreach (string tile in new[] { "ProgressTracker", "TutorIQ", "TermsAndConditions", "PrivacyPolicy" })
+			{
+				Click(tile);
+				Click(Under<ParentWebviewPopupLoader>("WebviewTemplate_horizontal(Clone)/Content/UIPanel/SideBar/BackButton"));
+			}
+			string[] urls = popups.Select(p => p.popupUrl).ToArray();
+			foreach (string path in new[] { "/html5#parents/progress_tracking_noframe/", "/download-tutor-app", "/html5/tandc_cn.php", "/html5/privacy_cn.php" })
+			{
+				Assert.Contains(urls, u => u.Contains(path + "?no_frame=0&parent_lang="));
+			}
+			Assert.Equal(0, ParentWebviewPopupLoader.instance.transform.childCount);
+
+			WeChatPage weChat = WeChatPage.instance;
+			Assert.False(weChat.GetComponent<Canvas>().enabled);
+			Click("WeChat");
+			Assert.True(weChat.GetComponent<Canvas>().enabled);
+
+			Click("Weibo");
+			Click("Videos");
+			Assert.Contains("http://social.example/kidsapp", Player.OpenedUrls);
+			Assert.Contains("http://videos.example/channel/kidsapp", Player.OpenedUrls);
+
+			Click("Settings");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSelectChildPage", 100), "settings tile went elsewhere");
+
+			LogInAndEnter("ParentDashHome");
+			Assert.NotNull(Under<ParentDashboardHome>("Content"));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ParentIntroduction>());
+		}
+	}
+}
