@@ -7,6 +7,7 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.ParentDashboard.V1;
 using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -98,6 +99,72 @@ namespace Tests
 			LogInAndEnter("ParentDashHome");
 			Assert.NotNull(Under<ParentDashboardHome>("Content"));
 			Assert.Null(UnityEngine.Object.FindObjectOfType<ParentIntroduction>());
+		}
+
+		private static JToken Setting(string memberId, string key)
+		{
+			return Driver.Server.State.Settings(Driver.Server.State.Member(memberId))[key];
+		}
+
+		private static ToggleButtonAnimatorController.ToggleStateValues State<T>(string path) where T : Component
+		{
+			return Under<T>(path).GetComponent<ToggleButtonAnimatorController>().ToggleState;
+		}
+
+		[Fact]
+		public void ChildPickerOpensThatChildsSettingsWhoseChangesReachTheServerAndShowAgain()
+		{
+			LogInAndEnter("ParentSelectChildPage");
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 200), "no child tiles");
+			ChildCard mia = UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Mia");
+			bool boy = (bool)Setting("1002", "clothing_boy");
+			bool music = (bool)Setting("1002", "audio_no_background_music");
+			bool lang = (bool)Setting("1002", "allow_lang_toggle");
+			bool limit = (bool)Setting("1002", "site_time_limit_active");
+			Click(mia.gameObject);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSettings", 200), "no settings");
+
+			const string CLOTHES = "Viewport/Content/ClothingOptions/GroupedPageButton/";
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && State<ParentSettingsGeneralPage>(CLOTHES + "GirlsClothingButton") == ToggleButtonAnimatorController.ToggleStateValues.On, 300), "girl clothing not shown");
+			Click(Under<ParentSettingsGeneralPage>(CLOTHES + "BoysClothingButton"));
+			Click(Under<ParentSettingsAudioPage>("Viewport/Content/BackgroundMusic/GroupedPageButton/BackgroundMusicButton"));
+			Click(Under<ParentSettingsPermissionsPage>("Viewport/Content/LanguageToggle/GroupedPageButton/LanguageToggleButton"));
+			Player.Frames(30);
+			Assert.Equal(!boy, (bool)Setting("1002", "clothing_boy"));
+			Assert.Equal(!music, (bool)Setting("1002", "audio_no_background_music"));
+			Assert.Equal(!lang, (bool)Setting("1002", "allow_lang_toggle"));
+
+			Click(Under<ParentSettingsPermissionsPage>("Viewport/Content/TimeLimit/GroupedPageButton/TimeLimitButton"));
+			const string TIME = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/TimeLimit/";
+			Assert.True(Player.RunUntil(() => Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton").activeInHierarchy, 100), "no time limit page");
+			Player.Frames(20);
+			Click(Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
+			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnTwo").GetComponent<Picker.PickerScrollRect>().ScrollTo("2", false);
+			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnOne").GetComponent<Picker.PickerScrollRect>().ScrollTo("30", false);
+			Player.Frames(30);
+			Assert.Equal(!limit, (bool)Setting("1002", "site_time_limit_active"));
+			Assert.Equal(150, (int)Setting("1002", "site_time_limit_minutes"));
+
+			Transmitter.instance.Send(new LoadPageSC("SettingsUserProfile"));
+			const string NAME = "Content/UIPanel/CenterPanel/Viewport/Content/GroupedPageButton/FirstNameButton";
+			Player.Frames(20);
+			Click(Under<ParentSettingsUserProfilePage>(NAME));
+			Driver.Type(Under<ParentSettingsUserProfilePage>(NAME + "/Drawer/Container/Button/TextboxEditPanel/TextBoxEdit"), "Mila");
+			Click(Under<ParentSettingsUserProfilePage>(NAME));
+			Player.Frames(20);
+			Assert.Equal("Mila", (string)Driver.Server.State.Member("1002")["firstname"]);
+
+			Transmitter.instance.Send(new LoadSceneSC("ParentSelectChildPage"));
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 300), "no child tiles again");
+			Click(UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Mila").gameObject);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSettings", 200), "no settings again");
+			var expected = boy ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On;
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && State<ParentSettingsGeneralPage>(CLOTHES + "BoysClothingButton") == expected, 300), "boy clothing not shown again");
+
+			Transmitter.instance.Send(new LoadSceneSC("ParentTimeLimitPage"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentTimeLimitPage", 200), "no time limit scene");
+			Assert.Equal(limit ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On,
+				State<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
 		}
 	}
 }

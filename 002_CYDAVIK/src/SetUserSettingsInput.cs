@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Utils.V2;
 using System.Text;
+using Newtonsoft.Json;
 
 public class SetUserSettingsInput : IEndpointInput
 {
@@ -31,6 +32,10 @@ public class SetUserSettingsInput : IEndpointInput
 				
 				if ( (required != null) && (optional != null) )
 				{
+					if (stringBuilder.Length > 0)
+					{
+						stringBuilder.Append(comma);
+					}
 					stringBuilder.Append("[{");
 					
 					stringBuilder.Append("member_id".Quoted());
@@ -77,6 +82,14 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(us.optional.learningPathID);
 					}
 					
+					if (us.optional.learningPathLevel != null)
+					{
+						stringBuilder.Append(comma);
+						stringBuilder.Append("learning_path_level".Quoted());
+						stringBuilder.Append(delimiter);
+						stringBuilder.Append(us.optional.learningPathLevel.Quoted());
+					}
+					
 					if (us.optional.teacherID != null)
 					{
 						stringBuilder.Append(comma);
@@ -90,7 +103,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("clothing_boy".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.clothingBoy);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.clothingBoy));
 					}
 					
 					if (us.optional.clothingGirl != null)
@@ -98,7 +111,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("clothing_girl".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.clothingGirl);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.clothingGirl));
 					}
 					
 					if (us.optional.decorationsHalloween != null)
@@ -106,7 +119,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("decorations_halloween".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.decorationsHalloween);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.decorationsHalloween));
 					}
 					
 					if (us.optional.decorationsThanksgiving != null)
@@ -114,7 +127,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("decorations_thanksgiving".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.decorationsThanksgiving);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.decorationsThanksgiving));
 					}
 					
 					if (us.optional.decorationsWinterHolidays != null)
@@ -122,7 +135,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("decorations_winter_holidays".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.decorationsWinterHolidays);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.decorationsWinterHolidays));
 					}
 					
 					if (us.optional.userNameVoiceOver != null)
@@ -137,7 +150,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("username_voiceover_enabled".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.userNameVoiceOverEnabled);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.userNameVoiceOverEnabled));
 					}
 					
 					if (us.optional.allowLangToggle != null)
@@ -145,7 +158,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("allow_lang_toggle".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.allowLangToggle);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.allowLangToggle));
 					}
 					
 					if (us.optional.allowSpendTickets != null)
@@ -153,7 +166,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("allow_spend_tickets".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.allowSpendTickets);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.allowSpendTickets));
 					}
 					
 					if (us.optional.audioNoBackgroundMusic != null)
@@ -161,7 +174,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("audio_no_background_music".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.audioNoBackgroundMusic);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.audioNoBackgroundMusic));
 					}
 					
 					if (us.optional.audioMasterVolume != null)
@@ -169,7 +182,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("audio_master_volume".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.audioMasterVolume);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.audioMasterVolume));
 					}
 					
 					if (us.optional.audioTicketEffects != null)
@@ -177,7 +190,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("audio_ticket_effects".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.audioTicketEffects);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.audioTicketEffects));
 					}
 					
 					if (us.optional.siteTimeLimitActive != null)
@@ -185,7 +198,7 @@ public class SetUserSettingsInput : IEndpointInput
 						stringBuilder.Append(comma);
 						stringBuilder.Append("site_time_limit_active".Quoted());
 						stringBuilder.Append(delimiter);
-						stringBuilder.Append(us.optional.siteTimeLimitActive);
+						stringBuilder.Append(JsonConvert.SerializeObject(us.optional.siteTimeLimitActive));
 					}
 					
 					if (us.optional.siteTimeLimitMinutes != null)
@@ -233,6 +246,7 @@ public class SetUserSettingsInput : IEndpointInput
 		public string gender;
 		public string teacherID;
 		public string learningPathID;
+		public string learningPathLevel;
 		public bool? clothingBoy;
 		public bool? clothingGirl;
 		public string userNameVoiceOver;

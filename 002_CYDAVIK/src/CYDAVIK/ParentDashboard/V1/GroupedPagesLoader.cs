@@ -73,6 +73,20 @@ namespace CYDAVIK.ParentDashboard.V1
         }
 
         /// <summary>
+        /// Loads the additional content of the page just handed to InitControllerOfType, for that page (the pages
+        /// of a group share this loader, so the text can come in after the next page is in).
+        /// </summary>
+        protected override void ExtractAdditionalAssets()
+        {
+            GameObject page = m_gameObjectInstance;
+            BundleStorage.instance.GetUnityObject<TextAsset>(m_additionalContentJson, (isSuccess, text, request) =>
+            {
+                m_gameObjectInstance = page;
+                OnAssetsTextLoaded(isSuccess, text, request);
+            }, AssetSourceType.RESOURCES_ALWAYS_IN_BUILD);
+        }
+
+        /// <summary>
         /// Parents the page under m_prefabsRoot and registers it by name; subclasses add its controller.
         /// </summary>
         protected virtual void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, CYDAVIK.Assets.V2.AssetBundleRequest info)
