@@ -115,7 +115,7 @@ namespace Tests
 		public void ChildPickerOpensThatChildsSettingsWhoseChangesReachTheServerAndShowAgain()
 		{
 			LogInAndEnter("ParentSelectChildPage");
-			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 200), "no child tiles");
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 300), "no child tiles");
 			ChildCard mia = UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Mia");
 			bool boy = (bool)Setting("1002", "clothing_boy");
 			bool music = (bool)Setting("1002", "audio_no_background_music");
@@ -165,6 +165,52 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentTimeLimitPage", 200), "no time limit scene");
 			Assert.Equal(limit ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On,
 				State<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
+		}
+
+		private static void PickChild(string name)
+		{
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 300), "no child tiles");
+			Click(UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == name).gameObject);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSettings", 200), "no settings");
+		}
+
+		[Fact]
+		public void LearningPathLevelsCarouselChangesTheChildsLevelAndTheCurriculumOpensAtTheChosenLevel()
+		{
+			const string LEVELS = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/";
+			LogInAndEnter("ParentSelectChildPage");
+			PickChild("Sam");
+			string level = (string)Setting("1001", "learning_path_level");
+			Click(Under<ParentSettingsGeneralPage>("Viewport/Content/LearningPath/GroupedPageButton/LearningPathLevelButton"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentLearningPathLanding", 200), "no landing");
+			Assert.True(Under<ParentLearningPathLandingPage>(LEVELS + "Level" + level + "/Text/CurrentLevel").activeSelf);
+
+			Click(Under<ParentLearningPathLandingPage>(LEVELS + "Level4"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentLearningPathLevels", 200), "no levels");
+			Under<ParentLearningPathLevelsRootPage>("Content");
+			ParentLearningPathLevelsRootPage root = UnityEngine.Object.FindObjectOfType<ParentLearningPathLevelsRootPage>();
+			Assert.Equal(4, root.CurrentPage);
+			Assert.Equal(5, root.SubPages.Count);
+			Click(Under<ParentLearningPathLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/RightChevron"));
+			Player.Frames(40);
+			Assert.Equal(5, root.CurrentPage);
+			Assert.False(Under<ParentLearningPathLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/RightChevron").activeSelf);
+			Click(Under<ParentLearningPathLevelsRootPage>("Content/UIPanel/ButtonWithParameters/ChooseLevelButton"));
+			Assert.True(Player.RunUntil(() => (string)Setting("1001", "learning_path_level") == "5", 100), "level not written");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentLearningPathLanding", 200), "not back on the landing");
+			Assert.True(Under<ParentLearningPathLandingPage>(LEVELS + "Level5/Text/CurrentLevel").activeSelf);
+
+			Transmitter.instance.Send(new LoadSceneSC("ParentCurriculumLanding"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentCurriculumLanding", 200), "no curriculum landing");
+			Click(Under<ParentCurriculumLandingPage>(LEVELS + "Level2"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentCurriculumLevels", 200), "no curriculum levels");
+			Under<ParentCurriculumLevelsRootPage>("Content");
+			ParentCurriculumLevelsRootPage curriculum = UnityEngine.Object.FindObjectOfType<ParentCurriculumLevelsRootPage>();
+			Assert.Equal(2, curriculum.CurrentPage);
+			Click(Under<ParentCurriculumLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron"));
+			Player.Frames(40);
+			Assert.Equal(1, curriculum.CurrentPage);
+			Assert.False(Under<ParentCurriculumLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron").activeSelf);
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace CYDAVIK.ParentDashboard.V1
         private int m_currentPage;
         private bool m_allowPageChange = true;
 
-        private Dictionary<string, System.Action> m_childActions;
+        protected Dictionary<string, System.Action> m_childActions;
 
         private Dictionary<string, string> m_audioAssets = new Dictionary<string, string>();
 
@@ -156,6 +156,21 @@ namespace CYDAVIK.ParentDashboard.V1
             }
         }
 
+        /// <summary>The level the carousel opens at, as picked on the landing page.</summary>
+        protected virtual int InitialPage
+        {
+            get
+            {
+                return ParentCurriculumLandingPage.initialPage;
+            }
+        }
+
+        /// <summary>The view analytics name of a level's page.</summary>
+        protected virtual string PageViewName(int page)
+        {
+            return "native member::native curriculum overview::native curriculum overview level::" + page;
+        }
+
         public int CurrentPage
         {
             get
@@ -195,7 +210,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
         private void PreloadAudioButtons()
         {
-            LoadingIndicatorHandler.instance.ShowProgressIndicator();
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
 
             if (m_audioAssets == null)
             {
@@ -232,7 +247,7 @@ namespace CYDAVIK.ParentDashboard.V1
             pageWidth = rect2.width;
             pageHeaderWidth = SubHeaders[0].rect.width;
 
-            pageDiff = (ParentCurriculumLandingPage.initialPage - 1);
+            pageDiff = (InitialPage - 1);
             pageDiffWidth = pageWidth * pageDiff;
             pageDiffHeaderWidth = pageHeaderWidth * pageDiff;
 
@@ -283,7 +298,7 @@ namespace CYDAVIK.ParentDashboard.V1
             switch (modifier)
             {
                 case PageStateModifier.INITIALIZE:
-                    m_currentPage = Mathf.Clamp(ParentCurriculumLandingPage.initialPage, MIN_PAGE, MAX_PAGE);
+                    m_currentPage = Mathf.Clamp(InitialPage, MIN_PAGE, MAX_PAGE);
                     break;
 
                 case PageStateModifier.INCREASE:
@@ -296,9 +311,9 @@ namespace CYDAVIK.ParentDashboard.V1
             }
 
             ViewAnalyticsEvent viewEvent = new ViewAnalyticsEvent
-            ("native member::native curriculum overview::native curriculum overview level::" + m_currentPage,
+            (PageViewName(m_currentPage),
             "native member::native parents",
-            "native member::native curriculum overview::native curriculum overview level::" + m_currentPage);
+            PageViewName(m_currentPage));
             AnalyticsReceiver.instance.LogEvent(viewEvent);
 
             UpdateChevrons();

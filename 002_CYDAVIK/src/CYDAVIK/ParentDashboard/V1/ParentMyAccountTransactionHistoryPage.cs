@@ -163,7 +163,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
         private void PreloadAudioButtons()
         {
-            LoadingIndicatorHandler.instance.ShowProgressIndicator();
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
 
             if (m_audioAssets == null)
             {
