@@ -1,0 +1,216 @@
+// Issue 10's jobs: the parent dashboard, from the start through the login page, then into the parent section with the
+// app's own scene-load command (as the password gate sends it after a right password), against the server stand-in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Webview;
+using CYDAVIK.ParentDashboard.V1;
+using Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class ParentDashboardTests
+	{
+		/// <summary>From the start through the login page, then into the parent scene as the password gate does.</summary>
+		internal static void LogInAndEnter(string scene)
+		{
+			App.Start(3);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			var loads = App.Record<LoadSceneSC>();
+			new Driver(Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "not logged in");
+			Player.Frames(30);
+			Transmitter.instance.Send(new LoadSceneSC(scene, new Dictionary<string, string> { { "AUTH_PASSWORD_MODAL", "True" } }));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == scene, 300), "no " + scene);
+			Player.Frames(30);
+		}
+
+		internal static void Click(string pathOrName)
+		{
+			Click(Driver.Find(pathOrName));
+		}
+
+		internal static void Click(GameObject target)
+		{
+			Assert.True(target != null && target.activeInHierarchy, "nothing to click");
+			Driver.Click(target);
+			Player.Frames(10);
+		}
+
+		/// <summary>The object at the path under the first live component of type T, once there is one.</summary>
+		internal static GameObject Under<T>(string path) where T : Component
+		{
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 200), "no " + typeof(T).Name);
+			Player.Frames(10);
+			Transform found = UnityEngine.Object.FindObjectOfType<T>().transform.Find(path);
+			return found != null ? found.gameObject : null;
+		}
+
+		[Fact]
+		public void ParentHomeShowsTheIntroOnceThenItsTilesOpenPopupsWeChatLinksAndSettings()
+		{
+			Driver.Server?.State.PopupResponses.Clear();
+			LogInAndEnter("ParentDashHome");
+			Click(Under<ParentIntroduction>("Content/ContinueButton"));
+			Assert.NotNull(Under<ParentDashboardHome>("Content"));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ParentIntroduction>());
+			Assert.Contains("parent_announcement", Driver.Server.State.PopupResponses);
+
+			Assert.NotNull(GameObject.Find("ImageBG_CN"));
+			Click("LanguageToggle");
+			Assert.NotNull(GameObject.Find("ImageBG_CN"));
+
+			var popups = App.Record<LoadWebviewPopupSC>();
+			foreach (string tile in new[] { "ProgressTracker", "TutorIQ", "TermsAndConditions", "PrivacyPolicy" })
+			{
+				Click(tile);
+				Click(Under<ParentWebviewPopupLoader>("WebviewTemplate_horizontal(Clone)/Content/UIPanel/SideBar/BackButton"));
+			}
+			string[] urls = popups.Select(p => p.popupUrl).ToArray();
+			foreach (string path in new[] { "/html5#parents/progress_tracking_noframe/", "/download-tutor-app", "/html5/tandc_cn.php", "/html5/privacy_cn.php" })
+			{
+				Assert.Contains(urls, u => u.Contains(path + "?no_frame=0&parent_lang="));
+			}
+			Assert.Equal(0, ParentWebviewPopupLoader.instance.transform.childCount);
+
+			WeChatPage weChat = WeChatPage.instance;
+			Assert.False(weChat.GetComponent<Canvas>().enabled);
+			Click("WeChat");
+			Assert.True(weChat.GetComponent<Canvas>().enabled);
+
+			Click("Weibo");
+			Click("Videos");
+			Assert.Contains("http://social.example/kidsapp", Player.OpenedUrls);
+			Assert.Contains("http://videos.example/channel/kidsapp", Player.OpenedUrls);
+
+			Click("Settings");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSelectChildPage", 100), "settings tile went elsewhere");
+
+			LogInAndEnter("ParentDashHome");
+			Assert.NotNull(Under<ParentDashboardHome>("Content"));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ParentIntroduction>());
+		}
+
+		private static JToken Setting(string memberId, string key)
+		{
+			return Driver.Server.State.Settings(Driver.Server.State.Member(memberId))[key];
+		}
+
+		private static ToggleButtonAnimatorController.ToggleStateValues State<T>(string path) where T : Component
+		{
+			return Under<T>(path).GetComponent<ToggleButtonAnimatorController>().ToggleState;
+		}
+
+		[Fact]
+		public void ChildPickerOpensThatChildsSettingsWhoseChangesReachTheServerAndShowAgain()
+		{
+			LogInAndEnter("ParentSelectChildPage");
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 300), "no child tiles");
+			ChildCard mia = UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Mia");
+			bool boy = (bool)Setting("1002", "clothing_boy");
+			bool music = (bool)Setting("1002", "audio_no_background_music");
+			bool lang = (bool)Setting("1002", "allow_lang_toggle");
+			bool limit = (bool)Setting("1002", "site_time_limit_active");
+			Click(mia.gameObject);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSettings", 200), "no settings");
+
+			const string CLOTHES = "Viewport/Content/ClothingOptions/GroupedPageButton/";
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && State<ParentSettingsGeneralPage>(CLOTHES + "GirlsClothingButton") == ToggleButtonAnimatorController.ToggleStateValues.On, 300), "girl clothing not shown");
+			Click(Under<ParentSettingsGeneralPage>(CLOTHES + "BoysClothingButton"));
+			Click(Under<ParentSettingsAudioPage>("Viewport/Content/BackgroundMusic/GroupedPageButton/BackgroundMusicButton"));
+			Click(Under<ParentSettingsPermissionsPage>("Viewport/Content/LanguageToggle/GroupedPageButton/LanguageToggleButton"));
+			Player.Frames(30);
+			Assert.Equal(!boy, (bool)Setting("1002", "clothing_boy"));
+			Assert.Equal(!music, (bool)Setting("1002", "audio_no_background_music"));
+			Assert.Equal(!lang, (bool)Setting("1002", "allow_lang_toggle"));
+
+			Click(Under<ParentSettingsPermissionsPage>("Viewport/Content/TimeLimit/GroupedPageButton/TimeLimitButton"));
+			const string TIME = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/TimeLimit/";
+			Assert.True(Player.RunUntil(() => Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton").activeInHierarchy, 100), "no time limit page");
+			Player.Frames(20);
+			Click(Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
+			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnTwo").GetComponent<Picker.PickerScrollRect>().ScrollTo("2", false);
+			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnOne").GetComponent<Picker.PickerScrollRect>().ScrollTo("30", false);
+			Player.Frames(30);
+			Assert.Equal(!limit, (bool)Setting("1002", "site_time_limit_active"));
+			Assert.Equal(150, (int)Setting("1002", "site_time_limit_minutes"));
+
+			Transmitter.instance.Send(new LoadPageSC("SettingsUserProfile"));
+			const string NAME = "Content/UIPanel/CenterPanel/Viewport/Content/GroupedPageButton/FirstNameButton";
+			Player.Frames(20);
+			Click(Under<ParentSettingsUserProfilePage>(NAME));
+			Driver.Type(Under<ParentSettingsUserProfilePage>(NAME + "/Drawer/Container/Button/TextboxEditPanel/TextBoxEdit"), "Mila");
+			Click(Under<ParentSettingsUserProfilePage>(NAME));
+			Player.Frames(20);
+			Assert.Equal("Mila", (string)Driver.Server.State.Member("1002")["firstname"]);
+
+			Transmitter.instance.Send(new LoadSceneSC("ParentSelectChildPage"));
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 300), "no child tiles again");
+			Click(UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "Mila").gameObject);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSettings", 200), "no settings again");
+			var expected = boy ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On;
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && State<ParentSettingsGeneralPage>(CLOTHES + "BoysClothingButton") == expected, 300), "boy clothing not shown again");
+
+			Transmitter.instance.Send(new LoadSceneSC("ParentTimeLimitPage"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentTimeLimitPage", 200), "no time limit scene");
+			Assert.Equal(limit ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On,
+				State<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
+		}
+
+		private static void PickChild(string name)
+		{
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 300), "no child tiles");
+			Click(UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == name).gameObject);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSettings", 200), "no settings");
+		}
+
+		[Fact]
+		public void LearningPathLevelsCarouselChangesTheChildsLevelAndTheCurriculumOpensAtTheChosenLevel()
+		{
+			const string LEVELS = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/";
+			LogInAndEnter("ParentSelectChildPage");
+			PickChild("Sam");
+			string level = (string)Setting("1001", "learning_path_level");
+			Click(Under<ParentSettingsGeneralPage>("Viewport/Content/LearningPath/GroupedPageButton/LearningPathLevelButton"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentLearningPathLanding", 200), "no landing");
+			Assert.True(Under<ParentLearningPathLandingPage>(LEVELS + "Level" + level + "/Text/CurrentLevel").activeSelf);
+
+			Click(Under<ParentLearningPathLandingPage>(LEVELS + "Level4"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentLearningPathLevels", 200), "no levels");
+			Under<ParentLearningPathLevelsRootPage>("Content");
+			ParentLearningPathLevelsRootPage root = UnityEngine.Object.FindObjectOfType<ParentLearningPathLevelsRootPage>();
+			Assert.Equal(4, root.CurrentPage);
+			Assert.Equal(5, root.SubPages.Count);
+			Click(Under<ParentLearningPathLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/RightChevron"));
+			Player.Frames(40);
+			Assert.Equal(5, root.CurrentPage);
+			Assert.False(Under<ParentLearningPathLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/RightChevron").activeSelf);
+			Click(Under<ParentLearningPathLevelsRootPage>("Content/UIPanel/ButtonWithParameters/ChooseLevelButton"));
+			Assert.True(Player.RunUntil(() => (string)Setting("1001", "learning_path_level") == "5", 100), "level not written");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentLearningPathLanding", 200), "not back on the landing");
+			Assert.True(Under<ParentLearningPathLandingPage>(LEVELS + "Level5/Text/CurrentLevel").activeSelf);
+
+			Transmitter.instance.Send(new LoadSceneSC("ParentCurriculumLanding"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentCurriculumLanding", 200), "no curriculum landing");
+			Click(Under<ParentCurriculumLandingPage>(LEVELS + "Level2"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentCurriculumLevels", 200), "no curriculum levels");
+			Under<ParentCurriculumLevelsRootPage>("Content");
+			ParentCurriculumLevelsRootPage curriculum = UnityEngine.Object.FindObjectOfType<ParentCurriculumLevelsRootPage>();
+			Assert.Equal(2, curriculum.CurrentPage);
+			Click(Under<ParentCurriculumLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron"));
+			Player.Frames(40);
+			Assert.Equal(1, curriculum.CurrentPage);
+			Assert.False(Under<ParentCurriculumLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron").activeSelf);
+		}
+	}
+}
