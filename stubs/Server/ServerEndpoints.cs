@@ -352,7 +352,13 @@ namespace StandIn.Server
 			JObject info = new JObject();
 			foreach (string key in call.Scalars().Where(k => k != null))
 			{
-				info[key] = (known[key] ?? new JObject()).DeepClone();
+				JObject entry = (JObject)(known[key] ?? new JObject()).DeepClone();
+				JObject media = State.Seed["media_assets"] != null ? State.Seed["media_assets"][key] as JObject : null;
+				if (media != null)
+				{
+					entry.Merge(media);
+				}
+				info[key] = entry;
 			}
 			return Ok(new JObject { ["asset_info"] = info });
 		}

@@ -524,11 +524,37 @@ namespace UnityEngine.Audio
 		public AudioMixer audioMixer { get; internal set; }
 	}
 
-	/// <summary>A mixer is an asset that is not in the tree: a placeholder has no groups; exposed parameters are kept.</summary>
+	/// <summary>A mixer asset: Resources.Load reads its plain file &lt;path&gt;.json, {"groups": ["name", ...],
+	/// "parameters": {"exposedName": dB, ...}}; without one, a placeholder with no groups. Exposed parameters are kept.</summary>
 	public partial class AudioMixer : Object
 	{
 		private readonly List<AudioMixerGroup> m_groups = new List<AudioMixerGroup>();
 		private readonly Dictionary<string, float> m_parameters = new Dictionary<string, float>();
+
+		static AudioMixer()
+		{
+			UnityEngine.StandIn.Player.RegisterAssetFactory(typeof(AudioMixer), FromFile);
+		}
+
+		private static Object FromFile(string path)
+		{
+			AudioMixer mixer = new AudioMixer();
+			string file = Resources.FindFile(path, new[] { ".json" });
+			if (file == null)
+			{
+				return mixer;
+			}
+			Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file));
+			foreach (Newtonsoft.Json.Linq.JToken group in data["groups"] ?? new Newtonsoft.Json.Linq.JArray())
+			{
+				mixer.m_groups.Add(new AudioMixerGroup { name = (string)group, audioMixer = mixer });
+			}
+			foreach (Newtonsoft.Json.Linq.JProperty parameter in (data["parameters"] as Newtonsoft.Json.Linq.JObject ?? new Newtonsoft.Json.Linq.JObject()).Properties())
+			{
+				mixer.m_parameters[parameter.Name] = (float)parameter.Value;
+			}
+			return mixer;
+		}
 
 		public bool SetFloat(string name, float value)
 		{

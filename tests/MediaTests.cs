@@ -1,0 +1,88 @@
+// Issue 11's jobs: the audio service and its mixer groups, the music keyboard, the sound recorder, the book player,
+// videos; each after a login through the app, reached by the code path that opens it.
+using System.Linq;
+using CYDAVIK.UnityAudio.V1;
+using Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	public class MediaTests
+	{
+		/// <summary>From the start through the login form with the parent account, until the after-login chain ran.</summary>
+		private static void StartAndLogIn()
+		{
+			App.Start(3);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600), "no login");
+			Player.Frames(60);
+		}
+
+		private static string Content(string path)
+		{
+			return Driver.Server.Url + "/content" + path;
+		}
+
+		[Fact]
+		public void SoundsByKeyAreDownloadedOncePlayedOnTheirMixerGroupAndTheirEndIsReported()
+		{
+			StartAndLogIn();
+			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+			SoundConfigParamObject config = new SoundConfigParamObject { m_pathToClip = Content("/audio/chime.mp3"), m_uniqueId = "chime", m_groupType = AudioGroupType.EFFECT_AUDIO };
+			string finished = null;
+			config.m_finishedPlayingCallback = id => finished = id;
+			audio.PlaySound(config);
+			Assert.True(Player.RunUntil(() => audio.IsPlaying("chime"), 200), "chime not playing");
+			Sound2D sound = audio.transform.Find("chime").GetComponent<Sound2D>();
+			Assert.Equal("effect_audio", sound.GetComponent<AudioSource>().outputAudioMixerGroup.name);
+			Assert.True(Player.RunUntil(() => finished == "chime", 200), "end not reported");
+
+			audio.PlaySound(Content("/audio/chime.mp3"), "chime");
+			Player.Frames(2);
+			Assert.Single(audio.GetComponentsInChildren<Sound2D>(), s => s.soundName == "chime");
+			Assert.True(sound.isPlaying);
+		}
+
+		[Fact]
+		public void KeyboardLoadsNotesAndSongsPlaysKeysShowsLabelsAndPlaysATuneWithHighlights()
+		{
+			StartAndLogIn();
+			Keyboard.LoadBundle(null);
+			Keyboard.Create("sp-mu-keyboard");
+			Assert.True(Player.RunUntil(() => GameObject.Find("SongButton") != null, 300), "no song buttons");
+			Assert.Equal(new[] { "Little Scale", "Twinkle" }, Object.FindObjectsOfType<MusicPlayButton>().Select(b => b.MusicEntry.name).OrderBy(n => n).ToArray());
+			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+			Assert.True(Player.RunUntil(() => audio.IsSoundReady("Note_c4"), 200), "notes not loaded");
+
+			Driver.Click(Driver.Find("Keyboard/Container/Keys/E4"));
+			Assert.True(audio.IsPlaying("Note_e4"));
+
+			Assert.Null(GameObject.Find("E4/Name"));
+			Driver.Click(Driver.Find("Keyboard/Container/Labels/NotesOff/Button"));
+			Player.Frames(2);
+			Assert.NotNull(Driver.Find("Keyboard/Container/Keys/E4/Name"));
+			Driver.Click(Driver.Find("Keyboard/Container/Labels/NotesOn/Button"));
+			Player.Frames(2);
+			Assert.Null(GameObject.Find("E4/Name"));
+
+			MusicPlayButton scale = Object.FindObjectsOfType<MusicPlayButton>().First(b => b.MusicEntry.name == "Little Scale");
+			Driver.Click(scale.gameObject);
+			Assert.True(Player.RunUntil(() => audio.IsPlaying("Little Scale"), 200), "tune not playing");
+			Image c4 = Driver.Find("Keyboard/Container/Keys/C4").GetComponent<Image>();
+			Assert.True(Player.RunUntil(() => c4.sprite != null && c4.sprite.name == "key_pressed", 100), "C4 not highlighted");
+			Image g4 = Driver.Find("Keyboard/Container/Keys/G4").GetComponent<Image>();
+			Assert.True(Player.RunUntil(() => g4.sprite != null && g4.sprite.name == "key_pressed", 200), "G4 not highlighted");
+			Assert.Equal("key_normal", c4.sprite.name);
+		}
+	}
+}
