@@ -1,6 +1,7 @@
 // Issue 11's jobs: the audio service and its mixer groups, the music keyboard, the sound recorder, the book player,
 // videos; each after a login through the app, reached by the code path that opens it.
 using System.Linq;
+using CYDAVIK.Core.V1.DeviceUtils.SoundRecorder;
 using CYDAVIK.UnityAudio.V1;
 using Host;
 using TMPro;
@@ -83,6 +84,32 @@ namespace Tests
 			Image g4 = Driver.Find("Keyboard/Container/Keys/G4").GetComponent<Image>();
 			Assert.True(Player.RunUntil(() => g4.sprite != null && g4.sprite.name == "key_pressed", 200), "G4 not highlighted");
 			Assert.Equal("key_normal", c4.sprite.name);
+		}
+
+		[Fact]
+		public void RecorderRecordsFromThePageStopsSavesUploadsAndPlaysTheTakeBackAndStopsItselfAfterFiveSeconds()
+		{
+			StartAndLogIn();
+			Driver driver = new Driver(System.Console.Out);
+			RecorderController recorder = RecorderController.Instance;
+			driver.Execute("web uniwebview://{\"action\":\"startRecording\",\"cid\":\"3001\",\"type\":\"activity\"}");
+			Assert.True(recorder.isInUse);
+			driver.Execute("wait 2");
+			driver.Execute("web uniwebview://{\"action\":\"stopRecording\",\"cid\":\"3001\"}");
+			Assert.False(recorder.isInUse);
+			Assert.True(Player.RunUntil(() => Driver.Server.State.AudioRecordings.ContainsKey("3001"), 200), "no upload");
+			byte[] pcm = System.Convert.FromBase64String(Driver.Server.State.AudioRecordings["3001"]);
+			Assert.Equal(5 * recorder.GetTake(0).audioClip.frequency * 2, pcm.Length);
+			Assert.Single(System.IO.Directory.GetFiles(Application.persistentDataPath, "audioRecording_*.wav", System.IO.SearchOption.AllDirectories));
+
+			driver.Execute("web uniwebview://{\"action\":\"playRecord\"}");
+			Assert.True(recorder.isPlaying);
+
+			Driver.Server.State.AudioRecordings.Clear();
+			driver.Execute("web uniwebview://{\"action\":\"startRecording\",\"cid\":\"3002\",\"type\":\"card\"}");
+			driver.Execute("wait 6");
+			Assert.False(recorder.isInUse);
+			Assert.True(Player.RunUntil(() => Driver.Server.State.AudioRecordings.ContainsKey("3002"), 200), "no upload after the time limit");
 		}
 	}
 }

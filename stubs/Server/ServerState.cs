@@ -58,6 +58,8 @@ namespace StandIn.Server
 		public readonly Dictionary<string, List<string>> Favorites = new Dictionary<string, List<string>>();
 		public readonly List<string> PopupResponses = new List<string>();
 		public long NextGameResultId = 1;
+		/// <summary>The sound recorder's uploads: content id → base64 WAV.</summary>
+		public Dictionary<string, string> AudioRecordings = new Dictionary<string, string>();
 
 		public string MasterId { get { return (string)Account["master_id"]; } }
 

@@ -143,12 +143,20 @@ namespace UnityEngine
 			return Engine.ScenePath(levelName) != null;
 		}
 
-		/// <summary>The request is answered at once; nothing is granted headless.</summary>
+		private static UserAuthorization s_granted;
+
+		/// <summary>The request is answered at once: the user allows it (the stand-in devices are there to be used).</summary>
 		public static AsyncOperation RequestUserAuthorization(UserAuthorization mode)
 		{
+			s_granted |= mode;
 			AsyncOperation op = new AsyncOperation();
 			op.Complete();
 			return op;
+		}
+
+		public static bool HasUserAuthorization(UserAuthorization mode)
+		{
+			return (s_granted & mode) == mode;
 		}
 	}
 }

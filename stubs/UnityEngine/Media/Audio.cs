@@ -44,7 +44,7 @@ namespace UnityEngine
 		{
 		}
 
-		private AudioClip(string name, int lengthSamples, int channels, int frequency)
+		internal AudioClip(string name, int lengthSamples, int channels, int frequency)
 		{
 			this.name = name ?? "";
 			samples = Math.Max(0, lengthSamples);
@@ -487,32 +487,52 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>One stand-in microphone that records silence: Start gives a silent clip of the asked length, whose
+	/// recording position runs on with the audio clock until the length is reached or End is called.</summary>
 	public static partial class Microphone
 	{
-		/// <summary>No recording device headless.</summary>
+		public const string DeviceName = "Stand-in microphone";
+
+		private static AudioClip s_clip;
+		private static float s_startedAt;
+		private static bool s_recording;
+
 		public static string[] devices
 		{
-			get { return new string[0]; }
+			get { return new[] { DeviceName }; }
 		}
 
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
-			Debug.LogError("Microphone: no recording device (" + deviceName + ")");
-			return null;
+			if (deviceName != null && deviceName != DeviceName && deviceName != "")
+			{
+				Debug.LogError("Microphone: no recording device " + deviceName);
+				return null;
+			}
+			s_clip = new AudioClip("Microphone", Math.Max(1, lengthSec) * Math.Max(1, frequency), 1, Math.Max(1, frequency));
+			s_startedAt = AudioListener.Clock;
+			s_recording = true;
+			return s_clip;
 		}
 
 		public static void End(string deviceName)
 		{
+			s_recording = false;
 		}
 
 		public static bool IsRecording(string deviceName)
 		{
-			return false;
+			return s_recording && GetPosition(deviceName) < s_clip.samples;
 		}
 
+		/// <summary>The sample being written: the first one is in as soon as recording starts.</summary>
 		public static int GetPosition(string deviceName)
 		{
-			return 0;
+			if (!s_recording || s_clip == null)
+			{
+				return 0;
+			}
+			return Math.Min(s_clip.samples, 1 + (int)((AudioListener.Clock - s_startedAt) * s_clip.frequency));
 		}
 	}
 }

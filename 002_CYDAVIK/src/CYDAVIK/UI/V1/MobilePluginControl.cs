@@ -1,8 +1,8 @@
 /*
  * The app's bridge to the phone's own services: printing an image, saving an image to the
- * device's photo store, and the microphone permission. This platform has none of those services,
- * so each call is logged and does nothing, and no recording permission is granted (as with the
- * engine's own authorization request here).
+ * device's photo store, and the microphone permission. This platform has no printer or photo
+ * store, so those calls are logged and do nothing; the recording permission is the one the user
+ * gave to the engine's authorization request.
  */
 using UnityEngine;
 
@@ -51,7 +51,7 @@ namespace CYDAVIK.UI.V1
 		/// <summary>Whether the user allowed the app to record from the microphone.</summary>
 		public bool HasRecordingPermission()
 		{
-			return false;
+			return Application.HasUserAuthorization(UserAuthorization.Microphone);
 		}
 	}
 }
