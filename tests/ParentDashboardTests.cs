@@ -30,6 +30,12 @@ namespace Tests
 			Driver.Click(Driver.Find("LoginButton"));
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "not logged in");
 			Player.Frames(30);
+			Enter(scene);
+		}
+
+		/// <summary>Into the parent scene with the app's own scene-load command, as the password gate sends it.</summary>
+		internal static void Enter(string scene)
+		{
 			Transmitter.instance.Send(new LoadSceneSC(scene, new Dictionary<string, string> { { "AUTH_PASSWORD_MODAL", "True" } }));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == scene, 300), "no " + scene);
 			Player.Frames(30);
@@ -96,7 +102,7 @@ namespace Tests
 			Click("Settings");
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSelectChildPage", 100), "settings tile went elsewhere");
 
-			LogInAndEnter("ParentDashHome");
+			Enter("ParentDashHome");
 			Assert.NotNull(Under<ParentDashboardHome>("Content"));
 			Assert.Null(UnityEngine.Object.FindObjectOfType<ParentIntroduction>());
 		}

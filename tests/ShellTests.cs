@@ -112,9 +112,10 @@ namespace Tests
 			EnterPassword("garden42");
 			Assert.Equal("ParentDashHome", Assert.Single(loads).m_scene);
 			Assert.Equal("True", loads[0].m_parameters["AUTH_PASSWORD_MODAL"]);
-			Assert.False(Shown("PasswordInputField"));
+			Assert.Null(Object.FindObjectOfType<CYDAVIK.DalneTia.Popups.PasswordPopUpWindow>());
 
-			loads.Clear();
+			LogInToAWebPage();
+			loads = App.Record<LoadSceneSC>();
 			Option("TimeLimitButton");
 			EnterPassword("garden42");
 			Option("PrivacyButton");

@@ -90,6 +90,7 @@ namespace StandIn.Server
 				case "parent_reset_child_path": handler = ResetChildPath; break;
 				case "parent_get_faq_content": handler = FaqContent; break;
 				case "homepage_build_parent": handler = BuildParent; break;
+				case "user_set_activity_audio": case "user_set_card_audio": handler = SetRecordedAudio; break;
 				default:
 					if (ContentTable(key) != null)
 					{
@@ -120,7 +121,7 @@ namespace StandIn.Server
 				"parent_validate_password", "parent_get_subscription_info", "parent_get_billing_info",
 				"parent_get_transaction_history", "parent_update_billing_method", "parent_get_children_info",
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
-				"parent_get_faq_content", "user_start_user_art"
+				"parent_get_faq_content", "user_start_user_art", "user_set_activity_audio", "user_set_card_audio"
 			};
 			JObject content = State.Seed["content"] as JObject;
 			return content == null ? keys : keys.Concat(content.Properties().Select(p => p.Name)).Distinct();
@@ -354,7 +355,13 @@ namespace StandIn.Server
 			JObject info = new JObject();
 			foreach (string key in call.Scalars().Where(k => k != null))
 			{
-				info[key] = (known[key] ?? new JObject()).DeepClone();
+				JObject entry = (JObject)(known[key] ?? new JObject()).DeepClone();
+				JObject media = State.Seed["media_assets"] != null ? State.Seed["media_assets"][key] as JObject : null;
+				if (media != null)
+				{
+					entry.Merge(media);
+				}
+				info[key] = entry;
 			}
 			return Ok(new JObject { ["asset_info"] = info });
 		}

@@ -44,7 +44,7 @@ namespace UnityEngine
 		{
 		}
 
-		private AudioClip(string name, int lengthSamples, int channels, int frequency)
+		internal AudioClip(string name, int lengthSamples, int channels, int frequency)
 		{
 			this.name = name ?? "";
 			samples = Math.Max(0, lengthSamples);
@@ -487,32 +487,52 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>One stand-in microphone that records silence: Start gives a silent clip of the asked length, whose
+	/// recording position runs on with the audio clock until the length is reached or End is called.</summary>
 	public static partial class Microphone
 	{
-		/// <summary>No recording device headless.</summary>
+		public const string DeviceName = "Stand-in microphone";
+
+		private static AudioClip s_clip;
+		private static float s_startedAt;
+		private static bool s_recording;
+
 		public static string[] devices
 		{
-			get { return new string[0]; }
+			get { return new[] { DeviceName }; }
 		}
 
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
-			Debug.LogError("Microphone: no recording device (" + deviceName + ")");
-			return null;
+			if (deviceName != null && deviceName != DeviceName && deviceName != "")
+			{
+				Debug.LogError("Microphone: no recording device " + deviceName);
+				return null;
+			}
+			s_clip = new AudioClip("Microphone", Math.Max(1, lengthSec) * Math.Max(1, frequency), 1, Math.Max(1, frequency));
+			s_startedAt = AudioListener.Clock;
+			s_recording = true;
+			return s_clip;
 		}
 
 		public static void End(string deviceName)
 		{
+			s_recording = false;
 		}
 
 		public static bool IsRecording(string deviceName)
 		{
-			return false;
+			return s_recording && GetPosition(deviceName) < s_clip.samples;
 		}
 
+		/// <summary>The sample being written: the first one is in as soon as recording starts.</summary>
 		public static int GetPosition(string deviceName)
 		{
-			return 0;
+			if (!s_recording || s_clip == null)
+			{
+				return 0;
+			}
+			return Math.Min(s_clip.samples, 1 + (int)((AudioListener.Clock - s_startedAt) * s_clip.frequency));
 		}
 	}
 }
@@ -524,11 +544,37 @@ namespace UnityEngine.Audio
 		public AudioMixer audioMixer { get; internal set; }
 	}
 
-	/// <summary>A mixer is an asset that is not in the tree: a placeholder has no groups; exposed parameters are kept.</summary>
+	/// <summary>A mixer asset: Resources.Load reads its plain file &lt;path&gt;.json, {"groups": ["name", ...],
+	/// "parameters": {"exposedName": dB, ...}}; without one, a placeholder with no groups. Exposed parameters are kept.</summary>
 	public partial class AudioMixer : Object
 	{
 		private readonly List<AudioMixerGroup> m_groups = new List<AudioMixerGroup>();
 		private readonly Dictionary<string, float> m_parameters = new Dictionary<string, float>();
+
+		static AudioMixer()
+		{
+			UnityEngine.StandIn.Player.RegisterAssetFactory(typeof(AudioMixer), FromFile);
+		}
+
+		private static Object FromFile(string path)
+		{
+			AudioMixer mixer = new AudioMixer();
+			string file = Resources.FindFile(path, new[] { ".json" });
+			if (file == null)
+			{
+				return mixer;
+			}
+			Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file));
+			foreach (Newtonsoft.Json.Linq.JToken group in data["groups"] ?? new Newtonsoft.Json.Linq.JArray())
+			{
+				mixer.m_groups.Add(new AudioMixerGroup { name = (string)group, audioMixer = mixer });
+			}
+			foreach (Newtonsoft.Json.Linq.JProperty parameter in (data["parameters"] as Newtonsoft.Json.Linq.JObject ?? new Newtonsoft.Json.Linq.JObject()).Properties())
+			{
+				mixer.m_parameters[parameter.Name] = (float)parameter.Value;
+			}
+			return mixer;
+		}
 
 		public bool SetFloat(string name, float value)
 		{
