@@ -167,7 +167,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CutoutPiecesGoOntoTheirOutlinesAWrongPlaceIsRefusedAndTheLastEndsItThenContinueGoesBack()
+		public void CutoutPiecesGoOntoTheirOutlinesAWrongPlaceIsRefusedAndTheLastEndsItThenFavouriteAndContinueDoTheirPart()
 		{
 			int balance = LogIn();
 			Load("CutoutMain", new Dictionary<string, string> { ["cid"] = "2004" });
@@ -192,6 +192,9 @@ namespace Tests
 			TicketMachine machine = CountedTicketMachine();
 			Assert.Equal("4", Text(machine, "Machine/TicketIcon/Count"));
 			Assert.Equal((balance + 4).ToString("N0"), Text(machine, "Machine/TotalTickets"));
+			Driver.Click(machine.favorite.gameObject);
+			Assert.True(Player.RunUntil(() => GameObject.Find("FavoritesPopUp(Clone)") != null, 200), "no favourites popup");
+			Assert.Contains("2004", Driver.Server.State.Favorites["1001"]);
 			Assert.Empty(backs);
 			Driver.Click(machine.continueButton.gameObject);
 			Assert.Single(backs);
