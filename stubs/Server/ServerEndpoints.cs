@@ -450,7 +450,8 @@ namespace StandIn.Server
 
 		/// <summary>
 		/// user_end_activity: arguments [game result id, score, custom points, ...]. Completes the game result and gives
-		/// the member its tickets: the custom points when given (not -1), else the activity's points from the seed.
+		/// the member its tickets: the custom points when given (not -1), else the activity's points from the seed. The
+		/// reply (EndActivityPayload): points (the tickets earned), total_points (the new balance), meta_type (the category).
 		/// </summary>
 		private JObject EndActivity(Request request, Call call)
 		{

@@ -11,7 +11,7 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	/// <summary>Listener list shared by the UnityEvent kinds; Invoke runs over a copy, so a listener may add or remove listeners.</summary>
+	/// <summary>A call wired in a view file, as Unity's inspector stores one.</summary>
 	[Serializable]
 	public class PersistentCall
 	{
@@ -37,6 +37,7 @@ namespace UnityEngine.Events
 		}
 	}
 
+	/// <summary>Listener list shared by the UnityEvent kinds; Invoke runs over a copy, so a listener may add or remove listeners.</summary>
 	[Serializable]
 	public abstract class UnityEventBase
 	{
