@@ -88,6 +88,7 @@ namespace StandIn.Server
 				case "parent_delete_child": handler = DeleteChild; break;
 				case "parent_reset_child_path": handler = ResetChildPath; break;
 				case "parent_get_faq_content": handler = FaqContent; break;
+				case "homepage_build_student": handler = StudentHomepage; break;
 				default:
 					if (ContentTable(key) != null)
 					{
@@ -120,6 +121,7 @@ namespace StandIn.Server
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
 				"parent_get_faq_content"
 			};
+			keys = keys.Concat(s_studentPageEndpoints).ToArray();
 			JObject content = State.Seed["content"] as JObject;
 			return content == null ? keys : keys.Concat(content.Properties().Select(p => p.Name)).Distinct();
 		}
@@ -420,7 +422,7 @@ namespace StandIn.Server
 		private JObject Activity(string id)
 		{
 			JObject activities = State.Seed["activities"] as JObject;
-			return id == null || activities == null ? null : activities[id] as JObject;
+			return id == null || activities == null ? null : (activities[id] ?? State.Seed["page_activities"]?[id]) as JObject;
 		}
 
 		/// <summary>
@@ -511,7 +513,7 @@ namespace StandIn.Server
 		{
 			JObject groups = State.Seed["activity_groups"] as JObject;
 			string id = call.Scalar(0);
-			JObject group = id != null && groups != null ? groups[id] as JObject : null;
+			JObject group = id != null && groups != null ? (groups[id] ?? State.Seed["page_activity_groups"]?[id]) as JObject : null;
 			if (group == null)
 			{
 				return Fail(INVALID_CONTENT_KEY);

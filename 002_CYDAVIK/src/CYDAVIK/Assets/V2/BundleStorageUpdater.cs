@@ -29,7 +29,7 @@ namespace CYDAVIK.Assets.V2
         {
             preloadedBundlesInLoadingScreen = new List<string>();
             preloadedBundlesInLoadingScreen.Add("ShellUI");
-            preloadedBundlesInLoadingScreen.Add("StudentHomeLandingUI");
+            preloadedBundlesInLoadingScreen.Add(StudentHomeLandingPageLoader.PREFAB_NAME);
 
             preloadedBundlesInBackground = new List<string>();
             preloadedBundlesInBackground.Add("ZooUI");

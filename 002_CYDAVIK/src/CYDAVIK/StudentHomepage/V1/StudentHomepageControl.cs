@@ -2,13 +2,18 @@
  * Builds the student homepage (persistent scene "StudentHomepageMain"): loads the homepage UI,
  * fetches the homepage payload and hands every tile its school level and market. The payload is
  * fetched again when the user data changes (another child logged in). Without a payload the tiles
- * are still set up and fall back to their defaults.
+ * are still set up and fall back to their defaults. A new session (no visit in the last hour, or
+ * another child now) is greeted with the tutorial hand, once per child.
  */
+using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1;
+using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Utils;
+using CYDAVIK.DalneTia.Models.UserDataPayload;
+using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
@@ -34,6 +39,7 @@ namespace CYDAVIK.StudentHomepage.V1
         public HomepageLocationEnum m_homepageLocation = HomepageLocationEnum.StudentHomepage;
 
         private bool m_requestPending;
+        private string m_sessionCheckedFor;
 
         public static StudentHomepageControl Find()
         {
@@ -48,6 +54,10 @@ namespace CYDAVIK.StudentHomepage.V1
         {
             instance = this;
             gameObject.name = "StudentHomepageControl";
+            if (LastSessionControl.instance == null)
+            {
+                gameObject.AddComponent<LastSessionControl>();
+            }
         }
 
         private void Start()
@@ -125,9 +135,34 @@ namespace CYDAVIK.StudentHomepage.V1
         private void OnPayloadDone()
         {
             m_requestPending = false;
+            bool changedUser = b_ChangeUserLastSession;
             b_ChangeUserLastSession = false;
             InitButtons();
             LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+            CheckLastSession(changedUser);
+        }
+
+        private void CheckLastSession(bool changedUser)
+        {
+            AccountData user = UserDataManager.instance.GetCurrentUser();
+            if (LastSessionControl.instance == null || user == null || (user.m_id == m_sessionCheckedFor && !changedUser))
+            {
+                return;
+            }
+
+            m_sessionCheckedFor = user.m_id;
+            LastSessionControl.instance.setUserId(user.m_id);
+            bool recent = LastSessionControl.instance.HasLogoutInTheLastHour();
+            if ((!recent || changedUser) && StudentHomepageTutorial.instance != null)
+            {
+                StartCoroutine(PlayTutorialWhenShown());
+            }
+        }
+
+        private IEnumerator PlayTutorialWhenShown()
+        {
+            yield return new WaitUntil(() => SceneLoader.instance.currentSceneName == "StudentHomepageMain");
+            StudentHomepageTutorial.instance.Play();
         }
 
         private void InitButtons()

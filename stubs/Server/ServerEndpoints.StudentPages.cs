@@ -1,0 +1,28 @@
+// Stand-in for the app's web server: the student pages' endpoints (student homepage, classroom, subject pages, basics,
+// teacher class login). Seed keys: student_homepage, page_activities, page_activity_groups.
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIn.Server
+{
+	public partial class Server
+	{
+		private static readonly string[] s_studentPageEndpoints = { "homepage_build_student" };
+
+		/// <summary>
+		/// homepage_build_student: the seed's student homepage (teacher, featured activities, things to do, what's new,
+		/// welcome back) with the current member's path_info and child_info.
+		/// </summary>
+		private JObject StudentHomepage(Request request, Call call)
+		{
+			JObject member = State.Member(call.Session.UserId);
+			JObject payload = (JObject)(State.Seed["student_homepage"] ?? new JObject()).DeepClone();
+			if (member != null)
+			{
+				payload["path_info"] = member["path_info"]?.DeepClone();
+				payload["child_info"] = new JObject { ["id"] = member["id"], ["username"] = member["firstname"], ["has_custom_username_audio"] = false };
+			}
+			return Ok(payload);
+		}
+	}
+}
