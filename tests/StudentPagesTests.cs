@@ -89,5 +89,42 @@ namespace Tests
 			Assert.True(StudentHomepageTutorial.instance.gameObject.activeSelf);
 			Assert.True(Player.RunUntil(() => !StudentHomepageTutorial.instance.gameObject.activeSelf, 200), "the hand did not finish");
 		}
+
+		private static string SpriteName(string name)
+		{
+			return Driver.Find(name).GetComponent<UnityEngine.UI.Image>().sprite.name;
+		}
+
+		[Fact]
+		public void ClassroomTileOpensTheClassOfTheServerLevelAndTheToggleSwitchesKAndFirstGrade()
+		{
+			LogInToHomepage();
+			Driver.Click(Driver.Find("ClassroomButton"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("ClassroomKindergartenUI(Clone)") != null && GameObject.Find("TeacherPlaceholder").transform.childCount > 0, 300), "no classroom");
+			Assert.Equal("ClassroomMain", SceneLoader.instance.currentSceneName);
+			Assert.Equal("level03", SpriteName("LevelIcon"));
+			Assert.EndsWith("K(Clone)", GameObject.Find("TeacherPlaceholder").transform.GetChild(0).name);
+
+			Driver.Click(Driver.Find("ClassroomToggle(Clone)"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("Classroom1stGradeUI(Clone)") != null && GameObject.Find("ClassroomKindergartenUI(Clone)") == null, 300), "no first grade");
+			Assert.True(Player.RunUntil(() => GameObject.Find("TeacherPlaceholder").transform.childCount > 0, 100), "no teacher");
+			Assert.EndsWith("1st(Clone)", GameObject.Find("TeacherPlaceholder").transform.GetChild(0).name);
+		}
+
+		[Fact]
+		public void AClassAboveLevelSixOpensInFirstGrade()
+		{
+			LogInToHomepage(() => Driver.Server.State.Member("1001")["path_info"]["level"] = 8);
+			try
+			{
+				Transmitter.instance.Send(new LoadSceneSC("ClassroomMain"));
+				Assert.True(Player.RunUntil(() => GameObject.Find("Classroom1stGradeUI(Clone)") != null, 300), "no first-grade classroom");
+				Assert.Equal("level08", SpriteName("LevelIcon"));
+			}
+			finally
+			{
+				Driver.Server.State.Member("1001")["path_info"]["level"] = 3;
+			}
+		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the app's web server: the student pages' endpoints (student homepage, classroom, subject pages, basics,
-// teacher class login). Seed keys: student_homepage, page_activities, page_activity_groups.
+// teacher class login). Seed keys: student_homepage, classroom, page_activities, page_activity_groups.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -7,7 +7,7 @@ namespace StandIn.Server
 {
 	public partial class Server
 	{
-		private static readonly string[] s_studentPageEndpoints = { "homepage_build_student" };
+		private static readonly string[] s_studentPageEndpoints = { "homepage_build_student", "user_get_classroom_info" };
 
 		/// <summary>
 		/// homepage_build_student: the seed's student homepage (teacher, featured activities, things to do, what's new,
@@ -22,6 +22,15 @@ namespace StandIn.Server
 				payload["path_info"] = member["path_info"]?.DeepClone();
 				payload["child_info"] = new JObject { ["id"] = member["id"], ["username"] = member["firstname"], ["has_custom_username_audio"] = false };
 			}
+			return Ok(payload);
+		}
+
+		/// <summary>user_get_classroom_info: the current member's path_info with the seed's teacher and greeting.</summary>
+		private JObject ClassroomInfo(Request request, Call call)
+		{
+			JObject member = State.Member(call.Session.UserId);
+			JObject payload = (JObject)(State.Seed["classroom"] ?? new JObject()).DeepClone();
+			payload["path_info"] = member?["path_info"]?.DeepClone();
 			return Ok(payload);
 		}
 	}

@@ -89,6 +89,7 @@ namespace StandIn.Server
 				case "parent_reset_child_path": handler = ResetChildPath; break;
 				case "parent_get_faq_content": handler = FaqContent; break;
 				case "homepage_build_student": handler = StudentHomepage; break;
+				case "user_get_classroom_info": handler = ClassroomInfo; break;
 				default:
 					if (ContentTable(key) != null)
 					{
