@@ -126,5 +126,21 @@ namespace Tests
 				Driver.Server.State.Member("1001")["path_info"]["level"] = 3;
 			}
 		}
+
+		[Fact]
+		public void AboutMeShowsTheChildAndItsStatsPageShowsTheServerUsageStatistics()
+		{
+			LogInToHomepage();
+			Transmitter.instance.Send(new LoadSceneSC("AboutMe"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("MyStats")?.GetComponent<ButtonHandler>() != null, 200), "no About Me page");
+			Assert.Equal("sam", Text("Username"));
+
+			Driver.Click(Driver.Find("MyStats"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "MyStats" && GameObject.Find("TotalActivitiesAmount") != null && Text("TotalActivitiesAmount") != "", 300), "no stats");
+			Assert.Equal("3", Text("TotalActivitiesAmount"));
+			Assert.Equal("2", Text("ArtCompletionsAmount"));
+			Assert.Equal("10", Text("TicketsEarnedTodayAmount"));
+			Assert.Equal("2", Text("GoldStarsAmount"));
+		}
 	}
 }

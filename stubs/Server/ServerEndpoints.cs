@@ -355,7 +355,7 @@ namespace StandIn.Server
 			JObject info = new JObject();
 			foreach (string key in call.Scalars().Where(k => k != null))
 			{
-				info[key] = (known[key] ?? new JObject()).DeepClone();
+				info[key] = (known[key] ?? State.Seed["page_assets"]?[key] ?? new JObject()).DeepClone();
 			}
 			return Ok(new JObject { ["asset_info"] = info });
 		}
