@@ -5,6 +5,7 @@ using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.StudentHomepage.V1;
+using CYDAVIK.UnityAudio.V1;
 using Host;
 using TMPro;
 using UnityEngine;
@@ -141,6 +142,25 @@ namespace Tests
 			Assert.Equal("2", Text("ArtCompletionsAmount"));
 			Assert.Equal("10", Text("TicketsEarnedTodayAmount"));
 			Assert.Equal("2", Text("GoldStarsAmount"));
+		}
+
+		[Fact]
+		public void ToddlerTimePlaysItsMusicThenTheCrankStartsAnimationsAndTheLadybugSlides()
+		{
+			LogInToHomepage();
+			Transmitter.instance.Send(new LoadSceneSC("ToddlerTime"));
+			var audio = CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance;
+			string[] music = { "five_little_monkeys", "pop_goes_the_weasel", "my_bonnie", "itsy_bitsy_spider", "london_bridge" };
+			Assert.True(Player.RunUntil(() => music.Any(m => audio.IsPlaying("toddler_time_" + m)), 300), "no background music");
+			Assert.True(Player.RunUntil(() => Driver.Find("Crank").GetComponent<PointerEventHandler>() != null, 100), "crank not registered");
+
+			Driver.Click(Driver.Find("Crank"));
+			Player.Frames(3);
+			Assert.Contains(GameObject.FindObjectsOfType<GAF.Core.GAFMovieClip>(), c => c.isPlaying());
+
+			Driver.Find("LadybugSlider").GetComponent<UnityEngine.UI.Slider>().value = 1f;
+			Player.Frames(3);
+			Assert.True(audio.IsPlaying("toddler_time_slide_13"));
 		}
 	}
 }
