@@ -37,6 +37,13 @@ namespace Tests
 			return go.AddComponent<Recorder<T>>().seen;
 		}
 
+		/// <summary>True once a login's go-to scene, the student homepage, is up and no scene load is under way.</summary>
+		public static bool AtHome()
+		{
+			CYDAVIK.Core.V1.Scenes.SceneLoader loader = CYDAVIK.Core.V1.Scenes.SceneLoader.instance;
+			return loader != null && loader.currentSceneName == "StudentHomepageMain" && !loader.IsLoadingProcessActive;
+		}
+
 		public static string ActiveScene()
 		{
 			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;

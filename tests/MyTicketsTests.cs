@@ -30,7 +30,7 @@ namespace Tests
 			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
 			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
 			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no login");
+			Assert.True(Player.RunUntil(App.AtHome, 900), "no login");
 			Player.Frames(30);
 			JObject sam = Driver.Server.State.Member("1001");
 			Driver.Server.State.Stats(sam)["tickets_today"] = 7;

@@ -28,7 +28,7 @@ namespace Tests
 			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
 			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
 			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "not logged in");
+			Assert.True(Player.RunUntil(App.AtHome, 900), "not logged in");
 			Player.Frames(30);
 			Enter(scene);
 		}

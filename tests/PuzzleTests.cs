@@ -32,7 +32,7 @@ namespace Tests
 			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
 			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
 			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no login");
+			Assert.True(Player.RunUntil(App.AtHome, 900), "no login");
 			Player.Frames(30);
 			return (int)Driver.Server.State.GetMember("1001")["points"];
 		}

@@ -29,7 +29,7 @@ namespace Tests
 			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
 			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain") && Shell.instance != null, 900), "no go-to scene");
+			Assert.True(Player.RunUntil(() => App.AtHome() && Shell.instance != null, 900), "no go-to scene");
 			Player.Frames(30);
 			Transmitter.instance.Send(new LoadSceneSC("/html5/abc/path_section"));
 			Assert.True(Player.RunUntil(() => Shell.instance.isActive && !Loading(), 300), "no shell on the web page");

@@ -91,6 +91,8 @@ namespace StandIn.Server
 				case "parent_get_faq_content": handler = FaqContent; break;
 				case "homepage_build_parent": handler = BuildParent; break;
 				case "user_set_activity_audio": case "user_set_card_audio": handler = SetRecordedAudio; break;
+				case "homepage_build_student": handler = StudentHomepage; break;
+				case "user_get_classroom_info": handler = ClassroomInfo; break;
 				default:
 					if (ContentTable(key) != null)
 					{
@@ -123,6 +125,7 @@ namespace StandIn.Server
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
 				"parent_get_faq_content", "user_start_user_art", "user_set_activity_audio", "user_set_card_audio"
 			};
+			keys = keys.Concat(s_studentPageEndpoints).ToArray();
 			JObject content = State.Seed["content"] as JObject;
 			return content == null ? keys : keys.Concat(content.Properties().Select(p => p.Name)).Distinct();
 		}
@@ -355,7 +358,7 @@ namespace StandIn.Server
 			JObject info = new JObject();
 			foreach (string key in call.Scalars().Where(k => k != null))
 			{
-				JObject entry = (JObject)(known[key] ?? new JObject()).DeepClone();
+				JObject entry = (JObject)(known[key] ?? State.Seed["page_assets"]?[key] ?? new JObject()).DeepClone();
 				JObject media = State.Seed["media_assets"] != null ? State.Seed["media_assets"][key] as JObject : null;
 				if (media != null)
 				{
@@ -429,7 +432,7 @@ namespace StandIn.Server
 		private JObject Activity(string id)
 		{
 			JObject activities = State.Seed["activities"] as JObject;
-			return (id == null || activities == null ? null : activities[id] as JObject) ?? PuzzleSeed("activities", id);
+			return (id == null || activities == null ? null : (activities[id] ?? State.Seed["page_activities"]?[id]) as JObject) ?? PuzzleSeed("activities", id);
 		}
 
 		/// <summary>
@@ -521,7 +524,7 @@ namespace StandIn.Server
 		{
 			JObject groups = State.Seed["activity_groups"] as JObject;
 			string id = call.Scalar(0);
-			JObject group = id != null && groups != null ? groups[id] as JObject : null;
+			JObject group = id != null && groups != null ? (groups[id] ?? State.Seed["page_activity_groups"]?[id]) as JObject : null;
 			if (group == null)
 			{
 				return Fail(INVALID_CONTENT_KEY);
