@@ -425,7 +425,8 @@ namespace StandIn.Server
 
 		/// <summary>
 		/// user_start_activity: arguments [cid, name, level, path, lesson, ...]. Opens a game result and counts a play;
-		/// the reply is the activity's start content from the seed (content.user_start_activity[cid]) with its
+		/// the reply is the activity's start content from the seed (content.user_start_activity[cid], else the file
+		/// content/user_start_activity/<cid>.json) with its
 		/// game_result_id.
 		/// </summary>
 		private JObject StartActivity(Request request, Call call)
@@ -442,7 +443,7 @@ namespace StandIn.Server
 			State.Plays[cid] = plays + 1;
 
 			JObject table = ContentTable("user_start_activity");
-			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? new JObject()).DeepClone();
+			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? StartContentFile(cid) ?? new JObject()).DeepClone();
 			payload["game_result_id"] = id;
 			return Ok(payload);
 		}

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Events (Unity engine events): UnityAction delegates and UnityEvent listener lists.
+// Stand-in for UnityEngine.Events (Unity engine events): UnityAction delegates and UnityEvent listener lists, with the
+// persistent calls a view sets ("m_PersistentCalls": [ { "m_Target": { "ref": ... }, "m_MethodName": ..., "m_Argument":
+// { "ref": ... } } ]), which run first, as the ones wired in the editor do.
 using System;
 using System.Collections.Generic;
 
@@ -31,8 +33,15 @@ namespace UnityEngine.Events
 			}
 		}
 
+		[SerializeField]
+		private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
 		protected Delegate[] Snapshot()
 		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+			{
+				call.Invoke();
+			}
 			return m_listeners.ToArray();
 		}
 
@@ -85,6 +94,42 @@ namespace UnityEngine.Events
 			{
 				((UnityAction<T0, T1>)d)(arg0, arg1);
 			}
+		}
+	}
+
+	/// <summary>A call wired in a view: a method by name on the target (a component, or the first component of a GameObject
+	/// that has it), with the argument object when the method takes one.</summary>
+	[Serializable]
+	public class PersistentCall
+	{
+		public Object m_Target;
+		public string m_MethodName;
+		public Object m_Argument;
+
+		public void Invoke()
+		{
+			List<object> targets = new List<object>();
+			GameObject go = m_Target as GameObject;
+			if (go != null)
+			{
+				targets.AddRange(go.GetComponents<Component>());
+			}
+			else if (m_Target != null)
+			{
+				targets.Add(m_Target);
+			}
+			foreach (object target in targets)
+			{
+				foreach (System.Reflection.MethodInfo method in target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+				{
+					if (method.Name == m_MethodName && method.GetParameters().Length <= 1)
+					{
+						method.Invoke(target, method.GetParameters().Length == 0 ? new object[0] : new object[] { m_Argument });
+						return;
+					}
+				}
+			}
+			Debug.LogError("PersistentCall: no method " + m_MethodName + " on " + m_Target);
 		}
 	}
 }

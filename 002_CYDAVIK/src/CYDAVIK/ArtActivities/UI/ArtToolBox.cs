@@ -877,7 +877,7 @@ namespace CYDAVIK.ArtActivities.UI
 						}
 						if (!indexWasFound)
 						{
-							for (int stateIndex = m_ToolContainerDrawingModeDict[toolContainer].Count - 1; stateIndex >= 0; stateIndex++)
+							for (int stateIndex = m_ToolContainerDrawingModeDict[toolContainer].Count - 1; stateIndex >= 0; stateIndex--)
 							{
 								DrawingModeState state = m_ToolContainerDrawingModeDict[toolContainer][stateIndex];
 								if ((int)state >= index)

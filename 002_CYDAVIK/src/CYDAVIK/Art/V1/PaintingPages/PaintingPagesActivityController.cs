@@ -72,6 +72,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
 				OnErrorOccured("Bundle download failed");
 				return;
 			}
+			InitializeToolMasksController();
 			if (m_uiLayer == null) {
 				Object.Instantiate(Resources.Load<GameObject>(MAIN_PREFAB_NAME), Vector3.zero, Quaternion.identity);
 				ActivityCameraController.Find().InitializeUILayerCanvas();

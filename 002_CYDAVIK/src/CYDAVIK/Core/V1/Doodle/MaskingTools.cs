@@ -370,7 +370,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			}
 			Texture2D fill = null;
 			if (m_model != null && m_model.textureFillInfoContainer != null && m_activeLayer != null && m_activeLayer.drawingMode == DrawingMode.MASKED_FILLING) {
-				TextureFillInfo info = m_model.textureFillInfoContainer.GetById(fillTextureId);
+				TextureFillInfo info = m_model.textureFillInfoContainer.GetChildrenIds().Contains(fillTextureId) ? m_model.textureFillInfoContainer.GetById(fillTextureId) : null;
 				if (info == null && m_model.textureFillInfoContainer.count > 0) {
 					info = m_model.textureFillInfoContainer.GetById(m_model.textureFillInfoContainer.GetMinId());
 				}

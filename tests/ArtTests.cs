@@ -1,0 +1,79 @@
+// Issue 12's jobs: the drawing engine, the art toolbox and the colouring page, each from the start: log in, open the
+// activity the way the site does (a loadscene link with its cid), then use it as a child would.
+using CYDAVIK.ArtActivities.UI;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Doodle;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using Host;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class ArtTests
+	{
+		/// <summary>Logs in from the start and opens the site's link to an art activity; waits for its art toolbox.</summary>
+		internal static void OpenActivity(string link)
+		{
+			App.Start();
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600), "no login");
+			Player.Frames(100);
+			Transmitter.instance.Send(new LoadSceneSC(link, null, false));
+			Assert.True(Player.RunUntil(() => ArtToolBox.Find() != null, 600), "no art toolbox");
+			Player.Frames(100);
+		}
+
+		private static Color Pixel(int x, int y)
+		{
+			return LayerViewSet.instance.GetActiveLayerView().texture.GetPixel(x, y);
+		}
+
+		private static void Click(string path)
+		{
+			Driver.Click(Driver.Find(path));
+			Player.Frames(5);
+		}
+
+		[Fact]
+		public void ColouringPageFillStrokeShapeUndoRedoChangeTheLayerPixels()
+		{
+			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
+			Assert.Equal(0f, Pixel(20, 15).a);
+
+			// Masked filling (the page has a colour guide) in the default red: a tap fills the left room only, on the
+			// drawing layer above the picture.
+			Click("DrawingSurface");
+			Assert.Equal(Color.red, Pixel(20, 15));
+			Assert.Equal(Color.red, Pixel(2, 2));
+			Assert.Equal(0f, Pixel(30, 15).a);
+			Assert.Equal(0f, Pixel(26, 15).a);
+
+			Click("UndoButton");
+			Assert.Equal(0f, Pixel(2, 2).a);
+			Facade.instance.Run(new RedoIC());
+			Player.Frames(5);
+			Assert.Equal(Color.red, Pixel(2, 2));
+
+			// Free colouring with the pencil in blue: a drag to the right paints across the wall into the right room.
+			Click("ModeRight");
+			Click("PresetBlue");
+			Driver.Drag(Driver.Find("DrawingSurface"), 10 * BoardScale(), 0);
+			Player.Frames(5);
+			Assert.Equal(Color.blue, Pixel(28, 15));
+			Assert.Equal(0f, Pixel(28, 20).a);
+		}
+
+		private static float BoardScale()
+		{
+			return Driver.Find("Board").transform.localScale.x;
+		}
+	}
+}
