@@ -4,6 +4,7 @@ using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.Core.V1.Frameworks.Serialization;
 using Host;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -69,6 +70,40 @@ namespace Tests
 			Player.Frames(5);
 			Assert.Equal(Color.blue, Pixel(28, 15));
 			Assert.Equal(0f, Pixel(28, 20).a);
+
+			// A square from the shape panel (tool switches are one a second), set where its frame stands.
+			int blue = Count(Color.blue);
+			Click("ToolRight");
+			Player.Wait(1.5f);
+			Click("ToolRight");
+			Player.Wait(1.5f);
+			Click("Square");
+			Click("SetButton");
+			Assert.True(Count(Color.blue) > blue + 10, "no square");
+
+			// The document saves to its folder and loads back with the same layers and pixels.
+			DrawingDocument doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+			string error;
+			Saver.instance.SaveObjectInFolder(DocumentFolderType.PERSISTENT_DATA, "paintingpages", "saved", "house", doc, out error);
+			Assert.Null(error);
+			DrawingDocument loaded = (DrawingDocument)Loader.instance.LoadObjectInFolder(DocumentFolderType.PERSISTENT_DATA, "paintingpages", "saved", "house", out error, doc.GetType());
+			Assert.Null(error);
+			Assert.Equal(doc.layers.GetChildrenIds(), loaded.layers.GetChildrenIds());
+			Assert.Equal(doc.width, loaded.width);
+			foreach (int id in doc.layers.GetChildrenIds())
+			{
+				Assert.Equal(doc.layers.GetById(id).texture.GetPixels(), loaded.layers.GetById(id).texture.GetPixels());
+			}
+		}
+
+		private static int Count(Color color)
+		{
+			int n = 0;
+			foreach (Color c in LayerViewSet.instance.GetActiveLayerView().texture.GetPixels())
+			{
+				n += c == color ? 1 : 0;
+			}
+			return n;
 		}
 
 		private static float BoardScale()

@@ -1,5 +1,6 @@
 /*
- * Writes model objects with the saving strategy for the serialization type in use (JSON).
+ * Writes model objects with the saving strategy for the serialization type in use (JSON): a document into its
+ * folder, <folder>/<model>/<subFolder>/<document>/main.json.
  */
 using System.Reflection;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
@@ -39,6 +40,14 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
                         return m_jsonSavingStrategy;
                 }
             }
+        }
+
+        /// <summary>Writes the object to <folder>/<model>/<subFolder>/<document>/main.json (its textures beside it); the
+        /// written text, or empty with the error message.</summary>
+        public string SaveObjectInFolder(DocumentFolderType documentFolderType, string modelName, string subFolderName, string documentName, SerializableObject doc, out string errorMessage)
+        {
+            errorMessage = null;
+            return strategy.SaveObjectInFolder(documentFolderType, modelName, subFolderName, documentName, doc, ref errorMessage);
         }
 
         /// <summary>The property's value as the string it is saved as.</summary>
