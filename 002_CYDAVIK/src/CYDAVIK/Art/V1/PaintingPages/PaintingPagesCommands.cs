@@ -61,17 +61,14 @@ namespace CYDAVIK.Art.V1.PaintingPages
 				offsets = JsonConvert.DeserializeObject<Dictionary<string, Vector2>>(offsetsAsset.text);
 			}
 
-			var doc = new PaintingPagesDocument();
+			Vector2 size = Vector2.zero;
 			if (offsets != null && offsets.ContainsKey(ORIGINAL_SIZE_KEY)) {
-				doc.width = (int)offsets[ORIGINAL_SIZE_KEY].x;
-				doc.height = (int)offsets[ORIGINAL_SIZE_KEY].y;
+				size = offsets[ORIGINAL_SIZE_KEY];
 			} else if (background != null) {
-				doc.width = background.width;
-				doc.height = background.height;
+				size = new Vector2(background.width, background.height);
 			}
-			doc.layers = new LayerContainer();
-			doc.labels = new LabelContainer();
-			doc.InitHistory();
+			var doc = new PaintingPagesDocument();
+			CreateNewDrawingDocumentIC.InitDocument(doc, (int)size.x, (int)size.y);
 			model.activeDocument = doc;
 
 			if (background != null) {

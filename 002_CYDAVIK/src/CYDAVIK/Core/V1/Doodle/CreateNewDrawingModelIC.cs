@@ -111,6 +111,15 @@ namespace CYDAVIK.Core.V1.Doodle
 
 		protected void InitTestDrawingDocument(DrawingDocument doc, int width, int height)
 		{
+			InitDocument(doc, width, height);
+		}
+
+		/// <summary>
+		/// Makes doc an empty document of the size: no layers or labels yet, a fresh history, black on white. Every
+		/// command that makes a drawing document starts it here.
+		/// </summary>
+		public static DrawingDocument InitDocument(DrawingDocument doc, int width, int height)
+		{
 			doc.width = width;
 			doc.height = height;
 			doc.layers = new LayerContainer();
@@ -118,6 +127,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			doc.InitHistory();
 			doc.primaryColor = Color.black;
 			doc.secondaryColor = Color.white;
+			return doc;
 		}
 
 		protected ColorInfoContainer CreateTestPallet()
