@@ -96,6 +96,35 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void EndDialogSavesToTheServerPrintsAndMakesAPuzzleOfTheSavedPicture()
+		{
+			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
+			Click("DrawingSurface");
+			var loads = App.Record<LoadSceneSC>();
+			Click("DoneButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("SaveButton") != null, 100), "no end dialog");
+			Player.Frames(10);
+
+			int saved = Driver.Server.State.Art.Count;
+			Click("SaveButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("ConfirmSavingModal(Clone)") != null, 200), "no save confirmation");
+			Assert.Equal("Your picture has been saved.", GameObject.Find("ConfirmSavingModal(Clone)").transform.Find("Message").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.Equal(saved + 1, Driver.Server.State.Art.Count);
+
+			Click("PrintButton");
+			Texture2D printed = new Texture2D(2, 2);
+			printed.LoadImage(CYDAVIK.UI.V1.MobilePluginControl.instance.lastPrinted);
+			Assert.Equal(40, printed.width);
+			Assert.Equal(Color.red, printed.GetPixel(15, 15));
+			Assert.Equal(Color.white, printed.GetPixel(33, 15));
+
+			Click("MakePuzzleButton");
+			Assert.True(Player.RunUntil(() => loads.Exists(l => l.m_scene == "JigsawMain"), 200), "no puzzle");
+			string image = loads.Find(l => l.m_scene == "JigsawMain").m_parameters["imgurl"];
+			Assert.NotNull(Driver.Server.State.GetArt(image));
+		}
+
 		private static int Count(Color color)
 		{
 			int n = 0;

@@ -622,7 +622,8 @@ namespace StandIn.Server
 			return Ok(new JValue(id));
 		}
 
-		/// <summary>save_user_art: multipart, file field "userart", arguments [file name]; kept and served under /art/.</summary>
+		/// <summary>save_user_art: multipart, file field "userart", arguments [file name]; kept and served under /art/ (the
+		/// user art root), media_path being its path there.</summary>
 		private JObject SaveUserArt(Request request, Call call)
 		{
 			KeyValuePair<string, byte[]> file;
@@ -633,7 +634,7 @@ namespace StandIn.Server
 			}
 			string stored = call.Session.UserId + "/" + name;
 			State.Art[stored] = file.Value;
-			return Ok(new JObject { ["file_name"] = name, ["url"] = Url + "/art/" + stored });
+			return Ok(new JObject { ["file_name"] = name, ["url"] = Url + "/art/" + stored, ["media_path"] = stored });
 		}
 
 		/// <summary>popup_response: arguments [popup key]; the answer is kept and the login popup is cleared.</summary>

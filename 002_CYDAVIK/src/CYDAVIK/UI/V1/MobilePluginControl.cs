@@ -1,7 +1,7 @@
 /*
  * The app's bridge to the phone's own services: printing an image, saving an image to the
  * device's photo store, and the microphone permission. This platform has none of those services,
- * so each call is logged and does nothing, and no recording permission is granted (as with the
+ * so each call is logged and does nothing (the last image sent to the printer is kept), and no recording permission is granted (as with the
  * engine's own authorization request here).
  */
 using UnityEngine;
@@ -36,9 +36,13 @@ namespace CYDAVIK.UI.V1
 			Debug.Log("MobilePluginControl: no printer on this platform; image not printed: " + url);
 		}
 
+		/// <summary>The last encoded image handed to the printer.</summary>
+		public byte[] lastPrinted { get; private set; }
+
 		/// <summary>Prints an encoded image.</summary>
 		public void SendToPrinter_Bytes(byte[] imageData)
 		{
+			lastPrinted = imageData;
 			Debug.Log("MobilePluginControl: no printer on this platform; image not printed (" + (imageData == null ? 0 : imageData.Length) + " bytes).");
 		}
 
