@@ -1,5 +1,6 @@
 // Issue 12's jobs: the drawing engine, the art toolbox and the colouring page, each from the start: log in, open the
 // activity the way the site does (a loadscene link with its cid), then use it as a child would.
+using CYDAVIK.Art.V1.PaintingPages;
 using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Doodle;
@@ -97,6 +98,43 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ToolboxToolColourShadeAndLineAreWhatTheNextStrokeUses()
+		{
+			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
+			Click("ModeRight");
+
+			// The brush from the tool panel in the green preset: a wide stroke.
+			Click("ToolNavigation");
+			Click("Brush");
+			Assert.Equal(2, PaintingPagesDrawingController.instance.activeTool.id);
+			Click("PresetGreen");
+			Driver.Drag(Driver.Find("DrawingSurface"), 4 * BoardScale(), 0);
+			Player.Frames(5);
+			Color green = new Color(0, 0.6f, 0);
+			Assert.Equal(green, Pixel(22, 15));
+			Assert.Equal(green, Pixel(22, 22));
+
+			// The palette: a hue from the slider, then the darkest shade of it, is the pencil's next colour.
+			Click("ToolNavigation");
+			Click("Pencil");
+			Click("PaletteButton");
+			Driver.Drag(Driver.Find("HueSlider"), 0, 30);
+			Player.Frames(5);
+			Color shade = Driver.Find("Tone0").GetComponent<UnityEngine.UI.Image>().color;
+			Click("Tone0");
+			Assert.NotEqual(green, shade);
+			Assert.Equal(shade, PaintingPagesDrawingController.instance.primaryColor);
+			Driver.Drag(Driver.Find("DrawingSurface"), 0, 5 * BoardScale());
+			Player.Frames(5);
+			Assert.True(Near(shade, Pixel(20, 18)), "stroke not in the shade");
+
+			// The widest line from the line panel.
+			Click("ToolRight");
+			Click("Line0");
+			Assert.Equal(12, PaintingPagesDrawingController.instance.activeTool.size);
+		}
+
+		[Fact]
 		public void EndDialogSavesToTheServerPrintsAndMakesAPuzzleOfTheSavedPicture()
 		{
 			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
@@ -123,6 +161,12 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => loads.Exists(l => l.m_scene == "JigsawMain"), 200), "no puzzle");
 			string image = loads.Find(l => l.m_scene == "JigsawMain").m_parameters["imgurl"];
 			Assert.NotNull(Driver.Server.State.GetArt(image));
+		}
+
+		/// <summary>The same colour, as the 8-bit pixels keep it.</summary>
+		private static bool Near(Color a, Color b)
+		{
+			return Mathf.Abs(a.r - b.r) < 0.01f && Mathf.Abs(a.g - b.g) < 0.01f && Mathf.Abs(a.b - b.b) < 0.01f && Mathf.Abs(a.a - b.a) < 0.01f;
 		}
 
 		private static int Count(Color color)
