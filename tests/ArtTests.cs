@@ -1,6 +1,8 @@
 // Issue 12's jobs: the drawing engine, the art toolbox and the colouring page, each from the start: log in, open the
 // activity the way the site does (a loadscene link with its cid), then use it as a child would.
+using CYDAVIK.Art.V1.PaintByMVC;
 using CYDAVIK.Art.V1.PaintingPages;
+using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Doodle;
@@ -18,6 +20,11 @@ namespace Tests
 		/// <summary>Logs in from the start and opens the site's link to an art activity; waits for its art toolbox.</summary>
 		internal static void OpenActivity(string link)
 		{
+			OpenActivity(link, () => ArtToolBox.Find() != null);
+		}
+
+		internal static void OpenActivity(string link, System.Func<bool> ready)
+		{
 			App.Start();
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
@@ -29,7 +36,7 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600), "no login");
 			Player.Frames(100);
 			Transmitter.instance.Send(new LoadSceneSC(link, null, false));
-			Assert.True(Player.RunUntil(() => ArtToolBox.Find() != null, 600), "no art toolbox");
+			Assert.True(Player.RunUntil(ready, 600), "activity not ready");
 			Player.Frames(100);
 		}
 
@@ -161,6 +168,49 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => loads.Exists(l => l.m_scene == "JigsawMain"), 200), "no puzzle");
 			string image = loads.Find(l => l.m_scene == "JigsawMain").m_parameters["imgurl"];
 			Assert.NotNull(Driver.Server.State.GetArt(image));
+		}
+
+		[Fact]
+		public void PaintByFillsARegionOnlyWithItsNumbersColourAndTheFinishedPictureEndsTheActivity()
+		{
+			OpenActivity("/html5/abc/art/paint_by?cid=2001", () => GameObject.Find("ColorButtonWords(Clone)") != null);
+			LayerView drawing = LayerViewSet.instance.GetLayerViewById(PaintByActivityController.ID_DRAWING_LAYER);
+			PaintByDocument doc = (PaintByDocument)Facade.instance.currentModel.activeDocument;
+
+			// The head (under the centre) is number 1, red; blue is refused on this level, red counts.
+			ChooseColour(Color.blue);
+			Click("DrawingSurface");
+			Assert.False(doc.layers.GetById(0).isPaintedCorrectly);
+			Assert.Equal(0f, drawing.texture.GetPixel(20, 15).a);
+			Assert.False(Driver.Find("Done").GetComponent<UnityEngine.UI.Button>().interactable);
+			ChooseColour(Color.red);
+			Click("DrawingSurface");
+			Assert.True(doc.layers.GetById(0).isPaintedCorrectly);
+			Assert.Equal(Color.red, drawing.texture.GetPixel(20, 15));
+			Assert.Equal(0f, drawing.texture.GetPixel(30, 15).a);
+
+			// The body, reached by a drag to the right, in blue; then Done ends the activity on the server.
+			var ended = App.Record<TicketMachineDataSC>();
+			ChooseColour(Color.blue);
+			Driver.Drag(Driver.Find("DrawingSurface"), 10 * Driver.Find("LayerViewParent").transform.localScale.x, 0);
+			Player.Frames(5);
+			Assert.True(doc.layers.GetById(1).isPaintedCorrectly);
+			Assert.Equal(Color.blue, drawing.texture.GetPixel(30, 15));
+			Click("Done");
+			Assert.True(Player.RunUntil(() => ended.Count > 0, 200), "activity not ended");
+			Assert.NotNull(GameObject.Find("SaveButton"));
+		}
+
+		private static void ChooseColour(Color colour)
+		{
+			foreach (ColorButton button in Object.FindObjectsOfType<ColorButton>())
+			{
+				if (button.color == colour)
+				{
+					Driver.Click(button.transform.Find("Swatch").gameObject);
+				}
+			}
+			Player.Frames(5);
 		}
 
 		/// <summary>The same colour, as the 8-bit pixels keep it.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Events (Unity engine events): UnityAction delegates and UnityEvent listener lists, with the
 // persistent calls a view sets ("m_PersistentCalls": [ { "m_Target": { "ref": ... }, "m_MethodName": ..., "m_Argument":
-// { "ref": ... } } ]), which run first, as the ones wired in the editor do.
+// { "ref": ... } or "m_IntArgument": n } ]), which run first, as the ones wired in the editor do.
 using System;
 using System.Collections.Generic;
 
@@ -98,13 +98,14 @@ namespace UnityEngine.Events
 	}
 
 	/// <summary>A call wired in a view: a method by name on the target (a component, or the first component of a GameObject
-	/// that has it), with the argument object when the method takes one.</summary>
+	/// that has it), with the argument (an object, or an int) when the method takes one.</summary>
 	[Serializable]
 	public class PersistentCall
 	{
 		public Object m_Target;
 		public string m_MethodName;
 		public Object m_Argument;
+		public int m_IntArgument;
 
 		public void Invoke()
 		{
@@ -124,7 +125,9 @@ namespace UnityEngine.Events
 				{
 					if (method.Name == m_MethodName && method.GetParameters().Length <= 1)
 					{
-						method.Invoke(target, method.GetParameters().Length == 0 ? new object[0] : new object[] { m_Argument });
+						System.Reflection.ParameterInfo[] parameters = method.GetParameters();
+						object argument = parameters.Length == 0 ? null : parameters[0].ParameterType == typeof(int) ? (object)m_IntArgument : m_Argument;
+						method.Invoke(target, parameters.Length == 0 ? new object[0] : new object[] { argument });
 						return;
 					}
 				}
