@@ -170,7 +170,7 @@ namespace Tests
 		public void CutoutPiecesGoOntoTheirOutlinesAWrongPlaceIsRefusedAndTheLastEndsItThenFavouriteAndContinueDoTheirPart()
 		{
 			int balance = LogIn();
-			Load("CutoutMain", new Dictionary<string, string> { ["cid"] = "2004" });
+			Load("CutoutMain", new Dictionary<string, string> { ["cid"] = "2104" });
 			Assert.True(Player.RunUntil(() => CutoutGameControl.instance != null && CutoutGameControl.instance.board != null
 				&& CutoutGameControl.instance.board.pieces.Count == 3, 600), "no cutout pieces");
 			Player.Frames(10);
@@ -194,7 +194,7 @@ namespace Tests
 			Assert.Equal((balance + 4).ToString("N0"), Text(machine, "Machine/TotalTickets"));
 			Driver.Click(machine.favorite.gameObject);
 			Assert.True(Player.RunUntil(() => GameObject.Find("FavoritesPopUp(Clone)") != null, 200), "no favourites popup");
-			Assert.Contains("2004", Driver.Server.State.Favorites["1001"]);
+			Assert.Contains("2104", Driver.Server.State.Favorites["1001"]);
 			Assert.Empty(backs);
 			Driver.Click(machine.continueButton.gameObject);
 			Assert.Single(backs);

@@ -437,7 +437,8 @@ namespace StandIn.Server
 
 		/// <summary>
 		/// user_start_activity: arguments [cid, name, level, path, lesson, ...]. Opens a game result and counts a play;
-		/// the reply is the activity's start content from the seed (content.user_start_activity[cid]) with its
+		/// the reply is the activity's start content from the seed (content.user_start_activity[cid], else the file
+		/// content/user_start_activity/<cid>.json) with its
 		/// game_result_id.
 		/// </summary>
 		private JObject StartActivity(Request request, Call call)
@@ -454,7 +455,7 @@ namespace StandIn.Server
 			State.Plays[cid] = plays + 1;
 
 			JObject table = ContentTable("user_start_activity");
-			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? PuzzleSeed("start", cid) ?? new JObject()).DeepClone();
+			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? PuzzleSeed("start", cid) ?? StartContentFile(cid) ?? new JObject()).DeepClone();
 			payload["game_result_id"] = id;
 			return Ok(payload);
 		}
@@ -634,7 +635,8 @@ namespace StandIn.Server
 			return Ok(new JValue(id));
 		}
 
-		/// <summary>save_user_art: multipart, file field "userart", arguments [file name]; kept and served under /art/.</summary>
+		/// <summary>save_user_art: multipart, file field "userart", arguments [file name]; kept and served under /art/ (the
+		/// user art root), media_path being its path there.</summary>
 		private JObject SaveUserArt(Request request, Call call)
 		{
 			KeyValuePair<string, byte[]> file;
@@ -645,7 +647,7 @@ namespace StandIn.Server
 			}
 			string stored = call.Session.UserId + "/" + name;
 			State.Art[stored] = file.Value;
-			return Ok(new JObject { ["file_name"] = name, ["url"] = Url + "/art/" + stored });
+			return Ok(new JObject { ["file_name"] = name, ["url"] = Url + "/art/" + stored, ["media_path"] = stored });
 		}
 
 		/// <summary>popup_response: arguments [popup key]; the answer is kept and the login popup is cleared.</summary>

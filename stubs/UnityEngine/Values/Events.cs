@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Events (Unity engine events): UnityAction delegates and UnityEvent listener lists. A view
-// file may wire a UnityEvent as Unity's inspector does (persistent calls, run before the listeners added in code):
-// "m_PersistentCalls": [ { "m_Target": { "ref": "path" }, "m_MethodName": "Name", "m_IntArgument": 2 } ] calls the
-// public method of that name on a component of the target object, with the int argument if it takes one.
+// Stand-in for UnityEngine.Events (Unity engine events): UnityAction delegates and UnityEvent listener lists, with the
+// persistent calls a view sets ("m_PersistentCalls": [ { "m_Target": { "ref": ... }, "m_MethodName": ..., "m_Argument":
+// { "ref": ... } or "m_IntArgument": n } ]), which run first, as the ones wired in the editor do.
 using System;
 using System.Collections.Generic;
 
@@ -11,48 +10,11 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	/// <summary>A call wired in a view file, as Unity's inspector stores one.</summary>
-	[Serializable]
-	public class PersistentCall
-	{
-		public Object m_Target;
-		public string m_MethodName;
-		public int m_IntArgument;
-
-		internal void Invoke()
-		{
-			GameObject go = m_Target as GameObject ?? (m_Target is Component ? ((Component)m_Target).gameObject : null);
-			foreach (Component c in go != null ? go.GetComponents<Component>() : new Component[0])
-			{
-				foreach (System.Reflection.MethodInfo m in c.GetType().GetMethods())
-				{
-					System.Reflection.ParameterInfo[] p = m.GetParameters();
-					if (m.Name == m_MethodName && (p.Length == 0 || (p.Length == 1 && p[0].ParameterType == typeof(int))))
-					{
-						m.Invoke(c, p.Length == 0 ? null : new object[] { m_IntArgument });
-						return;
-					}
-				}
-			}
-		}
-	}
-
 	/// <summary>Listener list shared by the UnityEvent kinds; Invoke runs over a copy, so a listener may add or remove listeners.</summary>
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		private readonly List<Delegate> m_listeners = new List<Delegate>();
-
-		[SerializeField]
-		private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-		protected void InvokePersistent()
-		{
-			foreach (PersistentCall call in m_PersistentCalls.ToArray())
-			{
-				call.Invoke();
-			}
-		}
 
 		protected void AddDelegate(Delegate call)
 		{
@@ -71,8 +33,15 @@ namespace UnityEngine.Events
 			}
 		}
 
+		[SerializeField]
+		private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
 		protected Delegate[] Snapshot()
 		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+			{
+				call.Invoke();
+			}
 			return m_listeners.ToArray();
 		}
 
@@ -91,7 +60,6 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
-			InvokePersistent();
 			foreach (Delegate d in Snapshot())
 			{
 				((UnityAction)d)();
@@ -126,6 +94,45 @@ namespace UnityEngine.Events
 			{
 				((UnityAction<T0, T1>)d)(arg0, arg1);
 			}
+		}
+	}
+
+	/// <summary>A call wired in a view: a method by name on the target (a component, or the first component of a GameObject
+	/// that has it), with the argument (an object, or an int) when the method takes one.</summary>
+	[Serializable]
+	public class PersistentCall
+	{
+		public Object m_Target;
+		public string m_MethodName;
+		public Object m_Argument;
+		public int m_IntArgument;
+
+		public void Invoke()
+		{
+			List<object> targets = new List<object>();
+			GameObject go = m_Target as GameObject;
+			if (go != null)
+			{
+				targets.AddRange(go.GetComponents<Component>());
+			}
+			else if (m_Target != null)
+			{
+				targets.Add(m_Target);
+			}
+			foreach (object target in targets)
+			{
+				foreach (System.Reflection.MethodInfo method in target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+				{
+					if (method.Name == m_MethodName && method.GetParameters().Length <= 1)
+					{
+						System.Reflection.ParameterInfo[] parameters = method.GetParameters();
+						object argument = parameters.Length == 0 ? null : parameters[0].ParameterType == typeof(int) ? (object)m_IntArgument : m_Argument;
+						method.Invoke(target, parameters.Length == 0 ? new object[0] : new object[] { argument });
+						return;
+					}
+				}
+			}
+			Debug.LogError("PersistentCall: no method " + m_MethodName + " on " + m_Target);
 		}
 	}
 }

@@ -1,0 +1,237 @@
+// Issue 12's jobs: the drawing engine, the art toolbox and the colouring page, each from the start: log in, open the
+// activity the way the site does (a loadscene link with its cid), then use it as a child would.
+using CYDAVIK.Art.V1.PaintByMVC;
+using CYDAVIK.Art.V1.PaintingPages;
+using CYDAVIK.Core.V1.TicketMachine;
+using CYDAVIK.ArtActivities.UI;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Doodle;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.Core.V1.Frameworks.Serialization;
+using Host;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class ArtTests
+	{
+		/// <summary>Logs in from the start and opens the site's link to an art activity; waits for its art toolbox.</summary>
+		internal static void OpenActivity(string link)
+		{
+			OpenActivity(link, () => ArtToolBox.Find() != null);
+		}
+
+		internal static void OpenActivity(string link, System.Func<bool> ready)
+		{
+			App.Start();
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600), "no login");
+			Player.Frames(100);
+			Transmitter.instance.Send(new LoadSceneSC(link, null, false));
+			Assert.True(Player.RunUntil(ready, 600), "activity not ready");
+			Player.Frames(100);
+		}
+
+		private static Color Pixel(int x, int y)
+		{
+			return LayerViewSet.instance.GetActiveLayerView().texture.GetPixel(x, y);
+		}
+
+		private static void Click(string path)
+		{
+			Driver.Click(Driver.Find(path));
+			Player.Frames(5);
+		}
+
+		[Fact]
+		public void ColouringPageFillStrokeShapeUndoRedoChangeTheLayerPixels()
+		{
+			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
+			Assert.Equal(0f, Pixel(20, 15).a);
+
+			// Masked filling (the page has a colour guide) in the default red: a tap fills the left room only, on the
+			// drawing layer above the picture.
+			Click("DrawingSurface");
+			Assert.Equal(Color.red, Pixel(20, 15));
+			Assert.Equal(Color.red, Pixel(2, 2));
+			Assert.Equal(0f, Pixel(30, 15).a);
+			Assert.Equal(0f, Pixel(26, 15).a);
+
+			Click("UndoButton");
+			Assert.Equal(0f, Pixel(2, 2).a);
+			Facade.instance.Run(new RedoIC());
+			Player.Frames(5);
+			Assert.Equal(Color.red, Pixel(2, 2));
+
+			// Free colouring with the pencil in blue: a drag to the right paints across the wall into the right room.
+			Click("ModeRight");
+			Click("PresetBlue");
+			Driver.Drag(Driver.Find("DrawingSurface"), 10 * BoardScale(), 0);
+			Player.Frames(5);
+			Assert.Equal(Color.blue, Pixel(28, 15));
+			Assert.Equal(0f, Pixel(28, 20).a);
+
+			// A square from the shape panel (tool switches are one a second), set where its frame stands.
+			int blue = Count(Color.blue);
+			Click("ToolRight");
+			Player.Wait(1.5f);
+			Click("ToolRight");
+			Player.Wait(1.5f);
+			Click("Square");
+			Click("SetButton");
+			Assert.True(Count(Color.blue) > blue + 10, "no square");
+
+			// The document saves to its folder and loads back with the same layers and pixels.
+			DrawingDocument doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+			string error;
+			Saver.instance.SaveObjectInFolder(DocumentFolderType.PERSISTENT_DATA, "paintingpages", "saved", "house", doc, out error);
+			Assert.Null(error);
+			DrawingDocument loaded = (DrawingDocument)Loader.instance.LoadObjectInFolder(DocumentFolderType.PERSISTENT_DATA, "paintingpages", "saved", "house", out error, doc.GetType());
+			Assert.Null(error);
+			Assert.Equal(doc.layers.GetChildrenIds(), loaded.layers.GetChildrenIds());
+			Assert.Equal(doc.width, loaded.width);
+			foreach (int id in doc.layers.GetChildrenIds())
+			{
+				Assert.Equal(doc.layers.GetById(id).texture.GetPixels(), loaded.layers.GetById(id).texture.GetPixels());
+			}
+		}
+
+		[Fact]
+		public void ToolboxToolColourShadeAndLineAreWhatTheNextStrokeUses()
+		{
+			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
+			Click("ModeRight");
+
+			// The brush from the tool panel in the green preset: a wide stroke.
+			Click("ToolNavigation");
+			Click("Brush");
+			Assert.Equal(2, PaintingPagesDrawingController.instance.activeTool.id);
+			Click("PresetGreen");
+			Driver.Drag(Driver.Find("DrawingSurface"), 4 * BoardScale(), 0);
+			Player.Frames(5);
+			Color green = new Color(0, 0.6f, 0);
+			Assert.Equal(green, Pixel(22, 15));
+			Assert.Equal(green, Pixel(22, 22));
+
+			// The palette: a hue from the slider, then the darkest shade of it, is the pencil's next colour.
+			Click("ToolNavigation");
+			Click("Pencil");
+			Click("PaletteButton");
+			Driver.Drag(Driver.Find("HueSlider"), 0, 30);
+			Player.Frames(5);
+			Color shade = Driver.Find("Tone0").GetComponent<UnityEngine.UI.Image>().color;
+			Click("Tone0");
+			Assert.NotEqual(green, shade);
+			Assert.Equal(shade, PaintingPagesDrawingController.instance.primaryColor);
+			Driver.Drag(Driver.Find("DrawingSurface"), 0, 5 * BoardScale());
+			Player.Frames(5);
+			Assert.True(Near(shade, Pixel(20, 18)), "stroke not in the shade");
+
+			// The widest line from the line panel.
+			Click("ToolRight");
+			Click("Line0");
+			Assert.Equal(12, PaintingPagesDrawingController.instance.activeTool.size);
+		}
+
+		[Fact]
+		public void EndDialogSavesToTheServerPrintsAndMakesAPuzzleOfTheSavedPicture()
+		{
+			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
+			Click("DrawingSurface");
+			var loads = App.Record<LoadSceneSC>();
+			Click("DoneButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("SaveButton") != null, 100), "no end dialog");
+			Player.Frames(10);
+
+			int saved = Driver.Server.State.Art.Count;
+			Click("SaveButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("ConfirmSavingModal(Clone)") != null, 200), "no save confirmation");
+			Assert.Equal("Your picture has been saved.", GameObject.Find("ConfirmSavingModal(Clone)").transform.Find("Message").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.Equal(saved + 1, Driver.Server.State.Art.Count);
+
+			Click("PrintButton");
+			Texture2D printed = new Texture2D(2, 2);
+			printed.LoadImage(CYDAVIK.UI.V1.MobilePluginControl.instance.lastPrinted);
+			Assert.Equal(40, printed.width);
+			Assert.Equal(Color.red, printed.GetPixel(15, 15));
+			Assert.Equal(Color.white, printed.GetPixel(33, 15));
+
+			Click("MakePuzzleButton");
+			Assert.True(Player.RunUntil(() => loads.Exists(l => l.m_scene == "JigsawMain"), 200), "no puzzle");
+			string image = loads.Find(l => l.m_scene == "JigsawMain").m_parameters["imgurl"];
+			Assert.NotNull(Driver.Server.State.GetArt(image));
+		}
+
+		[Fact]
+		public void PaintByFillsARegionOnlyWithItsNumbersColourAndTheFinishedPictureEndsTheActivity()
+		{
+			OpenActivity("/html5/abc/art/paint_by?cid=2001", () => GameObject.Find("ColorButtonWords(Clone)") != null);
+			LayerView drawing = LayerViewSet.instance.GetLayerViewById(PaintByActivityController.ID_DRAWING_LAYER);
+			PaintByDocument doc = (PaintByDocument)Facade.instance.currentModel.activeDocument;
+
+			// The head (under the centre) is number 1, red; blue is refused on this level, red counts.
+			ChooseColour(Color.blue);
+			Click("DrawingSurface");
+			Assert.False(doc.layers.GetById(0).isPaintedCorrectly);
+			Assert.Equal(0f, drawing.texture.GetPixel(20, 15).a);
+			Assert.False(Driver.Find("Done").GetComponent<UnityEngine.UI.Button>().interactable);
+			ChooseColour(Color.red);
+			Click("DrawingSurface");
+			Assert.True(doc.layers.GetById(0).isPaintedCorrectly);
+			Assert.Equal(Color.red, drawing.texture.GetPixel(20, 15));
+			Assert.Equal(0f, drawing.texture.GetPixel(30, 15).a);
+
+			// The body, reached by a drag to the right, in blue; then Done ends the activity on the server.
+			var ended = App.Record<TicketMachineDataSC>();
+			ChooseColour(Color.blue);
+			Driver.Drag(Driver.Find("DrawingSurface"), 10 * Driver.Find("LayerViewParent").transform.localScale.x, 0);
+			Player.Frames(5);
+			Assert.True(doc.layers.GetById(1).isPaintedCorrectly);
+			Assert.Equal(Color.blue, drawing.texture.GetPixel(30, 15));
+			Click("Done");
+			Assert.True(Player.RunUntil(() => ended.Count > 0, 200), "activity not ended");
+			Assert.NotNull(GameObject.Find("SaveButton"));
+		}
+
+		private static void ChooseColour(Color colour)
+		{
+			foreach (ColorButton button in Object.FindObjectsOfType<ColorButton>())
+			{
+				if (button.color == colour)
+				{
+					Driver.Click(button.transform.Find("Swatch").gameObject);
+				}
+			}
+			Player.Frames(5);
+		}
+
+		/// <summary>The same colour, as the 8-bit pixels keep it.</summary>
+		private static bool Near(Color a, Color b)
+		{
+			return Mathf.Abs(a.r - b.r) < 0.01f && Mathf.Abs(a.g - b.g) < 0.01f && Mathf.Abs(a.b - b.b) < 0.01f && Mathf.Abs(a.a - b.a) < 0.01f;
+		}
+
+		private static int Count(Color color)
+		{
+			int n = 0;
+			foreach (Color c in LayerViewSet.instance.GetActiveLayerView().texture.GetPixels())
+			{
+				n += c == color ? 1 : 0;
+			}
+			return n;
+		}
+
+		private static float BoardScale()
+		{
+			return Driver.Find("Board").transform.localScale.x;
+		}
+	}
+}
