@@ -1,0 +1,93 @@
+// Issue 14's jobs: the zoo and farm landings, their maps and animal pages with the fact player, the shopping plaza and
+// its shops, the site map, the parameter button handlers and the debug options; each after a login, reached through
+// the app's own scene-load command and then by the pages' buttons.
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
+using ZooAnimalPage = CYDAVIK.DalneTia.AnimalPages.AnimalPage;
+using CYDAVIK.UnityAudio.V1;
+using GAF.Core;
+using Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class LandingTests
+	{
+		/// <summary>From the start through the login page with the parent account, until the animal catalogue is in.</summary>
+		private static void StartLoggedIn()
+		{
+			App.Start();
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
+			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			var loads = App.Record<LoadSceneSC>();
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "no login");
+			Player.Frames(30);
+		}
+
+		private static void Open(string scene)
+		{
+			Transmitter.instance.Send(new LoadSceneSC(scene));
+		}
+
+		/// <summary>Waits until the page has registered the named button, then taps it.</summary>
+		private static void Tap(string name)
+		{
+			Assert.True(Player.RunUntil(() => GameObject.Find(name) != null && GameObject.Find(name).GetComponent<PointerEventHandler>() != null, 300), "no button " + name);
+			Driver.Click(Driver.Find(name));
+		}
+
+		private static string Text(string name)
+		{
+			return Driver.Find(name).GetComponent<TextMeshProUGUI>().text;
+		}
+
+		[Fact]
+		public void ZooLandingOpensTheMapAnAnimalItsFactsAndStepsThroughFactsAndAnimals()
+		{
+			StartLoggedIn();
+			Open("ZooIntro");
+			Assert.True(Player.RunUntil(() => GameObject.Find("ZooKeeper") != null, 300), "no zoo landing");
+			GAFMovieClip keeper = Driver.Find("ZooKeeper").GetComponentInChildren<GAFMovieClip>();
+			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("zoo_landing_zookeeper_vo"), 300), "no keeper voice-over");
+			Assert.Equal("_zoogirl_intro", keeper.currentSequence.name);
+
+			Tap("ZooMap");
+			Assert.False(keeper.gameObject.activeInHierarchy);
+
+			Tap("lion");
+			Assert.True(Player.RunUntil(() => GameObject.Find("FactText") != null && Text("FactText") != "", 300), "no facts");
+			Assert.Equal("A lion can roar.", Text("FactText"));
+			Assert.Equal("zoo", Object.FindObjectOfType<ZooAnimalPage>().GetMapNameForAnalysis());
+			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("animal_fact_lion0"), 200), "fact not voiced");
+
+			Driver.Click(Driver.Find("PlayButton"));
+			Assert.False(UnityAudioPlayerController.instance.IsPlaying("animal_fact_lion0"));
+			Driver.Click(Driver.Find("PlayButton"));
+			Assert.True(UnityAudioPlayerController.instance.IsPlaying("animal_fact_lion0"));
+
+			Driver.Click(Driver.Find("NextButton"));
+			Assert.Equal("A lion lives in a group called a pride.", Text("FactText"));
+			Driver.Click(Driver.Find("NextButton"));
+			Assert.Equal("A lion can roar.", Text("FactText"));
+			Driver.Click(Driver.Find("PreviousButton"));
+			Assert.Equal("A lion lives in a group called a pride.", Text("FactText"));
+
+			Tap("RightCarouselButton");
+			Assert.True(Player.RunUntil(() => Object.FindObjectOfType<ZooAnimalPage>().GetPageID() == "giraffe" && GameObject.Find("FactText") != null && Text("FactText") == "A giraffe has a long neck.", 300), "no next animal");
+			Tap("LeftCarouselButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("FactText") != null && Text("FactText") == "A lion can roar.", 300), "no previous animal");
+
+			Tap("ZooMap");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ZooMap" && GameObject.Find("lion") != null, 300), "map button");
+		}
+	}
+}
