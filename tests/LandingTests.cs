@@ -1,6 +1,7 @@
 // Issue 14's jobs: the zoo and farm landings, their maps and animal pages with the fact player, the shopping plaza and
 // its shops, the site map, the parameter button handlers and the debug options; each after a login, reached through
 // the app's own scene-load command and then by the pages' buttons.
+using Action = System.Action<Newtonsoft.Json.Linq.JObject>;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
@@ -8,6 +9,7 @@ using ZooAnimalPage = CYDAVIK.DalneTia.AnimalPages.AnimalPage;
 using CYDAVIK.UnityAudio.V1;
 using GAF.Core;
 using Host;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -18,9 +20,13 @@ namespace Tests
 	public class LandingTests
 	{
 		/// <summary>From the start through the login page with the parent account, until the animal catalogue is in.</summary>
-		private static void StartLoggedIn()
+		private static void StartLoggedIn(Action child = null)
 		{
 			App.Start();
+			if (child != null)
+			{
+				child(Driver.Server.State.Member("1001"));
+			}
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
 			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
@@ -33,9 +39,39 @@ namespace Tests
 			Player.Frames(30);
 		}
 
-		private static void Open(string scene)
+		/// <summary>Sends the app's scene-load command and, unless the scene is a persistent one, waits until it is loaded.</summary>
+		private static void Open(string scene, bool wait = true)
 		{
 			Transmitter.instance.Send(new LoadSceneSC(scene));
+			if (wait)
+			{
+				Arrive(scene);
+			}
+		}
+
+		/// <summary>Waits until the scene is the active one and its load has finished.</summary>
+		private static void Arrive(string scene)
+		{
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == scene && !SceneLoader.instance.IsLoadingProcessActive, 300), "no scene " + scene);
+		}
+
+		/// <summary>Runs the test with the logged-in child (Sam) changed on the server, then puts Sam back.</summary>
+		private static void WithChild(Action change, System.Action test)
+		{
+			JObject saved = null;
+			try
+			{
+				StartLoggedIn(sam => { saved = (JObject)sam.DeepClone(); change(sam); });
+				test();
+			}
+			finally
+			{
+				JObject sam = Driver.Server.State.Member("1001");
+				foreach (JProperty property in saved.Properties())
+				{
+					sam[property.Name] = property.Value.DeepClone();
+				}
+			}
 		}
 
 		/// <summary>Waits until the page has registered the named button, then taps it.</summary>
@@ -54,7 +90,7 @@ namespace Tests
 		public void ZooLandingOpensTheMapAnAnimalItsFactsAndStepsThroughFactsAndAnimals()
 		{
 			StartLoggedIn();
-			Open("ZooIntro");
+			Open("ZooIntro", false);
 			Assert.True(Player.RunUntil(() => GameObject.Find("ZooKeeper") != null, 300), "no zoo landing");
 			GAFMovieClip keeper = Driver.Find("ZooKeeper").GetComponentInChildren<GAFMovieClip>();
 			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("zoo_landing_zookeeper_vo"), 300), "no keeper voice-over");
@@ -88,6 +124,80 @@ namespace Tests
 
 			Tap("ZooMap");
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ZooMap" && GameObject.Find("lion") != null, 300), "map button");
+		}
+	
+		[Fact]
+		public void FarmLandingPlaysTheFarmerAndTheBarnOpensTheFarmMapAndItsAnimals()
+		{
+			StartLoggedIn();
+			Open("FarmIntro", false);
+			Assert.True(Player.RunUntil(() => GameObject.Find("Farmer") != null, 300), "no farm landing");
+			GAFMovieClip farmer = Driver.Find("Farmer").GetComponentInChildren<GAFMovieClip>();
+			Assert.True(Player.RunUntil(() => farmer.isPlaying() && UnityAudioPlayerController.instance.IsPlaying("farm_landing_farmer_vo"), 300), "no farmer voice-over");
+
+			Tap("Barn");
+			Arrive("FarmMap");
+			Tap("cow");
+			Assert.True(Player.RunUntil(() => GameObject.Find("FactText") != null && Text("FactText") == "A cow eats grass.", 300), "no cow page");
+			Assert.Equal("farm", Object.FindObjectOfType<ZooAnimalPage>().GetMapNameForAnalysis());
+			Tap("RightCarouselButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("FactText") != null && Text("FactText") == "A pig likes mud.", 300), "no next farm animal");
+		}
+
+		[Fact]
+		public void PlazaShowsTheBoysStoreAndOpensEveryShopAndTheClothingToggleOpensTheGirlsShop()
+		{
+			WithChild(sam => sam["girl_features"] = true, () =>
+			{
+				Open("ShoppingPlaza");
+				Tap("ToyStore");
+				Assert.Null(GameObject.Find("GirlsClothingShop"));
+				Arrive("ToyStore");
+				Assert.Equal("horizontal", SceneLoader.instance.navigateParameters["bar_type"]);
+				Open("ShoppingPlaza");
+				Tap("PetsShop");
+				Arrive("PetsShop");
+				Open("ShoppingPlaza");
+				Tap("FurnitureShop");
+				Arrive("FurnitureShopLanding");
+				Tap("ShoppingPlaza");
+				Arrive("ShoppingPlaza");
+				Tap("BoysClothing");
+				Assert.True(Player.RunUntil(() => App.ActiveScene() == "BoysClothing" && GameObject.Find("ToggleButton") != null, 300), "boys clothing");
+				Driver.Click(Driver.Find("ToggleButton"));
+				Arrive("GirlsClothingShop");
+			});
+		}
+
+		[Fact]
+		public void PlazaShowsTheGirlsStoreToAGirlAndTheBoysPageHidesTheToggleWithoutGirlFeatures()
+		{
+			WithChild(sam => sam["gender"] = "F", () =>
+			{
+				Open("ShoppingPlaza");
+				Tap("GirlsClothingShop");
+				Assert.Null(GameObject.Find("BoysClothing"));
+				Arrive("GirlsClothingShop");
+				Open("BoysClothing");
+				Assert.True(Player.RunUntil(() => GameObject.Find("ShoppingPlaza") != null, 300), "boys clothing");
+				Assert.Null(GameObject.Find("ToggleButton"));
+			});
+		}
+
+		[Fact]
+		public void SiteMapListsTheAreasAndEachOpensItsScene()
+		{
+			StartLoggedIn();
+			string[] areas = { "ZooIntro", "FarmIntro", "ShoppingPlaza", "ToyStoreLanding", "PetsShopLanding" };
+			string[] scenes = { "ZooIntro", "FarmIntro", "ShoppingPlaza", "ToyStore", "PetsShop" };
+			for (int i = 0; i < areas.Length; i++)
+			{
+				Open("SiteMap");
+				Tap(areas[i]);
+				Transform list = Driver.Find("GoToSceneWithGlow").transform;
+				Assert.Equal(areas, Enumerable.Range(0, list.childCount).Select(c => list.GetChild(c).name).ToArray());
+				Assert.True(Player.RunUntil(() => SceneLoader.instance.currentSceneName == scenes[i] && !SceneLoader.instance.IsLoadingProcessActive, 300), "no " + scenes[i]);
+			}
 		}
 	}
 }
