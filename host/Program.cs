@@ -2,6 +2,7 @@
 // runs frames, and takes typed commands from standard input (or from the file named as the first argument):
 //   click <object path or name, or an OnGUI button's label>     type <path> <text>     drag <path> <dx> <dy>
 //   frames <n>     wait <seconds>     web <uniwebview://...>     back (the device's back key)     tree     quit
+//   hold <path> <seconds> (press, wait, release)     hover <path> <seconds> (pointer enters, waits, leaves)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -99,6 +100,16 @@ namespace Host
 				case "drag":
 					string[] d = rest.Split(' ');
 					Drag(Find(d[0]), float.Parse(d[1], CultureInfo.InvariantCulture), float.Parse(d[2], CultureInfo.InvariantCulture));
+					break;
+				case "hold":
+				case "hover":
+					int cut = rest.LastIndexOf(' ');
+					GameObject target = Find(rest.Substring(0, cut));
+					Input.SetMousePosition(UIInput.ScreenPointOf(target));
+					Action release = parts[0] == "hold" ? UIInput.HoldDown(target) : UIInput.Hover(target);
+					Player.Wait(float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
+					release();
+					Player.Frame();
 					break;
 				case "frames":
 					Player.Frames(int.Parse(rest));

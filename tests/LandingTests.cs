@@ -11,6 +11,7 @@ using GAF.Core;
 using Host;
 using Newtonsoft.Json.Linq;
 using TMPro;
+using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -77,8 +78,13 @@ namespace Tests
 		/// <summary>Waits until the page has registered the named button, then taps it.</summary>
 		private static void Tap(string name)
 		{
+			Driver.Click(Registered(name));
+		}
+
+		private static GameObject Registered(string name)
+		{
 			Assert.True(Player.RunUntil(() => GameObject.Find(name) != null && GameObject.Find(name).GetComponent<PointerEventHandler>() != null, 300), "no button " + name);
-			Driver.Click(Driver.Find(name));
+			return Driver.Find(name);
 		}
 
 		private static string Text(string name)
@@ -95,6 +101,12 @@ namespace Tests
 			GAFMovieClip keeper = Driver.Find("ZooKeeper").GetComponentInChildren<GAFMovieClip>();
 			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("zoo_landing_zookeeper_vo"), 300), "no keeper voice-over");
 			Assert.Equal("_zoogirl_intro", keeper.currentSequence.name);
+			Assert.True(Player.RunUntil(() => keeper.currentSequence.name == "_zoogirl_idle", 300), "keeper not idle");
+			Player.Wait(0.6f);
+			Tap("ZooKeeper");
+			Assert.Equal("_zoogirl_intro", keeper.currentSequence.name);
+			Assert.True(keeper.isPlaying());
+			Assert.True(UnityAudioPlayerController.instance.IsPlaying("zoo_landing_zookeeper_vo"));
 
 			Tap("ZooMap");
 			Assert.False(keeper.gameObject.activeInHierarchy);
@@ -198,6 +210,51 @@ namespace Tests
 				Assert.Equal(areas, Enumerable.Range(0, list.childCount).Select(c => list.GetChild(c).name).ToArray());
 				Assert.True(Player.RunUntil(() => SceneLoader.instance.currentSceneName == scenes[i] && !SceneLoader.instance.IsLoadingProcessActive, 300), "no " + scenes[i]);
 			}
+		}
+	
+		[Fact]
+		public void SiteMapButtonsDoWhatTheirParametersSayOnTapHoldAndHover()
+		{
+			StartLoggedIn();
+			Driver driver = new Driver(System.Console.Out);
+			var messages = App.Record<ShowMessageSC>();
+			var pages = App.Record<LoadPageSC>();
+			var loads = App.Record<LoadSceneSC>();
+			Open("SiteMap");
+			Image zoo = Registered("ZooIntro").GetComponent<Image>();
+			Assert.True(Player.RunUntil(() => !RequiredPath("LoadingIndicator").activeInHierarchy, 300), "indicator stays");
+
+			driver.Execute("hover ZooIntro 0.6");
+			Player.Wait(0.6f);
+			Assert.Equal(0f, zoo.color.a, 2);
+			driver.Execute("hold ZooIntro 0.7");
+			Assert.True(UnityAudioPlayerController.instance.IsPlaying("ZooIntro"), "hold sound");
+			Assert.DoesNotContain(loads, l => l.m_scene == "ZooIntro");
+
+			Tap("Help");
+			Assert.Contains(messages, m => m.windowStyle == "Popup_OnlineWarning" && m.controllerType == typeof(CYDAVIK.DalneTia.Popups.OnlineWarningPopup));
+			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("site_map_help"), 10), "tap sound");
+			Tap("About");
+			Assert.Equal("site_map_about", Assert.Single(pages).m_page);
+
+			Tap("MoreAreas");
+			Assert.Equal(270f, Driver.Find("Arrow").transform.eulerAngles.z, 1);
+			Player.Wait(0.6f);
+			Tap("MoreAreas");
+			Assert.Null(GameObject.Find("BoysClothing"));
+			Player.Wait(0.6f);
+			Tap("MoreAreas");
+			Tap("BoysClothing");
+			Arrive("BoysClothing");
+
+			Open("SiteMap");
+			Tap("Library");
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "SubjectPageMain"), 100), "library");
+		}
+
+		private static GameObject RequiredPath(string name)
+		{
+			return GameObject.Find("RequiredComponents").transform.Find(name).gameObject;
 		}
 	}
 }

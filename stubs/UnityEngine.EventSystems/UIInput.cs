@@ -5,7 +5,9 @@
  * drag, begin drag, one drag event per Move (position and delta in screen pixels), then up, drop on
  * what lies under the pointer, end drag, exit; no click after a drag. Type(go, text): focuses the
  * InputField / TMP_InputField on go, types the text over its content one character at a time, then
- * ends the edit (onEndEdit). Describe(go): the UI state of an object for the host's `tree`.
+ * ends the edit (onEndEdit). HoldDown(go): enter and down now, up and exit (no click after a long press when the
+ * click handler is gone) when the returned action runs. Hover(go): enter now, exit when the returned action runs.
+ * Describe(go): the UI state of an object for the host's `tree`.
  */
 using System.Collections.Generic;
 using System.Text;
@@ -142,6 +144,33 @@ namespace UnityEngine.StandIn
 			bool handled = data.pointerPress != null;
 			Release(go, data, es);
 			return handled;
+		}
+
+		/// Presses go and keeps it pressed: enter and down now, up, click and exit when the returned action runs.
+		public static System.Action HoldDown(GameObject go)
+		{
+			EventSystem es = EventSystem.current;
+			PointerEventData data = Press(go, es);
+			return () => Release(go, data, es);
+		}
+
+		/// The pointer enters go and stays: enter now, exit when the returned action runs.
+		public static System.Action Hover(GameObject go)
+		{
+			PointerEventData data = new PointerEventData(EventSystem.current);
+			data.position = ScreenPointOf(go);
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
+				data.hovered.Add(t.gameObject);
+			}
+			return () =>
+			{
+				foreach (GameObject hovered in data.hovered)
+				{
+					ExecuteEvents.Execute(hovered, data, ExecuteEvents.pointerExitHandler);
+				}
+			};
 		}
 
 		/// A drag in progress, started on an object: Move it (one drag event each, a frame may run between), then End it.
