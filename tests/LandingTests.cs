@@ -256,5 +256,39 @@ namespace Tests
 		{
 			return GameObject.Find("RequiredComponents").transform.Find(name).gameObject;
 		}
+	
+		[Fact]
+		public void DebugOptionsOpenTheirScenesAndSwitchTheServer()
+		{
+			StartLoggedIn();
+			var loads = App.Record<LoadSceneSC>();
+			var webviewLoads = App.Record<LoadWebviewSceneSC>();
+			Driver.Click(Driver.Find("SRDebuggerTrigger"));
+			Driver.Type(Driver.Find("cidValue"), "2001");
+			Driver.Click(Driver.Find("TestActivityByCID"));
+			Assert.Contains(loads, l => l.m_scene == "Start_activity_test" && l.m_parameters["cid"] == "2001");
+			Driver.Click(Driver.Find("LoadUnityCallTest"));
+			Assert.Contains(webviewLoads, l => l.sceneName == "/html5/unitycalltest");
+			Driver.Type(Driver.Find("BookID"), "3001");
+			Driver.Click(Driver.Find("GoToBook"));
+			Assert.Contains(loads, l => l.m_scene == "BookPlayerMain" && l.m_parameters["cid"] == "3001");
+			Assert.Null(GameObject.Find("SRDebuggerPanel"));
+
+			StandIn.Server.Server other = new StandIn.Server.Server();
+			other.Start(Driver.Server.Port + 1000);
+			try
+			{
+				Driver.Click(Driver.Find("SRDebuggerTrigger"));
+				Driver.Type(Driver.Find("APIServer"), other.Url);
+				Driver.Click(Driver.Find("SetServer"));
+				Assert.Equal(other.Url, PlayerPrefs.GetString("APIServer"));
+				Assert.True(Player.RunUntil(() => other.RequestLog.Contains("enumerate"), 300), "no enumerate on the new server");
+				Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "not logged out");
+			}
+			finally
+			{
+				other.Stop();
+			}
+		}
 	}
 }

@@ -72,6 +72,18 @@ namespace UnityEngine
 			mousePosition = position;
 		}
 
+		/// <summary>Forgets all keys, buttons and touches (a new start: the frame count begins again).</summary>
+		internal static void Clear()
+		{
+			lock (s_lock)
+			{
+				s_held.Clear();
+				s_downFrame.Clear();
+				s_upFrame.Clear();
+				s_touches = new Touch[0];
+			}
+		}
+
 		public static void SimulateKeyDown(KeyCode key)
 		{
 			lock (s_lock)

@@ -113,6 +113,7 @@ namespace UnityEngine.StandIn
 			}
 			SceneLoads.Clear();
 			Engine.Reset();
+			Input.Clear();
 			Resources.ClearCache();
 			OpenedUrls.Clear();
 			QuitRequested = false;
