@@ -136,6 +136,11 @@ namespace Tests
 
 			Tap("ZooMap");
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ZooMap" && GameObject.Find("lion") != null, 300), "map button");
+
+			// changing animals released the hidden zoo page; asking for the zoo again builds it anew
+			Open("ZooIntro", false);
+			Assert.True(Player.RunUntil(() => GameObject.Find("ZooKeeper") != null, 300), "zoo not rebuilt");
+			Assert.True(keeper == null, "the released zoo page was kept");
 		}
 	
 		[Fact]
