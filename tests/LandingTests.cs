@@ -116,6 +116,10 @@ namespace Tests
 			Assert.Equal("A lion can roar.", Text("FactText"));
 			Assert.Equal("zoo", Object.FindObjectOfType<ZooAnimalPage>().GetMapNameForAnalysis());
 			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("animal_fact_lion0"), 200), "fact not voiced");
+			MediaPlayerCtrl movie = Driver.Find("MovieTexture").GetComponent<MediaPlayerCtrl>();
+			Assert.True(Player.RunUntil(() => movie.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 100), "no animal video");
+			Tap("AnimationButton");
+			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, movie.GetCurrentState());
 
 			Driver.Click(Driver.Find("PlayButton"));
 			Assert.False(UnityAudioPlayerController.instance.IsPlaying("animal_fact_lion0"));
