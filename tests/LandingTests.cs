@@ -37,12 +37,14 @@ namespace Tests
 			Driver.Click(Driver.Find("LoginButton"));
 			var loads = App.Record<LoadSceneSC>();
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "no login");
+			Assert.True(Player.RunUntil(() => Driver.Server.RequestLog.Contains("animal_get_info"), 300), "no animal catalogue");
 			Player.Frames(30);
 		}
 
 		/// <summary>Sends the app's scene-load command and, unless the scene is a persistent one, waits until it is loaded.</summary>
 		private static void Open(string scene, bool wait = true)
 		{
+			Assert.True(Player.RunUntil(() => !SceneLoader.instance.IsLoadingProcessActive, 300), "still loading");
 			Transmitter.instance.Send(new LoadSceneSC(scene));
 			if (wait)
 			{
