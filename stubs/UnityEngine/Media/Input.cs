@@ -67,21 +67,20 @@ namespace UnityEngine
 
 		// ---- host side ----
 
-		public static void SetMousePosition(Vector3 position)
-		{
-			mousePosition = position;
-		}
-
-		/// <summary>Forgets all keys, buttons and touches (a new start: the frame count begins again).</summary>
-		internal static void Clear()
+		/// <summary>Forgets the keys pressed before a reset, whose frame numbers the restarted frame count would meet again.</summary>
+		internal static void siReset()
 		{
 			lock (s_lock)
 			{
 				s_held.Clear();
 				s_downFrame.Clear();
 				s_upFrame.Clear();
-				s_touches = new Touch[0];
 			}
+		}
+
+		public static void SetMousePosition(Vector3 position)
+		{
+			mousePosition = position;
 		}
 
 		public static void SimulateKeyDown(KeyCode key)

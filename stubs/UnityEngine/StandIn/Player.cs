@@ -113,7 +113,6 @@ namespace UnityEngine.StandIn
 			}
 			SceneLoads.Clear();
 			Engine.Reset();
-			Input.Clear();
 			Resources.ClearCache();
 			OpenedUrls.Clear();
 			QuitRequested = false;
