@@ -5,8 +5,8 @@
  * drag, begin drag, one drag event per Move (position and delta in screen pixels), then up, drop on
  * what lies under the pointer, end drag, exit; no click after a drag. Type(go, text): focuses the
  * InputField / TMP_InputField on go, types the text over its content one character at a time, then
- * ends the edit (onEndEdit). HoldDown(go): enter and down now, up and exit (no click after a long press when the
- * click handler is gone) when the returned action runs. Hover(go): enter now, exit when the returned action runs.
+ * ends the edit (onEndEdit). HoldDown(go): enter and down now; up, click and exit when the returned action runs.
+ * Hover(go): enter now, exit when the returned action runs.
  * Describe(go): the UI state of an object for the host's `tree`.
  */
 using System.Collections.Generic;
