@@ -132,8 +132,6 @@ namespace Tests
 			Assert.Equal(balance + 5, (int)Driver.Server.State.GetMember("1001")["points"]);
 
 			var loads = App.Record<LoadSceneSC>();
-			Driver.Click(machine.shopping.gameObject);
-			Assert.Contains(loads, l => l.m_scene == "ShoppingPlaza");
 			Driver.Click(machine.playAgain.gameObject);
 			Assert.Contains(loads, l => l.m_scene == "JigsawMain" && l.m_doNotStack && l.m_parameters["cid"] == "2002");
 			Assert.NotSame(board, JigsawWithPieces(4));
@@ -198,6 +196,9 @@ namespace Tests
 			Assert.Empty(backs);
 			Driver.Click(machine.continueButton.gameObject);
 			Assert.Single(backs);
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(machine.shopping.gameObject);
+			Assert.Contains(loads, l => l.m_scene == "ShoppingPlaza");
 		}
 
 		private static Vector2Int PieceCoordinates(JigsawBoard board, JigsawPiece piece)
