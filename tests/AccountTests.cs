@@ -26,17 +26,6 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 		}
 
-		/// <summary>From the non-member home page to the login form, then types the two fields and taps login.</summary>
-		private static void LogIn(string email, string password)
-		{
-			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), email);
-			Driver.Type(Driver.Find("InputFieldPassword"), password);
-			Driver.Click(Driver.Find("LoginButton"));
-		}
-
 		private static string ErrorText()
 		{
 			return Driver.Find("ErrorText").GetComponent<TextMeshProUGUI>().text;
@@ -78,7 +67,7 @@ namespace Tests
 		{
 			StartToHomePage();
 			var loads = App.Record<LoadSceneSC>();
-			LogIn(EMAIL, PASSWORD);
+			App.SubmitLogin(EMAIL, PASSWORD);
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no go-to scene");
 			Assert.Equal(new[] { "LoginPage", "IntermediaryRotationScene", "InitAfterLogin", "StudentHomepageMain" }, loads.Select(l => l.m_scene).Distinct().ToArray());
 			Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS)));
@@ -90,7 +79,7 @@ namespace Tests
 		public void WrongPasswordShowsTheIncorrectTextAndEmptyFieldsAreCaughtBeforeAnyRequest()
 		{
 			StartToHomePage();
-			LogIn(EMAIL, "wrong-one");
+			App.SubmitLogin(EMAIL, "wrong-one");
 			Assert.True(Player.RunUntil(() => ErrorText().Contains("incorrect"), 200), "no error text");
 			Assert.False(CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing());
 			Assert.Equal("LoginPage", App.ActiveScene());
@@ -110,7 +99,7 @@ namespace Tests
 		public void SecondStartOnAFreshServerRevalidatesTheKeptSessionAndATokenItDoesNotKnowLogsOut()
 		{
 			StartToHomePage();
-			LogIn(EMAIL, PASSWORD);
+			App.SubmitLogin(EMAIL, PASSWORD);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600));
 			Player.Frames(100);
 
@@ -129,7 +118,7 @@ namespace Tests
 		public void LogoutClearsTheSessionAndTheBackKeyOnAnEmptyStackAsksToEndTheSession()
 		{
 			StartToHomePage();
-			LogIn(EMAIL, PASSWORD);
+			App.SubmitLogin(EMAIL, PASSWORD);
 			Assert.True(Player.RunUntil(() => PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS), 300));
 			Player.Frames(100);
 
@@ -164,7 +153,7 @@ namespace Tests
 		{
 			StartToHomePage();
 			int before = Driver.Server.ReceivedEvents.Count;
-			LogIn(EMAIL, "wrong-one");
+			App.SubmitLogin(EMAIL, "wrong-one");
 			Player.Frames(50);
 			Driver.Type(Driver.Find("InputFieldPassword"), PASSWORD);
 			Driver.Click(Driver.Find("LoginButton"));

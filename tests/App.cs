@@ -29,6 +29,29 @@ namespace Tests
 			return driver;
 		}
 
+		/// <summary>A fresh start, then through the non-member home page and the login form with the seed parent account
+		/// to the student homepage; onTheServer runs first, on this start's server stand-in.</summary>
+		public static void LogIn(Action onTheServer = null)
+		{
+			Start(3);
+			onTheServer?.Invoke();
+			Assert.True(Player.RunUntil(() => ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			SubmitLogin("parent@example.com", "garden42");
+			Assert.True(Player.RunUntil(AtHome, 900), "no student homepage after the login");
+			Player.Frames(30);
+		}
+
+		/// <summary>From the non-member home page to the login form, then types the two fields and taps login.</summary>
+		public static void SubmitLogin(string email, string password)
+		{
+			new Driver(Console.Out).Execute("click Go to login Server Ok");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Player.Frames(20);
+			Driver.Type(Driver.Find("InputFieldEmail"), email);
+			Driver.Type(Driver.Find("InputFieldPassword"), password);
+			Driver.Click(Driver.Find("LoginButton"));
+		}
+
 		/// <summary>Records every command of type T sent on the bus from now on.</summary>
 		public static List<T> Record<T>() where T : SynapseCommand
 		{

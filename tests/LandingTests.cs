@@ -23,19 +23,7 @@ namespace Tests
 		/// <summary>From the start through the login page with the parent account, until the animal catalogue is in.</summary>
 		private static void StartLoggedIn(Action child = null)
 		{
-			App.Start();
-			if (child != null)
-			{
-				child(Driver.Server.State.Member("1001"));
-			}
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
-			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
-			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(App.AtHome, 900), "no login");
+			App.LogIn(() => child?.Invoke(Driver.Server.State.Member("1001")));
 			Assert.True(Player.RunUntil(() => Driver.Server.RequestLog.Contains("animal_get_info"), 300), "no animal catalogue");
 			Player.Frames(30);
 		}

@@ -21,17 +21,7 @@ namespace Tests
 		[Fact]
 		public void MyTicketsShowsTheBalanceAndTodaysTicketsCountsThemByFiveAndLeadsToTheShopsAndBack()
 		{
-			App.Start(3);
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			var loads = App.Record<LoadSceneSC>();
-			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
-			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
-			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(App.AtHome, 900), "no login");
-			Player.Frames(30);
+			App.LogIn();
 			JObject sam = Driver.Server.State.Member("1001");
 			Driver.Server.State.Stats(sam)["tickets_today"] = 7;
 
@@ -48,6 +38,7 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => shown(7), 600), "not counted to seven");
 			Assert.Equal(7, Driver.Find("TicksArea").GetComponentsInChildren<Transform>().Count(t => t.parent.name.StartsWith("Tally")));
 
+			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Driver.Find("BoysClothing"));
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "BoysClothing"), 200), "no shop");
 			var backs = App.Record<NativeBackButtonPressedSC>();

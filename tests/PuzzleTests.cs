@@ -23,17 +23,7 @@ namespace Tests
 		/// <summary>Starts the app and logs Sam in; his ticket balance on the server then.</summary>
 		private static int LogIn()
 		{
-			App.Start(3);
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			var loads = App.Record<LoadSceneSC>();
-			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
-			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
-			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(App.AtHome, 900), "no login");
-			Player.Frames(30);
+			App.LogIn();
 			return (int)Driver.Server.State.GetMember("1001")["points"];
 		}
 
