@@ -7,6 +7,7 @@ using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.StudentHomepage.V1;
 using CYDAVIK.UnityAudio.V1;
 using Host;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -161,6 +162,79 @@ namespace Tests
 			Driver.Find("LadybugSlider").GetComponent<UnityEngine.UI.Slider>().value = 1f;
 			Player.Frames(3);
 			Assert.True(audio.IsPlaying("toddler_time_slide_13"));
+		}
+
+		/// <summary>The labels of the activity tiles now in the subject page's grid.</summary>
+		private static string[] Grid()
+		{
+			Transform grid = Driver.Find("Grid").transform;
+			return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).Where(t => t.gameObject.activeSelf)
+				.Select(t => t.Find("Label").GetComponent<TextMeshProUGUI>().text).ToArray();
+		}
+
+		private static void ClickTab<T>(string label) where T : Component
+		{
+			Driver.Click(GameObject.FindObjectsOfType<T>().First(c => c.GetComponentInChildren<TextMeshProUGUI>().text == label).gameObject);
+			Player.Frames(40);
+		}
+
+		/// <summary>From the homepage's things-to-do tile (its first page is the library subject page) to the page's grid.</summary>
+		private static void OpenSubjectPage(int gridCount)
+		{
+			Driver.Click(Find("ThingsToDoButton", "ScrollView"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "SubjectPageMain" && GameObject.Find("Grid") != null && Grid().Length == gridCount, 400), "no subject page");
+			Player.Frames(20);
+		}
+
+		[Fact]
+		public void SubjectPageFillsTabsAndGridFromTheNavigationBuildAndTabsSwitchTheGrid()
+		{
+			LogInToHomepage(() => Driver.Server.State.Plays["5301"] = 4);
+			OpenSubjectPage(3);
+			Assert.Equal(new[] { "Red and Blue", "Match", "Counting " }, Grid());
+			Assert.Equal("Library", Text("Header", "Label"));
+			Assert.Equal("4", Find("Grid").transform.GetChild(1).Find("Star/Count").GetComponent<TextMeshProUGUI>().text);
+			Driver.Click(Find("Grid").transform.GetChild(2).gameObject);
+			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 200), "no group popup");
+
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
+			Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageSubCategory>("Dance");
+			Assert.Equal(new[] { "Dance", "Freeze" }, Grid());
+
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Find("Grid").transform.GetChild(1).gameObject);
+			Assert.Equal("/html5/games/freeze_dance", loads.Last().m_scene);
+		}
+
+		[Fact]
+		public void GradeSelectorReloadsThePageForTheChosenGrade()
+		{
+			LogInToHomepage();
+			OpenSubjectPage(3);
+			Driver.Click(Driver.Find("GradeSelectButton"));
+			Driver.Click(GameObject.FindObjectsOfType<CYDAVIK.SubjectPage.GradeSelectButton>().First(b => b.GetComponent<UnityEngine.UI.Image>().sprite.name == "grade_preschool").gameObject);
+			Assert.True(Player.RunUntil(() => GameObject.Find("Grid") != null && Grid().SequenceEqual(new[] { "Pictures", "Order" }), 400), "no preschool page");
+			Assert.Equal("en-tk-li-pres", PlayerPrefs.GetString("SUBJECT_PAGE_KEY"));
+		}
+
+		[Fact]
+		public void ACategoryPageMissingFromThePageFilesShowsNoOtherPage()
+		{
+			LogInToHomepage(() => ((JObject)Driver.Server.State.Seed["subject_pages"]["Kindergarten"]["page_files"]).Remove("520"));
+			try
+			{
+				Driver.Click(Find("ThingsToDoButton", "ScrollView"));
+				Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Length == 2, 400), "no tabs");
+				Player.Frames(60);
+				Assert.Empty(Grid());
+				ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
+				Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
+			}
+			finally
+			{
+				Driver.Server.State.Seed["subject_pages"]["Kindergarten"]["page_files"]["520"] = new JObject { ["page_url"] = "/subject_pages/520.json", ["page_hash"] = "h520" };
+			}
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the app's web server: the student pages' endpoints (student homepage, classroom, subject pages, basics,
-// teacher class login). Seed keys: student_homepage, classroom, page_activities, page_activity_groups.
+// teacher class login). Seed keys: student_homepage, classroom, subject_pages, page_activities, page_activity_groups.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -7,7 +7,7 @@ namespace StandIn.Server
 {
 	public partial class Server
 	{
-		private static readonly string[] s_studentPageEndpoints = { "homepage_build_student", "user_get_classroom_info" };
+		private static readonly string[] s_studentPageEndpoints = { "homepage_build_student", "user_get_classroom_info", "get_navigation_build" };
 
 		/// <summary>
 		/// homepage_build_student: the seed's student homepage (teacher, featured activities, things to do, what's new,
@@ -32,6 +32,16 @@ namespace StandIn.Server
 			JObject payload = (JObject)(State.Seed["classroom"] ?? new JObject()).DeepClone();
 			payload["path_info"] = member?["path_info"]?.DeepClone();
 			return Ok(payload);
+		}
+
+		/// <summary>
+		/// get_navigation_build: arguments [classroom key, "", language, grade] → the seed's subject pages of that grade
+		/// (navigation_nodes, page_files, grade_level_info); a grade the seed lacks is an invalid content key.
+		/// </summary>
+		private JObject NavigationBuild(Request request, Call call)
+		{
+			JObject build = State.Seed["subject_pages"]?[call.Scalar(3) ?? ""] as JObject;
+			return build == null ? Fail(INVALID_CONTENT_KEY) : Ok(build.DeepClone());
 		}
 	}
 }

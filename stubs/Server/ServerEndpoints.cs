@@ -90,6 +90,7 @@ namespace StandIn.Server
 				case "parent_get_faq_content": handler = FaqContent; break;
 				case "homepage_build_student": handler = StudentHomepage; break;
 				case "user_get_classroom_info": handler = ClassroomInfo; break;
+				case "get_navigation_build": handler = NavigationBuild; break;
 				default:
 					if (ContentTable(key) != null)
 					{

@@ -573,7 +573,7 @@ namespace CYDAVIK.SubjectPage
 					return i;
 				}
 			}
-			return 0;
+			return -1;
 		}
 
 		private IEnumerator<float> ShowActivities(SubjectPageSubCategory subCategory, bool forceReload = false)

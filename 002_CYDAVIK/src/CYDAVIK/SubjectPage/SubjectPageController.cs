@@ -1158,6 +1158,10 @@ namespace CYDAVIK.SubjectPage
                     if (playCounts.ContainsKey(activity.Key))
                     {
                         payload.m_activityInfo[activity.Key].m_playCount = playCounts[activity.Key];
+                        if (activity.Value.receivedPlayCount != null)
+                        {
+                            activity.Value.receivedPlayCount(activity.Value.m_playCount);
+                        }
                     }
 
                 }
