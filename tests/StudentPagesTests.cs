@@ -236,5 +236,38 @@ namespace Tests
 				Driver.Server.State.Seed["subject_pages"]["Kindergarten"]["page_files"]["520"] = new JObject { ["page_url"] = "/subject_pages/520.json", ["page_hash"] = "h520" };
 			}
 		}
+
+		/// <summary>The shell (issue 8's view) when it is not up yet: a bare Shell over a NavBar, for the basics pages that ask it.</summary>
+		private static void EnsureShell()
+		{
+			if (CYDAVIK.DalneTia.Shell.Shell.instance == null)
+			{
+				GameObject shell = new GameObject("Shell");
+				new GameObject("NavBar").transform.SetParent(shell.transform, false);
+				shell.AddComponent<CYDAVIK.DalneTia.Shell.Shell>();
+			}
+		}
+
+		[Fact]
+		public void BasicsLandingFillsFromItsJsonASubPageOpensWithItsSongAndBackReturnsToTheLanding()
+		{
+			LogInToHomepage();
+			EnsureShell();
+			Driver.Click(Driver.Find("BasicsButton"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("SectionTwo") != null && Text("SectionTwo", "Title") == "Math", 300), "no basics landing");
+			Assert.Equal("Sight Words", Text("SectionOne", "Tile1/Label"));
+			Assert.Equal("Shapes", Text("SectionTwo", "Tile2/Label"));
+
+			Driver.Click(Find("SectionOne", "Tile1/Activity"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("SIGHT_WORDS_BEGINNER") != null && GameObject.Find("Song") != null, 300), "no sub-page");
+			Assert.Equal("the", Find("SIGHT_WORDS_BEGINNER", "Container").transform.GetChild(0).GetComponent<UIItemCell>().subTitle);
+			Player.Frames(20);
+			Driver.Click(Driver.Find("Song"));
+			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("sightwords_song"), 100), "song not playing");
+
+			new Driver(Console.Out).Execute("back");
+			Assert.True(Player.RunUntil(() => GameObject.Find("SIGHT_WORDS_BEGINNER") == null, 100), "sub-page still open");
+			Assert.Equal(1f, Driver.Find("BasicsLandingPage").GetComponent<CanvasGroup>().alpha);
+		}
 	}
 }
