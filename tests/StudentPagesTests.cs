@@ -269,5 +269,24 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("SIGHT_WORDS_BEGINNER") == null, 100), "sub-page still open");
 			Assert.Equal(1f, Driver.Find("BasicsLandingPage").GetComponent<CanvasGroup>().alpha);
 		}
+
+		[Fact]
+		public void TeacherClassLoginListsTheClassAndAStudentPickedGetsTheHomepage()
+		{
+			LogInToHomepage();
+			EnsureShell();
+			Transmitter.instance.Send(new LoadSceneSC("TeacherLanding"));
+			Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().Length == 2, 300), "no class roster");
+			GameObject mia = GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().First(a => a.GetComponentInChildren<TextMeshProUGUI>().text == "Mia").gameObject;
+			Assert.Equal("Sunflower Class", Text("TeacherLandingDropdownItem(Clone)", "Label"));
+
+			Driver.Click(mia);
+			Assert.True(Player.RunUntil(() => CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id == "1002", 300), "no user change");
+			// The page then loads the go-to scene once the shell (issue 8) has regenerated; the app's own command stands in here.
+			Transmitter.instance.Send(new LoadSceneSC("StudentHomepageMain"));
+			Assert.True(Player.RunUntil(() => StudentHomepageControl.homepagePayload != null && StudentHomepageControl.homepagePayload.m_child.m_id == "1002", 600),
+				"the homepage does not follow the student");
+			Assert.Equal("1002", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
+		}
 	}
 }
