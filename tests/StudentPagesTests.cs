@@ -7,6 +7,7 @@ using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.StudentHomepage.V1;
 using CYDAVIK.UnityAudio.V1;
 using Host;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -161,6 +162,131 @@ namespace Tests
 			Driver.Find("LadybugSlider").GetComponent<UnityEngine.UI.Slider>().value = 1f;
 			Player.Frames(3);
 			Assert.True(audio.IsPlaying("toddler_time_slide_13"));
+		}
+
+		/// <summary>The labels of the activity tiles now in the subject page's grid.</summary>
+		private static string[] Grid()
+		{
+			Transform grid = Driver.Find("Grid").transform;
+			return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).Where(t => t.gameObject.activeSelf)
+				.Select(t => t.Find("Label").GetComponent<TextMeshProUGUI>().text).ToArray();
+		}
+
+		private static void ClickTab<T>(string label) where T : Component
+		{
+			Driver.Click(GameObject.FindObjectsOfType<T>().First(c => c.GetComponentInChildren<TextMeshProUGUI>().text == label).gameObject);
+			Player.Frames(40);
+		}
+
+		/// <summary>From the homepage's things-to-do tile (its first page is the library subject page) to the page's grid.</summary>
+		private static void OpenSubjectPage(int gridCount)
+		{
+			Driver.Click(Find("ThingsToDoButton", "ScrollView"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "SubjectPageMain" && GameObject.Find("Grid") != null && Grid().Length == gridCount, 400), "no subject page");
+			Player.Frames(20);
+		}
+
+		[Fact]
+		public void SubjectPageFillsTabsAndGridFromTheNavigationBuildAndTabsSwitchTheGrid()
+		{
+			LogInToHomepage(() => Driver.Server.State.Plays["5301"] = 4);
+			OpenSubjectPage(3);
+			Assert.Equal(new[] { "Red and Blue", "Match", "Counting " }, Grid());
+			Assert.Equal("Library", Text("Header", "Label"));
+			Assert.Equal("4", Find("Grid").transform.GetChild(1).Find("Star/Count").GetComponent<TextMeshProUGUI>().text);
+			Driver.Click(Find("Grid").transform.GetChild(2).gameObject);
+			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 200), "no group popup");
+
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
+			Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageSubCategory>("Dance");
+			Assert.Equal(new[] { "Dance", "Freeze" }, Grid());
+
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Find("Grid").transform.GetChild(1).gameObject);
+			Assert.Equal("/html5/games/freeze_dance", loads.Last().m_scene);
+		}
+
+		[Fact]
+		public void GradeSelectorReloadsThePageForTheChosenGrade()
+		{
+			LogInToHomepage();
+			OpenSubjectPage(3);
+			Driver.Click(Driver.Find("GradeSelectButton"));
+			Driver.Click(GameObject.FindObjectsOfType<CYDAVIK.SubjectPage.GradeSelectButton>().First(b => b.GetComponent<UnityEngine.UI.Image>().sprite.name == "grade_preschool").gameObject);
+			Assert.True(Player.RunUntil(() => GameObject.Find("Grid") != null && Grid().SequenceEqual(new[] { "Pictures", "Order" }), 400), "no preschool page");
+			Assert.Equal("en-tk-li-pres", PlayerPrefs.GetString("SUBJECT_PAGE_KEY"));
+		}
+
+		[Fact]
+		public void ACategoryPageMissingFromThePageFilesShowsNoOtherPage()
+		{
+			LogInToHomepage(() => ((JObject)Driver.Server.State.Seed["subject_pages"]["Kindergarten"]["page_files"]).Remove("520"));
+			try
+			{
+				Driver.Click(Find("ThingsToDoButton", "ScrollView"));
+				Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Length == 2, 400), "no tabs");
+				Player.Frames(60);
+				Assert.Empty(Grid());
+				ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
+				Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
+			}
+			finally
+			{
+				Driver.Server.State.Seed["subject_pages"]["Kindergarten"]["page_files"]["520"] = new JObject { ["page_url"] = "/subject_pages/520.json", ["page_hash"] = "h520" };
+			}
+		}
+
+		/// <summary>The shell (issue 8's view) when it is not up yet: a bare Shell over a NavBar, for the basics pages that ask it.</summary>
+		private static void EnsureShell()
+		{
+			if (CYDAVIK.DalneTia.Shell.Shell.instance == null)
+			{
+				GameObject shell = new GameObject("Shell");
+				new GameObject("NavBar").transform.SetParent(shell.transform, false);
+				shell.AddComponent<CYDAVIK.DalneTia.Shell.Shell>();
+			}
+		}
+
+		[Fact]
+		public void BasicsLandingFillsFromItsJsonASubPageOpensWithItsSongAndBackReturnsToTheLanding()
+		{
+			LogInToHomepage();
+			EnsureShell();
+			Driver.Click(Driver.Find("BasicsButton"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("SectionTwo") != null && Text("SectionTwo", "Title") == "Math", 300), "no basics landing");
+			Assert.Equal("Sight Words", Text("SectionOne", "Tile1/Label"));
+			Assert.Equal("Shapes", Text("SectionTwo", "Tile2/Label"));
+
+			Driver.Click(Find("SectionOne", "Tile1/Activity"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("SIGHT_WORDS_BEGINNER") != null && GameObject.Find("Song") != null, 300), "no sub-page");
+			Assert.Equal("the", Find("SIGHT_WORDS_BEGINNER", "Container").transform.GetChild(0).GetComponent<UIItemCell>().subTitle);
+			Player.Frames(20);
+			Driver.Click(Driver.Find("Song"));
+			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("sightwords_song"), 100), "song not playing");
+
+			new Driver(Console.Out).Execute("back");
+			Assert.True(Player.RunUntil(() => GameObject.Find("SIGHT_WORDS_BEGINNER") == null, 100), "sub-page still open");
+			Assert.Equal(1f, Driver.Find("BasicsLandingPage").GetComponent<CanvasGroup>().alpha);
+		}
+
+		[Fact]
+		public void TeacherClassLoginListsTheClassAndAStudentPickedGetsTheHomepage()
+		{
+			LogInToHomepage();
+			EnsureShell();
+			Transmitter.instance.Send(new LoadSceneSC("TeacherLanding"));
+			Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().Length == 2, 300), "no class roster");
+			GameObject mia = GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().First(a => a.GetComponentInChildren<TextMeshProUGUI>().text == "Mia").gameObject;
+			Assert.Equal("Sunflower Class", Text("TeacherLandingDropdownItem(Clone)", "Label"));
+
+			Driver.Click(mia);
+			Assert.True(Player.RunUntil(() => CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id == "1002", 300), "no user change");
+			// The page then loads the go-to scene once the shell (issue 8) has regenerated; the app's own command stands in here.
+			Transmitter.instance.Send(new LoadSceneSC("StudentHomepageMain"));
+			Assert.True(Player.RunUntil(() => StudentHomepageControl.homepagePayload != null && StudentHomepageControl.homepagePayload.m_child.m_id == "1002", 600),
+				"the homepage does not follow the student");
+			Assert.Equal("1002", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
 		}
 	}
 }
