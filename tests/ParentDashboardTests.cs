@@ -19,6 +19,8 @@ namespace Tests
 		/// <summary>From the start through the login page, then into the parent scene as the password gate does.</summary>
 		internal static void LogInAndEnter(string scene)
 		{
+			// A first start takes what an earlier test left in flight (replies, scene loads), then the app starts afresh.
+			App.Start(30);
 			App.Start(3);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			var loads = App.Record<LoadSceneSC>();
