@@ -214,5 +214,34 @@ namespace Tests
 			Assert.Equal(1, curriculum.CurrentPage);
 			Assert.False(Under<ParentCurriculumLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron").activeSelf);
 		}
+
+		[Fact]
+		public void AfterTenIdleMinutesThePasswordGateComesBackAndOnlyTheRightPasswordOpensIt()
+		{
+			LogInAndEnter("ParentDashHome");
+			GameObject input = Under<ParentDashboardPassword>("Content/PasswordInputField");
+			Canvas gate = UnityEngine.Object.FindObjectOfType<ParentDashboardPassword>().GetComponent<Canvas>();
+			Assert.False(gate.enabled);
+			Player.Frames(60);
+			Assert.False(gate.enabled);
+
+			// The timer reads the wall clock: its last input is moved ten minutes back.
+			ParentDashboardPasswordTimer timer = UnityEngine.Object.FindObjectOfType<ParentDashboardPasswordTimer>();
+			typeof(ParentDashboardPasswordTimer).GetField("m_lastFocusTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(timer, DateTime.Now.AddSeconds(-601));
+			Assert.True(Player.RunUntil(() => gate.enabled, 200), "no gate");
+
+			Driver.Type(input, "wrong-one");
+			Click(Under<ParentDashboardPassword>("Content/ContinueButton"));
+			Assert.True(Player.RunUntil(() => Under<ParentDashboardPassword>("Content/ErrorMessage").activeSelf, 100), "no error");
+			Assert.Equal("The password was incorrect. Please try again.", Under<ParentDashboardPassword>("Content/ErrorMessage").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.True(gate.enabled);
+
+			Driver.Type(input, "garden42");
+			Click(Under<ParentDashboardPassword>("Content/ContinueButton"));
+			Assert.True(Player.RunUntil(() => !gate.enabled, 100), "gate stays");
+			Player.Frames(60);
+			Assert.False(gate.enabled);
+		}
 	}
 }
