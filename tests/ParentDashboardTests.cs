@@ -243,5 +243,40 @@ namespace Tests
 			Player.Frames(60);
 			Assert.False(gate.enabled);
 		}
+
+		[Fact]
+		public void CustomerSupportOpensTheContactPopupAndPlaysAHowToVideoAndTheFaqsShowAnAnswer()
+		{
+			const string LIST = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/";
+			LogInAndEnter("ParentCustomerSupport");
+			var popups = App.Record<LoadWebviewPopupSC>();
+			Click(Under<ParentCustomerSupportPage>(LIST + "ButtonWithParameters/ContactUsButton"));
+			Assert.Contains(popups, p => p.popupUrl.StartsWith("/html5/customer_support_zhs?no_frame=0&parent_lang="));
+
+			Click(Under<ParentCustomerSupportPage>(LIST + "GroupedPageButton/HowToVideos"));
+			GameObject video = Under<ParentHowToVideosPage>("Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/HowToVideosButton/AddAChild");
+			Assert.True(video.activeInHierarchy);
+			Click(video);
+			Assert.True(Player.RunUntil(() => Under<ParentHowToVideoPlayerPage>("Content").activeInHierarchy, 100), "no player");
+			MediaPlayerCtrl player = UnityEngine.Object.FindObjectOfType<ParentHowToVideoPlayerPage>().GetComponentInChildren<MediaPlayerCtrl>();
+			Assert.True(Player.RunUntil(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 100), "not playing");
+			Assert.Equal("00:03", Under<ParentHowToVideoPlayerPage>("Content/UIPanel/Controls/TotalLength").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+			Transmitter.instance.Send(new LoadPageSC("ParentCustomerSupport"));
+			Click(Under<ParentCustomerSupportPage>(LIST + "ButtonWithParameters/FAQ"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentFAQs", 200), "no FAQs");
+			const string CONTENT = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content";
+			Assert.True(Player.RunUntil(() => Under<ParentFAQsMainPage>(CONTENT).transform.childCount == 1, 100), "no questions");
+			Transform question = Under<ParentFAQsMainPage>(CONTENT).transform.GetChild(0);
+			Assert.Equal("How do I change my password?", question.Find("GroupedPageButton/QuestionButton/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Click(question.Find("GroupedPageButton/QuestionButton").gameObject);
+			Assert.True(Player.RunUntil(() => Under<ParentFAQsContentPage>(CONTENT).activeInHierarchy && Under<ParentFAQsContentPage>(CONTENT).transform.childCount == 2, 100), "no answer");
+			Transform answer = Under<ParentFAQsContentPage>(CONTENT).transform;
+			Assert.Equal("Open My Account and choose Change Password.|1:05|Changing your password", string.Join("|", answer.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).Where(t => t != "")));
+			Click(answer.GetChild(1).gameObject);
+			Assert.True(Player.RunUntil(() => Under<ParentHowToVideoPlayerPage>("Content").activeInHierarchy, 100), "no FAQ video");
+			player = UnityEngine.Object.FindObjectOfType<ParentHowToVideoPlayerPage>().GetComponentInChildren<MediaPlayerCtrl>();
+			Assert.True(Player.RunUntil(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 100), "FAQ video not playing");
+		}
 	}
 }

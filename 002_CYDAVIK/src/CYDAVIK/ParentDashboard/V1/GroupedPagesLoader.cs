@@ -40,7 +40,7 @@ namespace CYDAVIK.ParentDashboard.V1
             m_answeredPrefabs = 0;
             if (m_pagePrefabs.Count == 0)
             {
-                OnPrefabsLoaded();
+                StartCoroutine(OnPrefabsLoaded());
             }
             for (int i = 0; i < m_pagePrefabs.Count; i++)
             {
@@ -66,7 +66,7 @@ namespace CYDAVIK.ParentDashboard.V1
                                 OnGetInstantiatedGameObject(true, m_loadedPrefabs[page], info);
                             }
                         }
-                        OnPrefabsLoaded();
+                        StartCoroutine(OnPrefabsLoaded());
                     }
                 }, null, this, false, false, AssetSourceType.REGULAR);
             }
@@ -95,8 +95,14 @@ namespace CYDAVIK.ParentDashboard.V1
             obj.transform.SetParent(parent, false);
         }
 
-        private void OnPrefabsLoaded()
+        /// <summary>
+        /// Leaves every page up for two frames, so that each starts and gets its additional content, then shows
+        /// only the first.
+        /// </summary>
+        private System.Collections.IEnumerator OnPrefabsLoaded()
         {
+            yield return null;
+            yield return null;
             for (int i = 0; i < transform.childCount; i++)
             {
                 Transform child = transform.GetChild(i);
@@ -121,7 +127,7 @@ namespace CYDAVIK.ParentDashboard.V1
             {
                 Debug.LogError("Grouped pages loader has no page to show");
                 LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
-                return;
+                yield break;
             }
 
             HandleSC(new LoadPageSC(firstPage));

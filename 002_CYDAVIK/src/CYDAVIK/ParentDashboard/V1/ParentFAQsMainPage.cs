@@ -38,10 +38,10 @@ namespace CYDAVIK.ParentDashboard.V1 {
     #region RESPONSE DATA HANDLERS
 
 		public static void SetContentPage(Faq p_data) {
+			// The answer page is shown first: its elements are filled only while it is active.
+			Transmitter.instance.Send(new LoadPageSC(FAQ_CONTENT_PAGE));
 			m_contentPage.SetFAQ(p_data);
 			AnalyticsReceiver.instance.LogClickEvent("native parents:native customer support:native faqs:native faq " + p_data.analyticsId);
-
-			Transmitter.instance.Send(new LoadPageSC(FAQ_CONTENT_PAGE));
 		}
 
 		protected override void OnReceivedData(CYDAVIKWebServicesResponse<GetAssetsPayload> data) {
