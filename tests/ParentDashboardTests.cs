@@ -278,5 +278,87 @@ namespace Tests
 			player = UnityEngine.Object.FindObjectOfType<ParentHowToVideoPlayerPage>().GetComponentInChildren<MediaPlayerCtrl>();
 			Assert.True(Player.RunUntil(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 100), "FAQ video not playing");
 		}
+
+		private static string Text<T>(string path) where T : Component
+		{
+			return Under<T>(path).GetComponent<TMPro.TextMeshProUGUI>().text;
+		}
+
+		[Fact]
+		public void MyAccountShowsMembershipAndTransactionsAndEditsEmailPasswordAndPhoneAsTheCodeChecks()
+		{
+			LogInAndEnter("ParentMyAccount");
+			JObject account = Driver.Server.State.Account;
+			string email = (string)account["email"], password = (string)account["password"], phone = (string)account["phone"];
+			try
+			{
+				const string GRID = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/";
+				const string MEMBER = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/";
+				Click(Under<ParentMyAccountPage>(GRID + "Membership"));
+				Assert.True(Player.RunUntil(() => Text<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton/UpgradeText") == "Reinstate", 100), "no membership");
+				Assert.Matches(@"^Member since \d\d/\d\d/\d{4}$", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/MemberSince"));
+				Assert.Equal("Account Cancelled", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/BillingAmount"));
+				Assert.Equal("Expiration Date:", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/NextBillingLabel"));
+				var popups = App.Record<LoadWebviewPopupSC>();
+				Click(Under<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton"));
+				Assert.Contains(popups, p => p.popupUrl.StartsWith("/subscription_cn?") && p.accountRedirectCookie == "1");
+
+				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
+				Assert.NotNull(Under<ParentMyAccountTransactionHistoryPage>("Content"));
+				// A new transaction on the server shows when the page is opened again.
+				((JArray)account["transaction_history"]).Add(new JObject { ["billed_on"] = 1705200000, ["amount"] = "9.95" });
+				Transmitter.instance.Send(new LoadPageSC("ParentMembership"));
+				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
+				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TransactionItem>().Length == 3, 100), "no transactions");
+				Assert.All(UnityEngine.Object.FindObjectsOfType<TransactionItem>(), t => Assert.Equal("$9.95", t.transform.Find("Amount").GetComponent<TMPro.TextMeshProUGUI>().text));
+
+				Transmitter.instance.Send(new LoadPageSC("ParentMyAccount"));
+				Click(Under<ParentMyAccountPage>(GRID + "AccountInfo"));
+				const string INFO = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/";
+				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<MyAccountInfoPage>() != null, 100), "no account info");
+				Player.Frames(20);
+				Assert.Equal(email, Text<MyAccountInfoPage>(INFO + "Email/CurrentEmailText"));
+				Action done = () => Click(Under<MyAccountInfoPage>(INFO + "Footer/ButtonWithParameters/Done_button"));
+				Action<string, string> type = (field, text) => Driver.Type(Under<MyAccountInfoPage>(INFO + field), text);
+
+				Click(Under<MyAccountInfoPage>(INFO + "Chevrons/ButtonWithParameters/EmailID"));
+				type("Email/NewEmailInputField", "not-an-email");
+				type("Email/ConfirmEmailInputField", "not-an-email");
+				done();
+				Assert.Equal("Please enter a valid email address.", Text<MyAccountInfoPage>(INFO + "Email/EmailErrorText"));
+				type("Email/NewEmailInputField", "pat@example.org");
+				type("Email/ConfirmEmailInputField", "pat@example.org");
+				done();
+				Assert.True(Player.RunUntil(() => (string)account["email"] == "pat@example.org", 100), "email not changed");
+
+				Click(Under<MyAccountInfoPage>(INFO + "Chevrons/ButtonWithParameters/Password"));
+				type("Pwd/CurrentPasswordInputField", password);
+				type("Pwd/NewPasswordInputField", "abc");
+				type("Pwd/ConfirmPasswordInputField", "abc");
+				done();
+				Assert.Equal("Please create a password that is 5 or more characters long.", Text<MyAccountInfoPage>(INFO + "Pwd/PasswordErrorText"));
+				type("Pwd/CurrentPasswordInputField", password);
+				type("Pwd/NewPasswordInputField", "meadow77");
+				type("Pwd/ConfirmPasswordInputField", "meadow77");
+				done();
+				Assert.True(Player.RunUntil(() => (string)account["password"] == "meadow77", 100), "password not changed");
+
+				Click(Under<MyAccountInfoPage>(INFO + "Chevrons/ButtonWithParameters/PhoneNumber"));
+				type("Phone/NewPhoneNumberInputField", "555-123-4567");
+				done();
+				Assert.True(Player.RunUntil(() => (string)account["phone"] == "5551234567", 100), "phone not changed");
+			}
+			finally
+			{
+				account["email"] = email;
+				account["password"] = password;
+				account["phone"] = phone;
+				JArray history = (JArray)account["transaction_history"];
+				while (history.Count > 2)
+				{
+					history.RemoveAt(history.Count - 1);
+				}
+			}
+		}
 	}
 }
