@@ -19,6 +19,8 @@ namespace Tests
 		/// <summary>From the start through the login page, then into the parent scene as the password gate does.</summary>
 		internal static void LogInAndEnter(string scene)
 		{
+			// A first start takes what an earlier test left in flight (replies, scene loads), then the app starts afresh.
+			App.Start(30);
 			App.Start(3);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			var loads = App.Record<LoadSceneSC>();
@@ -217,6 +219,152 @@ namespace Tests
 			Player.Frames(40);
 			Assert.Equal(1, curriculum.CurrentPage);
 			Assert.False(Under<ParentCurriculumLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron").activeSelf);
+		}
+
+		[Fact]
+		public void AfterTenIdleMinutesThePasswordGateComesBackAndOnlyTheRightPasswordOpensIt()
+		{
+			LogInAndEnter("ParentDashHome");
+			GameObject input = Under<ParentDashboardPassword>("Content/PasswordInputField");
+			Canvas gate = UnityEngine.Object.FindObjectOfType<ParentDashboardPassword>().GetComponent<Canvas>();
+			Assert.False(gate.enabled);
+			Player.Frames(60);
+			Assert.False(gate.enabled);
+
+			// The timer reads the wall clock: its last input is moved ten minutes back.
+			ParentDashboardPasswordTimer timer = UnityEngine.Object.FindObjectOfType<ParentDashboardPasswordTimer>();
+			typeof(ParentDashboardPasswordTimer).GetField("m_lastFocusTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(timer, DateTime.Now.AddSeconds(-601));
+			Assert.True(Player.RunUntil(() => gate.enabled, 200), "no gate");
+
+			Driver.Type(input, "wrong-one");
+			Click(Under<ParentDashboardPassword>("Content/ContinueButton"));
+			Assert.True(Player.RunUntil(() => Under<ParentDashboardPassword>("Content/ErrorMessage").activeSelf, 100), "no error");
+			Assert.Equal("The password was incorrect. Please try again.", Under<ParentDashboardPassword>("Content/ErrorMessage").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.True(gate.enabled);
+
+			Driver.Type(input, "garden42");
+			Click(Under<ParentDashboardPassword>("Content/ContinueButton"));
+			Assert.True(Player.RunUntil(() => !gate.enabled, 100), "gate stays");
+			Player.Frames(60);
+			Assert.False(gate.enabled);
+		}
+
+		[Fact]
+		public void CustomerSupportOpensTheContactPopupAndPlaysAHowToVideoAndTheFaqsShowAnAnswer()
+		{
+			const string LIST = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/";
+			LogInAndEnter("ParentCustomerSupport");
+			var popups = App.Record<LoadWebviewPopupSC>();
+			Click(Under<ParentCustomerSupportPage>(LIST + "ButtonWithParameters/ContactUsButton"));
+			Assert.Contains(popups, p => p.popupUrl.StartsWith("/html5/customer_support_zhs?no_frame=0&parent_lang="));
+
+			Click(Under<ParentCustomerSupportPage>(LIST + "GroupedPageButton/HowToVideos"));
+			GameObject video = Under<ParentHowToVideosPage>("Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/HowToVideosButton/AddAChild");
+			Assert.True(video.activeInHierarchy);
+			Click(video);
+			Assert.True(Player.RunUntil(() => Under<ParentHowToVideoPlayerPage>("Content").activeInHierarchy, 100), "no player");
+			MediaPlayerCtrl player = UnityEngine.Object.FindObjectOfType<ParentHowToVideoPlayerPage>().GetComponentInChildren<MediaPlayerCtrl>();
+			Assert.True(Player.RunUntil(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 100), "not playing");
+			Assert.Equal("00:03", Under<ParentHowToVideoPlayerPage>("Content/UIPanel/Controls/TotalLength").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+			Transmitter.instance.Send(new LoadPageSC("ParentCustomerSupport"));
+			Click(Under<ParentCustomerSupportPage>(LIST + "ButtonWithParameters/FAQ"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentFAQs", 200), "no FAQs");
+			const string CONTENT = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content";
+			Assert.True(Player.RunUntil(() => Under<ParentFAQsMainPage>(CONTENT).transform.childCount == 1, 100), "no questions");
+			Transform question = Under<ParentFAQsMainPage>(CONTENT).transform.GetChild(0);
+			Assert.Equal("How do I change my password?", question.Find("GroupedPageButton/QuestionButton/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Click(question.Find("GroupedPageButton/QuestionButton").gameObject);
+			Assert.True(Player.RunUntil(() => Under<ParentFAQsContentPage>(CONTENT).activeInHierarchy && Under<ParentFAQsContentPage>(CONTENT).transform.childCount == 2, 100), "no answer");
+			Transform answer = Under<ParentFAQsContentPage>(CONTENT).transform;
+			Assert.Equal("Open My Account and choose Change Password.|1:05|Changing your password", string.Join("|", answer.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).Where(t => t != "")));
+			Click(answer.GetChild(1).gameObject);
+			Assert.True(Player.RunUntil(() => Under<ParentHowToVideoPlayerPage>("Content").activeInHierarchy, 100), "no FAQ video");
+			player = UnityEngine.Object.FindObjectOfType<ParentHowToVideoPlayerPage>().GetComponentInChildren<MediaPlayerCtrl>();
+			Assert.True(Player.RunUntil(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 100), "FAQ video not playing");
+		}
+
+		private static string Text<T>(string path) where T : Component
+		{
+			return Under<T>(path).GetComponent<TMPro.TextMeshProUGUI>().text;
+		}
+
+		[Fact]
+		public void MyAccountShowsMembershipAndTransactionsAndEditsEmailPasswordAndPhoneAsTheCodeChecks()
+		{
+			LogInAndEnter("ParentMyAccount");
+			JObject account = Driver.Server.State.Account;
+			string email = (string)account["email"], password = (string)account["password"], phone = (string)account["phone"];
+			try
+			{
+				const string GRID = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/";
+				const string MEMBER = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/";
+				Click(Under<ParentMyAccountPage>(GRID + "Membership"));
+				Assert.True(Player.RunUntil(() => Text<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton/UpgradeText") == "Reinstate", 100), "no membership");
+				Assert.Matches(@"^Member since \d\d/\d\d/\d{4}$", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/MemberSince"));
+				Assert.Equal("Account Cancelled", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/BillingAmount"));
+				Assert.Equal("Expiration Date:", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/NextBillingLabel"));
+				var popups = App.Record<LoadWebviewPopupSC>();
+				Click(Under<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton"));
+				Assert.Contains(popups, p => p.popupUrl.StartsWith("/subscription_cn?") && p.accountRedirectCookie == "1");
+
+				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
+				Assert.NotNull(Under<ParentMyAccountTransactionHistoryPage>("Content"));
+				// A new transaction on the server shows when the page is opened again.
+				((JArray)account["transaction_history"]).Add(new JObject { ["billed_on"] = 1705200000, ["amount"] = "9.95" });
+				Transmitter.instance.Send(new LoadPageSC("ParentMembership"));
+				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
+				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TransactionItem>().Length == 3, 100), "no transactions");
+				Assert.All(UnityEngine.Object.FindObjectsOfType<TransactionItem>(), t => Assert.Equal("$9.95", t.transform.Find("Amount").GetComponent<TMPro.TextMeshProUGUI>().text));
+
+				Transmitter.instance.Send(new LoadPageSC("ParentMyAccount"));
+				Click(Under<ParentMyAccountPage>(GRID + "AccountInfo"));
+				const string INFO = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/";
+				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<MyAccountInfoPage>() != null, 100), "no account info");
+				Player.Frames(20);
+				Assert.Equal(email, Text<MyAccountInfoPage>(INFO + "Email/CurrentEmailText"));
+				Action done = () => Click(Under<MyAccountInfoPage>(INFO + "Footer/ButtonWithParameters/Done_button"));
+				Action<string, string> type = (field, text) => Driver.Type(Under<MyAccountInfoPage>(INFO + field), text);
+
+				Click(Under<MyAccountInfoPage>(INFO + "Chevrons/ButtonWithParameters/EmailID"));
+				type("Email/NewEmailInputField", "not-an-email");
+				type("Email/ConfirmEmailInputField", "not-an-email");
+				done();
+				Assert.Equal("Please enter a valid email address.", Text<MyAccountInfoPage>(INFO + "Email/EmailErrorText"));
+				type("Email/NewEmailInputField", "pat@example.org");
+				type("Email/ConfirmEmailInputField", "pat@example.org");
+				done();
+				Assert.True(Player.RunUntil(() => (string)account["email"] == "pat@example.org", 100), "email not changed");
+
+				Click(Under<MyAccountInfoPage>(INFO + "Chevrons/ButtonWithParameters/Password"));
+				type("Pwd/CurrentPasswordInputField", password);
+				type("Pwd/NewPasswordInputField", "abc");
+				type("Pwd/ConfirmPasswordInputField", "abc");
+				done();
+				Assert.Equal("Please create a password that is 5 or more characters long.", Text<MyAccountInfoPage>(INFO + "Pwd/PasswordErrorText"));
+				type("Pwd/CurrentPasswordInputField", password);
+				type("Pwd/NewPasswordInputField", "meadow77");
+				type("Pwd/ConfirmPasswordInputField", "meadow77");
+				done();
+				Assert.True(Player.RunUntil(() => (string)account["password"] == "meadow77", 100), "password not changed");
+
+				Click(Under<MyAccountInfoPage>(INFO + "Chevrons/ButtonWithParameters/PhoneNumber"));
+				type("Phone/NewPhoneNumberInputField", "555-123-4567");
+				done();
+				Assert.True(Player.RunUntil(() => (string)account["phone"] == "5551234567", 100), "phone not changed");
+			}
+			finally
+			{
+				account["email"] = email;
+				account["password"] = password;
+				account["phone"] = phone;
+				JArray history = (JArray)account["transaction_history"];
+				while (history.Count > 2)
+				{
+					history.RemoveAt(history.Count - 1);
+				}
+			}
 		}
 	}
 }
