@@ -1,7 +1,11 @@
 // Issue 11's jobs: the audio service and its mixer groups, the music keyboard, the sound recorder, the book player,
 // videos; each after a login through the app, reached by the code path that opens it.
 using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.BookPlayer.V1.Audio;
+using CYDAVIK.BookPlayer.V1.Book;
 using CYDAVIK.Core.V1.DeviceUtils.SoundRecorder;
+using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.UnityAudio.V1;
 using Host;
 using TMPro;
@@ -110,6 +114,46 @@ namespace Tests
 			driver.Execute("wait 6");
 			Assert.False(recorder.isInUse);
 			Assert.True(Player.RunUntil(() => Driver.Server.State.AudioRecordings.ContainsKey("3002"), 200), "no upload after the time limit");
+		}
+
+		/// <summary>Opens the book player on a book the way the app does: LoadSceneSC("BookPlayerMain", {cid}).</summary>
+		private static void OpenBook(string cid)
+		{
+			Transmitter.instance.Send(new LoadSceneSC("BookPlayerMain", new System.Collections.Generic.Dictionary<string, string> { { "cid", cid } }, false));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "BookPlayerMain", 300), "no BookPlayerMain");
+		}
+
+		private static bool AnyHighlightShown()
+		{
+			return GameObject.Find("PageFlipAnimatorInstance").GetComponentsInChildren<CYDAVIK.BookPlayer.V1.Highlight.Highlight>().Any(h => h.m_highlightForeground.enabled && h.m_highlightForeground.fillAmount > 0f);
+		}
+
+		[Fact]
+		public void BookLoadsTurnsPagesPlaysNarrationWithHighlightsAndEndsWithTheTicketMachine()
+		{
+			StartAndLogIn();
+			var tickets = App.Record<TicketMachineDataSC>();
+			OpenBook("3001");
+			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+			BookplayerAudioPlayer narration = null;
+			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.CurrentAudioInfo != null
+				&& audio.IsPlaying(narration.CurrentAudioInfo.Id), 600), "narration not playing");
+			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
+			Assert.Equal(0, book.CurrentFlip);
+			Assert.False(AnyHighlightShown());
+			Assert.True(Player.RunUntil(() => book.CurrentFlip == 1, 200), "the cover did not turn at its break position");
+			Assert.True(Player.RunUntil(AnyHighlightShown, 100), "no word highlighted");
+
+			Driver.Click(Driver.Find("PlayPause"));
+			Assert.False(audio.IsPlaying(narration.CurrentAudioInfo.Id));
+			float at = narration.GetCurrentAudioTime();
+			Player.Frames(30);
+			Assert.Equal(at, narration.GetCurrentAudioTime());
+			Driver.Click(Driver.Find("PlayPause"));
+			Assert.True(audio.IsPlaying(narration.CurrentAudioInfo.Id));
+
+			Assert.True(Player.RunUntil(() => tickets.Count > 0, 1500), "no ticket machine at the end");
+			Assert.Equal(3001, Assert.Single(tickets).m_ticketMachineData.currentCid);
 		}
 	}
 }

@@ -449,7 +449,8 @@ namespace StandIn.Server
 			State.Plays[cid] = plays + 1;
 
 			JObject table = ContentTable("user_start_activity");
-			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? new JObject()).DeepClone();
+			JObject media = State.Seed["media_activities"] as JObject;
+			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? (media != null ? media[cid] as JObject : null) ?? new JObject()).DeepClone();
 			payload["game_result_id"] = id;
 			return Ok(payload);
 		}

@@ -65,6 +65,18 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Forgets the keys held and pressed (Player.Reset: a new start counts its frames from 0 again).</summary>
+		internal static void Reset()
+		{
+			lock (s_lock)
+			{
+				s_held.Clear();
+				s_downFrame.Clear();
+				s_upFrame.Clear();
+				s_touches = new Touch[0];
+			}
+		}
+
 		// ---- host side ----
 
 		public static void SetMousePosition(Vector3 position)

@@ -103,8 +103,8 @@ namespace UnityEngine.StandIn
 			return Path.Combine(Environment.CurrentDirectory, "002_CYDAVIK", "Assets");
 		}
 
-		/// <summary>Destroys every object (OnDisable/OnDestroy run), forgets the scenes, the clock, the queues and the
-		/// loaded assets.</summary>
+		/// <summary>Destroys every object (OnDisable/OnDestroy run), forgets the scenes, the clock, the queues, the input
+		/// and the loaded assets.</summary>
 		public static void Reset()
 		{
 			Action ignored;
@@ -113,6 +113,7 @@ namespace UnityEngine.StandIn
 			}
 			SceneLoads.Clear();
 			Engine.Reset();
+			Input.Reset();
 			Resources.ClearCache();
 			OpenedUrls.Clear();
 			QuitRequested = false;

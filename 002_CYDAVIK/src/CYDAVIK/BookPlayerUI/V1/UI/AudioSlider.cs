@@ -105,7 +105,7 @@ namespace CYDAVIK.BookPlayerUI.V1.UI
 
 		private void Update()
 		{
-			if (m_audioPlayer == null || m_slider == null || m_changingScrubber)
+			if (m_audioPlayer == null || m_audioPlayer.CurrentAudioInfo == null || m_slider == null || m_changingScrubber)
 			{
 				return;
 			}
