@@ -123,6 +123,11 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "BookPlayerMain", 300), "no BookPlayerMain");
 		}
 
+		private static GameObject FooterButton(string name)
+		{
+			return GameObject.Find("FooterInstance").transform.Find("Buttons/" + name + "/Button").gameObject;
+		}
+
 		private static bool AnyHighlightShown()
 		{
 			return GameObject.Find("PageFlipAnimatorInstance").GetComponentsInChildren<CYDAVIK.BookPlayer.V1.Highlight.Highlight>().Any(h => h.m_highlightForeground.enabled && h.m_highlightForeground.fillAmount > 0f);
@@ -154,6 +159,42 @@ namespace Tests
 
 			Assert.True(Player.RunUntil(() => tickets.Count > 0, 1500), "no ticket machine at the end");
 			Assert.Equal(3001, Assert.Single(tickets).m_ticketMachineData.currentCid);
+		}
+
+		[Fact]
+		public void GlossaryOpensFromTheFooterWithTheServerWordsPlaysAWordAndClosesAndReopens()
+		{
+			StartAndLogIn();
+			OpenBook("3001");
+			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+			BookplayerAudioPlayer narration = null;
+			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
+			Assert.Contains("activity_get_glossary_info", Driver.Server.RequestLog);
+
+			Driver.Click(FooterButton("ButtonGlossary"));
+			Player.Frames(40);
+			GameObject panel = GameObject.Find("GlossaryContainer").transform.GetChild(0).gameObject;
+			Assert.True(panel.activeSelf);
+			Assert.False(narration.isPlaying);
+			Assert.Equal(new[] { "seed", "sprout" }, panel.GetComponentsInChildren<UIGlossaryCell>().Select(c => c.m_wordTitle.text).ToArray());
+			Assert.Equal("The Little Seed", panel.GetComponent<CYDAVIK.Glossary.V1.Core.GlossaryManager>().m_bookTitle.GetComponent<Text>().text);
+			UIGlossaryCell seed = panel.GetComponentsInChildren<UIGlossaryCell>()[0];
+			Assert.NotNull(seed.m_Image.texture);
+			Assert.False(panel.GetComponentsInChildren<UIGlossaryCell>()[1].m_Image.gameObject.activeSelf);
+
+			Driver.Click(seed.m_wordTitle.gameObject);
+			Assert.True(Player.RunUntil(() => audio.GetComponentsInChildren<Sound2D>().Any(s => s.isPlaying && s.duration < 1f), 100), "the word's sound is not playing");
+
+			Driver.Click(FooterButton("ButtonGlossary"));
+			Player.Frames(5);
+			Assert.False(panel.activeSelf);
+			Assert.True(narration.isPlaying);
+			Driver.Click(FooterButton("ButtonGlossary"));
+			Player.Frames(40);
+			Assert.True(panel.activeSelf);
+			Driver.Click(Driver.Find("CloseButton"));
+			Player.Frames(5);
+			Assert.False(panel.activeSelf);
 		}
 	}
 }
