@@ -8,6 +8,7 @@ using CYDAVIK.Core.V1.DeviceUtils.SoundRecorder;
 using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.UnityAudio.V1;
 using Host;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -195,6 +196,73 @@ namespace Tests
 			Driver.Click(Driver.Find("CloseButton"));
 			Player.Frames(5);
 			Assert.False(panel.activeSelf);
+		}
+
+		private static BookplayerAudioPlayer OpenBookAndWaitForNarration()
+		{
+			StartAndLogIn();
+			OpenBook("3001");
+			BookplayerAudioPlayer narration = null;
+			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
+			return narration;
+		}
+
+		[Fact]
+		public void BookFooterScrubsReadsAgainPausesAfterThePageAndSwitchesToSlowerNarrationAndATapTurnsTheCover()
+		{
+			BookplayerAudioPlayer narration = OpenBookAndWaitForNarration();
+			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
+			Slider timeline = Object.FindObjectOfType<CYDAVIK.BookPlayerUI.V1.UI.AudioSlider>().GetComponent<Slider>();
+
+			Driver.Click(Driver.Find("PlayPause"));
+			Driver.Click(Driver.Find("PageInputRight"));
+			Assert.True(Player.RunUntil(() => book.CurrentFlip == 1 && !book.m_isFlipping, 100), "a tap did not turn the cover");
+
+			timeline.value = 10.5f / narration.m_originalAudioTotalTime;
+			Player.Frames(2);
+			Assert.Equal(2, book.CurrentFlip);
+			Assert.InRange(narration.GetCurrentAudioTime(), 10f, 11f);
+
+			Driver.Click(Driver.Find("UIRepeatButton"));
+			Assert.InRange(narration.GetCurrentAudioTime(), 7.9f, 8.6f);
+			Assert.Equal(2, book.CurrentFlip);
+
+			Driver.Click(FooterButton("ButtonPauseToRead"));
+			Assert.True(book.m_shouldPauseAfterPageFinish);
+			Driver.Click(Driver.Find("PlayPause"));
+			Assert.True(narration.isPlaying);
+			Assert.True(Player.RunUntil(() => !narration.isPlaying, 200), "no pause at the end of the page");
+			Assert.InRange(narration.GetCurrentAudioTime(), 12.5f, 13.5f);
+			Assert.Equal(2, book.CurrentFlip);
+
+			string normal = narration.CurrentAudioInfo.Id;
+			Driver.Click(FooterButton("ButtonSlower"));
+			Assert.True(Player.RunUntil(() => narration.CurrentAudioInfo.Id != normal && !narration.ChangingAudio, 200), "no slower narration");
+			Assert.InRange(UnityAudioPlayerController.instance.GetTimeDuration(narration.CurrentAudioInfo.Id), 27.9f, 28.1f);
+		}
+
+		[Fact]
+		public void ABookWhoseDataBreaksARuleIsReportedAndClosedNotCrashedOn()
+		{
+			StartAndLogIn();
+			JObject content = (JObject)Driver.Server.State.Seed["media_activities"]["3001"]["engine_info"]["content_info"];
+			JToken color = content["book_color"];
+			content.Remove("book_color");
+			content["has_glossary_info"] = false;
+			try
+			{
+				OpenBook("3001");
+				Assert.True(Player.RunUntil(() => Driver.Server.RequestLog.Contains("unity_get_bundles"), 300), "no bundle request");
+				Player.Frames(60);
+				Assert.Null(GameObject.Find("RootContainer_Bookplayer"));
+				Assert.Null(GameObject.Find("LoadingSpinner"));
+				Assert.Equal("BookPlayerMain", App.ActiveScene());
+			}
+			finally
+			{
+				content["book_color"] = color;
+				content["has_glossary_info"] = true;
+			}
 		}
 	}
 }
