@@ -264,5 +264,27 @@ namespace Tests
 				content["has_glossary_info"] = true;
 			}
 		}
+
+		[Fact]
+		public void ReadToMeVideoPlaysWithItsTimelinePausesAndReportsItsEnd()
+		{
+			StartAndLogIn();
+			var tickets = App.Record<TicketMachineDataSC>();
+			Transmitter.instance.Send(new LoadSceneSC("TestReadToMe", new System.Collections.Generic.Dictionary<string, string> { { "cid", "3101" } }, false));
+			MediaPlayerCtrl video = null;
+			Assert.True(Player.RunUntil(() => (video = Object.FindObjectOfType<MediaPlayerCtrl>()) != null && video.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "video not playing");
+			Assert.Equal("00:03", Driver.Find("EndTimeText").GetComponent<TextMeshProUGUI>().text);
+
+			Driver.Click(Driver.Find("PauseButton"));
+			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, video.GetCurrentState());
+			int at = video.GetSeekPosition();
+			Player.Frames(10);
+			Assert.Equal(at, video.GetSeekPosition());
+			Driver.Click(Driver.Find("PlayButton"));
+			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
+
+			Assert.True(Player.RunUntil(() => tickets.Count > 0, 200), "the end was not reported");
+			Assert.Contains("user_end_activity", Driver.Server.RequestLog);
+		}
 	}
 }
