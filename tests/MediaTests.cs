@@ -57,6 +57,9 @@ namespace Tests
 			Player.Frames(2);
 			Assert.Single(audio.GetComponentsInChildren<Sound2D>(), s => s.soundName == "chime");
 			Assert.True(sound.isPlaying);
+
+			UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "greetings" });
+			Assert.True(Player.RunUntil(() => audio.IsPlaying("hello_greetings_en-US"), 100), "the localized sound is not playing");
 		}
 
 		[Fact]
