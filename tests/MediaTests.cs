@@ -1,9 +1,14 @@
 // Issue 11's jobs: the audio service and its mixer groups, the music keyboard, the sound recorder, the book player,
 // videos; each after a login through the app, reached by the code path that opens it.
 using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.BookPlayer.V1.Audio;
+using CYDAVIK.BookPlayer.V1.Book;
 using CYDAVIK.Core.V1.DeviceUtils.SoundRecorder;
+using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.UnityAudio.V1;
 using Host;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -14,21 +19,6 @@ namespace Tests
 {
 	public class MediaTests
 	{
-		/// <summary>From the start through the login form with the parent account, until the after-login chain ran.</summary>
-		private static void StartAndLogIn()
-		{
-			App.Start(3);
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
-			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
-			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600), "no login");
-			Player.Frames(60);
-		}
-
 		private static string Content(string path)
 		{
 			return Driver.Server.Url + "/content" + path;
@@ -37,7 +27,7 @@ namespace Tests
 		[Fact]
 		public void SoundsByKeyAreDownloadedOncePlayedOnTheirMixerGroupAndTheirEndIsReported()
 		{
-			StartAndLogIn();
+			App.LogIn();
 			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
 			SoundConfigParamObject config = new SoundConfigParamObject { m_pathToClip = Content("/audio/chime.mp3"), m_uniqueId = "chime", m_groupType = AudioGroupType.EFFECT_AUDIO };
 			string finished = null;
@@ -52,12 +42,15 @@ namespace Tests
 			Player.Frames(2);
 			Assert.Single(audio.GetComponentsInChildren<Sound2D>(), s => s.soundName == "chime");
 			Assert.True(sound.isPlaying);
+
+			UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "greetings" });
+			Assert.True(Player.RunUntil(() => audio.IsPlaying("hello_greetings_en-US"), 100), "the localized sound is not playing");
 		}
 
 		[Fact]
 		public void KeyboardLoadsNotesAndSongsPlaysKeysShowsLabelsAndPlaysATuneWithHighlights()
 		{
-			StartAndLogIn();
+			App.LogIn();
 			Keyboard.LoadBundle(null);
 			Keyboard.Create("sp-mu-keyboard");
 			Assert.True(Player.RunUntil(() => GameObject.Find("SongButton") != null, 300), "no song buttons");
@@ -89,7 +82,7 @@ namespace Tests
 		[Fact]
 		public void RecorderRecordsFromThePageStopsSavesUploadsAndPlaysTheTakeBackAndStopsItselfAfterFiveSeconds()
 		{
-			StartAndLogIn();
+			App.LogIn();
 			Driver driver = new Driver(System.Console.Out);
 			RecorderController recorder = RecorderController.Instance;
 			driver.Execute("web uniwebview://{\"action\":\"startRecording\",\"cid\":\"3001\",\"type\":\"activity\"}");
@@ -110,6 +103,176 @@ namespace Tests
 			driver.Execute("wait 6");
 			Assert.False(recorder.isInUse);
 			Assert.True(Player.RunUntil(() => Driver.Server.State.AudioRecordings.ContainsKey("3002"), 200), "no upload after the time limit");
+		}
+
+		/// <summary>Opens the book player on a book the way the app does: LoadSceneSC("BookPlayerMain", {cid}).</summary>
+		private static void OpenBook(string cid)
+		{
+			Transmitter.instance.Send(new LoadSceneSC("BookPlayerMain", new System.Collections.Generic.Dictionary<string, string> { { "cid", cid } }, false));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "BookPlayerMain", 300), "no BookPlayerMain");
+		}
+
+		private static GameObject FooterButton(string name)
+		{
+			return GameObject.Find("FooterInstance").transform.Find("Buttons/" + name + "/Button").gameObject;
+		}
+
+		private static bool AnyHighlightShown()
+		{
+			return GameObject.Find("PageFlipAnimatorInstance").GetComponentsInChildren<CYDAVIK.BookPlayer.V1.Highlight.Highlight>().Any(h => h.m_highlightForeground.enabled && h.m_highlightForeground.fillAmount > 0f);
+		}
+
+		[Fact]
+		public void BookLoadsTurnsPagesPlaysNarrationWithHighlightsAndEndsWithTheTicketMachine()
+		{
+			App.LogIn();
+			var tickets = App.Record<TicketMachineDataSC>();
+			OpenBook("3001");
+			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+			BookplayerAudioPlayer narration = null;
+			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.CurrentAudioInfo != null
+				&& audio.IsPlaying(narration.CurrentAudioInfo.Id), 600), "narration not playing");
+			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
+			Assert.Equal(0, book.CurrentFlip);
+			Assert.False(AnyHighlightShown());
+			Assert.True(Player.RunUntil(() => book.CurrentFlip == 1, 200), "the cover did not turn at its break position");
+			Assert.True(Player.RunUntil(AnyHighlightShown, 100), "no word highlighted");
+
+			Driver.Click(Driver.Find("PlayPause"));
+			Assert.False(audio.IsPlaying(narration.CurrentAudioInfo.Id));
+			float at = narration.GetCurrentAudioTime();
+			Player.Frames(30);
+			Assert.Equal(at, narration.GetCurrentAudioTime());
+			Driver.Click(Driver.Find("PlayPause"));
+			Assert.True(audio.IsPlaying(narration.CurrentAudioInfo.Id));
+
+			Assert.True(Player.RunUntil(() => tickets.Count > 0, 1500), "no ticket machine at the end");
+			Assert.Equal(3001, Assert.Single(tickets).m_ticketMachineData.currentCid);
+		}
+
+		[Fact]
+		public void GlossaryOpensFromTheFooterWithTheServerWordsPlaysAWordAndClosesAndReopens()
+		{
+			App.LogIn();
+			OpenBook("3001");
+			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+			BookplayerAudioPlayer narration = null;
+			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
+			Assert.Contains("activity_get_glossary_info", Driver.Server.RequestLog);
+
+			Driver.Click(FooterButton("ButtonGlossary"));
+			Player.Frames(40);
+			GameObject panel = GameObject.Find("GlossaryContainer").transform.GetChild(0).gameObject;
+			Assert.True(panel.activeSelf);
+			Assert.False(narration.isPlaying);
+			Assert.Equal(new[] { "seed", "sprout" }, panel.GetComponentsInChildren<UIGlossaryCell>().Select(c => c.m_wordTitle.text).ToArray());
+			Assert.Equal("The Little Seed", panel.GetComponent<CYDAVIK.Glossary.V1.Core.GlossaryManager>().m_bookTitle.GetComponent<Text>().text);
+			UIGlossaryCell seed = panel.GetComponentsInChildren<UIGlossaryCell>()[0];
+			Assert.NotNull(seed.m_Image.texture);
+			Assert.False(panel.GetComponentsInChildren<UIGlossaryCell>()[1].m_Image.gameObject.activeSelf);
+
+			Driver.Click(seed.m_wordTitle.gameObject);
+			Assert.True(Player.RunUntil(() => audio.GetComponentsInChildren<Sound2D>().Any(s => s.isPlaying && s.duration < 1f), 100), "the word's sound is not playing");
+
+			Driver.Click(FooterButton("ButtonGlossary"));
+			Player.Frames(5);
+			Assert.False(panel.activeSelf);
+			Assert.True(narration.isPlaying);
+			Driver.Click(FooterButton("ButtonGlossary"));
+			Player.Frames(40);
+			Assert.True(panel.activeSelf);
+			Driver.Click(Driver.Find("CloseButton"));
+			Player.Frames(5);
+			Assert.False(panel.activeSelf);
+		}
+
+		private static BookplayerAudioPlayer OpenBookAndWaitForNarration()
+		{
+			App.LogIn();
+			OpenBook("3001");
+			BookplayerAudioPlayer narration = null;
+			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
+			return narration;
+		}
+
+		[Fact]
+		public void BookFooterScrubsReadsAgainPausesAfterThePageAndSwitchesToSlowerNarrationAndATapTurnsTheCover()
+		{
+			BookplayerAudioPlayer narration = OpenBookAndWaitForNarration();
+			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
+			Slider timeline = Object.FindObjectOfType<CYDAVIK.BookPlayerUI.V1.UI.AudioSlider>().GetComponent<Slider>();
+
+			Driver.Click(Driver.Find("PlayPause"));
+			Driver.Click(Driver.Find("PageInputRight"));
+			Assert.True(Player.RunUntil(() => book.CurrentFlip == 1 && !book.m_isFlipping, 100), "a tap did not turn the cover");
+
+			timeline.value = 10.5f / narration.m_originalAudioTotalTime;
+			Player.Frames(2);
+			Assert.Equal(2, book.CurrentFlip);
+			Assert.InRange(narration.GetCurrentAudioTime(), 10f, 11f);
+
+			Driver.Click(Driver.Find("UIRepeatButton"));
+			Assert.InRange(narration.GetCurrentAudioTime(), 7.9f, 8.6f);
+			Assert.Equal(2, book.CurrentFlip);
+
+			Driver.Click(FooterButton("ButtonPauseToRead"));
+			Assert.True(book.m_shouldPauseAfterPageFinish);
+			Driver.Click(Driver.Find("PlayPause"));
+			Assert.True(narration.isPlaying);
+			Assert.True(Player.RunUntil(() => !narration.isPlaying, 200), "no pause at the end of the page");
+			Assert.InRange(narration.GetCurrentAudioTime(), 12.5f, 13.5f);
+			Assert.Equal(2, book.CurrentFlip);
+
+			string normal = narration.CurrentAudioInfo.Id;
+			Driver.Click(FooterButton("ButtonSlower"));
+			Assert.True(Player.RunUntil(() => narration.CurrentAudioInfo.Id != normal && !narration.ChangingAudio, 200), "no slower narration");
+			Assert.InRange(UnityAudioPlayerController.instance.GetTimeDuration(narration.CurrentAudioInfo.Id), 27.9f, 28.1f);
+		}
+
+		[Fact]
+		public void ABookWhoseDataBreaksARuleIsReportedAndClosedNotCrashedOn()
+		{
+			App.LogIn();
+			JObject content = (JObject)Driver.Server.State.Seed["media_activities"]["3001"]["engine_info"]["content_info"];
+			JToken color = content["book_color"];
+			content.Remove("book_color");
+			content["has_glossary_info"] = false;
+			try
+			{
+				OpenBook("3001");
+				Assert.True(Player.RunUntil(() => Driver.Server.RequestLog.Contains("unity_get_bundles"), 300), "no bundle request");
+				Player.Frames(60);
+				Assert.Null(GameObject.Find("RootContainer_Bookplayer"));
+				Assert.Null(GameObject.Find("LoadingSpinner"));
+				Assert.Equal("BookPlayerMain", App.ActiveScene());
+			}
+			finally
+			{
+				content["book_color"] = color;
+				content["has_glossary_info"] = true;
+			}
+		}
+
+		[Fact]
+		public void ReadToMeVideoPlaysWithItsTimelinePausesAndReportsItsEnd()
+		{
+			App.LogIn();
+			var tickets = App.Record<TicketMachineDataSC>();
+			Transmitter.instance.Send(new LoadSceneSC("TestReadToMe", new System.Collections.Generic.Dictionary<string, string> { { "cid", "3101" } }, false));
+			MediaPlayerCtrl video = null;
+			Assert.True(Player.RunUntil(() => (video = Object.FindObjectOfType<MediaPlayerCtrl>()) != null && video.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "video not playing");
+			Assert.Equal("00:03", Driver.Find("EndTimeText").GetComponent<TextMeshProUGUI>().text);
+
+			Driver.Click(Driver.Find("PauseButton"));
+			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, video.GetCurrentState());
+			int at = video.GetSeekPosition();
+			Player.Frames(10);
+			Assert.Equal(at, video.GetSeekPosition());
+			Driver.Click(Driver.Find("PlayButton"));
+			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
+
+			Assert.True(Player.RunUntil(() => tickets.Count > 0, 200), "the end was not reported");
+			Assert.Contains("user_end_activity", Driver.Server.RequestLog);
 		}
 	}
 }

@@ -65,18 +65,19 @@ namespace UnityEngine
 			}
 		}
 
-		// ---- host side ----
-
-		/// <summary>Forgets the keys pressed before a reset, whose frame numbers the restarted frame count would meet again.</summary>
-		internal static void siReset()
+		/// <summary>Forgets the keys held and pressed (Player.Reset: a new start counts its frames from 0 again).</summary>
+		internal static void Reset()
 		{
 			lock (s_lock)
 			{
 				s_held.Clear();
 				s_downFrame.Clear();
 				s_upFrame.Clear();
+				s_touches = new Touch[0];
 			}
 		}
+
+		// ---- host side ----
 
 		public static void SetMousePosition(Vector3 position)
 		{
@@ -114,19 +115,6 @@ namespace UnityEngine
 		public static void SetTouches(Touch[] touches)
 		{
 			s_touches = touches != null ? (Touch[])touches.Clone() : new Touch[0];
-		}
-
-		/// <summary>Forgets keys, buttons and touches (Player.Reset): a new start's frame count begins again, so an old
-		/// "down" frame would otherwise be seen again.</summary>
-		internal static void Reset()
-		{
-			lock (s_lock)
-			{
-				s_held.Clear();
-				s_downFrame.Clear();
-				s_upFrame.Clear();
-			}
-			s_touches = new Touch[0];
 		}
 
 		// ---- app side ----

@@ -113,8 +113,8 @@ namespace UnityEngine.StandIn
 			}
 			SceneLoads.Clear();
 			Engine.Reset();
-			Resources.ClearCache();
 			Input.Reset();
+			Resources.ClearCache();
 			OpenedUrls.Clear();
 			QuitRequested = false;
 		}

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events (Unity engine events): UnityAction delegates and UnityEvent listener lists, with the
 // persistent calls a view sets ("m_PersistentCalls": [ { "m_Target": { "ref": ... }, "m_MethodName": ..., "m_Argument":
-// { "ref": ... } or "m_IntArgument": n } ]), which run first, as the ones wired in the editor do.
+// { "ref": ... }, "m_StringArgument": "text" or "m_IntArgument": n } ]), which run first, as the ones wired in the
+// editor do; a call with no argument of its own gets the event's argument.
 using System;
 using System.Collections.Generic;
 
@@ -36,11 +37,11 @@ namespace UnityEngine.Events
 		[SerializeField]
 		private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-		protected Delegate[] Snapshot()
+		protected Delegate[] Snapshot(params object[] eventArgs)
 		{
 			foreach (PersistentCall call in m_PersistentCalls.ToArray())
 			{
-				call.Invoke();
+				call.Invoke(eventArgs);
 			}
 			return m_listeners.ToArray();
 		}
@@ -75,7 +76,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
-			foreach (Delegate d in Snapshot())
+			foreach (Delegate d in Snapshot(arg0))
 			{
 				((UnityAction<T0>)d)(arg0);
 			}
@@ -90,7 +91,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0, T1 arg1)
 		{
-			foreach (Delegate d in Snapshot())
+			foreach (Delegate d in Snapshot(arg0, arg1))
 			{
 				((UnityAction<T0, T1>)d)(arg0, arg1);
 			}
@@ -98,16 +99,18 @@ namespace UnityEngine.Events
 	}
 
 	/// <summary>A call wired in a view: a method by name on the target (a component, or the first component of a GameObject
-	/// that has it), with the argument (an object, or an int) when the method takes one.</summary>
+	/// that has it), with the argument (a text converted to the parameter's type, an object, the event's own argument, or
+	/// an int) when the method takes one.</summary>
 	[Serializable]
 	public class PersistentCall
 	{
 		public Object m_Target;
 		public string m_MethodName;
 		public Object m_Argument;
+		public string m_StringArgument;
 		public int m_IntArgument;
 
-		public void Invoke()
+		public void Invoke(object[] eventArgs)
 		{
 			List<object> targets = new List<object>();
 			GameObject go = m_Target as GameObject;
@@ -126,7 +129,11 @@ namespace UnityEngine.Events
 					if (method.Name == m_MethodName && method.GetParameters().Length <= 1)
 					{
 						System.Reflection.ParameterInfo[] parameters = method.GetParameters();
-						object argument = parameters.Length == 0 ? null : parameters[0].ParameterType == typeof(int) ? (object)m_IntArgument : m_Argument;
+						object argument = parameters.Length == 0 ? null
+							: m_StringArgument != null ? Convert.ChangeType(m_StringArgument, parameters[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture)
+							: m_Argument != null ? m_Argument
+							: eventArgs.Length == 1 && parameters[0].ParameterType.IsInstanceOfType(eventArgs[0]) ? eventArgs[0]
+							: parameters[0].ParameterType == typeof(int) ? (object)m_IntArgument : null;
 						method.Invoke(target, parameters.Length == 0 ? new object[0] : new object[] { argument });
 						return;
 					}
