@@ -218,7 +218,7 @@ namespace CYDAVIK.Art.V1.Dots
             var scaleConvtainer = globalBoardScaleHolder.GetComponent<RectTransform>();
             scaleConvtainer.sizeDelta = new Vector2(scaleConvtainer.sizeDelta.x - ArtToolBox.GetWidth(), scaleConvtainer.sizeDelta.y);
             scaleConvtainer.anchoredPosition = new Vector2(-ArtToolBox.GetWidth() / 2, 0);
-            m_monoUIBridge.ScaleBoardForPhones(globalBoardScaleHolder, command.targetTexture);
+            m_monoUIBridge.ScaleBoardForTablets(globalBoardScaleHolder, command.targetTexture);
             setCanvasVisibility(true);
 
             return 0;

@@ -7,9 +7,10 @@ namespace CYDAVIK.Art.V1.PaintingPages
 {
     public class PaintingPagesDocument : DrawingDocument {
 
-        public static PaintingPagesDocument instance;
+        [NoSerialization] public static PaintingPagesDocument instance;
 		public PaintingPagesDocument () 
         {
+            instance = this;
 			maxCommandInHistory = 20;
 
             // Reduce command history depending on the system's System Memory Size.
@@ -26,7 +27,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
             }
 		}
 
-        public PaintingPagesDocument(int rasterizedTextLayerId, int dynamicTextLayerId)
+        public PaintingPagesDocument(int rasterizedTextLayerId, int dynamicTextLayerId) : this()
         {
             this.rasterizedTextLayerId = rasterizedTextLayerId;
             this.dynamicTextLayerId = dynamicTextLayerId;
@@ -55,10 +56,6 @@ namespace CYDAVIK.Art.V1.PaintingPages
             set;
         }
         
-        private void Awake() {
-            instance = this;
-        }
-
         public Layer GetRasterizedLayer()
         {
            
