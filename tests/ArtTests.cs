@@ -135,6 +135,12 @@ namespace Tests
 			Player.Frames(5);
 			Assert.True(Near(shade, Pixel(20, 18)), "stroke not in the shade");
 
+			// The other hand, from the tool panel, turns the tool icon round.
+			Click("ToolNavigation");
+			Click("HandRight");
+			Assert.Equal(180f, Driver.Find("ToolContainerIcon").transform.localEulerAngles.y, 1);
+			Player.Wait(1.5f);
+
 			// The widest line from the line panel.
 			Click("ToolRight");
 			Click("Line0");
