@@ -207,6 +207,26 @@ namespace Tests
 			Assert.NotNull(GameObject.Find("SaveButton"));
 		}
 
+		[Fact]
+		public void PaintByLevelChangeCancelsTheActivityAndStartsTheNewLevel()
+		{
+			OpenActivity("/html5/abc/art/paint_by?cid=2001", () => GameObject.Find("ColorButtonWords(Clone)") != null);
+			int results = Driver.Server.State.GameResults.Count;
+			Click("Tab");
+			Click("Level2");
+			Click("AcceptLevelButton");
+			Assert.True(Player.RunUntil(() => Driver.Server.State.GameResults.Count == results + 1, 300), "no restart");
+			Assert.Contains(Driver.Server.State.GameResults.Values, r => (string)r["state"] == "cancelled");
+			Assert.True(Player.RunUntil(() => ((PaintByDocument)Facade.instance.currentModel.activeDocument).level.allowIncorrect, 300), "level 2 not loaded");
+
+			// Level 2 lets a wrong colour in, without counting it.
+			Player.Frames(50);
+			ChooseColour(Color.blue);
+			Click("DrawingSurface");
+			Assert.False(((PaintByDocument)Facade.instance.currentModel.activeDocument).layers.GetById(0).isPaintedCorrectly);
+			Assert.Equal(Color.blue, LayerViewSet.instance.GetLayerViewById(0).GetColor());
+		}
+
 		private static void ChooseColour(Color colour)
 		{
 			foreach (ColorButton button in Object.FindObjectsOfType<ColorButton>())
