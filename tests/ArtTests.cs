@@ -135,6 +135,12 @@ namespace Tests
 			Player.Frames(5);
 			Assert.True(Near(shade, Pixel(20, 18)), "stroke not in the shade");
 
+			// The other hand, from the tool panel, turns the tool icon round.
+			Click("ToolNavigation");
+			Click("HandRight");
+			Assert.Equal(180f, Driver.Find("ToolContainerIcon").transform.localEulerAngles.y, 1);
+			Player.Wait(1.5f);
+
 			// The widest line from the line panel.
 			Click("ToolRight");
 			Click("Line0");
@@ -199,6 +205,26 @@ namespace Tests
 			Click("Done");
 			Assert.True(Player.RunUntil(() => ended.Count > 0, 200), "activity not ended");
 			Assert.NotNull(GameObject.Find("SaveButton"));
+		}
+
+		[Fact]
+		public void PaintByLevelChangeCancelsTheActivityAndStartsTheNewLevel()
+		{
+			OpenActivity("/html5/abc/art/paint_by?cid=2001", () => GameObject.Find("ColorButtonWords(Clone)") != null);
+			int results = Driver.Server.State.GameResults.Count;
+			Click("Tab");
+			Click("Level2");
+			Click("AcceptLevelButton");
+			Assert.True(Player.RunUntil(() => Driver.Server.State.GameResults.Count == results + 1, 300), "no restart");
+			Assert.Contains(Driver.Server.State.GameResults.Values, r => (string)r["state"] == "cancelled");
+			Assert.True(Player.RunUntil(() => ((PaintByDocument)Facade.instance.currentModel.activeDocument).level.allowIncorrect, 300), "level 2 not loaded");
+
+			// Level 2 lets a wrong colour in, without counting it.
+			Player.Frames(50);
+			ChooseColour(Color.blue);
+			Click("DrawingSurface");
+			Assert.False(((PaintByDocument)Facade.instance.currentModel.activeDocument).layers.GetById(0).isPaintedCorrectly);
+			Assert.Equal(Color.blue, LayerViewSet.instance.GetLayerViewById(0).GetColor());
 		}
 
 		private static void ChooseColour(Color colour)
