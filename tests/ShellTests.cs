@@ -32,7 +32,20 @@ namespace Tests
 			Player.Frames(30);
 			Transmitter.instance.Send(new LoadSceneSC("/html5/abc/path_section"));
 			Assert.True(Player.RunUntil(() => Shell.instance.isActive && !Loading(), 300), "no shell on the web page");
-			Player.Frames(10);
+			Settle();
+		}
+
+		/// <summary>Runs frames until no scene is loading and the web view has loaded nothing new for 30 frames.</summary>
+		public static void Settle()
+		{
+			int loaded = -1, still = 0;
+			Assert.True(Player.RunUntil(() =>
+			{
+				int now = CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.LoadedUrls.Count;
+				still = now == loaded && !Loading() ? still + 1 : 0;
+				loaded = now;
+				return still >= 30;
+			}, 600), "the web view does not settle");
 		}
 
 		public static bool Loading()

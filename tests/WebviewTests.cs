@@ -30,7 +30,7 @@ namespace Tests
 			Assert.Equal("trk-0001", Cookie("track"));
 
 			Transmitter.instance.Send(new LoadSceneSC("/html5/abc/storybooks"));
-			Player.RunUntil(() => !ShellTests.Loading(), 300);
+			ShellTests.Settle();
 			Assert.StartsWith(Driver.Server.Url + "/html5/abc/storybooks", View.currentUrl);
 			new Driver(System.Console.Out).Execute("back");
 			Player.Frames(30);
@@ -70,7 +70,7 @@ namespace Tests
 			var purchases = App.Record<IAPPurchaseSC>();
 			Web("loadscene:/html5/abc/storybooks");
 			Assert.Equal("/html5/abc/storybooks", Assert.Single(loads).m_scene);
-			Player.RunUntil(() => !ShellTests.Loading(), 300);
+			ShellTests.Settle();
 
 			Web("{\"action\":\"addSound\",\"audioPath\":\"/audio/song.mp3?v=1\",\"soundId\":5,\"type\":\"content\"}", 60);
 			Assert.Contains("WebviewToSiteAudioMessage(5, 'loaded', 1)", View.EvaluatedScripts);

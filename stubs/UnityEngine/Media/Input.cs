@@ -67,6 +67,17 @@ namespace UnityEngine
 
 		// ---- host side ----
 
+		/// <summary>Forgets the keys pressed before a reset, whose frame numbers the restarted frame count would meet again.</summary>
+		internal static void siReset()
+		{
+			lock (s_lock)
+			{
+				s_held.Clear();
+				s_downFrame.Clear();
+				s_upFrame.Clear();
+			}
+		}
+
 		public static void SetMousePosition(Vector3 position)
 		{
 			mousePosition = position;

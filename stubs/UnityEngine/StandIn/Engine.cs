@@ -105,6 +105,7 @@ namespace UnityEngine.StandIn
 			FixedTime = 0;
 			TimeScale = 1f;
 			FrameCount = 0;
+			Input.siReset();
 		}
 
 		// ---- scenes ----
