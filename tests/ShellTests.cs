@@ -17,9 +17,13 @@ namespace Tests
 	{
 		/// <summary>From the start through the login page to the go-to scene, then (the student home page being
 		/// another issue's) to a web page through the app's own scene-load command, where the shell shows.</summary>
-		public static void LogInToAWebPage()
+		public static void LogInToAWebPage(System.Action beforeLogin = null)
 		{
 			App.Start(3);
+			if (beforeLogin != null)
+			{
+				beforeLogin();
+			}
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
 			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
@@ -66,14 +70,13 @@ namespace Tests
 		[Fact]
 		public void NavBarShowsTheChildAndItsButtonsGoWhereTheySay()
 		{
-			JObjectName("1001", "Alexandrinaberta");
 			try
 			{
-				LogInToAWebPage();
+				LogInToAWebPage(() => Driver.Server.State.Member("1001")["firstname"] = "Alexandrinaberta");
 			}
 			finally
 			{
-				JObjectName("1001", "Sam");
+				Driver.Server.State.Member("1001")["firstname"] = "Sam";
 			}
 			Assert.Equal("Alexandrinaber", Text("AvatarNameText"));
 			Assert.Equal("120", Text("TicketsText"));
@@ -147,15 +150,6 @@ namespace Tests
 			Assert.Equal("high", webview.GetCookie(domain, "speedsetting"));
 			ShellOptionPanel.instance.OnImageSettingsPressed();
 			Assert.True(string.IsNullOrEmpty(webview.GetCookie(domain, "speedsetting")));
-		}
-
-		private static void JObjectName(string id, string name)
-		{
-			if (Driver.Server == null)
-			{
-				App.Start(0);
-			}
-			Driver.Server.State.Member(id)["firstname"] = name;
 		}
 	}
 }

@@ -107,6 +107,9 @@ namespace UnityEngine.StandIn
 		/// loaded assets.</summary>
 		public static void Reset()
 		{
+			// Outside work of the previous start (an HTTP request still under way) ends first, so that its completion
+			// is dropped with the rest instead of reaching the next start.
+			SpinWait.SpinUntil(() => Volatile.Read(ref s_pendingAsync) <= 0, TimeSpan.FromSeconds(10));
 			Action ignored;
 			while (s_posted.TryDequeue(out ignored))
 			{

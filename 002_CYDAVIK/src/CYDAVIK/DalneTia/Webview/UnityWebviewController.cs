@@ -565,6 +565,9 @@ namespace CYDAVIK.DalneTia.Webview
                 UnityAudioPlayerController.instance.WebviewReleaseAudioMemory();
             }
 
+            // The load is done: clear the handle (a frame on, after StartCoroutine has stored it) so isLoading ends.
+            yield return null;
+            m_webviewLoadingCR = null;
         }
 
         public void HandleSC(LoadOfflineContentWebview command)
