@@ -16,20 +16,21 @@ namespace Tests
 	public class ShellTests
 	{
 		/// <summary>From the start through the login page to the go-to scene, then (the student home page being
-		/// another issue's) to a web page through the app's own scene-load command, where the shell shows.</summary>
+		/// another issue's) to a web page through the app's own scene-load command, where the shell shows. beforeLogin runs
+		/// on the filled login form.</summary>
 		public static void LogInToAWebPage(System.Action beforeLogin = null)
 		{
 			App.Start(3);
-			if (beforeLogin != null)
-			{
-				beforeLogin();
-			}
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
 			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
 			Player.Frames(20);
 			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
 			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
+			if (beforeLogin != null)
+			{
+				beforeLogin();
+			}
 			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Driver.Find("LoginButton"));
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain") && Shell.instance != null, 900), "no go-to scene");
