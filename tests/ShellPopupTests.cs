@@ -1,0 +1,61 @@
+// Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, start new
+// session, feature unavailable, feedback; each opened the way the app opens it.
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Popups;
+using Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class ShellPopupTests
+	{
+		[Fact]
+		public void ChangeUserListsTheFamilyWithTheCurrentChildAndItsLogoutAsksFirst()
+		{
+			ShellTests.LogInToAWebPage();
+			Driver.Click(Driver.Find("ChangeUserButton"));
+			Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<TextMeshProUGUI>().Count(t => t.name == "Username" && t.text.Length > 0) == 3, 200), "no family");
+			var names = GameObject.FindObjectsOfType<TextMeshProUGUI>().Where(t => t.name == "Username").Select(t => t.text).OrderBy(n => n).ToArray();
+			Assert.Equal(new[] { "Mia", "Pat", "Sam" }, names);
+			Transform sam = GameObject.FindObjectsOfType<TextMeshProUGUI>().First(t => t.name == "Username" && t.text == "Sam").transform.parent;
+			Assert.True(sam.Find("Selected").gameObject.activeSelf);
+
+			Driver.Click(Driver.Find("LogoutButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no logout confirmation");
+			Player.Frames(2);
+			Assert.False(ShellTests.Shown("AvatarButton_ChangeuserParent"));
+			Driver.Click(Driver.Find("ConfirmButton"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
+		}
+
+		[Fact]
+		public void StartNewSessionFeatureUnavailableAndFeedbackPopupsShowAndAnswer()
+		{
+			ShellTests.LogInToAWebPage();
+			Transmitter.instance.Send(new ShowMessageSC("Popup_StartNewSessionConfirmation", typeof(StartNewSessionConfirmationWindow), null));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");
+			Driver.Click(Driver.Find("CancelButton"));
+			Player.Frames(2);
+			Assert.False(ShellTests.Shown("ConfirmButton"));
+
+			WindowsManager.instance.OpenFeatureUnavailableDevice();
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("Header"), 100), "no feature-unavailable popup");
+			Assert.Equal("This feature is not available on this mobile device.", Driver.Find("Header").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+			Driver.Click(Driver.Find("CloseButton"));
+			Player.Frames(2);
+			Assert.False(ShellTests.Shown("Header"));
+
+			int responses = Driver.Server.State.PopupResponses.Count(r => r == "feedback");
+			WindowsManager.instance.OpenFeedback();
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("PasswordInput"), 100), "no feedback popup");
+			Driver.Type(Driver.Find("PasswordInput"), "More songs please");
+			Driver.Click(Driver.Find("CTAButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("message"), 200), "no feedback confirmation");
+			Assert.Equal(responses + 1, Driver.Server.State.PopupResponses.Count(r => r == "feedback"));
+		}
+	}
+}
