@@ -30,25 +30,25 @@ namespace Tests
 		}
 
 		/// <summary>A fresh start, then through the non-member home page and the login form with the seed parent account
-		/// to the student homepage; onTheServer runs first, on this start's server stand-in.</summary>
-		public static void LogIn(Action onTheServer = null)
+		/// to the student homepage; beforeTheTap runs on the filled form (this start's server stand-in is up).</summary>
+		public static void LogIn(Action beforeTheTap = null)
 		{
 			Start(3);
-			onTheServer?.Invoke();
 			Assert.True(Player.RunUntil(() => ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			SubmitLogin("parent@example.com", "garden42");
+			SubmitLogin("parent@example.com", "garden42", beforeTheTap);
 			Assert.True(Player.RunUntil(AtHome, 900), "no student homepage after the login");
 			Player.Frames(30);
 		}
 
 		/// <summary>From the non-member home page to the login form, then types the two fields and taps login.</summary>
-		public static void SubmitLogin(string email, string password)
+		public static void SubmitLogin(string email, string password, Action beforeTheTap = null)
 		{
 			new Driver(Console.Out).Execute("click Go to login Server Ok");
 			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
 			Player.Frames(20);
 			Driver.Type(Driver.Find("InputFieldEmail"), email);
 			Driver.Type(Driver.Find("InputFieldPassword"), password);
+			beforeTheTap?.Invoke();
 			Driver.Click(Driver.Find("LoginButton"));
 		}
 

@@ -16,24 +16,28 @@ namespace Tests
 	public class ShellTests
 	{
 		/// <summary>From the start through the login page to the go-to scene, then (the student home page being
-		/// another issue's) to a web page through the app's own scene-load command, where the shell shows.</summary>
-		public static void LogInToAWebPage(System.Action onTheServer = null)
+		/// another issue's) to a web page through the app's own scene-load command, where the shell shows. beforeLogin runs
+		/// on the filled login form.</summary>
+		public static void LogInToAWebPage(System.Action beforeLogin = null)
 		{
-			App.Start(3);
-			onTheServer?.Invoke();
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
-			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
-			var loads = App.Record<LoadSceneSC>();
-			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(() => App.AtHome() && Shell.instance != null, 900), "no go-to scene");
-			Player.Frames(30);
+			App.LogIn(beforeLogin);
+			Assert.True(Player.RunUntil(() => Shell.instance != null, 300), "no shell");
 			Transmitter.instance.Send(new LoadSceneSC("/html5/abc/path_section"));
 			Assert.True(Player.RunUntil(() => Shell.instance.isActive && !Loading(), 300), "no shell on the web page");
-			Player.Frames(10);
+			Settle();
+		}
+
+		/// <summary>Runs frames until no scene is loading and the web view has loaded nothing new for 30 frames.</summary>
+		public static void Settle()
+		{
+			int loaded = -1, still = 0;
+			Assert.True(Player.RunUntil(() =>
+			{
+				int now = CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.LoadedUrls.Count;
+				still = now == loaded && !Loading() ? still + 1 : 0;
+				loaded = now;
+				return still >= 30;
+			}, 600), "the web view does not settle");
 		}
 
 		public static bool Loading()
@@ -54,7 +58,14 @@ namespace Tests
 		[Fact]
 		public void NavBarShowsTheChildAndItsButtonsGoWhereTheySay()
 		{
-			LogInToAWebPage(() => Driver.Server.State.Member("1001")["firstname"] = "Alexandrinaberta");
+			try
+			{
+				LogInToAWebPage(() => Driver.Server.State.Member("1001")["firstname"] = "Alexandrinaberta");
+			}
+			finally
+			{
+				Driver.Server.State.Member("1001")["firstname"] = "Sam";
+			}
 			Assert.Equal("Alexandrinaber", Text("AvatarNameText"));
 			Assert.Equal("120", Text("TicketsText"));
 			Assert.True(Shown("ChangeUserButton") && Shown("SearchButton") && Shown("HomeButton"));
