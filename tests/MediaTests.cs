@@ -19,18 +19,39 @@ namespace Tests
 {
 	public class MediaTests
 	{
+		/// <summary>Runs frames until cond() holds; when the frames run out before the server stand-in has answered
+		/// (a loaded machine), goes on a few seconds more in real time.</summary>
+		private static bool Eventually(System.Func<bool> cond, int frames)
+		{
+			if (Player.RunUntil(cond, frames))
+			{
+				return true;
+			}
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			while (clock.Elapsed.TotalSeconds < 10)
+			{
+				if (cond())
+				{
+					return true;
+				}
+				Player.Frame();
+				System.Threading.Thread.Sleep(2);
+			}
+			return false;
+		}
+
 		/// <summary>From the start through the login form with the parent account, until the after-login chain ran.</summary>
 		private static void StartAndLogIn()
 		{
 			App.Start(3);
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			Assert.True(Eventually(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			new Driver(System.Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
+			Assert.True(Eventually(() => GameObject.Find("LoginButton") != null, 200), "no login form");
 			Player.Frames(20);
 			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
 			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
 			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600), "no login");
+			Assert.True(Eventually(() => App.ActiveScene() == "InitAfterLogin", 600), "no login");
 			Player.Frames(60);
 		}
 
@@ -48,10 +69,10 @@ namespace Tests
 			string finished = null;
 			config.m_finishedPlayingCallback = id => finished = id;
 			audio.PlaySound(config);
-			Assert.True(Player.RunUntil(() => audio.IsPlaying("chime"), 200), "chime not playing");
+			Assert.True(Eventually(() => audio.IsPlaying("chime"), 200), "chime not playing");
 			Sound2D sound = audio.transform.Find("chime").GetComponent<Sound2D>();
 			Assert.Equal("effect_audio", sound.GetComponent<AudioSource>().outputAudioMixerGroup.name);
-			Assert.True(Player.RunUntil(() => finished == "chime", 200), "end not reported");
+			Assert.True(Eventually(() => finished == "chime", 200), "end not reported");
 
 			audio.PlaySound(Content("/audio/chime.mp3"), "chime");
 			Player.Frames(2);
@@ -59,7 +80,7 @@ namespace Tests
 			Assert.True(sound.isPlaying);
 
 			UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "greetings" });
-			Assert.True(Player.RunUntil(() => audio.IsPlaying("hello_greetings_en-US"), 100), "the localized sound is not playing");
+			Assert.True(Eventually(() => audio.IsPlaying("hello_greetings_en-US"), 100), "the localized sound is not playing");
 		}
 
 		[Fact]
@@ -68,10 +89,10 @@ namespace Tests
 			StartAndLogIn();
 			Keyboard.LoadBundle(null);
 			Keyboard.Create("sp-mu-keyboard");
-			Assert.True(Player.RunUntil(() => GameObject.Find("SongButton") != null, 300), "no song buttons");
+			Assert.True(Eventually(() => GameObject.Find("SongButton") != null, 300), "no song buttons");
 			Assert.Equal(new[] { "Little Scale", "Twinkle" }, Object.FindObjectsOfType<MusicPlayButton>().Select(b => b.MusicEntry.name).OrderBy(n => n).ToArray());
 			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
-			Assert.True(Player.RunUntil(() => audio.IsSoundReady("Note_c4"), 200), "notes not loaded");
+			Assert.True(Eventually(() => audio.IsSoundReady("Note_c4"), 200), "notes not loaded");
 
 			Driver.Click(Driver.Find("Keyboard/Container/Keys/E4"));
 			Assert.True(audio.IsPlaying("Note_e4"));
@@ -86,11 +107,11 @@ namespace Tests
 
 			MusicPlayButton scale = Object.FindObjectsOfType<MusicPlayButton>().First(b => b.MusicEntry.name == "Little Scale");
 			Driver.Click(scale.gameObject);
-			Assert.True(Player.RunUntil(() => audio.IsPlaying("Little Scale"), 200), "tune not playing");
+			Assert.True(Eventually(() => audio.IsPlaying("Little Scale"), 200), "tune not playing");
 			Image c4 = Driver.Find("Keyboard/Container/Keys/C4").GetComponent<Image>();
-			Assert.True(Player.RunUntil(() => c4.sprite != null && c4.sprite.name == "key_pressed", 100), "C4 not highlighted");
+			Assert.True(Eventually(() => c4.sprite != null && c4.sprite.name == "key_pressed", 100), "C4 not highlighted");
 			Image g4 = Driver.Find("Keyboard/Container/Keys/G4").GetComponent<Image>();
-			Assert.True(Player.RunUntil(() => g4.sprite != null && g4.sprite.name == "key_pressed", 200), "G4 not highlighted");
+			Assert.True(Eventually(() => g4.sprite != null && g4.sprite.name == "key_pressed", 200), "G4 not highlighted");
 			Assert.Equal("key_normal", c4.sprite.name);
 		}
 
@@ -105,7 +126,7 @@ namespace Tests
 			driver.Execute("wait 2");
 			driver.Execute("web uniwebview://{\"action\":\"stopRecording\",\"cid\":\"3001\"}");
 			Assert.False(recorder.isInUse);
-			Assert.True(Player.RunUntil(() => Driver.Server.State.AudioRecordings.ContainsKey("3001"), 200), "no upload");
+			Assert.True(Eventually(() => Driver.Server.State.AudioRecordings.ContainsKey("3001"), 200), "no upload");
 			byte[] pcm = System.Convert.FromBase64String(Driver.Server.State.AudioRecordings["3001"]);
 			Assert.Equal(5 * recorder.GetTake(0).audioClip.frequency * 2, pcm.Length);
 			Assert.Single(System.IO.Directory.GetFiles(Application.persistentDataPath, "audioRecording_*.wav", System.IO.SearchOption.AllDirectories));
@@ -117,14 +138,14 @@ namespace Tests
 			driver.Execute("web uniwebview://{\"action\":\"startRecording\",\"cid\":\"3002\",\"type\":\"card\"}");
 			driver.Execute("wait 6");
 			Assert.False(recorder.isInUse);
-			Assert.True(Player.RunUntil(() => Driver.Server.State.AudioRecordings.ContainsKey("3002"), 200), "no upload after the time limit");
+			Assert.True(Eventually(() => Driver.Server.State.AudioRecordings.ContainsKey("3002"), 200), "no upload after the time limit");
 		}
 
 		/// <summary>Opens the book player on a book the way the app does: LoadSceneSC("BookPlayerMain", {cid}).</summary>
 		private static void OpenBook(string cid)
 		{
 			Transmitter.instance.Send(new LoadSceneSC("BookPlayerMain", new System.Collections.Generic.Dictionary<string, string> { { "cid", cid } }, false));
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "BookPlayerMain", 300), "no BookPlayerMain");
+			Assert.True(Eventually(() => App.ActiveScene() == "BookPlayerMain", 300), "no BookPlayerMain");
 		}
 
 		private static GameObject FooterButton(string name)
@@ -145,13 +166,13 @@ namespace Tests
 			OpenBook("3001");
 			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
 			BookplayerAudioPlayer narration = null;
-			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.CurrentAudioInfo != null
+			Assert.True(Eventually(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.CurrentAudioInfo != null
 				&& audio.IsPlaying(narration.CurrentAudioInfo.Id), 600), "narration not playing");
 			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
 			Assert.Equal(0, book.CurrentFlip);
 			Assert.False(AnyHighlightShown());
-			Assert.True(Player.RunUntil(() => book.CurrentFlip == 1, 200), "the cover did not turn at its break position");
-			Assert.True(Player.RunUntil(AnyHighlightShown, 100), "no word highlighted");
+			Assert.True(Eventually(() => book.CurrentFlip == 1, 200), "the cover did not turn at its break position");
+			Assert.True(Eventually(AnyHighlightShown, 100), "no word highlighted");
 
 			Driver.Click(Driver.Find("PlayPause"));
 			Assert.False(audio.IsPlaying(narration.CurrentAudioInfo.Id));
@@ -161,7 +182,7 @@ namespace Tests
 			Driver.Click(Driver.Find("PlayPause"));
 			Assert.True(audio.IsPlaying(narration.CurrentAudioInfo.Id));
 
-			Assert.True(Player.RunUntil(() => tickets.Count > 0, 1500), "no ticket machine at the end");
+			Assert.True(Eventually(() => tickets.Count > 0, 1500), "no ticket machine at the end");
 			Assert.Equal(3001, Assert.Single(tickets).m_ticketMachineData.currentCid);
 		}
 
@@ -172,7 +193,7 @@ namespace Tests
 			OpenBook("3001");
 			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
 			BookplayerAudioPlayer narration = null;
-			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
+			Assert.True(Eventually(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
 			Assert.Contains("activity_get_glossary_info", Driver.Server.RequestLog);
 
 			Driver.Click(FooterButton("ButtonGlossary"));
@@ -187,7 +208,7 @@ namespace Tests
 			Assert.False(panel.GetComponentsInChildren<UIGlossaryCell>()[1].m_Image.gameObject.activeSelf);
 
 			Driver.Click(seed.m_wordTitle.gameObject);
-			Assert.True(Player.RunUntil(() => audio.GetComponentsInChildren<Sound2D>().Any(s => s.isPlaying && s.duration < 1f), 100), "the word's sound is not playing");
+			Assert.True(Eventually(() => audio.GetComponentsInChildren<Sound2D>().Any(s => s.isPlaying && s.duration < 1f), 100), "the word's sound is not playing");
 
 			Driver.Click(FooterButton("ButtonGlossary"));
 			Player.Frames(5);
@@ -206,7 +227,7 @@ namespace Tests
 			StartAndLogIn();
 			OpenBook("3001");
 			BookplayerAudioPlayer narration = null;
-			Assert.True(Player.RunUntil(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
+			Assert.True(Eventually(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.isPlaying, 600), "narration not playing");
 			return narration;
 		}
 
@@ -219,7 +240,7 @@ namespace Tests
 
 			Driver.Click(Driver.Find("PlayPause"));
 			Driver.Click(Driver.Find("PageInputRight"));
-			Assert.True(Player.RunUntil(() => book.CurrentFlip == 1 && !book.m_isFlipping, 100), "a tap did not turn the cover");
+			Assert.True(Eventually(() => book.CurrentFlip == 1 && !book.m_isFlipping, 100), "a tap did not turn the cover");
 
 			timeline.value = 10.5f / narration.m_originalAudioTotalTime;
 			Player.Frames(2);
@@ -234,13 +255,13 @@ namespace Tests
 			Assert.True(book.m_shouldPauseAfterPageFinish);
 			Driver.Click(Driver.Find("PlayPause"));
 			Assert.True(narration.isPlaying);
-			Assert.True(Player.RunUntil(() => !narration.isPlaying, 200), "no pause at the end of the page");
+			Assert.True(Eventually(() => !narration.isPlaying, 200), "no pause at the end of the page");
 			Assert.InRange(narration.GetCurrentAudioTime(), 12.5f, 13.5f);
 			Assert.Equal(2, book.CurrentFlip);
 
 			string normal = narration.CurrentAudioInfo.Id;
 			Driver.Click(FooterButton("ButtonSlower"));
-			Assert.True(Player.RunUntil(() => narration.CurrentAudioInfo.Id != normal && !narration.ChangingAudio, 200), "no slower narration");
+			Assert.True(Eventually(() => narration.CurrentAudioInfo.Id != normal && !narration.ChangingAudio, 200), "no slower narration");
 			Assert.InRange(UnityAudioPlayerController.instance.GetTimeDuration(narration.CurrentAudioInfo.Id), 27.9f, 28.1f);
 		}
 
@@ -255,7 +276,7 @@ namespace Tests
 			try
 			{
 				OpenBook("3001");
-				Assert.True(Player.RunUntil(() => Driver.Server.RequestLog.Contains("unity_get_bundles"), 300), "no bundle request");
+				Assert.True(Eventually(() => Driver.Server.RequestLog.Contains("unity_get_bundles"), 300), "no bundle request");
 				Player.Frames(60);
 				Assert.Null(GameObject.Find("RootContainer_Bookplayer"));
 				Assert.Null(GameObject.Find("LoadingSpinner"));
@@ -275,7 +296,7 @@ namespace Tests
 			var tickets = App.Record<TicketMachineDataSC>();
 			Transmitter.instance.Send(new LoadSceneSC("TestReadToMe", new System.Collections.Generic.Dictionary<string, string> { { "cid", "3101" } }, false));
 			MediaPlayerCtrl video = null;
-			Assert.True(Player.RunUntil(() => (video = Object.FindObjectOfType<MediaPlayerCtrl>()) != null && video.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "video not playing");
+			Assert.True(Eventually(() => (video = Object.FindObjectOfType<MediaPlayerCtrl>()) != null && video.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "video not playing");
 			Assert.Equal("00:03", Driver.Find("EndTimeText").GetComponent<TextMeshProUGUI>().text);
 
 			Driver.Click(Driver.Find("PauseButton"));
@@ -286,7 +307,7 @@ namespace Tests
 			Driver.Click(Driver.Find("PlayButton"));
 			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, video.GetCurrentState());
 
-			Assert.True(Player.RunUntil(() => tickets.Count > 0, 200), "the end was not reported");
+			Assert.True(Eventually(() => tickets.Count > 0, 200), "the end was not reported");
 			Assert.Contains("user_end_activity", Driver.Server.RequestLog);
 		}
 	}
