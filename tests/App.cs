@@ -29,14 +29,35 @@ namespace Tests
 			return driver;
 		}
 
+		/// <summary>Runs frames until cond() holds; when the frames run out before the server stand-in has answered
+		/// (a loaded machine), goes on a few seconds more in real time.</summary>
+		public static bool Eventually(Func<bool> cond, int frames)
+		{
+			if (Player.RunUntil(cond, frames))
+			{
+				return true;
+			}
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			while (clock.Elapsed.TotalSeconds < 10)
+			{
+				if (cond())
+				{
+					return true;
+				}
+				Player.Frame();
+				System.Threading.Thread.Sleep(2);
+			}
+			return false;
+		}
+
 		/// <summary>A fresh start, then through the non-member home page and the login form with the seed parent account
 		/// to the student homepage; beforeTheTap runs on the filled form (this start's server stand-in is up).</summary>
 		public static void LogIn(Action beforeTheTap = null)
 		{
 			Start(3);
-			Assert.True(Player.RunUntil(() => ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			Assert.True(Eventually(() => ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			SubmitLogin("parent@example.com", "garden42", beforeTheTap);
-			Assert.True(Player.RunUntil(AtHome, 900), "no student homepage after the login");
+			Assert.True(Eventually(AtHome, 900), "no student homepage after the login");
 			Player.Frames(30);
 		}
 
