@@ -20,7 +20,7 @@ namespace Tests
 		internal static void LogInAndEnter(string scene)
 		{
 			// A first start takes what an earlier test left in flight (replies, scene loads), then the app starts afresh.
-			App.Start(30);
+			App.Start(100);
 			App.Start(3);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			var loads = App.Record<LoadSceneSC>();
@@ -359,6 +359,18 @@ namespace Tests
 					history.RemoveAt(history.Count - 1);
 				}
 			}
+		}
+
+		[Fact]
+		public void ParentHomepageLoadsItsDynamicLinksAndALinkOpensItsScene()
+		{
+			LogInAndEnter("ParentHomepage");
+			const string LINKS = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters";
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>() != null
+				&& Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS).transform.childCount == 3, 200), "no links");
+			Player.Frames(10);
+			Click(Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS + "/MyAccount"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentMyAccount", 200), "link went nowhere");
 		}
 	}
 }
