@@ -72,6 +72,18 @@ namespace UnityEngine
 			mousePosition = position;
 		}
 
+		/// <summary>A new start of the player: no key, button or touch is down (their frame numbers start over).</summary>
+		internal static void Reset()
+		{
+			lock (s_lock)
+			{
+				s_held.Clear();
+				s_downFrame.Clear();
+				s_upFrame.Clear();
+				s_touches = new Touch[0];
+			}
+		}
+
 		public static void SimulateKeyDown(KeyCode key)
 		{
 			lock (s_lock)

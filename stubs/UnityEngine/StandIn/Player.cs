@@ -112,6 +112,7 @@ namespace UnityEngine.StandIn
 			{
 			}
 			SceneLoads.Clear();
+			Input.Reset();
 			Engine.Reset();
 			Resources.ClearCache();
 			OpenedUrls.Clear();
