@@ -19,19 +19,7 @@ namespace Tests
 		/// <summary>From the start through the login page, then into the parent scene as the password gate does.</summary>
 		internal static void LogInAndEnter(string scene)
 		{
-			// A first start takes what an earlier test left in flight (replies, scene loads), then the app starts afresh.
-			App.Start(30);
-			App.Start(3);
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			var loads = App.Record<LoadSceneSC>();
-			new Driver(Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
-			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
-			Driver.Click(Driver.Find("LoginButton"));
-			Assert.True(Player.RunUntil(App.AtHome, 900), "not logged in");
-			Player.Frames(30);
+			App.LogIn();
 			Enter(scene);
 		}
 
@@ -365,6 +353,18 @@ namespace Tests
 					history.RemoveAt(history.Count - 1);
 				}
 			}
+		}
+
+		[Fact]
+		public void ParentHomepageLoadsItsDynamicLinksAndALinkOpensItsScene()
+		{
+			LogInAndEnter("ParentHomepage");
+			const string LINKS = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters";
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>() != null
+				&& Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS).transform.childCount == 3, 200), "no links");
+			Player.Frames(10);
+			Click(Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS + "/MyAccount"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentMyAccount", 200), "link went nowhere");
 		}
 	}
 }
