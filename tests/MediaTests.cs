@@ -148,6 +148,7 @@ namespace Tests
 
 			Assert.True(App.Eventually(() => tickets.Count > 0, 1500), "no ticket machine at the end");
 			Assert.Equal(3001, Assert.Single(tickets).m_ticketMachineData.currentCid);
+			Assert.True(App.Eventually(() => TicketMachine.Find() != null, 600), "the ticket machine is not shown");
 		}
 
 		[Fact]
@@ -273,6 +274,7 @@ namespace Tests
 
 			Assert.True(App.Eventually(() => tickets.Count > 0, 200), "the end was not reported");
 			Assert.Contains("user_end_activity", Driver.Server.RequestLog);
+			Assert.True(App.Eventually(() => TicketMachine.Find() != null, 600), "the ticket machine is not shown");
 		}
 	}
 }
