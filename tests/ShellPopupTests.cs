@@ -1,5 +1,5 @@
 // Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, start new
-// session, feature unavailable, feedback; each opened the way the app opens it.
+// session, feature unavailable, feedback, forgotten password; each opened the way the app opens it.
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
@@ -56,6 +56,26 @@ namespace Tests
 			Driver.Click(Driver.Find("CTAButton"));
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("message"), 200), "no feedback confirmation");
 			Assert.Equal(responses + 1, Driver.Server.State.PopupResponses.Count(r => r == "feedback"));
+		}
+
+		[Fact]
+		public void ForgotPasswordFromThePasswordPopupRefusesAnUnknownEmailAndMailsTheAccountOne()
+		{
+			ShellTests.LogInToAWebPage();
+			Driver.Click(Driver.Find("OptionsButton"));
+			Driver.Click(Driver.Find("ParentButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ForgotPasswordButton"), 100), "no password popup");
+			Driver.Click(Driver.Find("ForgotPasswordButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("SendButton"), 100), "no forgot-password popup");
+			Assert.False(ShellTests.Shown("PasswordInputField"));
+			Driver.Type(Driver.Find("EmailInput"), "someone@example.com");
+			Driver.Click(Driver.Find("SendButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ErrorText"), 100), "an unknown email was not refused");
+			Driver.Type(Driver.Find("EmailInput"), "parent@example.com");
+			Driver.Click(Driver.Find("SendButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("CTAButton"), 100), "no confirmation");
+			Assert.False(ShellTests.Shown("SendButton"));
+			Assert.Contains("password_reset_mail", Driver.Server.RequestLog);
 		}
 	}
 }

@@ -1,6 +1,7 @@
-// Stand-in for the app's web server, the shell's part: the site's purchase verification page, which the web view
-// controller posts a store receipt to (member_Id, receipt-data, transaction_id). No store can be asked here, so no
-// purchase is ever verified: the reply is the page's failure answer.
+// Stand-in for the app's web server, the shell's part: the forgotten-password mail (payload true when the email is
+// the account's; no mail is sent) and the site's purchase verification page, which the web view controller posts a
+// store receipt to (member_Id, receipt-data, transaction_id). No store can be asked here, so no purchase is ever
+// verified: the reply is the page's failure answer.
 using Newtonsoft.Json.Linq;
 
 namespace StandIn.Server
@@ -8,6 +9,18 @@ namespace StandIn.Server
 	public partial class Server
 	{
 		private const string PURCHASE_PATH = "/xml/service/ela/process_purchase.php";
+
+		/// <summary>user_reset_account_password [email].</summary>
+		private JObject ResetAccountPassword(Request request, Call call)
+		{
+			string email = call.Scalar(0);
+			if (string.IsNullOrEmpty(email) || !string.Equals(email.Trim(), (string)State.Account["email"], System.StringComparison.OrdinalIgnoreCase))
+			{
+				return Fail(NO_EMAIL_ADDRESS_FOUND);
+			}
+			State.Log("password_reset_mail");
+			return Ok(true);
+		}
 
 		private JObject ProcessPurchase(Request request)
 		{

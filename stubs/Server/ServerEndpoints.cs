@@ -88,6 +88,7 @@ namespace StandIn.Server
 				case "parent_delete_child": handler = DeleteChild; break;
 				case "parent_reset_child_path": handler = ResetChildPath; break;
 				case "parent_get_faq_content": handler = FaqContent; break;
+				case "user_reset_account_password": handler = ResetAccountPassword; break;
 				default:
 					if (ContentTable(key) != null)
 					{
@@ -118,7 +119,8 @@ namespace StandIn.Server
 				"parent_validate_password", "parent_get_subscription_info", "parent_get_billing_info",
 				"parent_get_transaction_history", "parent_update_billing_method", "parent_get_children_info",
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
-				"parent_get_faq_content"
+				"parent_get_faq_content",
+				"user_reset_account_password"
 			};
 			JObject content = State.Seed["content"] as JObject;
 			return content == null ? keys : keys.Concat(content.Properties().Select(p => p.Name)).Distinct();
