@@ -152,5 +152,31 @@ namespace Tests
 			ShellOptionPanel.instance.OnImageSettingsPressed();
 			Assert.True(string.IsNullOrEmpty(webview.GetCookie(domain, "speedsetting")));
 		}
+
+		[Fact]
+		public void ForAStudentTheTeacherOptionAndForAnAssessmentAccountTheAssessmentsOptionAskThePasswordFirst()
+		{
+			try
+			{
+				LogInToAWebPage(() =>
+				{
+					Driver.Server.State.Member("1001")["type_of_user"] = "student";
+					Driver.Server.State.Account["has_assessment_access"] = true;
+				});
+			}
+			finally
+			{
+				Driver.Server.State.Member("1001")["type_of_user"] = "child";
+				Driver.Server.State.Account["has_assessment_access"] = false;
+			}
+			var loads = App.Record<LoadSceneSC>();
+			Option("AssessmentsButton");
+			EnterPassword("garden42");
+			Option("TeacherButton");
+			EnterPassword("garden42");
+			Assert.True(Player.RunUntil(() => loads.Count == 2, 100), "no teacher homepage");
+			Assert.Equal(new[] { "AssessmentsMain", "TeacherHomepage" }, loads.Select(l => l.m_scene).ToArray());
+			Assert.Equal("1000", UserDataManager.instance.GetCurrentUser().m_id);
+		}
 	}
 }

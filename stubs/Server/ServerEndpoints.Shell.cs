@@ -1,4 +1,5 @@
-// Stand-in for the app's web server, the shell's part: the forgotten-password mail (payload true when the email is
+// Stand-in for the app's web server, the shell's part: the switch back to the teacher (master) account, which the
+// app makes after its own teacher-password check; the forgotten-password mail (payload true when the email is
 // the account's; no mail is sent) and the site's purchase verification page, which the web view controller posts a
 // store receipt to (member_Id, receipt-data, transaction_id). No store can be asked here, so no purchase is ever
 // verified: the reply is the page's failure answer.
@@ -20,6 +21,17 @@ namespace StandIn.Server
 			}
 			State.Log("password_reset_mail");
 			return Ok(true);
+		}
+
+		/// <summary>teacher_change [master id, ""]: the session's user becomes the master account again.</summary>
+		private JObject TeacherChange(Request request, Call call)
+		{
+			if (call.Scalar(0) != State.MasterId)
+			{
+				return Fail(INVALID_INPUT);
+			}
+			call.Session.UserId = State.MasterId;
+			return Ok(UserModel(call.Session));
 		}
 
 		private JObject ProcessPurchase(Request request)
