@@ -95,8 +95,20 @@ namespace Tests
 			Player.Frames(20);
 			Assert.DoesNotContain(loads, l => l.m_scene == "LoginPage");
 
+			Web("{\"action\":\"displayAgeGateWithNavTo\",\"url\":\"/html5/abc/grownups\",\"openBrowser\":false}");
+			Assert.True(ShellTests.Shown("SwipeBackgroundHitBox"));
+			new Driver(System.Console.Out).Execute("drag SwipeBackgroundHitBox 20 0");
+			Assert.True(ShellTests.Shown("SwipeBackgroundHitBox"));
+			Assert.DoesNotContain(loads, l => l.m_scene == "/html5/abc/grownups");
+			Driver.Click(Driver.Find("CloseButton"));
+			Player.Frames(2);
+
+			var logins = App.Record<CYDAVIK.AppSession.V1.CallLoginSC>();
 			Web("{\"action\":\"openPopup\",\"type\":\"libraryLogin\"}");
-			Assert.True(ShellTests.Shown("ClickHereButton"));
+			Driver.Type(Driver.Find("EmailInputField"), "parent@example.com");
+			Driver.Type(Driver.Find("PasswordInputField"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.Equal("parent@example.com", Assert.Single(logins).Login);
 			Web("{\"action\":\"logout\"}");
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
 		}
