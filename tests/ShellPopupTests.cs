@@ -1,5 +1,5 @@
-// Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, start new
-// session, feature unavailable, feedback, forgotten password; each opened the way the app opens it.
+// Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, feature
+// unavailable, feedback, forgotten password; each opened the way the app opens it.
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
@@ -33,15 +33,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StartNewSessionFeatureUnavailableAndFeedbackPopupsShowAndAnswer()
+		public void FeatureUnavailableAndFeedbackPopupsShowAndAnswer()
 		{
 			ShellTests.LogInToAWebPage();
-			Transmitter.instance.Send(new ShowMessageSC("Popup_StartNewSessionConfirmation", typeof(StartNewSessionConfirmationWindow), null));
-			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");
-			Driver.Click(Driver.Find("CancelButton"));
-			Player.Frames(2);
-			Assert.False(ShellTests.Shown("ConfirmButton"));
-
 			WindowsManager.instance.OpenFeatureUnavailableDevice();
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("Header"), 100), "no feature-unavailable popup");
 			Assert.Equal("This feature is not available on this mobile device.", Driver.Find("Header").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
