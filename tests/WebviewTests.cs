@@ -103,14 +103,17 @@ namespace Tests
 			Driver.Click(Driver.Find("CloseButton"));
 			Player.Frames(2);
 
+			var logouts = App.Record<CYDAVIK.AppSession.V1.LogoutSC>();
+			Web("{\"action\":\"logout\"}", 2);
+			Assert.Single(logouts);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
+
 			var logins = App.Record<CYDAVIK.AppSession.V1.CallLoginSC>();
 			Web("{\"action\":\"openPopup\",\"type\":\"libraryLogin\"}");
 			Driver.Type(Driver.Find("EmailInputField"), "parent@example.com");
 			Driver.Type(Driver.Find("PasswordInputField"), "garden42");
 			Driver.Click(Driver.Find("LoginButton"));
 			Assert.Equal("parent@example.com", Assert.Single(logins).Login);
-			Web("{\"action\":\"logout\"}");
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
 		}
 	}
 }
