@@ -71,5 +71,24 @@ namespace Tests
 			Assert.False(ShellTests.Shown("SendButton"));
 			Assert.Contains("password_reset_mail", Driver.Server.RequestLog);
 		}
+
+		[Fact]
+		public void ForATeacherAccountChangeUserAsksToLogOutOfTheStudentAndGoesBackToTheTeacher()
+		{
+			try
+			{
+				ShellTests.LogInToAWebPage(() => Driver.Server.State.Account["master_account_type"] = "teacher");
+			}
+			finally
+			{
+				Driver.Server.State.Account["master_account_type"] = "parent";
+			}
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Driver.Find("ChangeUserButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no teacher logout confirmation");
+			Driver.Click(Driver.Find("ConfirmButton"));
+			Assert.True(Player.RunUntil(() => loads.Count > 0, 200), "no go-to load");
+			Assert.Equal("1000", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
+		}
 	}
 }
