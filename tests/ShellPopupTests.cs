@@ -1,5 +1,5 @@
 // Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, feature
-// unavailable, feedback, forgotten password; each opened the way the app opens it.
+// unavailable, feedback, forgotten password, teacher logout, level selection; each opened the way the app opens it.
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
@@ -89,6 +89,23 @@ namespace Tests
 			Driver.Click(Driver.Find("ConfirmButton"));
 			Assert.True(Player.RunUntil(() => loads.Count > 0, 200), "no go-to load");
 			Assert.Equal("1000", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
+		}
+
+		[Fact]
+		public void LevelSelectionShowsTheChosenLevelsStartButtonAndMovesThePathThere()
+		{
+			ShellTests.LogInToAWebPage();
+			var loads = App.Record<LoadSceneSC>();
+			WindowsManager.instance.OpenLevelSelection();
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("Level2Toggle"), 100), "no level selection");
+			Assert.False(ShellTests.Shown("Level2Button"));
+			Driver.Click(Driver.Find("Level2Toggle"));
+			Assert.True(ShellTests.Shown("Level2Button") && ShellTests.Shown("Highlight2"));
+			Assert.False(ShellTests.Shown("Level3Button"));
+			Driver.Click(Driver.Find("Level2Button"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "/html5/abc/path_section"), 200), "no path page");
+			Assert.Equal(2, (int)Driver.Server.State.Member("1001")["path_info"]["level"]);
+			Driver.Server.State.Member("1001")["path_info"]["level"] = 3;
 		}
 	}
 }

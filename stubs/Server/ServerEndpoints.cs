@@ -90,6 +90,7 @@ namespace StandIn.Server
 				case "parent_get_faq_content": handler = FaqContent; break;
 				case "user_reset_account_password": handler = ResetAccountPassword; break;
 				case "teacher_change": handler = TeacherChange; break;
+				case "user_jump_to_path_level": handler = JumpToPathLevel; break;
 				default:
 					if (ContentTable(key) != null)
 					{
@@ -121,7 +122,7 @@ namespace StandIn.Server
 				"parent_get_transaction_history", "parent_update_billing_method", "parent_get_children_info",
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
 				"parent_get_faq_content",
-				"user_reset_account_password", "teacher_change"
+				"user_reset_account_password", "teacher_change", "user_jump_to_path_level"
 			};
 			JObject content = State.Seed["content"] as JObject;
 			return content == null ? keys : keys.Concat(content.Properties().Select(p => p.Name)).Distinct();
