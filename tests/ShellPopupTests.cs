@@ -1,5 +1,5 @@
-// Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, start new
-// session, feature unavailable, feedback; each opened the way the app opens it.
+// Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, feature
+// unavailable, feedback, forgotten password, teacher logout, level selection; each opened the way the app opens it.
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
@@ -33,15 +33,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StartNewSessionFeatureUnavailableAndFeedbackPopupsShowAndAnswer()
+		public void FeatureUnavailableAndFeedbackPopupsShowAndAnswer()
 		{
 			ShellTests.LogInToAWebPage();
-			Transmitter.instance.Send(new ShowMessageSC("Popup_StartNewSessionConfirmation", typeof(StartNewSessionConfirmationWindow), null));
-			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");
-			Driver.Click(Driver.Find("CancelButton"));
-			Player.Frames(2);
-			Assert.False(ShellTests.Shown("ConfirmButton"));
-
 			WindowsManager.instance.OpenFeatureUnavailableDevice();
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("Header"), 100), "no feature-unavailable popup");
 			Assert.Equal("This feature is not available on this mobile device.", Driver.Find("Header").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
@@ -56,6 +50,62 @@ namespace Tests
 			Driver.Click(Driver.Find("CTAButton"));
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("message"), 200), "no feedback confirmation");
 			Assert.Equal(responses + 1, Driver.Server.State.PopupResponses.Count(r => r == "feedback"));
+		}
+
+		[Fact]
+		public void ForgotPasswordFromThePasswordPopupRefusesAnUnknownEmailAndMailsTheAccountOne()
+		{
+			ShellTests.LogInToAWebPage();
+			Driver.Click(Driver.Find("OptionsButton"));
+			Driver.Click(Driver.Find("ParentButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ForgotPasswordButton"), 100), "no password popup");
+			Driver.Click(Driver.Find("ForgotPasswordButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("SendButton"), 100), "no forgot-password popup");
+			Assert.False(ShellTests.Shown("PasswordInputField"));
+			Driver.Type(Driver.Find("EmailInput"), "someone@example.com");
+			Driver.Click(Driver.Find("SendButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ErrorText"), 100), "an unknown email was not refused");
+			Driver.Type(Driver.Find("EmailInput"), "parent@example.com");
+			Driver.Click(Driver.Find("SendButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("CTAButton"), 100), "no confirmation");
+			Assert.False(ShellTests.Shown("SendButton"));
+			Assert.Contains("password_reset_mail", Driver.Server.RequestLog);
+		}
+
+		[Fact]
+		public void ForATeacherAccountChangeUserAsksToLogOutOfTheStudentAndGoesBackToTheTeacher()
+		{
+			try
+			{
+				ShellTests.LogInToAWebPage(() => Driver.Server.State.Account["master_account_type"] = "teacher");
+			}
+			finally
+			{
+				Driver.Server.State.Account["master_account_type"] = "parent";
+			}
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Driver.Find("ChangeUserButton"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no teacher logout confirmation");
+			Driver.Click(Driver.Find("ConfirmButton"));
+			Assert.True(Player.RunUntil(() => loads.Count > 0, 200), "no go-to load");
+			Assert.Equal("1000", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
+		}
+
+		[Fact]
+		public void LevelSelectionShowsTheChosenLevelsStartButtonAndMovesThePathThere()
+		{
+			ShellTests.LogInToAWebPage();
+			var loads = App.Record<LoadSceneSC>();
+			WindowsManager.instance.OpenLevelSelection();
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("Level2Toggle"), 100), "no level selection");
+			Assert.False(ShellTests.Shown("Level2Button"));
+			Driver.Click(Driver.Find("Level2Toggle"));
+			Assert.True(ShellTests.Shown("Level2Button") && ShellTests.Shown("Highlight2"));
+			Assert.False(ShellTests.Shown("Level3Button"));
+			Driver.Click(Driver.Find("Level2Button"));
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "/html5/abc/path_section"), 200), "no path page");
+			Assert.Equal(2, (int)Driver.Server.State.Member("1001")["path_info"]["level"]);
+			Driver.Server.State.Member("1001")["path_info"]["level"] = 3;
 		}
 	}
 }

@@ -95,10 +95,25 @@ namespace Tests
 			Player.Frames(20);
 			Assert.DoesNotContain(loads, l => l.m_scene == "LoginPage");
 
-			Web("{\"action\":\"openPopup\",\"type\":\"libraryLogin\"}");
-			Assert.True(ShellTests.Shown("ClickHereButton"));
-			Web("{\"action\":\"logout\"}");
+			Web("{\"action\":\"displayAgeGateWithNavTo\",\"url\":\"/html5/abc/grownups\",\"openBrowser\":false}");
+			Assert.True(ShellTests.Shown("SwipeBackgroundHitBox"));
+			new Driver(System.Console.Out).Execute("drag SwipeBackgroundHitBox 20 0");
+			Assert.True(ShellTests.Shown("SwipeBackgroundHitBox"));
+			Assert.DoesNotContain(loads, l => l.m_scene == "/html5/abc/grownups");
+			Driver.Click(Driver.Find("CloseButton"));
+			Player.Frames(2);
+
+			var logouts = App.Record<CYDAVIK.AppSession.V1.LogoutSC>();
+			Web("{\"action\":\"logout\"}", 2);
+			Assert.Single(logouts);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
+
+			var logins = App.Record<CYDAVIK.AppSession.V1.CallLoginSC>();
+			Web("{\"action\":\"openPopup\",\"type\":\"libraryLogin\"}");
+			Driver.Type(Driver.Find("EmailInputField"), "parent@example.com");
+			Driver.Type(Driver.Find("PasswordInputField"), "garden42");
+			Driver.Click(Driver.Find("LoginButton"));
+			Assert.Equal("parent@example.com", Assert.Single(logins).Login);
 		}
 	}
 }

@@ -95,7 +95,9 @@ namespace StandIn.Server
 				case "user_get_classroom_info": handler = ClassroomInfo; break;
 				case "get_navigation_build": handler = NavigationBuild; break;
 				case "teacher_get_full_roster": handler = FullRoster; break;
-				case "teacher_change": handler = UserChange; break;
+				case "teacher_change": handler = TeacherChange; break;
+				case "user_reset_account_password": handler = ResetAccountPassword; break;
+				case "user_jump_to_path_level": handler = JumpToPathLevel; break;
 				default:
 					if (ContentTable(key) != null)
 					{
@@ -126,7 +128,8 @@ namespace StandIn.Server
 				"parent_validate_password", "parent_get_subscription_info", "parent_get_billing_info",
 				"parent_get_transaction_history", "parent_update_billing_method", "parent_get_children_info",
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
-				"parent_get_faq_content", "user_start_user_art", "user_set_activity_audio", "user_set_card_audio"
+				"parent_get_faq_content", "user_start_user_art", "user_set_activity_audio", "user_set_card_audio",
+				"user_reset_account_password", "user_jump_to_path_level"
 			};
 			keys = keys.Concat(s_studentPageEndpoints).ToArray();
 			JObject content = State.Seed["content"] as JObject;
