@@ -227,6 +227,48 @@ namespace Tests
 			Assert.Equal(Color.blue, LayerViewSet.instance.GetLayerViewById(0).GetColor());
 		}
 
+		[Fact]
+		public void DotToDotJoinsTheDotsInOrderThenBecomesAColouringPage()
+		{
+			OpenActivity("/html5/abc/art/dot_to_dot?cid=2004", () => GameObject.Find("dot_5") != null);
+			Player.Frames(100);
+			DrawingDocument doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+			int lines = doc.GetActiveLayer().id;
+
+			// A drag from dot 1 to dot 6 is refused: no line joins the document; dot 1 to dot 2 is one.
+			DragDot(0, 5);
+			Assert.Equal(0, Count(doc.layers.GetById(lines).texture, c => c.a > 0.5f));
+			DragDot(0, 1);
+			int drawn = Count(doc.layers.GetById(lines).texture, c => c.a > 0.5f);
+			Assert.True(drawn > 5, "dots 1 and 2 not joined");
+			for (int dot = 1; dot < 5; dot++)
+			{
+				DragDot(dot, dot + 1);
+			}
+			Assert.True(Count(doc.layers.GetById(lines).texture, c => c.a > 0.5f) > drawn + 20, "not all lines");
+
+			// The finished picture turns into a colouring page with the art toolbox.
+			Assert.True(Player.RunUntil(() => ArtToolBox.Find() != null, 600), "no colouring page");
+		}
+
+		private static void DragDot(int from, int to)
+		{
+			GameObject a = Driver.Find("dot_" + from);
+			Vector2 delta = UIInput.ScreenPointOf(Driver.Find("dot_" + to)) - UIInput.ScreenPointOf(a);
+			UIInput.Drag(a, delta);
+			Player.Frames(10);
+		}
+
+		private static int Count(Texture2D texture, System.Func<Color, bool> match)
+		{
+			int n = 0;
+			foreach (Color c in texture.GetPixels())
+			{
+				n += match(c) ? 1 : 0;
+			}
+			return n;
+		}
+
 		private static void ChooseColour(Color colour)
 		{
 			foreach (ColorButton button in Object.FindObjectsOfType<ColorButton>())

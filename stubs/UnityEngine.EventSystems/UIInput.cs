@@ -156,10 +156,12 @@ namespace UnityEngine.StandIn
 			{
 				m_target = target;
 				m_eventSystem = EventSystem.current;
+				Input.SetMousePosition(ScreenPointOf(target));
 				m_data = Press(target, m_eventSystem);
 			}
 
-			/// Moves the pointer by delta screen pixels: begins the drag on the first move, then sends a drag event.
+			/// Moves the pointer (and the mouse position, as a touch does) by delta screen pixels: begins the drag on the first
+			/// move, then sends a drag event.
 			public void Move(Vector2 delta)
 			{
 				if (m_ended)
@@ -182,6 +184,7 @@ namespace UnityEngine.StandIn
 				}
 				m_data.delta = delta;
 				m_data.position = m_data.position + delta;
+				Input.SetMousePosition(m_data.position);
 				if (m_data.pointerDrag == null)
 				{
 					return;

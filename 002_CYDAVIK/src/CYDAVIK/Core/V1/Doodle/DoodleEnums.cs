@@ -11,8 +11,8 @@ namespace CYDAVIK.Core.V1.Doodle
 	/// <summary>How a stroke on a layer is limited: free, clipped to the mask region under the start point, or a texture fill of that region.</summary>
 	public enum DrawingMode
 	{
-		MASKED_FILLING,
 		NORMAL,
+		MASKED_FILLING,
 		MASKED_DRAWING
 	}
 

@@ -84,12 +84,13 @@ namespace CYDAVIK.Core.V1.Doodle
 			}
 		}
 
+		/// <summary>Starts a stroke at the pixel (a dab there once the tool has its textures: the dot-to-dot controller
+		/// begins the stroke before it hands them over).</summary>
 		public virtual void OnDrawingBegin(Vector2 pixel)
 		{
 			m_lastPixel = pixel;
 			m_mouseIsPressed = true;
 			DrawLineTo(pixel, targetTexture);
-			targetTexture.Apply();
 		}
 
 		public virtual void OnDraw(Vector2 pixel)
@@ -98,7 +99,6 @@ namespace CYDAVIK.Core.V1.Doodle
 				return;
 			}
 			DrawLineTo(pixel, targetTexture);
-			targetTexture.Apply();
 		}
 
 		public virtual Texture2D OnDrawingEnd(Vector2 pixel)
@@ -140,6 +140,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			for (int i = 0; i <= steps; i++) {
 				Stamp(Vector2.Lerp(from, pixel, (float)i / steps), tex);
 			}
+			tex.Apply();
 			m_lastPixel = pixel;
 		}
 
