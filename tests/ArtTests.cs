@@ -249,6 +249,25 @@ namespace Tests
 
 			// The finished picture turns into a colouring page with the art toolbox.
 			Assert.True(Player.RunUntil(() => ArtToolBox.Find() != null, 600), "no colouring page");
+
+			// A tap colours it in; Done ends it with the end dialog.
+			Player.Frames(100);
+			Click("DrawingSurface");
+			Click("DoneButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("SaveButton") != null, 200), "no end dialog");
+		}
+
+		[Fact]
+		public void DotToDotLevelChangeCancelsTheActivityAndStartsItAgain()
+		{
+			OpenActivity("/html5/abc/art/dot_to_dot?cid=2004", () => GameObject.Find("dot_5") != null);
+			Player.Frames(50);
+			int results = Driver.Server.State.GameResults.Count;
+			Click("LevelButton");
+			Click("Level2");
+			Click("AcceptLevelButton");
+			Assert.True(Player.RunUntil(() => Driver.Server.State.GameResults.Count == results + 1, 300), "no restart");
+			Assert.Contains(Driver.Server.State.GameResults.Values, r => (string)r["state"] == "cancelled");
 		}
 
 		private static void DragDot(int from, int to)
