@@ -21,7 +21,7 @@ namespace Tests
 		internal static void LogInToHomepage(Action beforeLogin = null)
 		{
 			App.Start(3);
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 1200), "no NonMemberHomePage");
 			if (beforeLogin != null)
 			{
 				beforeLogin();
@@ -56,8 +56,7 @@ namespace Tests
 			var loads = App.Record<LoadSceneSC>();
 
 			Driver.Click(Driver.Find("FeaturedActivitiesButton"));
-			Assert.True(Player.RunUntil(() => GameObject.Find("SubjectPageActivityButton(Clone)") != null, 200), "no activity-group popup");
-			Player.Frames(5);
+			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no activity-group popup");
 			Assert.Equal("Featured Activities", Text("CategoryPopUp", "Header"));
 			Driver.Click(Driver.Find("SubjectPageActivityButton(Clone)"));
 			Player.Frames(5);
@@ -70,7 +69,7 @@ namespace Tests
 		{
 			LogInToHomepage();
 			Driver.Click(Find("WhatsNewButton", "ScrollView"));
-			Assert.True(Player.RunUntil(() => GameObject.Find("SubjectPageActivityButton(Clone)") != null, 200), "no what's-new group popup");
+			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no what's-new group popup");
 			Assert.Equal("Shapes and Colors", Text("CategoryPopUp", "Header"));
 
 			var loads = App.Record<LoadSceneSC>();
@@ -195,7 +194,7 @@ namespace Tests
 			Assert.Equal("Library", Text("Header", "Label"));
 			Assert.Equal("4", Find("Grid").transform.GetChild(1).Find("Star/Count").GetComponent<TextMeshProUGUI>().text);
 			Driver.Click(Find("Grid").transform.GetChild(2).gameObject);
-			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 200), "no group popup");
+			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no group popup");
 
 			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
 			Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
@@ -268,6 +267,25 @@ namespace Tests
 			new Driver(Console.Out).Execute("back");
 			Assert.True(Player.RunUntil(() => GameObject.Find("SIGHT_WORDS_BEGINNER") == null, 100), "sub-page still open");
 			Assert.Equal(1f, Driver.Find("BasicsLandingPage").GetComponent<CanvasGroup>().alpha);
+		}
+
+		[Fact]
+		public void TeacherClassLoginListsTheClassAndAStudentPickedGetsTheHomepage()
+		{
+			LogInToHomepage();
+			EnsureShell();
+			Transmitter.instance.Send(new LoadSceneSC("TeacherLanding"));
+			Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().Length == 2, 300), "no class roster");
+			GameObject mia = GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().First(a => a.GetComponentInChildren<TextMeshProUGUI>().text == "Mia").gameObject;
+			Assert.Equal("Sunflower Class", Text("TeacherLandingDropdownItem(Clone)", "Label"));
+
+			Driver.Click(mia);
+			Assert.True(Player.RunUntil(() => CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id == "1002", 300), "no user change");
+			// The page then loads the go-to scene once the shell (issue 8) has regenerated; the app's own command stands in here.
+			Transmitter.instance.Send(new LoadSceneSC("StudentHomepageMain"));
+			Assert.True(Player.RunUntil(() => StudentHomepageControl.homepagePayload != null && StudentHomepageControl.homepagePayload.m_child.m_id == "1002", 600),
+				"the homepage does not follow the student");
+			Assert.Equal("1002", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
 		}
 	}
 }

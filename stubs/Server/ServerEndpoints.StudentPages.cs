@@ -1,5 +1,5 @@
 // Stand-in for the app's web server: the student pages' endpoints (student homepage, classroom, subject pages, basics,
-// teacher class login). Seed keys: student_homepage, classroom, subject_pages, page_activities, page_activity_groups.
+// teacher class login). Seed keys: student_homepage, classroom, subject_pages, class_roster, page_activities, page_activity_groups.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -7,7 +7,7 @@ namespace StandIn.Server
 {
 	public partial class Server
 	{
-		private static readonly string[] s_studentPageEndpoints = { "homepage_build_student", "user_get_classroom_info", "get_navigation_build" };
+		private static readonly string[] s_studentPageEndpoints = { "homepage_build_student", "user_get_classroom_info", "get_navigation_build", "teacher_get_full_roster", "teacher_change" };
 
 		/// <summary>
 		/// homepage_build_student: the seed's student homepage (teacher, featured activities, things to do, what's new,
@@ -42,6 +42,32 @@ namespace StandIn.Server
 		{
 			JObject build = State.Seed["subject_pages"]?[call.Scalar(3) ?? ""] as JObject;
 			return build == null ? Fail(INVALID_CONTENT_KEY) : Ok(build.DeepClone());
+		}
+
+		/// <summary>
+		/// teacher_get_full_roster: the seed's teacher and classrooms (class_roster) with the family's children as the
+		/// students, in the keys of TeacherLandingPayload.
+		/// </summary>
+		private JObject FullRoster(Request request, Call call)
+		{
+			JObject roster = State.Seed["class_roster"] as JObject ?? new JObject();
+			JObject teacher = (JObject)(roster["teacher"] ?? new JObject()).DeepClone();
+			JObject students = new JObject();
+			foreach (JObject child in State.Members.Where(m => (string)m["type_of_user"] == "child"))
+			{
+				students[(string)child["id"]] = new JObject { ["id"] = child["id"], ["firstname"] = child["firstname"], ["avatar"] = "", ["gender"] = child["gender"] };
+			}
+			JObject classrooms = roster["classrooms"] as JObject ?? new JObject();
+			return Ok(new JObject
+			{
+				["teacher_ids"] = new JArray((string)teacher["id"]),
+				["teacher_info"] = new JObject { [(string)teacher["id"] ?? ""] = teacher },
+				["classroom_ids"] = new JArray(classrooms.Properties().Select(p => p.Name)),
+				["classroom_info"] = new JObject(classrooms.Properties().Select(p => new JProperty(p.Name, new JObject { ["id"] = p.Name, ["name"] = p.Value["name"] }))),
+				["classroom_students"] = new JObject(classrooms.Properties().Select(p => new JProperty(p.Name, p.Value["students"].DeepClone()))),
+				["student_ids"] = new JArray(students.Properties().Select(p => p.Name)),
+				["student_info"] = students
+			});
 		}
 	}
 }

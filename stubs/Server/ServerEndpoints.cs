@@ -91,6 +91,8 @@ namespace StandIn.Server
 				case "homepage_build_student": handler = StudentHomepage; break;
 				case "user_get_classroom_info": handler = ClassroomInfo; break;
 				case "get_navigation_build": handler = NavigationBuild; break;
+				case "teacher_get_full_roster": handler = FullRoster; break;
+				case "teacher_change": handler = UserChange; break;
 				default:
 					if (ContentTable(key) != null)
 					{

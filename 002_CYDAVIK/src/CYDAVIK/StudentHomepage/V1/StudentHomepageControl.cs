@@ -1,7 +1,8 @@
 /*
  * Builds the student homepage (persistent scene "StudentHomepageMain"): loads the homepage UI,
  * fetches the homepage payload and hands every tile its school level and market. The payload is
- * fetched again when the user data changes (another child logged in). Without a payload the tiles
+ * fetched again when the user data changes (another child logged in), or on showing the homepage
+ * when it belongs to another child. Without a payload the tiles
  * are still set up and fall back to their defaults. A new session (no visit in the last hour, or
  * another child now) is greeted with the tutorial hand, once per child.
  */
@@ -71,6 +72,13 @@ namespace CYDAVIK.StudentHomepage.V1
             if (homepageInstance != null)
             {
                 Transmitter.instance.Send(new ChangeShellPanelSC(true));
+
+                // Another child was logged in while the homepage was hidden (class login, change user): its payload.
+                AccountData user = UserDataManager.instance.GetCurrentUser();
+                if (homepagePayload == null || (user != null && homepagePayload.m_child.m_id != user.m_id))
+                {
+                    RequestHomepagePayload();
+                }
             }
         }
 
@@ -80,6 +88,7 @@ namespace CYDAVIK.StudentHomepage.V1
             {
                 instance = null;
                 homepageInstance = null;
+                homepagePayload = null;
             }
         }
 
