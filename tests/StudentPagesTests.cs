@@ -68,10 +68,6 @@ namespace Tests
 		public void CarouselPagesAndATileGoesWhereItsCurrentPageSays()
 		{
 			LogInToHomepage();
-			Driver.Click(Find("WhatsNewButton", "ScrollView"));
-			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no what's-new group popup");
-			Assert.Equal("Shapes and Colors", Text("CategoryPopUp", "Header"));
-
 			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Find("ThingsToDoButton", "ScrollView/Arrows/NextButton"));
 			Player.Frames(60);

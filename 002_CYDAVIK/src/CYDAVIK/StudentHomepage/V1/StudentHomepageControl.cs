@@ -126,19 +126,34 @@ namespace CYDAVIK.StudentHomepage.V1
 
         private void OnHomepagePayload(StudentHomepageCYDAVIKWebServicesResponse<StudentHomepageInfoPayload> response)
         {
-            homepagePayload = (response != null && response.m_success) ? response.m_payload : null;
-            if (homepagePayload == null)
+            if (response != null && response.m_success && response.m_payload != null)
             {
-                Debug.LogWarning("StudentHomepageControl: no homepage payload, the tiles use their defaults");
+                homepagePayload = response.m_payload;
+            }
+            else
+            {
+                OnHomepagePayloadMissing();
             }
             OnPayloadDone();
         }
 
         private void OnHomepagePayloadFailed()
         {
-            Debug.LogWarning("StudentHomepageControl: homepage request failed, the tiles use their defaults");
-            homepagePayload = null;
+            OnHomepagePayloadMissing();
             OnPayloadDone();
+        }
+
+        /// <summary>
+        /// A failed refresh keeps the current child's payload; without one the tiles use their defaults.
+        /// </summary>
+        private void OnHomepagePayloadMissing()
+        {
+            AccountData user = UserDataManager.instance.GetCurrentUser();
+            if (homepagePayload == null || user == null || homepagePayload.m_child.m_id != user.m_id)
+            {
+                homepagePayload = null;
+                Debug.LogWarning("StudentHomepageControl: no homepage payload, the tiles use their defaults");
+            }
         }
 
         private void OnPayloadDone()
