@@ -283,5 +283,24 @@ namespace Tests
 				"the homepage does not follow the student");
 			Assert.Equal("1002", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
 		}
+
+		[Fact]
+		public void ClassroomLinkedHomepageOpensItsPopupsAndTheUpgradeGoesToTheSubscriptionPage()
+		{
+			LogInToHomepage();
+			Transmitter.instance.Send(new LoadSceneSC("ClassroomLinkedHomepage"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("ButtonClassroom")?.GetComponent<PointerEventHandler>() != null, 300), "no classroom-linked homepage");
+			Assert.Null(GameObject.Find("ClassroomLinkedAccount_ClassroomPopup(Clone)"));
+
+			Driver.Click(Driver.Find("ButtonClassroom"));
+			GameObject popup = Driver.Find("ClassroomLinkedAccount_ClassroomPopup(Clone)");
+			Driver.Click(Find("ClassroomLinkedAccount_ClassroomPopup(Clone)", "Content/UIPanel/ButtonWithParameters/CloseButton"));
+			Assert.False(popup.activeSelf);
+
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Driver.Find("ButtonLearningPath"));
+			Driver.Click(Find("ClassroomLinkedAccount_LearningPathPopup(Clone)", "Content/UIPanel/Body/ImagePanel/Spacer/ButtonWithParameters/ConfirmButton"));
+			Assert.Equal("SubscriptionPage", loads.Last().m_scene);
+		}
 	}
 }
