@@ -58,7 +58,6 @@ namespace Tests
 			Assert.True(Eventually(() => ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			SubmitLogin("parent@example.com", "garden42", beforeTheTap);
 			Assert.True(Eventually(AtHome, 900), "no student homepage after the login");
-			Player.Frames(30);
 		}
 
 		/// <summary>From the non-member home page to the login form, then types the two fields and taps login.</summary>

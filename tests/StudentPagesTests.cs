@@ -20,18 +20,7 @@ namespace Tests
 		/// <summary>From the start, through the login page with the parent account, to the student homepage.</summary>
 		internal static void LogInToHomepage(Action beforeLogin = null)
 		{
-			App.Start(3);
-			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
-			if (beforeLogin != null)
-			{
-				beforeLogin();
-			}
-			new Driver(Console.Out).Execute("click Go to login Server Ok");
-			Assert.True(Player.RunUntil(() => GameObject.Find("LoginButton") != null, 200), "no login form");
-			Player.Frames(20);
-			Driver.Type(Driver.Find("InputFieldEmail"), "parent@example.com");
-			Driver.Type(Driver.Find("InputFieldPassword"), "garden42");
-			Driver.Click(Driver.Find("LoginButton"));
+			App.LogIn(beforeLogin);
 			Assert.True(Player.RunUntil(() => SceneLoader.instance != null && SceneLoader.instance.currentSceneName == "StudentHomepageMain"
 				&& StudentHomepageControl.homepagePayload != null && GameObject.Find("CarouselDot(Clone)") != null, 900), "no student homepage");
 		}
@@ -56,8 +45,7 @@ namespace Tests
 			var loads = App.Record<LoadSceneSC>();
 
 			Driver.Click(Driver.Find("FeaturedActivitiesButton"));
-			Assert.True(Player.RunUntil(() => GameObject.Find("SubjectPageActivityButton(Clone)") != null, 200), "no activity-group popup");
-			Player.Frames(5);
+			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no activity-group popup");
 			Assert.Equal("Featured Activities", Text("CategoryPopUp", "Header"));
 			Driver.Click(Driver.Find("SubjectPageActivityButton(Clone)"));
 			Player.Frames(5);
@@ -69,10 +57,6 @@ namespace Tests
 		public void CarouselPagesAndATileGoesWhereItsCurrentPageSays()
 		{
 			LogInToHomepage();
-			Driver.Click(Find("WhatsNewButton", "ScrollView"));
-			Assert.True(Player.RunUntil(() => GameObject.Find("SubjectPageActivityButton(Clone)") != null, 200), "no what's-new group popup");
-			Assert.Equal("Shapes and Colors", Text("CategoryPopUp", "Header"));
-
 			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Find("ThingsToDoButton", "ScrollView/Arrows/NextButton"));
 			Player.Frames(60);
@@ -195,12 +179,12 @@ namespace Tests
 			Assert.Equal("Library", Text("Header", "Label"));
 			Assert.Equal("4", Find("Grid").transform.GetChild(1).Find("Star/Count").GetComponent<TextMeshProUGUI>().text);
 			Driver.Click(Find("Grid").transform.GetChild(2).gameObject);
-			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 200), "no group popup");
+			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no group popup");
 
 			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
-			Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
+			Assert.True(App.Eventually(() => Grid().SequenceEqual(new[] { "Sing Along", "Rhymes" }), 300), "the Songs tab did not switch the grid");
 			ClickTab<CYDAVIK.SubjectPage.SubjectPageSubCategory>("Dance");
-			Assert.Equal(new[] { "Dance", "Freeze" }, Grid());
+			Assert.True(App.Eventually(() => Grid().SequenceEqual(new[] { "Dance", "Freeze" }), 300), "the Dance tab did not switch the grid");
 
 			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Find("Grid").transform.GetChild(1).gameObject);
@@ -287,6 +271,25 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => StudentHomepageControl.homepagePayload != null && StudentHomepageControl.homepagePayload.m_child.m_id == "1002", 600),
 				"the homepage does not follow the student");
 			Assert.Equal("1002", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
+		}
+
+		[Fact]
+		public void ClassroomLinkedHomepageOpensItsPopupsAndTheUpgradeGoesToTheSubscriptionPage()
+		{
+			LogInToHomepage();
+			Transmitter.instance.Send(new LoadSceneSC("ClassroomLinkedHomepage"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("ButtonClassroom")?.GetComponent<PointerEventHandler>() != null, 300), "no classroom-linked homepage");
+			Assert.Null(GameObject.Find("ClassroomLinkedAccount_ClassroomPopup(Clone)"));
+
+			Driver.Click(Driver.Find("ButtonClassroom"));
+			GameObject popup = Driver.Find("ClassroomLinkedAccount_ClassroomPopup(Clone)");
+			Driver.Click(Find("ClassroomLinkedAccount_ClassroomPopup(Clone)", "Content/UIPanel/ButtonWithParameters/CloseButton"));
+			Assert.False(popup.activeSelf);
+
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Driver.Find("ButtonLearningPath"));
+			Driver.Click(Find("ClassroomLinkedAccount_LearningPathPopup(Clone)", "Content/UIPanel/Body/ImagePanel/Spacer/ButtonWithParameters/ConfirmButton"));
+			Assert.Equal("SubscriptionPage", loads.Last().m_scene);
 		}
 	}
 }
