@@ -221,22 +221,10 @@ namespace Tests
 			}
 		}
 
-		/// <summary>The shell (issue 8's view) when it is not up yet: a bare Shell over a NavBar, for the basics pages that ask it.</summary>
-		private static void EnsureShell()
-		{
-			if (CYDAVIK.DalneTia.Shell.Shell.instance == null)
-			{
-				GameObject shell = new GameObject("Shell");
-				new GameObject("NavBar").transform.SetParent(shell.transform, false);
-				shell.AddComponent<CYDAVIK.DalneTia.Shell.Shell>();
-			}
-		}
-
 		[Fact]
 		public void BasicsLandingFillsFromItsJsonASubPageOpensWithItsSongAndBackReturnsToTheLanding()
 		{
 			LogInToHomepage();
-			EnsureShell();
 			Driver.Click(Driver.Find("BasicsButton"));
 			Assert.True(Player.RunUntil(() => GameObject.Find("SectionTwo") != null && Text("SectionTwo", "Title") == "Math", 300), "no basics landing");
 			Assert.Equal("Sight Words", Text("SectionOne", "Tile1/Label"));
@@ -258,7 +246,6 @@ namespace Tests
 		public void TeacherClassLoginListsTheClassAndAStudentPickedGetsTheHomepage()
 		{
 			LogInToHomepage();
-			EnsureShell();
 			Transmitter.instance.Send(new LoadSceneSC("TeacherLanding"));
 			Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().Length == 2, 300), "no class roster");
 			GameObject mia = GameObject.FindObjectsOfType<CYDAVIK.DalneTia.TeacherLanding.TeacherLandingAvatarButton>().First(a => a.GetComponentInChildren<TextMeshProUGUI>().text == "Mia").gameObject;
@@ -266,8 +253,6 @@ namespace Tests
 
 			Driver.Click(mia);
 			Assert.True(Player.RunUntil(() => CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id == "1002", 300), "no user change");
-			// The page then loads the go-to scene once the shell (issue 8) has regenerated; the app's own command stands in here.
-			Transmitter.instance.Send(new LoadSceneSC("StudentHomepageMain"));
 			Assert.True(Player.RunUntil(() => StudentHomepageControl.homepagePayload != null && StudentHomepageControl.homepagePayload.m_child.m_id == "1002", 600),
 				"the homepage does not follow the student");
 			Assert.Equal("1002", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);
