@@ -124,6 +124,8 @@ namespace Tests
 			Assert.Equal("ParentDashHome", Assert.Single(loads).m_scene);
 			Assert.Equal("True", loads[0].m_parameters["AUTH_PASSWORD_MODAL"]);
 			Assert.Null(Object.FindObjectOfType<CYDAVIK.DalneTia.Popups.PasswordPopUpWindow>());
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentDashHome" && !Loading(), 300), "no ParentDashHome");
+			Assert.False(Shell.instance.isActive);
 
 			LogInToAWebPage();
 			loads = App.Record<LoadSceneSC>();
