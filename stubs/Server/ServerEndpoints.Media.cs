@@ -1,5 +1,5 @@
 // Stand-in for the app's web server: the media endpoints (issue 11): the sound recorder's uploads, kept per content
-// id as base64 WAV in ServerState.AudioRecordings.
+// id as base64 WAV in ServerState.AudioRecordings, and the movie theater's navigation build.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -28,6 +28,16 @@ namespace StandIn.Server
 				State.AudioRecordings[place.Name] = Convert.ToBase64String(file.Value);
 			}
 			return Ok(new JObject());
+		}
+
+		/// <summary>
+		/// get_navigation_build_by_key: arguments [key] (the movie theater's "&lt;locale&gt;-th-az-al") → the seed's navigation
+		/// build of that key (movie_theater: page_files by page id, each with its CDN JSON); an unknown key is an invalid content key.
+		/// </summary>
+		private JObject NavigationBuildByKey(Request request, Call call)
+		{
+			JObject build = State.Seed["movie_theater"]?[call.Scalar(0) ?? ""] as JObject;
+			return build == null ? Fail(INVALID_CONTENT_KEY) : Ok(build.DeepClone());
 		}
 	}
 }

@@ -94,6 +94,7 @@ namespace StandIn.Server
 				case "homepage_build_student": handler = StudentHomepage; break;
 				case "user_get_classroom_info": handler = ClassroomInfo; break;
 				case "get_navigation_build": handler = NavigationBuild; break;
+				case "get_navigation_build_by_key": handler = NavigationBuildByKey; break;
 				case "teacher_get_full_roster": handler = FullRoster; break;
 				case "teacher_change": handler = UserChange; break;
 				default:
@@ -126,7 +127,8 @@ namespace StandIn.Server
 				"parent_validate_password", "parent_get_subscription_info", "parent_get_billing_info",
 				"parent_get_transaction_history", "parent_update_billing_method", "parent_get_children_info",
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
-				"parent_get_faq_content", "user_start_user_art", "user_set_activity_audio", "user_set_card_audio"
+				"parent_get_faq_content", "user_start_user_art", "user_set_activity_audio", "user_set_card_audio",
+				"get_navigation_build_by_key"
 			};
 			keys = keys.Concat(s_studentPageEndpoints).ToArray();
 			JObject content = State.Seed["content"] as JObject;

@@ -1,0 +1,42 @@
+// Issue 11's movie theater: after a login, the page's scene-load call opens the theater, whose category pages come
+// from get_navigation_build_by_key and the CDN; a video chosen opens TheaterVideo, which plays it with its lyrics and
+// reports its end.
+using System.Collections;
+using System.Reflection;
+using CYDAVIK.MovieTheater.V1;
+using Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+	public class TheaterTests
+	{
+		[Fact]
+		public void TheaterLoadsItsCategoryPagesAndAChosenVideoPlaysInTheaterVideoWithLyricsAndItsEndIsReported()
+		{
+			App.LogIn();
+			new Driver(System.Console.Out).Execute("web uniwebview://loadscene:MovieTheater");
+			MovieTheaterPage page = null;
+			FieldInfo pages = typeof(MovieTheaterPage).GetField("m_pageMap", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.True(App.Eventually(() => (page = Object.FindObjectOfType<MovieTheaterPage>()) != null && ((ICollection)pages.GetValue(page)).Count == 2, 600), "the theater's pages did not load");
+			Assert.Contains("get_navigation_build_by_key", Driver.Server.RequestLog);
+
+			Driver.Click(Driver.Find("Theater A-Z Songs"));
+			GameObject video = null;
+			Assert.True(App.Eventually(() => (video = GameObject.Find("The ABC Song")) != null, 100), "no video of the category");
+			Assert.Equal("ABC", video.GetComponentInChildren<TextMeshProUGUI>().text);
+			Assert.Null(GameObject.Find("Row Your Boat"));
+
+			Driver.Click(video);
+			MediaPlayerCtrl player = null;
+			Assert.True(App.Eventually(() => App.ActiveScene() == "TheaterVideo" && (player = Object.FindObjectOfType<MediaPlayerCtrl>()) != null
+				&& player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "the video is not playing");
+			Assert.True(Driver.Find("LyricsButton").activeSelf);
+			Assert.True(App.Eventually(() => Driver.Find("LyricsText").GetComponent<TextMeshProUGUI>().text.Contains(">A<"), 100), "no lyrics");
+			Assert.True(App.Eventually(() => Driver.Server.RequestLog.Contains("user_end_activity"), 400), "the end was not reported");
+		}
+	}
+}
