@@ -51,8 +51,16 @@ namespace Tests
 		public void KeyboardLoadsNotesAndSongsPlaysKeysShowsLabelsAndPlaysATuneWithHighlights()
 		{
 			App.LogIn();
-			Keyboard.LoadBundle(null);
-			Keyboard.Create("sp-mu-keyboard");
+			Transform things = Driver.Find("ThingsToDoButton").transform;
+			for (int page = 0; page < 2; page++)
+			{
+				Driver.Click(things.Find("ScrollView/Arrows/NextButton").gameObject);
+				Player.Frames(60);
+			}
+			Driver.Click(things.Find("ScrollView").gameObject);
+			CYDAVIK.SubjectPage.SubjectPageCategory keyboard = null;
+			Assert.True(App.Eventually(() => App.ActiveScene() == "SubjectPageMain" && (keyboard = Object.FindObjectOfType<CYDAVIK.SubjectPage.SubjectPageCategory>()) != null, 600), "no music subject page");
+			Driver.Click(keyboard.gameObject);
 			Assert.True(App.Eventually(() => GameObject.Find("SongButton") != null, 300), "no song buttons");
 			Assert.Equal(new[] { "Little Scale", "Twinkle" }, Object.FindObjectsOfType<MusicPlayButton>().Select(b => b.MusicEntry.name).OrderBy(n => n).ToArray());
 			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
