@@ -94,6 +94,7 @@ namespace StandIn.Server
 				case "homepage_build_student": handler = StudentHomepage; break;
 				case "user_get_classroom_info": handler = ClassroomInfo; break;
 				case "get_navigation_build": handler = NavigationBuild; break;
+				case "get_navigation_build_by_key": handler = NavigationBuildByKey; break;
 				case "teacher_get_full_roster": handler = FullRoster; break;
 				case "teacher_change": handler = TeacherChange; break;
 				case "user_reset_account_password": handler = ResetAccountPassword; break;
@@ -129,7 +130,7 @@ namespace StandIn.Server
 				"parent_get_transaction_history", "parent_update_billing_method", "parent_get_children_info",
 				"parent_get_user_settings", "parent_set_user_settings", "parent_delete_child", "parent_reset_child_path",
 				"parent_get_faq_content", "user_start_user_art", "user_set_activity_audio", "user_set_card_audio",
-				"user_reset_account_password", "user_jump_to_path_level"
+				"user_reset_account_password", "user_jump_to_path_level", "get_navigation_build_by_key"
 			};
 			keys = keys.Concat(s_studentPageEndpoints).ToArray();
 			JObject content = State.Seed["content"] as JObject;
