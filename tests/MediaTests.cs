@@ -284,5 +284,18 @@ namespace Tests
 			Assert.Contains("user_end_activity", Driver.Server.RequestLog);
 			Assert.True(App.Eventually(() => TicketMachine.Find() != null, 600), "the ticket machine is not shown");
 		}
+
+		[Fact]
+		public void SpokenNumbersAreSaidInTheirPartsFromTheServerCountingSounds()
+		{
+			App.LogIn();
+			Transmitter.instance.Send(new LoadSceneSC("MyStats"));
+			System.Func<int, bool, string[]> said = (number, daily) => Counting.instance.GetOrderedNumber(number, daily)
+				.Select(c => c.m_pathToClip == null ? null : c.m_pathToClip.Substring(c.m_pathToClip.LastIndexOf('/') + 1)).ToArray();
+			Assert.True(App.Eventually(() => Counting.instance != null && said(0, false)[0] != null, 300), "no counting sounds");
+			Assert.Equal(new[] { "1.mp3", "thousand.mp3", "200.mp3", "34.mp3" }, said(1234, false));
+			Assert.Equal(new[] { "2.mp3", "million1.mp3", "5.mp3" }, said(2000005, false));
+			Assert.Equal(new[] { "7t.mp3" }, said(7, true));
+		}
 	}
 }
