@@ -120,5 +120,27 @@ namespace Tests
 			Assert.Equal(2, (int)Driver.Server.State.Member("1001")["path_info"]["level"]);
 			Driver.Server.State.Member("1001")["path_info"]["level"] = 3;
 		}
+
+		[Fact]
+		public void StartNewSessionForALibraryAccountGoesBackToTheLibraryAccount()
+		{
+			try
+			{
+				// A library's own account is shared at the desk: going back to it asks no password.
+				App.LogIn(() => { Driver.Server.State.Account["master_account_type"] = "library"; Driver.Server.State.Member("1000")["requires_password"] = false; });
+				var loads = App.Record<LoadSceneSC>();
+				Driver.Click(Driver.Find("NewSessionButton"));
+				Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");
+				Driver.Click(Driver.Find("ConfirmButton"));
+				Assert.True(App.Eventually(() => CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id == "1000", 300), "not back to the library account");
+				Assert.True(Player.RunUntil(() => loads.Count > 0, 100), "no go-to load");
+				Assert.False(CYDAVIK.StudentHomepage.V1.StudentHomepageControl.instance.m_changingUser);
+			}
+			finally
+			{
+				Driver.Server.State.Account["master_account_type"] = "parent";
+				Driver.Server.State.Member("1000")["requires_password"] = true;
+			}
+		}
 	}
 }
