@@ -142,5 +142,36 @@ namespace Tests
 				Driver.Server.State.Member("1000")["requires_password"] = true;
 			}
 		}
+
+		[Fact]
+		public void TheLoginPopupKeyOnTheHomepageShowsTheLevelAnnouncementOnceAndTheRateAppPopup()
+		{
+			try
+			{
+				App.LogIn(() => Driver.Server.State.Account["popup"] = "cn_path_upgrade_level1");
+				// Back from the background on the homepage: the session is validated again and the reply's popup shown.
+				Player.Pause(true);
+				Player.Pause(false);
+				Assert.True(App.Eventually(() => ShellTests.Shown("CTAButtonRight"), 300), "no level announcement");
+				Assert.True(App.Eventually(() => Driver.Server.State.PopupResponses.Contains("china_level_1"), 300), "the announcement is not marked seen");
+				Assert.Equal("", (string)Driver.Server.State.Account["popup"]);
+				var loads = App.Record<LoadSceneSC>();
+				Driver.Click(Driver.Find("CTAButtonRight"));
+				Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "/html5/abc/path_section"), 100), "no path page");
+				Assert.True(Player.RunUntil(() => !ShellTests.Shown("CTAButtonRight"), 100), "the announcement stays");
+
+				Driver.Server.State.Account["popup"] = "message_popup_rate";
+				ShellTests.Settle();
+				Driver.Click(Driver.Find("HomeButton"));
+				Assert.True(App.Eventually(App.AtHome, 300), "not back home");
+				Player.Pause(true);
+				Player.Pause(false);
+				Assert.True(App.Eventually(() => ShellTests.Shown("RateButton"), 300), "no rate-app popup");
+			}
+			finally
+			{
+				Driver.Server.State.Account["popup"] = "";
+			}
+		}
 	}
 }

@@ -657,7 +657,7 @@ namespace StandIn.Server
 			return Ok(new JObject { ["file_name"] = name, ["url"] = Url + "/art/" + stored, ["media_path"] = stored });
 		}
 
-		/// <summary>popup_response: arguments [popup key]; the answer is kept and the login popup is cleared.</summary>
+		/// <summary>popup_response: arguments [popup key]; the answer is kept and the login popup it answers is cleared.</summary>
 		private JObject PopupResponse(Request request, Call call)
 		{
 			string key = call.Scalar(0);
@@ -671,7 +671,8 @@ namespace StandIn.Server
 				return Fail(POPUP_KEY_INVALID);
 			}
 			State.PopupResponses.Add(key);
-			if ((string)State.Account["popup"] == key)
+			string shown = (string)State.Account["popup"];
+			if (shown == key || (!string.IsNullOrEmpty(shown) && (string)State.Seed["popup_answered_by"]?[shown] == key))
 			{
 				State.Account["popup"] = string.Empty;
 			}
