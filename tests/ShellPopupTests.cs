@@ -120,5 +120,58 @@ namespace Tests
 			Assert.Equal(2, (int)Driver.Server.State.Member("1001")["path_info"]["level"]);
 			Driver.Server.State.Member("1001")["path_info"]["level"] = 3;
 		}
+
+		[Fact]
+		public void StartNewSessionForALibraryAccountGoesBackToTheLibraryAccount()
+		{
+			try
+			{
+				// A library's own account is shared at the desk: going back to it asks no password.
+				App.LogIn(() => { Driver.Server.State.Account["master_account_type"] = "library"; Driver.Server.State.Member("1000")["requires_password"] = false; });
+				var loads = App.Record<LoadSceneSC>();
+				Driver.Click(Driver.Find("NewSessionButton"));
+				Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");
+				Driver.Click(Driver.Find("ConfirmButton"));
+				Assert.True(App.Eventually(() => CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id == "1000", 300), "not back to the library account");
+				Assert.True(Player.RunUntil(() => loads.Count > 0, 100), "no go-to load");
+				Assert.False(CYDAVIK.StudentHomepage.V1.StudentHomepageControl.instance.m_changingUser);
+			}
+			finally
+			{
+				Driver.Server.State.Account["master_account_type"] = "parent";
+				Driver.Server.State.Member("1000")["requires_password"] = true;
+			}
+		}
+
+		[Fact]
+		public void TheLoginPopupKeyOnTheHomepageShowsTheLevelAnnouncementOnceAndTheRateAppPopup()
+		{
+			try
+			{
+				App.LogIn(() => Driver.Server.State.Account["popup"] = "cn_path_upgrade_level1");
+				// Back from the background on the homepage: the session is validated again and the reply's popup shown.
+				Player.Pause(true);
+				Player.Pause(false);
+				Assert.True(App.Eventually(() => ShellTests.Shown("CTAButtonRight"), 300), "no level announcement");
+				Assert.True(App.Eventually(() => Driver.Server.State.PopupResponses.Contains("china_level_1"), 300), "the announcement is not marked seen");
+				Assert.Equal("", (string)Driver.Server.State.Account["popup"]);
+				var loads = App.Record<LoadSceneSC>();
+				Driver.Click(Driver.Find("CTAButtonRight"));
+				Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "/html5/abc/path_section"), 100), "no path page");
+				Assert.True(Player.RunUntil(() => !ShellTests.Shown("CTAButtonRight"), 100), "the announcement stays");
+
+				Driver.Server.State.Account["popup"] = "message_popup_rate";
+				ShellTests.Settle();
+				Driver.Click(Driver.Find("HomeButton"));
+				Assert.True(App.Eventually(App.AtHome, 300), "not back home");
+				Player.Pause(true);
+				Player.Pause(false);
+				Assert.True(App.Eventually(() => ShellTests.Shown("RateButton"), 300), "no rate-app popup");
+			}
+			finally
+			{
+				Driver.Server.State.Account["popup"] = "";
+			}
+		}
 	}
 }
