@@ -242,7 +242,7 @@ namespace Tests
 		public void ABookWhoseDataBreaksARuleIsReportedAndClosedNotCrashedOn()
 		{
 			App.LogIn();
-			JObject content = (JObject)Driver.Server.State.Seed["media_activities"]["3001"]["engine_info"]["content_info"];
+			JObject content = (JObject)Driver.Server.State.Seed["content"]["user_start_activity"]["3001"]["engine_info"]["content_info"];
 			JToken color = content["book_color"];
 			content.Remove("book_color");
 			content["has_glossary_info"] = false;

@@ -1,5 +1,5 @@
 // Stand-in for the app's web server: the student pages' endpoints (student homepage, classroom, subject pages, basics,
-// teacher class login). Seed keys: student_homepage, classroom, subject_pages, class_roster, page_activities, page_activity_groups.
+// teacher class login). Seed keys: student_homepage, classroom, subject_pages, class_roster.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 

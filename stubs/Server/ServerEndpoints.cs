@@ -365,13 +365,7 @@ namespace StandIn.Server
 			JObject info = new JObject();
 			foreach (string key in call.Scalars().Where(k => k != null))
 			{
-				JObject entry = (JObject)(known[key] ?? State.Seed["page_assets"]?[key] ?? new JObject()).DeepClone();
-				JObject media = State.Seed["media_assets"] != null ? State.Seed["media_assets"][key] as JObject : null;
-				if (media != null)
-				{
-					entry.Merge(media);
-				}
-				info[key] = entry;
+				info[key] = (known[key] ?? new JObject()).DeepClone();
 			}
 			return Ok(new JObject { ["asset_info"] = info });
 		}
@@ -439,13 +433,12 @@ namespace StandIn.Server
 		private JObject Activity(string id)
 		{
 			JObject activities = State.Seed["activities"] as JObject;
-			return (id == null || activities == null ? null : (activities[id] ?? State.Seed["page_activities"]?[id]) as JObject) ?? PuzzleSeed("activities", id);
+			return id == null || activities == null ? null : activities[id] as JObject;
 		}
 
 		/// <summary>
 		/// user_start_activity: arguments [cid, name, level, path, lesson, ...]. Opens a game result and counts a play;
-		/// the reply is the activity's start content from the seed (content.user_start_activity[cid], else the file
-		/// content/user_start_activity/<cid>.json) with its
+		/// the reply is the activity's start content from the seed (content.user_start_activity[cid]) with its
 		/// game_result_id.
 		/// </summary>
 		private JObject StartActivity(Request request, Call call)
@@ -462,8 +455,7 @@ namespace StandIn.Server
 			State.Plays[cid] = plays + 1;
 
 			JObject table = ContentTable("user_start_activity");
-			JObject media = State.Seed["media_activities"] as JObject;
-			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? (media != null ? media[cid] as JObject : null) ?? PuzzleSeed("start", cid) ?? StartContentFile(cid) ?? new JObject()).DeepClone();
+			JObject payload = (JObject)((table != null ? table[cid] as JObject : null) ?? new JObject()).DeepClone();
 			payload["game_result_id"] = id;
 			return Ok(payload);
 		}
@@ -533,7 +525,7 @@ namespace StandIn.Server
 		{
 			JObject groups = State.Seed["activity_groups"] as JObject;
 			string id = call.Scalar(0);
-			JObject group = id != null && groups != null ? (groups[id] ?? State.Seed["page_activity_groups"]?[id]) as JObject : null;
+			JObject group = id != null && groups != null ? groups[id] as JObject : null;
 			if (group == null)
 			{
 				return Fail(INVALID_CONTENT_KEY);
