@@ -156,9 +156,15 @@ namespace Tests
 				.Select(t => t.Find("Label").GetComponent<TextMeshProUGUI>().text).ToArray();
 		}
 
+		/// <summary>Taps the tab once its page's activity group is in (the pages arrive one by one after the page shows;
+		/// a tab tapped before its page is in does nothing).</summary>
 		private static void ClickTab<T>(string label) where T : Component
 		{
-			Driver.Click(GameObject.FindObjectsOfType<T>().First(c => c.GetComponentInChildren<TextMeshProUGUI>().text == label).gameObject);
+			T tab = GameObject.FindObjectsOfType<T>().First(c => c.GetComponentInChildren<TextMeshProUGUI>().text == label);
+			string page = (string)typeof(T).GetProperty("PageID").GetValue(tab);
+			Assert.True(App.Eventually(() => CYDAVIK.SubjectPage.ActivityGroup.ActivityManager.Instance.ActivityGroupPayloads.Any(p => p.m_pageId == page), 300),
+				"the page of the " + label + " tab is not in");
+			Driver.Click(tab.gameObject);
 			Player.Frames(40);
 		}
 
