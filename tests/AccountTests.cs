@@ -19,10 +19,11 @@ namespace Tests
 		private const string EMAIL = "parent@example.com";
 		private const string PASSWORD = "garden42";
 
-		/// <summary>From the start to the non-member home page (splash video ended, server init answered).</summary>
-		private static void StartToHomePage(bool keepData = false)
+		/// <summary>From the start to the non-member home page (splash video ended, server init answered); paid sets the
+		/// server stand-in's account paid.</summary>
+		private static void StartToHomePage(bool keepData = false, bool paid = false)
 		{
-			App.Start(3, keepData);
+			App.Start(3, keepData, paid);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 		}
 
@@ -65,7 +66,7 @@ namespace Tests
 		[Fact]
 		public void LoginStoresTheSessionAndRunsTheAfterLoginChainToTheGoToScene()
 		{
-			StartToHomePage();
+			StartToHomePage(paid: true);
 			var loads = App.Record<LoadSceneSC>();
 			App.SubmitLogin(EMAIL, PASSWORD);
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 600), "no go-to scene");
@@ -73,6 +74,18 @@ namespace Tests
 			Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS)));
 			Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS)));
 			Assert.True(Player.RunUntil(() => PlayerPrefs.HasKey("LoadingSceneFacts"), 200), "facts not fetched");
+		}
+
+		[Fact]
+		public void TheUnpaidAccountsLoginLandsOnTheSubscriptionPageWhoseButtonGoesToTheMarketingPage()
+		{
+			StartToHomePage();
+			App.SubmitLogin(EMAIL, PASSWORD);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "SubscriptionPage" && !CYDAVIK.Core.V1.Scenes.SceneLoader.instance.IsLoadingProcessActive, 900), "no subscription page");
+			Assert.True(CYDAVIK.DalneTia.UserData.UserDataManager.instance.IsExpiredAccount());
+			Player.Frame();
+			new Driver(System.Console.Out).Execute("click Buy subcription!");
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "MarketingPage", 100), "no marketing page");
 		}
 
 		[Fact]
@@ -98,13 +111,19 @@ namespace Tests
 		[Fact]
 		public void SecondStartOnAFreshServerRevalidatesTheKeptSessionAndATokenItDoesNotKnowLogsOut()
 		{
-			StartToHomePage();
+			StartToHomePage(paid: true);
 			App.SubmitLogin(EMAIL, PASSWORD);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "InitAfterLogin", 600));
 			Player.Frames(100);
 
+			// the paid flag is not kept: a start restores the session to the subscription page
 			App.Start(3, true);
 			var loads = App.Record<LoadSceneSC>();
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "SubscriptionPage"), 900), "no subscription page after restore");
+			Assert.DoesNotContain(loads, l => l.m_scene == "StudentHomepageMain" || l.m_scene == "LoginPage" || l.m_scene == "NonMemberHomePage");
+
+			App.Start(3, true, true);
+			loads = App.Record<LoadSceneSC>();
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "StudentHomepageMain"), 900), "no go-to scene after restore");
 			Assert.DoesNotContain(loads, l => l.m_scene == "LoginPage" || l.m_scene == "NonMemberHomePage");
 			Assert.Contains("member_revalidate", Driver.Server.RequestLog);
@@ -117,7 +136,7 @@ namespace Tests
 		[Fact]
 		public void LogoutClearsTheSessionAndTheBackKeyOnAnEmptyStackAsksToEndTheSession()
 		{
-			StartToHomePage();
+			StartToHomePage(paid: true);
 			App.SubmitLogin(EMAIL, PASSWORD);
 			Assert.True(Player.RunUntil(() => PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS), 300));
 			Assert.True(Player.RunUntil(() => CYDAVIK.Core.V1.Scenes.SceneLoader.instance.currentSceneName == "StudentHomepageMain", 900), "no homepage");

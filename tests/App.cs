@@ -15,8 +15,8 @@ namespace Tests
 	public static class App
 	{
 		/// <summary>Starts the app afresh (clean stored data, unless keepData: a second start on the same device) and
-		/// runs its first frames.</summary>
-		public static Driver Start(int frames = 3, bool keepData = false)
+		/// runs its first frames; paid sets the server stand-in's account paid (the seed's is unpaid) before any request.</summary>
+		public static Driver Start(int frames = 3, bool keepData = false, bool paid = false)
 		{
 			if (!keepData)
 			{
@@ -25,6 +25,7 @@ namespace Tests
 			}
 			Driver driver = new Driver(Console.Out);
 			driver.Start();
+			Driver.Server.State.Paid = paid;
 			Player.Frames(frames);
 			return driver;
 		}
@@ -50,11 +51,11 @@ namespace Tests
 			return false;
 		}
 
-		/// <summary>A fresh start, then through the non-member home page and the login form with the seed parent account
-		/// to the student homepage; beforeTheTap runs on the filled form (this start's server stand-in is up).</summary>
+		/// <summary>A fresh start with the account set paid, then through the non-member home page and the login form with the
+		/// seed parent account to the student homepage; beforeTheTap runs on the filled form (this start's server stand-in is up).</summary>
 		public static void LogIn(Action beforeTheTap = null)
 		{
-			Start(3);
+			Start(3, paid: true);
 			Assert.True(Eventually(() => ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
 			SubmitLogin("parent@example.com", "garden42", beforeTheTap);
 			Assert.True(Eventually(AtHome, 900), "no student homepage after the login");

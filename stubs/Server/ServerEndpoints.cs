@@ -303,7 +303,8 @@ namespace StandIn.Server
 			return Ok(UserModel(call.Session));
 		}
 
-		/// <summary>The UserDataModel of the login, revalidate and change-user replies.</summary>
+		/// <summary>The UserDataModel of the login, revalidate and change-user replies; while the account is unpaid its go_to
+		/// is the renew-subscription location, as the real server answers an expired subscription.</summary>
 		private JObject UserModel(Session session)
 		{
 			JObject user = State.Member(session.UserId);
@@ -311,7 +312,7 @@ namespace StandIn.Server
 			{
 				["token"] = session.Token,
 				["content_hash"] = session.ContentHash,
-				["go_to"] = (string)user["go_to"] ?? "LOCATION_STUDENT_HOME",
+				["go_to"] = State.Paid ? (string)user["go_to"] ?? "LOCATION_STUDENT_HOME" : "LOCATION_RENEW_SUBSCRIPTION",
 				["master_id"] = session.MasterId,
 				["master_account_type"] = State.Account["master_account_type"],
 				["user_info"] = AccountData(user),

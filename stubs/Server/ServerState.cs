@@ -72,6 +72,10 @@ namespace StandIn.Server
 		/// <summary>The sound recorder's uploads: content id → base64 WAV.</summary>
 		public Dictionary<string, string> AudioRecordings = new Dictionary<string, string>();
 
+		/// <summary>Whether the account's subscription is paid: false at every start, neither saved nor read from the seed;
+		/// only test code sets it.</summary>
+		public bool Paid { get; set; }
+
 		public string MasterId { get { return (string)Account["master_id"]; } }
 
 		/// <summary>Reads back the state kept in the file, where there is one; from now on Save writes to it.</summary>
