@@ -38,7 +38,7 @@ namespace Tests
 
 			Host.Driver.Click(window.transform.Find("Content/UIPanel/CTAButtonRight").gameObject);
 			Player.Frames(3);
-			Assert.NotNull(pressed);
+			Assert.Equal("CTAButtonRight", pressed);
 			Assert.Empty(Open());
 		}
 

@@ -122,12 +122,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StartNewSessionForALibraryAccountGoesBackToTheLibraryAccount()
+		public void ALibraryAccountGetsNewSessionInsteadOfChangeUserWhichAsksFirstAndGoesBackToTheLibraryAccount()
 		{
 			try
 			{
 				// A library's own account is shared at the desk: going back to it asks no password.
 				App.LogIn(() => { Driver.Server.State.Account["master_account_type"] = "library"; Driver.Server.State.Member("1000")["requires_password"] = false; });
+				Assert.False(ShellTests.Shown("ChangeUserButton"));
+				Driver.Click(Driver.Find("NewSessionButton"));
+				Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");
+				Driver.Click(Driver.Find("CancelButton"));
+				Player.Frames(30);
+				Assert.False(ShellTests.Shown("ConfirmButton"));
+
 				var loads = App.Record<LoadSceneSC>();
 				Driver.Click(Driver.Find("NewSessionButton"));
 				Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");

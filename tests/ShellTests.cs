@@ -168,24 +168,5 @@ namespace Tests
 			Assert.Equal(new[] { "AssessmentsMain", "TeacherHomepage" }, loads.Select(l => l.m_scene).ToArray());
 			Assert.Equal("1000", UserDataManager.instance.GetCurrentUser().m_id);
 		}
-
-		[Fact]
-		public void ALibraryAccountGetsNewSessionInsteadOfChangeUserAndItAsksFirst()
-		{
-			try
-			{
-				LogInToAWebPage(() => Driver.Server.State.Account["master_account_type"] = "library");
-			}
-			finally
-			{
-				Driver.Server.State.Account["master_account_type"] = "parent";
-			}
-			Assert.False(Shown("ChangeUserButton"));
-			Driver.Click(Driver.Find("NewSessionButton"));
-			Assert.True(Player.RunUntil(() => Shown("ConfirmButton"), 100), "no new-session confirmation");
-			Driver.Click(Driver.Find("CancelButton"));
-			Player.Frames(2);
-			Assert.False(Shown("ConfirmButton"));
-		}
 	}
 }

@@ -63,8 +63,6 @@ namespace StandIn.Server
 		/// <summary>The server address without a trailing slash, e.g. http://127.0.0.1:8085 (as AppDataConfig's uri).</summary>
 		public string Url { get { return "http://127.0.0.1:" + Port; } }
 
-		public bool IsRunning { get { return m_listener != null && m_listener.IsListening; } }
-
 		/// <summary>What the server keeps: accounts, sessions, settings, tickets, plays, saved art, analytics events.</summary>
 		public ServerState State { get; private set; }
 
@@ -340,80 +338,16 @@ namespace StandIn.Server
 			}
 		}
 
-		/// <summary>
-		/// The "arguments" field: a JSON array, read leniently the way the app writes some of them
-		/// (SetUserSettingsInput writes C# booleans as True/False and puts no comma between two objects).
-		/// </summary>
+		/// <summary>The "arguments" field: a JSON array (a single value is wrapped in one).</summary>
 		public static JArray ParseArguments(string text)
 		{
 			if (string.IsNullOrWhiteSpace(text))
 			{
 				return new JArray();
 			}
-			JToken token;
-			try
-			{
-				token = JToken.Parse(text);
-			}
-			catch (JsonException)
-			{
-				token = JToken.Parse(RepairJson(text));
-			}
+			JToken token = JToken.Parse(text);
 			JArray array = token as JArray;
 			return array ?? new JArray(token);
-		}
-
-		private static string RepairJson(string text)
-		{
-			StringBuilder result = new StringBuilder(text.Length + 8);
-			bool inString = false;
-			char lastSignificant = '\0';
-			for (int i = 0; i < text.Length; i++)
-			{
-				char c = text[i];
-				if (inString)
-				{
-					result.Append(c);
-					if (c == '\\' && i + 1 < text.Length)
-					{
-						result.Append(text[++i]);
-					}
-					else if (c == '"')
-					{
-						inString = false;
-						lastSignificant = '"';
-					}
-					continue;
-				}
-				if ((c == '[' || c == '{') && (lastSignificant == ']' || lastSignificant == '}'))
-				{
-					result.Append(',');
-				}
-				if (string.CompareOrdinal(text, i, "True", 0, 4) == 0)
-				{
-					result.Append("true");
-					i += 3;
-					lastSignificant = 'e';
-					continue;
-				}
-				if (string.CompareOrdinal(text, i, "False", 0, 5) == 0)
-				{
-					result.Append("false");
-					i += 4;
-					lastSignificant = 'e';
-					continue;
-				}
-				if (c == '"')
-				{
-					inString = true;
-				}
-				result.Append(c);
-				if (!char.IsWhiteSpace(c))
-				{
-					lastSignificant = c;
-				}
-			}
-			return result.ToString();
 		}
 
 		/// <summary>One API call as a handler sees it.</summary>

@@ -99,12 +99,6 @@ namespace StandIn.Server
 				case "teacher_change": handler = TeacherChange; break;
 				case "user_reset_account_password": handler = ResetAccountPassword; break;
 				case "user_jump_to_path_level": handler = JumpToPathLevel; break;
-				default:
-					if (ContentTable(key) != null)
-					{
-						handler = Content;
-					}
-					break;
 			}
 			if (handler == null || s_openEndpoints.Contains(key))
 			{
@@ -941,18 +935,6 @@ namespace StandIn.Server
 		{
 			JObject content = State.Seed["content"] as JObject;
 			return content != null ? content[key] as JObject : null;
-		}
-
-		/// <summary>
-		/// A page/content endpoint answered from the seed's content table: content[key][first argument], else
-		/// content[key]["*"]; none → invalid content key.
-		/// </summary>
-		private JObject Content(Request request, Call call)
-		{
-			JObject table = ContentTable(call.Key);
-			string first = call.Scalar(0);
-			JToken payload = (first != null ? table[first] : null) ?? table["*"];
-			return payload == null ? Fail(INVALID_CONTENT_KEY) : Ok(payload.DeepClone());
 		}
 
 		#endregion

@@ -1,4 +1,5 @@
 using System;
+using CYDAVIK.SubjectPage;
 
 namespace CYDAVIK.Classroom.SubjectPage
 {
@@ -7,14 +8,7 @@ namespace CYDAVIK.Classroom.SubjectPage
     /// SubjectPageSubCategories): the api key of a category with its label, icon and analytics key.
     /// </summary>
     [Serializable]
-    public class SubjectPageCategory
+    public class SubjectPageCategory : SubjectPageCategoryData
     {
-        public string m_label { get; set; }
-        public string m_id { get; set; }
-        public string m_apiKeys { get; set; }
-        public string m_analyticsKeys { get; set; }
-        public string m_selectedIcon { get; set; }
-        public string m_deselectedIcon { get; set; }
-        public string m_labelImage { get; set; }
     }
 }
