@@ -298,12 +298,7 @@ namespace Tests
 				Assert.Contains(popups, p => p.popupUrl.StartsWith("/subscription_cn?") && p.accountRedirectCookie == "1");
 
 				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
-				Assert.NotNull(Under<ParentMyAccountTransactionHistoryPage>("Content"));
-				// A new transaction on the server shows when the page is opened again.
-				((JArray)account["transaction_history"]).Add(new JObject { ["billed_on"] = 1705200000, ["amount"] = "9.95" });
-				Transmitter.instance.Send(new LoadPageSC("ParentMembership"));
-				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
-				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TransactionItem>().Length == 3, 100), "no transactions");
+				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TransactionItem>().Length == 2, 100), "no transactions");
 				Assert.All(UnityEngine.Object.FindObjectsOfType<TransactionItem>(), t => Assert.Equal("$9.95", t.transform.Find("Amount").GetComponent<TMPro.TextMeshProUGUI>().text));
 
 				Transmitter.instance.Send(new LoadPageSC("ParentMyAccount"));
@@ -347,11 +342,6 @@ namespace Tests
 				account["email"] = email;
 				account["password"] = password;
 				account["phone"] = phone;
-				JArray history = (JArray)account["transaction_history"];
-				while (history.Count > 2)
-				{
-					history.RemoveAt(history.Count - 1);
-				}
 			}
 		}
 

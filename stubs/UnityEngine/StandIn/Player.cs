@@ -2,7 +2,7 @@
 // the host (or a test). Settings (assets folder, data folder, frame step, platform, version), Boot(first scene),
 // Frame() and helpers, Post() for callbacks from other threads, and the list of live root objects.
 //
-// One frame: the posted callbacks; pending scene loads; Start of the components that have not started; FixedUpdate
+// One frame: pending scene loads; Start of the components that have not started; the posted callbacks; FixedUpdate
 // (fixed step); Update; due Invokes; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame coroutines; due Destroys; then the
 // game clock advances one step and frameCount by one.
 using System;
@@ -137,20 +137,6 @@ namespace UnityEngine.StandIn
 		public static void Frame()
 		{
 			WaitForAsyncWork();
-			int count = s_posted.Count;
-			Action action;
-			for (int i = 0; i < count && s_posted.TryDequeue(out action); i++)
-			{
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
-			}
-
 			SceneLoads.Process();
 
 			List<Component> components = Engine.Components;
@@ -170,6 +156,22 @@ namespace UnityEngine.StandIn
 				if (routine != null && (object)mb != null)
 				{
 					mb.StartCoroutine(routine);
+				}
+			}
+
+			// The posted callbacks (web replies) come after the Start pass, as Unity delivers them in the frame's
+			// update: a component's Start runs before the first frame in which it can get a reply.
+			int count = s_posted.Count;
+			Action action;
+			for (int i = 0; i < count && s_posted.TryDequeue(out action); i++)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
 				}
 			}
 
