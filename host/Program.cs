@@ -3,6 +3,9 @@
 //   click <object path or name, or an OnGUI button's label>     type <path> <text>     drag <path> <dx> <dy>
 //   frames <n>     wait <seconds>     web <uniwebview://...>     back (the device's back key)     tree     quit
 //   hold <path> <seconds> (press, wait, release)     hover <path> <seconds> (pointer enters, waits, leaves)
+// A path or name followed by #n (Name#2) is its n-th active match in tree's order. A drag starts at the target's centre,
+// or at <path>@x,y: fractions of its width and height from its lower left corner (@0.1,0.5 near its left edge). A name
+// that matches nothing is reported and the next command runs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -81,7 +84,20 @@ namespace Host
 				return true;
 			}
 			string rest = parts.Length > 1 ? parts[1].Trim() : "";
-			switch (parts[0])
+			try
+			{
+				return Run(parts[0], rest);
+			}
+			catch (ArgumentException e)
+			{
+				m_out.WriteLine(e.Message);
+				return true;
+			}
+		}
+
+		private bool Run(string command, string rest)
+		{
+			switch (command)
 			{
 				case "click":
 					if (GUI.siButtons.Contains(rest))
@@ -100,14 +116,17 @@ namespace Host
 					break;
 				case "drag":
 					string[] d = rest.Split(' ');
-					Drag(Find(string.Join(" ", d, 0, d.Length - 2)), float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture));
+					string[] at = string.Join(" ", d, 0, d.Length - 2).Split('@');
+					string[] start = (at.Length > 1 ? at[1] : "0.5,0.5").Split(',');
+					Drag(Find(at[0]), float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture),
+						float.Parse(start[0], CultureInfo.InvariantCulture), float.Parse(start[1], CultureInfo.InvariantCulture));
 					break;
 				case "hold":
 				case "hover":
 					int cut = rest.LastIndexOf(' ');
 					GameObject target = Find(rest.Substring(0, cut));
 					Input.SetMousePosition(UIInput.ScreenPointOf(target));
-					Action release = parts[0] == "hold" ? UIInput.HoldDown(target) : UIInput.Hover(target);
+					Action release = command == "hold" ? UIInput.HoldDown(target) : UIInput.Hover(target);
 					Player.Wait(float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
 					release();
 					Player.Frame();
@@ -134,60 +153,68 @@ namespace Host
 				case "quit":
 					return false;
 				default:
-					m_out.WriteLine("unknown command: " + parts[0]);
+					m_out.WriteLine("unknown command: " + command);
 					break;
 			}
 			return true;
 		}
 
-		/// <summary>An active object by path from a root ("Root/Child/Leaf") or by name anywhere.</summary>
+		/// <summary>An active object by path from a root ("Root/Child/Leaf") or by name anywhere; "Name#2" is the second
+		/// match, in the order of the roots and of `tree`.</summary>
 		public static GameObject Find(string pathOrName)
 		{
-			GameObject found = null;
+			int hash = pathOrName.LastIndexOf('#');
+			int n;
+			if (hash <= 0 || !int.TryParse(pathOrName.Substring(hash + 1), out n) || n < 1)
+			{
+				hash = pathOrName.Length;
+				n = 1;
+			}
+			string wanted = pathOrName.Substring(0, hash);
+			List<GameObject> found = new List<GameObject>();
 			foreach (GameObject root in Player.Roots())
 			{
-				found = found ?? FindIn(root.transform, pathOrName, true);
+				FindIn(root.transform, wanted, true, found);
 			}
 			foreach (GameObject root in Player.Roots())
 			{
-				found = found ?? FindIn(root.transform, pathOrName, false);
+				FindIn(root.transform, wanted, false, found);
 			}
-			if (found == null)
+			if (found.Count < n)
 			{
 				throw new ArgumentException("no active object '" + pathOrName + "'");
 			}
-			return found;
+			return found[n - 1];
 		}
 
-		private static GameObject FindIn(Transform t, string pathOrName, bool asPath)
+		private static void FindIn(Transform t, string pathOrName, bool asPath, List<GameObject> found)
 		{
 			if (!t.gameObject.activeInHierarchy)
 			{
-				return null;
+				return;
 			}
 			if (asPath)
 			{
 				int slash = pathOrName.IndexOf('/');
 				if (slash < 0 || t.name != pathOrName.Substring(0, slash))
 				{
-					return null;
+					return;
 				}
 				Transform child = t.Find(pathOrName.Substring(slash + 1));
-				return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
+				if (child != null && child.gameObject.activeInHierarchy)
+				{
+					found.Add(child.gameObject);
+				}
+				return;
 			}
 			if (t.name == pathOrName)
 			{
-				return t.gameObject;
+				found.Add(t.gameObject);
 			}
 			for (int i = 0; i < t.childCount; i++)
 			{
-				GameObject found = FindIn(t.GetChild(i), pathOrName, false);
-				if (found != null)
-				{
-					return found;
-				}
+				FindIn(t.GetChild(i), pathOrName, false, found);
 			}
-			return null;
 		}
 
 		/// <summary>A tap on the object (pointer enter, down, up, click, exit), then a frame.</summary>
@@ -205,10 +232,11 @@ namespace Host
 			Player.Frame();
 		}
 
-		/// <summary>A drag by (dx, dy) in five moves, a frame after each.</summary>
-		public static void Drag(GameObject target, float dx, float dy)
+		/// <summary>A drag by (dx, dy) in five moves, a frame after each, from the point (x, y) of the target's rect
+		/// (fractions from its lower left corner; by default its centre).</summary>
+		public static void Drag(GameObject target, float dx, float dy, float x = 0.5f, float y = 0.5f)
 		{
-			UIInput.PointerDrag drag = UIInput.BeginDrag(target);
+			UIInput.PointerDrag drag = UIInput.BeginDrag(target, x, y);
 			for (int i = 0; i < 5; i++)
 			{
 				drag.Move(new Vector2(dx / 5f, dy / 5f));

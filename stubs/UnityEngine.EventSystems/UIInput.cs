@@ -6,7 +6,8 @@
  * what lies under the pointer, end drag, exit; no click after a drag. Type(go, text): focuses the
  * InputField / TMP_InputField on go, types the text over its content one character at a time, then
  * ends the edit (onEndEdit). HoldDown(go): enter and down now; up, click and exit when the returned action runs.
- * Hover(go): enter now, exit when the returned action runs.
+ * Hover(go): enter now, exit when the returned action runs. A press, move and lift are also the touch that
+ * Input reports (Input.SimulateTouch). A drag may start at a point of go's rect other than its centre.
  * Describe(go): the UI state of an object for the host's `tree`.
  */
 using System.Collections.Generic;
@@ -19,15 +20,17 @@ namespace UnityEngine.StandIn
 {
 	public static class UIInput
 	{
-		/// The screen position of the centre of go's rect (zero when it has none).
-		public static Vector2 ScreenPointOf(GameObject go)
+		/// The screen position of the point (x, y) of go's rect, as fractions of its width and height from its lower left
+		/// corner: by default its centre (zero when it has no rect).
+		public static Vector2 ScreenPointOf(GameObject go, float x = 0.5f, float y = 0.5f)
 		{
 			RectTransform rect = go != null ? go.transform as RectTransform : null;
 			if (rect == null)
 			{
 				return Vector2.zero;
 			}
-			Vector3 world = rect.TransformPoint(new Vector3(rect.rect.center.x, rect.rect.center.y, 0f));
+			Vector2 at = rect.rect.position + Vector2.Scale(rect.rect.size, new Vector2(x, y));
+			Vector3 world = rect.TransformPoint(new Vector3(at.x, at.y, 0f));
 			return RectTransformUtility.WorldToScreenPoint(EventCameraOf(go), world);
 		}
 
@@ -47,9 +50,9 @@ namespace UnityEngine.StandIn
 			return root.renderMode == RenderMode.ScreenSpaceOverlay ? null : root.worldCamera;
 		}
 
-		private static PointerEventData Press(GameObject target, EventSystem es)
+		private static PointerEventData Press(GameObject target, EventSystem es, Vector2 position)
 		{
-			Vector2 position = ScreenPointOf(target);
+			Input.SimulateTouch(position, TouchPhase.Began);
 			PointerEventData data = new PointerEventData(es);
 			data.pointerId = 0;
 			data.button = PointerEventData.InputButton.Left;
@@ -98,6 +101,7 @@ namespace UnityEngine.StandIn
 
 		private static void Release(GameObject target, PointerEventData data, EventSystem es)
 		{
+			Input.SimulateTouch(data.position, TouchPhase.Ended);
 			ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
 			GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
 			if (data.pointerPress != null && data.pointerPress == clickHandler && data.eligibleForClick)
@@ -140,7 +144,7 @@ namespace UnityEngine.StandIn
 				return false;
 			}
 			EventSystem es = EventSystem.current;
-			PointerEventData data = Press(go, es);
+			PointerEventData data = Press(go, es, ScreenPointOf(go));
 			bool handled = data.pointerPress != null;
 			Release(go, data, es);
 			return handled;
@@ -150,7 +154,7 @@ namespace UnityEngine.StandIn
 		public static System.Action HoldDown(GameObject go)
 		{
 			EventSystem es = EventSystem.current;
-			PointerEventData data = Press(go, es);
+			PointerEventData data = Press(go, es, ScreenPointOf(go));
 			return () => Release(go, data, es);
 		}
 
@@ -181,12 +185,12 @@ namespace UnityEngine.StandIn
 			private readonly EventSystem m_eventSystem;
 			private bool m_ended;
 
-			internal PointerDrag(GameObject target)
+			internal PointerDrag(GameObject target, Vector2 start)
 			{
 				m_target = target;
 				m_eventSystem = EventSystem.current;
-				Input.SetMousePosition(ScreenPointOf(target));
-				m_data = Press(target, m_eventSystem);
+				Input.SetMousePosition(start);
+				m_data = Press(target, m_eventSystem, start);
 			}
 
 			/// Moves the pointer (and the mouse position, as a touch does) by delta screen pixels: begins the drag on the first
@@ -214,6 +218,7 @@ namespace UnityEngine.StandIn
 				m_data.delta = delta;
 				m_data.position = m_data.position + delta;
 				Input.SetMousePosition(m_data.position);
+				Input.SimulateTouch(m_data.position, TouchPhase.Moved);
 				if (m_data.pointerDrag == null)
 				{
 					return;
@@ -235,13 +240,14 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		public static PointerDrag BeginDrag(GameObject go)
+		/// Presses go at the point (x, y) of its rect (fractions from its lower left corner; by default its centre).
+		public static PointerDrag BeginDrag(GameObject go, float x = 0.5f, float y = 0.5f)
 		{
 			if (go == null || !go.activeInHierarchy)
 			{
 				return null;
 			}
-			return new PointerDrag(go);
+			return new PointerDrag(go, ScreenPointOf(go, x, y));
 		}
 
 		/// A whole drag of `delta` screen pixels in `steps` moves, with no frame between them.

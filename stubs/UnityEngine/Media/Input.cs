@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input, Touch, TouchPhase and KeyCode (Unity engine input). The state is set by the host
-// (headless input): SetMousePosition, SimulateMouseButtonDown/Up, SimulateKeyDown/Up, SetTouches. A "down"/"up"
+// (headless input): SetMousePosition, SimulateMouseButtonDown/Up, SimulateKeyDown/Up, SimulateTouch. A "down"/"up"
 // event set between frames is seen by GetKeyDown/GetMouseButtonDown/... during the next frame only (the frame loop
 // counts Time.frameCount up at the end of each frame).
 using System;
@@ -47,6 +47,7 @@ namespace UnityEngine
 		private static readonly Dictionary<KeyCode, int> s_downFrame = new Dictionary<KeyCode, int>();
 		private static readonly Dictionary<KeyCode, int> s_upFrame = new Dictionary<KeyCode, int>();
 		private static Touch[] s_touches = new Touch[0];
+		private static bool s_lifted;
 
 		public static Vector3 mousePosition { get; private set; }
 		public static bool multiTouchEnabled { get; set; } = true;
@@ -74,6 +75,7 @@ namespace UnityEngine
 				s_downFrame.Clear();
 				s_upFrame.Clear();
 				s_touches = new Touch[0];
+				s_lifted = false;
 			}
 		}
 
@@ -112,9 +114,28 @@ namespace UnityEngine
 			SimulateKeyUp(KeyCode.Mouse0 + button);
 		}
 
-		public static void SetTouches(Touch[] touches)
+		/// <summary>The host's pointer as one touch: Began on a press, Moved on a move, Ended on a lift. The next frame sees
+		/// it as last set (a touch lifted before any frame saw it still Began), and after that frame an ended touch is gone
+		/// and a pressed one stands still.</summary>
+		public static void SimulateTouch(Vector2 position, TouchPhase phase)
 		{
-			s_touches = touches != null ? (Touch[])touches.Clone() : new Touch[0];
+			bool unseen = s_touches.Length > 0 && s_touches[0].phase == TouchPhase.Began;
+			s_touches = new[] { new Touch { position = position, phase = unseen ? TouchPhase.Began : phase } };
+			s_lifted = phase == TouchPhase.Ended;
+		}
+
+		/// <summary>At the end of a frame (Player.Frame): an ended touch is gone, a pressed one stands still.</summary>
+		internal static void EndFrame()
+		{
+			if (s_lifted)
+			{
+				s_touches = new Touch[0];
+				s_lifted = false;
+			}
+			for (int i = 0; i < s_touches.Length; i++)
+			{
+				s_touches[i].phase = TouchPhase.Stationary;
+			}
 		}
 
 		// ---- app side ----

@@ -3,8 +3,8 @@
 // Frame() and helpers, Post() for callbacks from other threads, and the list of live root objects.
 //
 // One frame: pending scene loads; Start of the components that have not started; the posted callbacks; FixedUpdate
-// (fixed step); Update; due Invokes; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame coroutines; due Destroys; then the
-// game clock advances one step and frameCount by one.
+// (fixed step); Update; due Invokes; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame coroutines; due Destroys; the
+// touches age; then the game clock advances one step and frameCount by one.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -190,6 +190,7 @@ namespace UnityEngine.StandIn
 			CoroutineRunner.RunEndOfFramePass();
 			Engine.ProcessPendingDestroys();
 			Engine.Compact();
+			Input.EndFrame();
 
 			Engine.GameTime += FrameSeconds * Engine.TimeScale;
 			Engine.UnscaledTime += FrameSeconds;
