@@ -267,7 +267,8 @@ namespace Host
 			{
 				return;
 			}
-			sb.Append(' ', depth * 2).Append(t.name).AppendLine(UIInput.Describe(t.gameObject));
+			string state = UIInput.Describe(t.gameObject);
+			sb.Append(' ', depth * 2).Append(t.name).AppendLine(state.Length > 0 ? " " + state : "");
 			for (int i = 0; i < t.childCount; i++)
 			{
 				Append(sb, t.GetChild(i), depth + 1);

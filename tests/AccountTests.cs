@@ -84,7 +84,11 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "SubscriptionPage" && !CYDAVIK.Core.V1.Scenes.SceneLoader.instance.IsLoadingProcessActive, 900), "no subscription page");
 			Assert.True(CYDAVIK.DalneTia.UserData.UserDataManager.instance.IsExpiredAccount());
 			Player.Frame();
-			new Driver(System.Console.Out).Execute("click Buy subcription!");
+			System.IO.StringWriter said = new System.IO.StringWriter();
+			Driver typed = new Driver(said);
+			Assert.True(typed.Execute("click Buy subscription!"));
+			Assert.Equal("no active object 'Buy subscription!'", said.ToString().Trim());
+			typed.Execute("click Buy subcription!");
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "MarketingPage", 100), "no marketing page");
 		}
 

@@ -77,8 +77,7 @@ namespace Tests
 			Player.Frames(2);
 			Assert.Null(GameObject.Find("E4/Name"));
 
-			MusicPlayButton scale = Object.FindObjectsOfType<MusicPlayButton>().First(b => b.MusicEntry.name == "Little Scale");
-			Driver.Click(scale.gameObject);
+			new Driver(System.Console.Out).Execute("click SongButton#2");
 			Assert.True(App.Eventually(() => audio.IsPlaying("Little Scale"), 200), "tune not playing");
 			Image c4 = Driver.Find("Keyboard/Container/Keys/C4").GetComponent<Image>();
 			Assert.True(App.Eventually(() => c4.sprite != null && c4.sprite.name == "key_pressed", 100), "C4 not highlighted");
@@ -215,8 +214,8 @@ namespace Tests
 			Driver.Click(Driver.Find("PageInputRight"));
 			Assert.True(App.Eventually(() => book.CurrentFlip == 1 && !book.m_isFlipping, 100), "a tap did not turn the cover");
 
-			timeline.value = 10.5f / narration.m_originalAudioTotalTime;
-			Player.Frames(2);
+			float width = UIInput.ScreenPointOf(timeline.gameObject, 1f, 0.5f).x - UIInput.ScreenPointOf(timeline.gameObject, 0f, 0.5f).x;
+			new Driver(System.Console.Out).Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag AudioSlider@0,0.5 {0} 0", width * 10.5f / narration.m_originalAudioTotalTime));
 			Assert.Equal(2, book.CurrentFlip);
 			Assert.InRange(narration.GetCurrentAudioTime(), 10f, 11f);
 

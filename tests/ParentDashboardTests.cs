@@ -135,8 +135,8 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton").activeInHierarchy, 100), "no time limit page");
 			Player.Frames(20);
 			Click(Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
-			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnTwo").GetComponent<Picker.PickerScrollRect>().ScrollTo("2", false);
-			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnOne").GetComponent<Picker.PickerScrollRect>().ScrollTo("30", false);
+			DragPicker(Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnTwo"), "2");
+			DragPicker(Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnOne"), "30");
 			Player.Frames(30);
 			Assert.Equal(!limit, (bool)Setting("1002", "site_time_limit_active"));
 			Assert.Equal(150, (int)Setting("1002", "site_time_limit_minutes"));
@@ -163,10 +163,19 @@ namespace Tests
 				State<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
 		}
 
-		private static void PickChild(string name)
+		/// <summary>Drags the picker column up (or down) by as many item heights as lie between its selection and the value.</summary>
+		private static void DragPicker(GameObject column, string value)
+		{
+			Picker.PickerScrollRect picker = column.GetComponent<Picker.PickerScrollRect>();
+			GameObject item = picker.GetItemByName(value);
+			int steps = item.transform.GetSiblingIndex() - picker.GetSelectedItem().GetSiblingIndex();
+			Driver.Drag(column, 0, steps * (UIInput.ScreenPointOf(item, 0.5f, 1f).y - UIInput.ScreenPointOf(item, 0.5f, 0f).y));
+		}
+
+		private static void PickChild(string tile)
 		{
 			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ChildCard>().Length == 3, 300), "no child tiles");
-			Click(UnityEngine.Object.FindObjectsOfType<ChildCard>().Single(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == name).gameObject);
+			new Driver(Console.Out).Execute("click " + tile);
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentSettings", 200), "no settings");
 		}
 
@@ -175,7 +184,7 @@ namespace Tests
 		{
 			const string LEVELS = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/";
 			LogInAndEnter("ParentSelectChildPage");
-			PickChild("Sam");
+			PickChild("ChildTile_Tablet(Clone)#2");
 			string level = (string)Setting("1001", "learning_path_level");
 			Click(Under<ParentSettingsGeneralPage>("Viewport/Content/LearningPath/GroupedPageButton/LearningPathLevelButton"));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentLearningPathLanding", 200), "no landing");
@@ -219,10 +228,14 @@ namespace Tests
 			Player.Frames(60);
 			Assert.False(gate.enabled);
 
-			// The timer reads the wall clock: its last input is moved ten minutes back.
+			// The timer reads the wall clock: its last input is moved ten minutes back. A tap then keeps the dashboard open.
 			ParentDashboardPasswordTimer timer = UnityEngine.Object.FindObjectOfType<ParentDashboardPasswordTimer>();
-			typeof(ParentDashboardPasswordTimer).GetField("m_lastFocusTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.SetValue(timer, DateTime.Now.AddSeconds(-601));
+			System.Reflection.FieldInfo lastInput = typeof(ParentDashboardPasswordTimer).GetField("m_lastFocusTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			lastInput.SetValue(timer, DateTime.Now.AddSeconds(-601));
+			Click(Under<ParentIntroduction>("Content/ContinueButton"));
+			Player.Frames(60);
+			Assert.False(gate.enabled);
+			lastInput.SetValue(timer, DateTime.Now.AddSeconds(-601));
 			Assert.True(Player.RunUntil(() => gate.enabled, 200), "no gate");
 
 			Driver.Type(input, "wrong-one");

@@ -38,7 +38,7 @@ namespace Tests
 			App.LogIn();
 			Driver.Click(Driver.Find("ChangeUserButton"));
 			Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<TextMeshProUGUI>().Any(t => t.name == "Username" && t.text == "Mia"), 200), "no family");
-			Driver.Click(GameObject.FindObjectsOfType<TextMeshProUGUI>().First(t => t.name == "Username" && t.text == "Mia").transform.parent.gameObject);
+			new Driver(System.Console.Out).Execute("click AvatarButton_Changeuser(Clone)#2");
 			Assert.True(App.Eventually(() => CYDAVIK.StudentHomepage.V1.StudentHomepageControl.homepagePayload != null
 				&& CYDAVIK.StudentHomepage.V1.StudentHomepageControl.homepagePayload.m_child.m_id == "1002" && App.AtHome(), 600), "the homepage does not follow Mia");
 			Assert.Equal("1002", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);

@@ -143,8 +143,7 @@ namespace Tests
 			Player.Frames(3);
 			Assert.Contains(GameObject.FindObjectsOfType<GAF.Core.GAFMovieClip>(), c => c.isPlaying());
 
-			Driver.Find("LadybugSlider").GetComponent<UnityEngine.UI.Slider>().value = 1f;
-			Player.Frames(3);
+			new Driver(Console.Out).Execute("drag LadybugSlider 300 0");
 			Assert.True(audio.IsPlaying("toddler_time_slide_13"));
 		}
 
@@ -156,15 +155,14 @@ namespace Tests
 				.Select(t => t.Find("Label").GetComponent<TextMeshProUGUI>().text).ToArray();
 		}
 
-		/// <summary>Taps the tab once its page's activity group is in (the pages arrive one by one after the page shows;
-		/// a tab tapped before its page is in does nothing).</summary>
-		private static void ClickTab<T>(string label) where T : Component
+		/// <summary>Taps the tab (a host name: the tabs share one, "#2" is the second) once its page's activity group is in
+		/// (the pages arrive one by one after the page shows; a tab tapped before its page is in does nothing).</summary>
+		private static void ClickTab<T>(string name) where T : Component
 		{
-			T tab = GameObject.FindObjectsOfType<T>().First(c => c.GetComponentInChildren<TextMeshProUGUI>().text == label);
-			string page = (string)typeof(T).GetProperty("PageID").GetValue(tab);
+			string page = (string)typeof(T).GetProperty("PageID").GetValue(Driver.Find(name).GetComponent<T>());
 			Assert.True(App.Eventually(() => CYDAVIK.SubjectPage.ActivityGroup.ActivityManager.Instance.ActivityGroupPayloads.Any(p => p.m_pageId == page), 300),
-				"the page of the " + label + " tab is not in");
-			Driver.Click(tab.gameObject);
+				"the page of the " + name + " tab is not in");
+			new Driver(Console.Out).Execute("click " + name);
 			Player.Frames(40);
 		}
 
@@ -187,9 +185,9 @@ namespace Tests
 			Driver.Click(Find("Grid").transform.GetChild(2).gameObject);
 			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no group popup");
 
-			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("SubjectPageCategory#2");
 			Assert.True(App.Eventually(() => Grid().SequenceEqual(new[] { "Sing Along", "Rhymes" }), 300), "the Songs tab did not switch the grid");
-			ClickTab<CYDAVIK.SubjectPage.SubjectPageSubCategory>("Dance");
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageSubCategory>("SubjectPageSubCategory#2");
 			Assert.True(App.Eventually(() => Grid().SequenceEqual(new[] { "Dance", "Freeze" }), 300), "the Dance tab did not switch the grid");
 
 			var loads = App.Record<LoadSceneSC>();
@@ -218,7 +216,7 @@ namespace Tests
 				Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Length == 2, 400), "no tabs");
 				Player.Frames(60);
 				Assert.Empty(Grid());
-				ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
+				ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("SubjectPageCategory#2");
 				Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
 			}
 			finally

@@ -100,8 +100,11 @@ namespace Tests
 			new Driver(System.Console.Out).Execute("drag SwipeBackgroundHitBox 20 0");
 			Assert.True(ShellTests.Shown("SwipeBackgroundHitBox"));
 			Assert.DoesNotContain(loads, l => l.m_scene == "/html5/abc/grownups");
-			Driver.Click(Driver.Find("CloseButton"));
+			new Driver(System.Console.Out).Execute("drag SwipeBackgroundHitBox@0.1,0.5 80 0");
 			Player.Frames(2);
+			Assert.False(ShellTests.Shown("SwipeBackgroundHitBox"));
+			Assert.Contains(loads, l => l.m_scene == "/html5/abc/grownups");
+			ShellTests.Settle();
 
 			var logouts = App.Record<CYDAVIK.AppSession.V1.LogoutSC>();
 			Web("{\"action\":\"logout\"}", 2);

@@ -1,10 +1,12 @@
 // Stand-in for the picker wheel asset's PickerScrollRect (namespace Picker), written from the app's calls in
 // SmallRowCellPicker and ParentSettingsUserProfilePage: a scroll rect whose items are the children of its content
 // (its own transform when no content is set), each named by its value. One item is selected (the first until
-// ScrollTo picks another); OnValueChanged is raised when the selection changes. Headless there is no scrolling or
-// layout to fix: ScrollTo selects at once and FixLayout does nothing.
+// ScrollTo or a drag picks another); OnValueChanged is raised when the selection changes. Headless there is no scrolling
+// or layout to fix: ScrollTo selects at once, FixLayout does nothing, and a drag, once it ends, moves the selection by
+// one item for each item height the pointer went up (down: back), as the wheel settles on the item at its centre.
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Picker
@@ -12,6 +14,7 @@ namespace Picker
 	public class PickerScrollRect : ScrollRect
 	{
 		private int m_selectedIndex;
+		private Vector2 m_dragStart;
 
 		public event Action OnValueChanged;
 
@@ -69,6 +72,12 @@ namespace Picker
 			{
 				return false;
 			}
+			Select(index);
+			return true;
+		}
+
+		private void Select(int index)
+		{
 			if (index != m_selectedIndex)
 			{
 				m_selectedIndex = index;
@@ -77,7 +86,25 @@ namespace Picker
 					OnValueChanged();
 				}
 			}
-			return true;
+		}
+
+		public override void OnBeginDrag(PointerEventData eventData)
+		{
+			RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, eventData.position, eventData.pressEventCamera, out m_dragStart);
+		}
+
+		public override void OnDrag(PointerEventData eventData)
+		{
+		}
+
+		public override void OnEndDrag(PointerEventData eventData)
+		{
+			Vector2 end;
+			float itemHeight = ItemCount > 0 ? ((RectTransform)Items.GetChild(0)).rect.height : 0f;
+			if (itemHeight > 0f && RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, eventData.position, eventData.pressEventCamera, out end))
+			{
+				Select(Mathf.Clamp(m_selectedIndex + Mathf.RoundToInt((end.y - m_dragStart.y) / itemHeight), 0, ItemCount - 1));
+			}
 		}
 
 		/// <summary>Adds a copy of the last item at the end, named (and, where it has a Text, showing) itemName.</summary>
