@@ -2,9 +2,9 @@
 // the host (or a test). Settings (assets folder, data folder, frame step, platform, version), Boot(first scene),
 // Frame() and helpers, Post() for callbacks from other threads, and the list of live root objects.
 //
-// One frame: the posted callbacks; pending scene loads; Start of the components that have not started; FixedUpdate
-// (fixed step); Update; due Invokes; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame coroutines; due Destroys; then the
-// game clock advances one step and frameCount by one.
+// One frame: pending scene loads; Start of the components that have not started; the posted callbacks; FixedUpdate
+// (fixed step); Update; due Invokes; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame coroutines; due Destroys; the
+// touches age; then the game clock advances one step and frameCount by one.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -137,20 +137,6 @@ namespace UnityEngine.StandIn
 		public static void Frame()
 		{
 			WaitForAsyncWork();
-			int count = s_posted.Count;
-			Action action;
-			for (int i = 0; i < count && s_posted.TryDequeue(out action); i++)
-			{
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
-			}
-
 			SceneLoads.Process();
 
 			List<Component> components = Engine.Components;
@@ -173,6 +159,22 @@ namespace UnityEngine.StandIn
 				}
 			}
 
+			// The posted callbacks (web replies) come after the Start pass, as Unity delivers them in the frame's
+			// update: a component's Start runs before the first frame in which it can get a reply.
+			int count = s_posted.Count;
+			Action action;
+			for (int i = 0; i < count && s_posted.TryDequeue(out action); i++)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+
 			Component[] started = components.ToArray();
 			while (Engine.FixedTime + Engine.FixedDeltaTime <= Engine.GameTime + 1e-6)
 			{
@@ -188,6 +190,7 @@ namespace UnityEngine.StandIn
 			CoroutineRunner.RunEndOfFramePass();
 			Engine.ProcessPendingDestroys();
 			Engine.Compact();
+			Input.EndFrame();
 
 			Engine.GameTime += FrameSeconds * Engine.TimeScale;
 			Engine.UnscaledTime += FrameSeconds;
