@@ -64,7 +64,8 @@ namespace Tests
 
 			Assert.NotNull(GameObject.Find("ImageBG_CN"));
 			Click("LanguageToggle");
-			Assert.NotNull(GameObject.Find("ImageBG_CN"));
+			Assert.Null(GameObject.Find("ImageBG_CN"));
+			Assert.NotNull(GameObject.Find("ImageBG_EN"));
 
 			var popups = App.Record<LoadWebviewPopupSC>();
 			foreach (string tile in new[] { "ProgressTracker", "TutorIQ", "TermsAndConditions", "PrivacyPolicy" })
@@ -75,8 +76,13 @@ namespace Tests
 			string[] urls = popups.Select(p => p.popupUrl).ToArray();
 			foreach (string path in new[] { "/html5#parents/progress_tracking_noframe/", "/download-tutor-app", "/html5/tandc_cn.php", "/html5/privacy_cn.php" })
 			{
-				Assert.Contains(urls, u => u.Contains(path + "?no_frame=0&parent_lang="));
+				Assert.Contains(urls, u => u.EndsWith(path + "?no_frame=0&parent_lang=zhs"));
 			}
+			Click("LanguageToggle");
+			Assert.NotNull(GameObject.Find("ImageBG_CN"));
+			Click("ProgressTracker");
+			Click(Under<ParentWebviewPopupLoader>("WebviewTemplate_horizontal(Clone)/Content/UIPanel/SideBar/BackButton"));
+			Assert.EndsWith("?no_frame=0&parent_lang=en", popups.Last().popupUrl);
 			Assert.Equal(0, ParentWebviewPopupLoader.instance.transform.childCount);
 
 			WeChatPage weChat = WeChatPage.instance;
@@ -130,16 +136,28 @@ namespace Tests
 			Assert.Equal(!music, (bool)Setting("1002", "audio_no_background_music"));
 			Assert.Equal(!lang, (bool)Setting("1002", "allow_lang_toggle"));
 
+			const string SUBTITLES = "Content/UIPanel/SubHeader/GroupedPageButton/ContentMask/Content";
+			Func<string> shown = () => Under<ParentSettingsRootPage>(SUBTITLES).transform.GetChild(1).name;
+			Click(Under<ParentSettingsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/RightChevron"));
+			Assert.True(Player.RunUntil(() => shown() == "Permissions_SubTitle", 100), "not on Permissions");
+			Player.Frames(10);
+			int writes = Driver.Server.RequestLog.Count(key => key == "parent_set_user_settings");
 			Click(Under<ParentSettingsPermissionsPage>("Viewport/Content/TimeLimit/GroupedPageButton/TimeLimitButton"));
 			const string TIME = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/TimeLimit/";
 			Assert.True(Player.RunUntil(() => Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton").activeInHierarchy, 100), "no time limit page");
 			Player.Frames(20);
+			Assert.Equal(writes, Driver.Server.RequestLog.Count(key => key == "parent_set_user_settings"));
+			Assert.Equal(30, (int)Setting("1002", "site_time_limit_minutes"));
 			Click(Under<ParentSettingsTimeLimitPage>(TIME + "GroupedPageButton/TimeLimitButton"));
 			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnTwo").GetComponent<Picker.PickerScrollRect>().ScrollTo("2", false);
 			Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnOne").GetComponent<Picker.PickerScrollRect>().ScrollTo("30", false);
 			Player.Frames(30);
 			Assert.Equal(!limit, (bool)Setting("1002", "site_time_limit_active"));
 			Assert.Equal(150, (int)Setting("1002", "site_time_limit_minutes"));
+			Click(Under<ParentSettingsTimeLimitPage>("Content/UIPanel/ButtonWithParameters/BackButton"));
+			Assert.True(Player.RunUntil(() => Under<ParentSettingsRootPage>(SUBTITLES).activeInHierarchy, 100), "Back did not return to the settings");
+			Assert.Equal("Permissions_SubTitle", shown());
+			Assert.Equal("ParentSettings", App.ActiveScene());
 
 			Transmitter.instance.Send(new LoadPageSC("SettingsUserProfile"));
 			const string NAME = "Content/UIPanel/CenterPanel/Viewport/Content/GroupedPageButton/FirstNameButton";
@@ -207,6 +225,11 @@ namespace Tests
 			Player.Frames(40);
 			Assert.Equal(1, curriculum.CurrentPage);
 			Assert.False(Under<ParentCurriculumLevelsRootPage>("Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron").activeSelf);
+
+			// The chosen level reaches the child's homepage, at the next start on this device.
+			App.Start(3, keepData: true, paid: true);
+			Assert.True(App.Eventually(() => App.AtHome() && CYDAVIK.StudentHomepage.V1.StudentHomepageControl.homepagePayload != null, 900), "no homepage");
+			Assert.Equal(5, CYDAVIK.StudentHomepage.V1.StudentHomepageControl.homepagePayload.m_pathInfo.m_level);
 		}
 
 		[Fact]
@@ -246,6 +269,7 @@ namespace Tests
 			var popups = App.Record<LoadWebviewPopupSC>();
 			Click(Under<ParentCustomerSupportPage>(LIST + "ButtonWithParameters/ContactUsButton"));
 			Assert.Contains(popups, p => p.popupUrl.StartsWith("/html5/customer_support_zhs?no_frame=0&parent_lang="));
+			Click(Under<ParentWebviewPopupLoader>("WebviewTemplate_horizontal(Clone)/Content/UIPanel/SideBar/BackButton"));
 
 			Click(Under<ParentCustomerSupportPage>(LIST + "GroupedPageButton/HowToVideos"));
 			GameObject video = Under<ParentHowToVideosPage>("Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/HowToVideosButton/AddAChild");
@@ -256,7 +280,13 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 100), "not playing");
 			Assert.Equal("00:03", Under<ParentHowToVideoPlayerPage>("Content/UIPanel/Controls/TotalLength").GetComponent<TMPro.TextMeshProUGUI>().text);
 
-			Transmitter.instance.Send(new LoadPageSC("ParentCustomerSupport"));
+			// The end of the video goes back to the list, the list's Back to the customer support page.
+			Assert.True(Player.RunUntil(() => video.activeInHierarchy, 400), "the video's end did not go back to the list");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ParentHowToVideoPlayerPage>());
+			Click(Under<ParentHowToVideosPage>("Content/UIPanel/ButtonWithParameters/BackButton"));
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<ParentCustomerSupportPage>() != null, 100), "the list's Back left customer support");
+			Assert.False(video.activeInHierarchy);
+			Assert.Equal("ParentCustomerSupport", App.ActiveScene());
 			Click(Under<ParentCustomerSupportPage>(LIST + "ButtonWithParameters/FAQ"));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentFAQs", 200), "no FAQs");
 			const string CONTENT = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content";
@@ -296,6 +326,7 @@ namespace Tests
 				var popups = App.Record<LoadWebviewPopupSC>();
 				Click(Under<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton"));
 				Assert.Contains(popups, p => p.popupUrl.StartsWith("/subscription_cn?") && p.accountRedirectCookie == "1");
+				Click(Under<ParentWebviewPopupLoader>("WebviewTemplate_horizontal(Clone)/Content/UIPanel/SideBar/BackButton"));
 
 				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
 				Assert.NotNull(Under<ParentMyAccountTransactionHistoryPage>("Content"));
@@ -305,6 +336,10 @@ namespace Tests
 				Click(Under<ParentMembershipPage>(MEMBER + "GroupedPageButton/TransactionHistory"));
 				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TransactionItem>().Length == 3, 100), "no transactions");
 				Assert.All(UnityEngine.Object.FindObjectsOfType<TransactionItem>(), t => Assert.Equal("$9.95", t.transform.Find("Amount").GetComponent<TMPro.TextMeshProUGUI>().text));
+				Click(Under<ParentMyAccountTransactionHistoryPage>("Content/UIPanel/ButtonWithParameters/BackButton"));
+				Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<ParentMembershipPage>() != null, 100), "Back did not return to the membership page");
+				Assert.Null(UnityEngine.Object.FindObjectOfType<ParentMyAccountTransactionHistoryPage>());
+				Assert.Equal("ParentMyAccount", App.ActiveScene());
 
 				Transmitter.instance.Send(new LoadPageSC("ParentMyAccount"));
 				Click(Under<ParentMyAccountPage>(GRID + "AccountInfo"));
@@ -363,6 +398,23 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>() != null
 				&& Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS).transform.childCount == 3, 200), "no links");
 			Player.Frames(10);
+			Assert.Equal("My Account|Settings|Parent Dashboard", string.Join("|", Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS)
+				.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text)));
+
+			// The what's-new carousel: a drag to the left shows its second item, a tap opens it.
+			const string WHATS_NEW = "Content/UIPanel/BottomSection/ParentHomepageButtonHandler/WhatsNew/";
+			GameObject panel = Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(WHATS_NEW + "ImagePanel/Mask/ScrollablePanel");
+			Assert.True(App.Eventually(() => panel.transform.childCount == 2
+				&& Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(WHATS_NEW + "LabelBG/Carousel").transform.childCount == 2, 300), "no what's-new items");
+			Driver.Drag(panel, -300, 0);
+			Player.Frames(40);
+			Assert.Equal(-236.44f, panel.transform.localPosition.x, 2);
+			Assert.Equal("ParentHomepage", App.ActiveScene());
+			Click(panel);
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentFAQs", 200), "the item opened nothing");
+
+			Enter("ParentHomepage");
+			Assert.True(Player.RunUntil(() => Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS).transform.childCount == 3, 200), "no links again");
 			Click(Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS + "/MyAccount"));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentMyAccount", 200), "link went nowhere");
 		}

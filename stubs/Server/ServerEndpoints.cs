@@ -836,7 +836,8 @@ namespace StandIn.Server
 
 		/// <summary>
 		/// parent_set_user_settings: arguments = SetUserSettingsInput.ToJsonString(), a list of {member_id, field: value}.
-		/// The fields are stored (first_name and gender on the member itself) and the new settings come back.
+		/// The fields are stored (first_name and gender on the member itself, learning_path_level in its path_info too) and
+		/// the new settings come back.
 		/// </summary>
 		private JObject SetUserSettings(Request request, Call call)
 		{
@@ -868,6 +869,10 @@ namespace StandIn.Server
 					else
 					{
 						settings[field.Name] = field.Value.DeepClone();
+					}
+					if (field.Name == "learning_path_level")
+					{
+						member["path_info"]["level"] = ToInt((string)field.Value);
 					}
 				}
 				result.Add(UserSettings(member));

@@ -120,7 +120,9 @@ namespace CYDAVIK.Core.V1.Scenes
                 ClearActionStack ();
             }
 
-            if ( ShouldStack ( loadScene ) )
+            // A page switch made by going back is not stacked again, nor one that no loader made.
+            var loadPage = command.reversableCommand as LoadPageSC;
+            if ( ShouldStack ( loadScene ) && ( loadPage == null || !loadPage.m_isBackAction && loadPage.m_lastPage != null ) )
             {
                 m_reversableCommands.Push ( command.reversableCommand );
             }
