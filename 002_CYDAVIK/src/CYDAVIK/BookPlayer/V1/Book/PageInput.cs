@@ -350,7 +350,7 @@ namespace CYDAVIK.BookPlayer.V1.Book {
         m_changing = true;
         m_pageFlipAnimator.FinishPageChange(0.0f, () => {
           m_changing = false;
-         });
+         }, true);
       }
     }
 
@@ -386,7 +386,7 @@ namespace CYDAVIK.BookPlayer.V1.Book {
         m_changing = true;
         m_pageFlipAnimator.FinishPageChange(0.0f, () => {
           m_changing = false;
-         });
+         }, true);
       }
     }
 
