@@ -1089,6 +1089,10 @@ namespace CYDAVIK.BookPlayer.V1.Book
             {
                 m_FrontCoverController.transform.SetSiblingIndex(m_beforePageContainer.GetSiblingIndex());
 				m_pageLeft.SetActive (false);
+
+				//Move the highlight container into the front cover contents
+                m_pageHighlightContainerLeft.transform.SetParent(m_FrontCoverController.m_Contents.transform, false);
+                m_pageHighlightContainerLeft.transform.SetSiblingIndex(0);
             }
             else if (m_currentFlip == ((m_bookData.Pages.Length / 2) - 1))
             {
