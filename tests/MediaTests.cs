@@ -239,6 +239,40 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APageTurnedWhilePausedStartsAtItsSpreadAndTheFirstPageLightsAndAnAnimationPlaysOnItsTap()
+		{
+			BookplayerAudioPlayer narration = OpenBookAndWaitForNarration();
+			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
+			Assert.True(App.Eventually(() => narration.GetCurrentAudioTime() >= 4.4f, 300), "no narration at the first page");
+			Assert.True(book.GetComponentsInChildren<CYDAVIK.BookPlayer.V1.Highlight.Highlight>().Any(h => h.m_highlightForeground.enabled && h.gameObject.activeInHierarchy), "the first page's word is not lit");
+			int errors = 0;
+			Application.LogCallback count = (text, trace, type) => { if (type == LogType.Exception) errors++; };
+			Application.logMessageReceived += count;
+			try
+			{
+				Driver.Click(Driver.Find("PlayPause"));
+				Driver.Click(Driver.Find("PageInputRight"));
+				Assert.True(App.Eventually(() => book.CurrentFlip == 2 && !book.m_isFlipping, 100), "a tap did not turn the page");
+				Assert.InRange(narration.GetCurrentAudioTime(), 8f, 8.5f);
+				Player.Frames(30);
+				Assert.False(narration.isPlaying);
+				Assert.Equal(0, errors);
+				CYDAVIK.BookPlayer.V1.Animation.BookAnimation wave = book.transform.Find("PageContainer/PageLeft/Animation").GetComponent<CYDAVIK.BookPlayer.V1.Animation.BookAnimation>();
+				UnityEngine.EventSystems.PointerEventData tap = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = UIInput.ScreenPointOf(wave.gameObject) };
+				UnityEngine.EventSystems.ExecuteEvents.Execute(Driver.Find("InputGrabber"), tap, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+				Assert.True(wave.IsPlaying());
+				Assert.True(App.Eventually(() => wave.GraphicAnim.GetCurrenFrame() > 0, 60), "the animation does not advance");
+				Driver.Click(Driver.Find("PlayPause"));
+				Player.Frames(5);
+				Assert.InRange(narration.GetCurrentAudioTime(), 8.2f, 8.6f);
+			}
+			finally
+			{
+				Application.logMessageReceived -= count;
+			}
+		}
+
+		[Fact]
 		public void ABookWhoseDataBreaksARuleIsReportedAndClosedNotCrashedOn()
 		{
 			App.LogIn();
