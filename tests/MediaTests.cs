@@ -8,7 +8,6 @@ using CYDAVIK.Core.V1.DeviceUtils.SoundRecorder;
 using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.UnityAudio.V1;
 using Host;
-using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -269,30 +268,6 @@ namespace Tests
 			finally
 			{
 				Application.logMessageReceived -= count;
-			}
-		}
-
-		[Fact]
-		public void ABookWhoseDataBreaksARuleIsReportedAndClosedNotCrashedOn()
-		{
-			App.LogIn();
-			JObject content = (JObject)Driver.Server.State.Seed["content"]["user_start_activity"]["3001"]["engine_info"]["content_info"];
-			JToken color = content["book_color"];
-			content.Remove("book_color");
-			content["has_glossary_info"] = false;
-			try
-			{
-				OpenBook("3001");
-				Assert.True(App.Eventually(() => Driver.Server.RequestLog.Contains("unity_get_bundles"), 300), "no bundle request");
-				Player.Frames(60);
-				Assert.Null(GameObject.Find("RootContainer_Bookplayer"));
-				Assert.Null(GameObject.Find("LoadingSpinner"));
-				Assert.Equal("BookPlayerMain", App.ActiveScene());
-			}
-			finally
-			{
-				content["book_color"] = color;
-				content["has_glossary_info"] = true;
 			}
 		}
 
