@@ -1,6 +1,6 @@
 // Issue 11's movie theater: after a login, the page's scene-load call opens the theater, whose category pages come
 // from get_navigation_build_by_key and the CDN; a video chosen opens TheaterVideo, which plays it with its lyrics and
-// reports its end.
+// glossary and reports its end.
 using System.Collections;
 using System.Reflection;
 using CYDAVIK.MovieTheater.V1;
@@ -15,7 +15,7 @@ namespace Tests
 	public class TheaterTests
 	{
 		[Fact]
-		public void TheaterLoadsItsCategoryPagesAndAChosenVideoPlaysInTheaterVideoWithLyricsAndItsEndIsReported()
+		public void TheaterLoadsItsCategoryPagesAndAChosenVideoPlaysInTheaterVideoWithLyricsAndGlossaryAndItsEndIsReported()
 		{
 			App.LogIn();
 			new Driver(System.Console.Out).Execute("web uniwebview://loadscene:MovieTheater");
@@ -36,6 +36,11 @@ namespace Tests
 				&& player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "the video is not playing");
 			Assert.True(Driver.Find("LyricsButton").activeSelf);
 			Assert.True(App.Eventually(() => Driver.Find("LyricsText").GetComponent<TextMeshProUGUI>().text.Contains(">A<"), 100), "no lyrics");
+			Driver.Click(Driver.Find("GlossaryButton"));
+			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
+			Assert.True(App.Eventually(() => System.Linq.Enumerable.Any(CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.LoadedUrls, u => u.EndsWith("/html5/popups/movie_glossary.php?cid=3201")), 100), "the glossary is not opened");
+			Assert.Equal(CYDAVIK.DalneTia.Webview.WebviewStatus.WebviewPopupVisible, CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.GetWebviewStatus());
+			Driver.Click(Driver.Find("PlayButton"));
 			Assert.True(App.Eventually(() => Driver.Server.RequestLog.Contains("user_end_activity"), 400), "the end was not reported");
 		}
 	}

@@ -98,12 +98,12 @@ namespace CYDAVIK.Video.V1
 
             if (m_currentIndex == 0)
             {
-                StartVideoPlayer(engineInfo.m_contentInfo.m_moviePath, engineInfo.m_activityInfo.m_id, OnVideoEnd, engineInfo.m_contentInfo.m_lyrics);
+                StartVideoPlayer(engineInfo.m_contentInfo.m_moviePath, engineInfo.m_activityInfo.m_id, OnVideoEnd, engineInfo.m_contentInfo.m_lyrics, engineInfo.m_contentInfo.m_hasGlossary);
             }
             else
             {
                 player.PlayVideo(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.CdnContentRootUrl) + engineInfo.m_contentInfo.m_moviePath,
-                    engineInfo.m_activityInfo.m_id, engineInfo.m_contentInfo.m_lyrics);
+                    engineInfo.m_activityInfo.m_id, engineInfo.m_contentInfo.m_lyrics, engineInfo.m_contentInfo.m_hasGlossary);
             }
         }
 

@@ -70,24 +70,24 @@ namespace CYDAVIK.Video.V1
         /// InitializeVideoPlayer sets m_videoSet. The end callback is subscribed before playback
         /// starts.
         /// </summary>
-        protected void StartVideoPlayer(string moviePath, int cid, Action onVideoEnd, MusicVideoLyrics lyrics = null)
+        protected void StartVideoPlayer(string moviePath, int cid, Action onVideoEnd, MusicVideoLyrics lyrics = null, bool hasGlossary = false)
         {
             if (m_gameObjectInstance != null && !m_videoSet)
             {
                 VideoPlayer player = m_gameObjectInstance.GetComponent<VideoPlayer>();
                 player.OnVideoEnd += onVideoEnd;
-                InitializeVideoPlayer(moviePath, cid, player, lyrics);
+                InitializeVideoPlayer(moviePath, cid, player, lyrics, hasGlossary);
             }
         }
 
         /// <summary>
-        /// The URL is the CDN content root joined with moviePath. No glossary flag is passed, so
-        /// the glossary button stays hidden.
+        /// The URL is the CDN content root joined with moviePath; the glossary flag shows or hides
+        /// the glossary button.
         /// </summary>
-        private void InitializeVideoPlayer(string moviePath, int cid, VideoPlayer player, MusicVideoLyrics lyrics)
+        private void InitializeVideoPlayer(string moviePath, int cid, VideoPlayer player, MusicVideoLyrics lyrics, bool hasGlossary)
         {
             string url = WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.CdnContentRootUrl) + moviePath;
-            player.PlayVideo(url, cid, lyrics);
+            player.PlayVideo(url, cid, lyrics, hasGlossary);
             m_videoSet = true;
         }
     }
