@@ -43,5 +43,20 @@ namespace Tests
 			Driver.Click(Driver.Find("PlayButton"));
 			Assert.True(App.Eventually(() => Driver.Server.RequestLog.Contains("user_end_activity"), 400), "the end was not reported");
 		}
+
+		[Fact]
+		public void PlayAllPlaysTheCategorysVideosInTurn()
+		{
+			App.LogIn();
+			new Driver(System.Console.Out).Execute("web uniwebview://loadscene:MovieTheater");
+			Assert.True(App.Eventually(() => GameObject.Find("Theater Classic Songs") != null && Object.FindObjectOfType<MovieTheaterPage>() != null, 600), "no theater");
+			Player.Frames(30);
+			Driver.Click(Driver.Find("Theater Classic Songs"));
+			Assert.True(App.Eventually(() => GameObject.Find("Row Your Boat") != null && GameObject.Find("The ABC Song") != null, 300), "no videos of the category");
+			Driver.Click(Object.FindObjectOfType<MovieTheaterPage>().transform.Find("Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/Mask/Content/ButtonWithParameters/PlayButton").gameObject);
+			CYDAVIK.Video.V1.VideoPlayer player = null;
+			Assert.True(App.Eventually(() => App.ActiveScene() == "TheaterVideo" && (player = Object.FindObjectOfType<CYDAVIK.Video.V1.VideoPlayer>()) != null && player.VideoName == "Row Your Boat", 600), "the first video is not playing");
+			Assert.True(App.Eventually(() => player.VideoName == "The ABC Song" && Object.FindObjectOfType<MediaPlayerCtrl>().GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "the second video does not follow");
+		}
 	}
 }

@@ -503,13 +503,8 @@ namespace CYDAVIK.MovieTheater.V1
                     }
                     break;
                 case PLAY_BUTTON:
-                    if (pointerEventHandler.OnTapAction == null)
-                    {
-                        pointerEventHandler.OnTapAction += () =>
-                        {
-                            PlayAll();
-                        };
-                    }
+                    pointerEventHandler.OnTapAction -= PlayAll;
+                    pointerEventHandler.OnTapAction += PlayAll;
                     break;
             }
 
