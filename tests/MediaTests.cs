@@ -24,7 +24,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SoundsByKeyAreDownloadedOncePlayedOnTheirMixerGroupAndTheirEndIsReported()
+		public void SoundsByKeyAreDownloadedOncePlayedOnTheirMixerGroupAndTheirEndIsReportedAndAHeldTilePlaysItsLocalizedSound()
 		{
 			App.LogIn();
 			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
@@ -44,6 +44,9 @@ namespace Tests
 
 			UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "greetings" });
 			Assert.True(App.Eventually(() => audio.IsPlaying("hello_greetings_en-US"), 100), "the localized sound is not playing");
+
+			new Driver(System.Console.Out).Execute("hold ZooButton 0.7");
+			Assert.True(App.Eventually(() => audio.IsPlaying("zoo_StudentHomepage_en-US"), 100), "holding a homepage tile plays no localized sound");
 		}
 
 		[Fact]
