@@ -70,13 +70,21 @@ namespace Tests
 			Assert.Equal(Color.blue, Pixel(28, 15));
 			Assert.Equal(0f, Pixel(28, 20).a);
 
-			// A square from the shape panel (tool switches are one a second), set where its frame stands.
+			// A square from the shape panel (tool switches are one a second), dragged, then set where its frame stands.
 			int blue = Count(Color.blue);
 			Click("ToolRight");
 			Player.Wait(1.5f);
 			Click("ToolRight");
 			Player.Wait(1.5f);
 			Click("Square");
+			ShapeFrame shape = Object.FindObjectOfType<ShapeFrame>();
+			RectTransform frame = (RectTransform)typeof(ShapeFrame).GetField("m_frame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shape);
+			Vector3 at = frame.position;
+			UIInput.PointerDrag drag = UIInput.BeginDrag(shape.gameObject);
+			drag.Move(new Vector2(4 * BoardScale(), 0));
+			Player.Frame();
+			Assert.True(frame.position.x > at.x, "the placed shape does not move");
+			drag.End();
 			Click("SetButton");
 			Assert.True(Count(Color.blue) > blue + 10, "no square");
 
