@@ -261,10 +261,21 @@ namespace Tests
 			}
 			Assert.Equal(0, errors);
 
-			// A tap colours it in; Done ends it with the end dialog.
+			// A tap colours it in, on the layer the document selects; Done ends it with the end dialog, whose printed
+			// picture holds the colouring.
+			DrawingDocument page = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+			Assert.Equal(page.selectedLayerId, LayerViewSet.instance.activeLayerId);
 			Click("DrawingSurface");
+			Texture2D colouring = page.layers.GetById(page.selectedLayerId).texture;
+			Color colour = System.Array.Find(colouring.GetPixels(), c => c.a > 0.99f);
+			Assert.True(colour.a > 0.99f, "nothing coloured");
 			Click("DoneButton");
 			Assert.True(Player.RunUntil(() => GameObject.Find("SaveButton") != null, 200), "no end dialog");
+			Player.Frames(10);
+			Click("PrintButton");
+			Texture2D printed = new Texture2D(2, 2);
+			printed.LoadImage(CYDAVIK.UI.V1.MobilePluginControl.instance.lastPrinted);
+			Assert.Contains(colour, printed.GetPixels());
 		}
 
 		[Fact]

@@ -4,7 +4,9 @@ using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 
 namespace CYDAVIK.Core.V1.Doodle
 {
-	/// <summary>The list of layers changed; keeps the active layer of the views in step.</summary>
+	/// <summary>The list of layers changed. The views build their layers from AddLayerOC/DeleteLayerOC and follow the
+	/// selected layer through SelectLayerOC; the id here may be another document's (the dot-to-dot's, when it turns into a
+	/// colouring page), so it selects nothing.</summary>
 	public class UpdateLayersListOC : OutputCommand
 	{
 		public UpdateLayersListOC()
@@ -22,9 +24,6 @@ namespace CYDAVIK.Core.V1.Doodle
 
 		protected override float Execute(View view)
 		{
-			if (LayerViewSet.instance != null) {
-				LayerViewSet.instance.activeLayerId = selectedLayerId;
-			}
 			return 0;
 		}
 	}
