@@ -88,7 +88,7 @@ namespace Tests
 			Click("SetButton");
 			Assert.True(Count(Color.blue) > blue + 10, "no square");
 
-			// The document saves to its folder and loads back with the same layers and pixels.
+			// The document saves to its folder and loads back with the same layers, pixels, rects and colours.
 			DrawingDocument doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
 			string error;
 			Saver.instance.SaveObjectInFolder(DocumentFolderType.PERSISTENT_DATA, "paintingpages", "saved", "house", doc, out error);
@@ -97,9 +97,12 @@ namespace Tests
 			Assert.Null(error);
 			Assert.Equal(doc.layers.GetChildrenIds(), loaded.layers.GetChildrenIds());
 			Assert.Equal(doc.width, loaded.width);
+			Assert.Equal(doc.primaryColor, loaded.primaryColor);
+			Assert.Equal(doc.secondaryColor, loaded.secondaryColor);
 			foreach (int id in doc.layers.GetChildrenIds())
 			{
 				Assert.Equal(doc.layers.GetById(id).texture.GetPixels(), loaded.layers.GetById(id).texture.GetPixels());
+				Assert.Equal(doc.layers.GetById(id).rect, loaded.layers.GetById(id).rect);
 			}
 		}
 

@@ -36,6 +36,13 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 	{
 		private static Dictionary<Type, CustomTypeConverter> conveters = new Dictionary<Type, CustomTypeConverter>();
 
+		static CustomTypeDescriptor()
+		{
+			Register<UnityEngine.Color, ColorConverter>();
+			Register<UnityEngine.Rect, RectConverter>();
+			Register<List<Point>, ListPointConverter>();
+		}
+
 		public static void Register<T, TC>() where TC : CustomTypeConverter, new()
 		{
 			CustomTypeDescriptor.conveters.Add(typeof(T), new TC());
