@@ -70,17 +70,25 @@ namespace Tests
 			Assert.Equal(Color.blue, Pixel(28, 15));
 			Assert.Equal(0f, Pixel(28, 20).a);
 
-			// A square from the shape panel (tool switches are one a second), set where its frame stands.
+			// A square from the shape panel (tool switches are one a second), dragged, then set where its frame stands.
 			int blue = Count(Color.blue);
 			Click("ToolRight");
 			Player.Wait(1.5f);
 			Click("ToolRight");
 			Player.Wait(1.5f);
 			Click("Square");
+			ShapeFrame shape = Object.FindObjectOfType<ShapeFrame>();
+			RectTransform frame = (RectTransform)typeof(ShapeFrame).GetField("m_frame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shape);
+			Vector3 at = frame.position;
+			UIInput.PointerDrag drag = UIInput.BeginDrag(shape.gameObject);
+			drag.Move(new Vector2(4 * BoardScale(), 0));
+			Player.Frame();
+			Assert.True(frame.position.x > at.x, "the placed shape does not move");
+			drag.End();
 			Click("SetButton");
 			Assert.True(Count(Color.blue) > blue + 10, "no square");
 
-			// The document saves to its folder and loads back with the same layers and pixels.
+			// The document saves to its folder and loads back with the same layers, pixels, rects and colours.
 			DrawingDocument doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
 			string error;
 			Saver.instance.SaveObjectInFolder(DocumentFolderType.PERSISTENT_DATA, "paintingpages", "saved", "house", doc, out error);
@@ -89,9 +97,12 @@ namespace Tests
 			Assert.Null(error);
 			Assert.Equal(doc.layers.GetChildrenIds(), loaded.layers.GetChildrenIds());
 			Assert.Equal(doc.width, loaded.width);
+			Assert.Equal(doc.primaryColor, loaded.primaryColor);
+			Assert.Equal(doc.secondaryColor, loaded.secondaryColor);
 			foreach (int id in doc.layers.GetChildrenIds())
 			{
 				Assert.Equal(doc.layers.GetById(id).texture.GetPixels(), loaded.layers.GetById(id).texture.GetPixels());
+				Assert.Equal(doc.layers.GetById(id).rect, loaded.layers.GetById(id).rect);
 			}
 		}
 
@@ -238,14 +249,36 @@ namespace Tests
 			}
 			Assert.True(Count(doc.layers.GetById(lines).texture, c => c.a > 0.5f) > drawn + 20, "not all lines");
 
-			// The finished picture turns into a colouring page with the art toolbox.
-			Assert.True(Player.RunUntil(() => ArtToolBox.Find() != null, 600), "no colouring page");
+			// The finished picture turns into a colouring page with the art toolbox, without an exception.
+			int errors = 0;
+			Application.LogCallback count = (text, trace, type) => { if (type == LogType.Exception) errors++; };
+			Application.logMessageReceived += count;
+			try
+			{
+				Assert.True(Player.RunUntil(() => ArtToolBox.Find() != null, 600), "no colouring page");
+				Player.Frames(100);
+			}
+			finally
+			{
+				Application.logMessageReceived -= count;
+			}
+			Assert.Equal(0, errors);
 
-			// A tap colours it in; Done ends it with the end dialog.
-			Player.Frames(100);
+			// A tap colours it in, on the layer the document selects; Done ends it with the end dialog, whose printed
+			// picture holds the colouring.
+			DrawingDocument page = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+			Assert.Equal(page.selectedLayerId, LayerViewSet.instance.activeLayerId);
 			Click("DrawingSurface");
+			Texture2D colouring = page.layers.GetById(page.selectedLayerId).texture;
+			Color colour = System.Array.Find(colouring.GetPixels(), c => c.a > 0.99f);
+			Assert.True(colour.a > 0.99f, "nothing coloured");
 			Click("DoneButton");
 			Assert.True(Player.RunUntil(() => GameObject.Find("SaveButton") != null, 200), "no end dialog");
+			Player.Frames(10);
+			Click("PrintButton");
+			Texture2D printed = new Texture2D(2, 2);
+			printed.LoadImage(CYDAVIK.UI.V1.MobilePluginControl.instance.lastPrinted);
+			Assert.Contains(colour, printed.GetPixels());
 		}
 
 		[Fact]

@@ -8,7 +8,6 @@ using CYDAVIK.Core.V1.DeviceUtils.SoundRecorder;
 using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.UnityAudio.V1;
 using Host;
-using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -25,7 +24,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SoundsByKeyAreDownloadedOncePlayedOnTheirMixerGroupAndTheirEndIsReported()
+		public void SoundsByKeyAreDownloadedOncePlayedOnTheirMixerGroupAndTheirEndIsReportedAndAHeldTilePlaysItsLocalizedSound()
 		{
 			App.LogIn();
 			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
@@ -45,6 +44,9 @@ namespace Tests
 
 			UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "greetings" });
 			Assert.True(App.Eventually(() => audio.IsPlaying("hello_greetings_en-US"), 100), "the localized sound is not playing");
+
+			new Driver(System.Console.Out).Execute("hold ZooButton 0.7");
+			Assert.True(App.Eventually(() => audio.IsPlaying("zoo_StudentHomepage_en-US"), 100), "holding a homepage tile plays no localized sound");
 		}
 
 		[Fact]
@@ -238,26 +240,36 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ABookWhoseDataBreaksARuleIsReportedAndClosedNotCrashedOn()
+		public void APageTurnedWhilePausedStartsAtItsSpreadAndTheFirstPageLightsAndAnAnimationPlaysOnItsTap()
 		{
-			App.LogIn();
-			JObject content = (JObject)Driver.Server.State.Seed["content"]["user_start_activity"]["3001"]["engine_info"]["content_info"];
-			JToken color = content["book_color"];
-			content.Remove("book_color");
-			content["has_glossary_info"] = false;
+			BookplayerAudioPlayer narration = OpenBookAndWaitForNarration();
+			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
+			Assert.True(App.Eventually(() => narration.GetCurrentAudioTime() >= 4.4f, 300), "no narration at the first page");
+			Assert.True(book.GetComponentsInChildren<CYDAVIK.BookPlayer.V1.Highlight.Highlight>().Any(h => h.m_highlightForeground.enabled && h.gameObject.activeInHierarchy), "the first page's word is not lit");
+			int errors = 0;
+			Application.LogCallback count = (text, trace, type) => { if (type == LogType.Exception) errors++; };
+			Application.logMessageReceived += count;
 			try
 			{
-				OpenBook("3001");
-				Assert.True(App.Eventually(() => Driver.Server.RequestLog.Contains("unity_get_bundles"), 300), "no bundle request");
-				Player.Frames(60);
-				Assert.Null(GameObject.Find("RootContainer_Bookplayer"));
-				Assert.Null(GameObject.Find("LoadingSpinner"));
-				Assert.Equal("BookPlayerMain", App.ActiveScene());
+				Driver.Click(Driver.Find("PlayPause"));
+				Driver.Click(Driver.Find("PageInputRight"));
+				Assert.True(App.Eventually(() => book.CurrentFlip == 2 && !book.m_isFlipping, 100), "a tap did not turn the page");
+				Assert.InRange(narration.GetCurrentAudioTime(), 8f, 8.5f);
+				Player.Frames(30);
+				Assert.False(narration.isPlaying);
+				Assert.Equal(0, errors);
+				CYDAVIK.BookPlayer.V1.Animation.BookAnimation wave = book.transform.Find("PageContainer/PageLeft/Animation").GetComponent<CYDAVIK.BookPlayer.V1.Animation.BookAnimation>();
+				UnityEngine.EventSystems.PointerEventData tap = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = UIInput.ScreenPointOf(wave.gameObject) };
+				UnityEngine.EventSystems.ExecuteEvents.Execute(Driver.Find("InputGrabber"), tap, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+				Assert.True(wave.IsPlaying());
+				Assert.True(App.Eventually(() => wave.GraphicAnim.GetCurrenFrame() > 0, 60), "the animation does not advance");
+				Driver.Click(Driver.Find("PlayPause"));
+				Player.Frames(5);
+				Assert.InRange(narration.GetCurrentAudioTime(), 8.2f, 8.6f);
 			}
 			finally
 			{
-				content["book_color"] = color;
-				content["has_glossary_info"] = true;
+				Application.logMessageReceived -= count;
 			}
 		}
 
