@@ -63,6 +63,16 @@ namespace CYDAVIK.DalneTia.AboutMe
 			SetAvatarImage();
 		}
 
+		/// <summary>
+		/// The page has loaded: the loading indicator goes off (the page fetches no audio assets, whose answer
+		/// turns it off on the sibling pages).
+		/// </summary>
+		protected override void ParametersHandled()
+		{
+			base.ParametersHandled();
+			CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+		}
+
 		#endregion
 
 		#region Implementation

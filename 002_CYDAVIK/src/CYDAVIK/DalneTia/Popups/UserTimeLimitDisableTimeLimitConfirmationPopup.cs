@@ -130,6 +130,7 @@ namespace CYDAVIK.DalneTia.Popups
     private void OnSetUserSettingsError(CYDAVIK.WebServices.V1.IEndpointError error)
     {
       Debug.LogError("UserTimeLimitDisableTimeLimitConfirmationPopup | OnSetUserSettingsError error: " + error.ToString());
+      this.DisableUserTimeLimit();
     }
 
     private void OpenTimeLimitExpiredPopup()

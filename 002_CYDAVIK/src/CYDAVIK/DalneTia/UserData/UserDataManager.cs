@@ -227,6 +227,7 @@ namespace CYDAVIK.DalneTia.UserData
             {
                 m_currentUser.m_points = (m_currentUser.m_points ?? 0) + points;
             }
+            Transmitter.instance.Send(new UserDataUpdatedSC());
         }
 
         public void SetPoints(int points)
@@ -235,6 +236,7 @@ namespace CYDAVIK.DalneTia.UserData
             {
                 m_currentUser.m_points = points;
             }
+            Transmitter.instance.Send(new UserDataUpdatedSC());
         }
 
         /// <summary>

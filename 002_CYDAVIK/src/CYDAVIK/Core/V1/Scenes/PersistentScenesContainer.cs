@@ -4,7 +4,8 @@
  * known by the scene name it answers for. A scene whose loader is known but whose page is not
  * built (or was unloaded to free memory) is "unloaded": LoadUnloadedPersistentScene runs the
  * loader, which registers the page it built, and then SceneLoader shows it. Showing a persistent
- * scene enables its page and disables the others instead of loading a Unity scene.
+ * scene loads its own empty Unity scene of the same name (putting away the scene it replaces), then
+ * enables its page and disables the others.
  */
 using System;
 using System.Collections;
@@ -103,10 +104,16 @@ namespace CYDAVIK.Core.V1.Scenes
         }
 
         /// <summary>
-        /// Enables the scene's page and disables the other persistent pages; parameters are kept in
-        /// SceneLoader.navigateParameters, so none are needed here.
+        /// Disables the other persistent pages, loads the scene's own (empty) Unity scene in place of the one
+        /// it replaces, then enables the scene's page; parameters are kept in SceneLoader.navigateParameters,
+        /// so none are needed here.
         /// </summary>
         public void ShowPersistentObject(string sceneName, Dictionary<string, string> parameters, Action onComplete)
+        {
+            StartCoroutine(ShowPersistentObjectAfterLoad(sceneName, onComplete));
+        }
+
+        private IEnumerator ShowPersistentObjectAfterLoad(string sceneName, Action onComplete)
         {
             foreach (KeyValuePair<string, GameObject> persistentObject in m_persistentObjects)
             {
@@ -115,6 +122,8 @@ namespace CYDAVIK.Core.V1.Scenes
                     persistentObject.Value.SetActive(false);
                 }
             }
+
+            yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName, UnityEngine.SceneManagement.LoadSceneMode.Single);
 
             if (IsPersistantScene(sceneName))
             {

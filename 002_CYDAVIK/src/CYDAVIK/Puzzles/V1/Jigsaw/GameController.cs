@@ -222,6 +222,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 			TicketMachineData data = new TicketMachineData();
 			data.numberOfTickets = payload.points;
 			data.totalNumOfTickets = payload.total_points;
+			CYDAVIK.DalneTia.UserData.UserDataManager.instance.SetPoints(payload.total_points);
 			data.continueImg = string.Empty;
 			data.continueSound = string.Empty;
 			data.continueUrl = continueUrl;
