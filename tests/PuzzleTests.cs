@@ -191,6 +191,27 @@ namespace Tests
 			Assert.Contains(loads, l => l.m_scene == "ShoppingPlaza");
 		}
 
+		[Fact]
+		public void ContinueAfterAPuzzleLeavesOnlyTheHomepageAndTheShellWithTheTicketMachinesBalance()
+		{
+			int balance = LogIn();
+			Load("JigsawMain", new Dictionary<string, string> { ["cid"] = "2002" });
+			foreach (JigsawPiece piece in JigsawWithPieces(4).pieces)
+			{
+				DropPreview(piece, piece.worldPosition);
+			}
+			TicketMachine machine = CountedTicketMachine();
+			Assert.Equal((balance + 5).ToString(), ShellTests.Text("TicketsText"));
+			Driver.Click(machine.continueButton.gameObject);
+			Assert.True(App.Eventually(App.AtHome, 600), "not back home");
+			Player.Frames(10);
+			Assert.Null(TicketMachine.Find());
+			Assert.Null(GameObject.FindObjectOfType<GameController>());
+			Assert.Equal("StudentHomepageMain", App.ActiveScene());
+			Assert.True(CYDAVIK.DalneTia.Shell.Shell.instance.isActive);
+			Assert.Equal(balance + 5, CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_points);
+		}
+
 		private static Vector2Int PieceCoordinates(JigsawBoard board, JigsawPiece piece)
 		{
 			int index = board.pieces.IndexOf(piece);

@@ -167,6 +167,9 @@ namespace Tests
 				Player.Pause(true);
 				Player.Pause(false);
 				Assert.True(App.Eventually(() => ShellTests.Shown("RateButton"), 300), "no rate-app popup");
+				Driver.Click(Driver.Find("RateButton"));
+				Assert.True(App.Eventually(() => Driver.Server.State.PopupResponses.Contains("rate_app"), 300), "the rate-app popup is not answered");
+				Assert.Equal("", (string)Driver.Server.State.Account["popup"]);
 			}
 			finally
 			{

@@ -165,8 +165,39 @@ namespace Tests
 			Option("TeacherButton");
 			EnterPassword("garden42");
 			Assert.True(Player.RunUntil(() => loads.Count == 2, 100), "no teacher homepage");
-			Assert.Equal(new[] { "AssessmentsMain", "TeacherHomepage" }, loads.Select(l => l.m_scene).ToArray());
+			// the scene mapper turns both names into what they show
+			Assert.Equal(new[] { "/html5/parents/assessment_center", "StudentHomepageMain" }, loads.Select(l => l.m_scene).ToArray());
 			Assert.Equal("1000", UserDataManager.instance.GetCurrentUser().m_id);
+		}
+
+		[Fact]
+		public void PersistentPagesPutAwayTheSceneTheyReplaceAndTheShellShowsBackFromAboutMeAndTheParentDashboard()
+		{
+			App.LogIn();
+			Transmitter.instance.Send(new LoadSceneSC("AboutMe"));
+			Assert.True(Player.RunUntil(() => Shown("AboutMeUI") && !CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing(), 300), "About Me does not finish loading");
+			new Driver(System.Console.Out).Execute("back");
+			Assert.True(App.Eventually(App.AtHome, 300), "back on About Me does not go home");
+			Player.Frames(5);
+			Assert.False(Shown("AboutMeUI"));
+			Assert.Equal("StudentHomepageMain", App.ActiveScene());
+
+			Transmitter.instance.Send(new LoadSceneSC("ParentDashHome"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentDashHome" && !Loading(), 300), "no ParentDashHome");
+			Assert.False(Shell.instance.isActive);
+			Transmitter.instance.Send(new LoadSceneSC("StudentHomepageMain"));
+			Assert.True(App.Eventually(App.AtHome, 300), "not back home");
+			Player.Frames(5);
+			Assert.True(Shell.instance.isActive);
+		}
+
+		[Fact]
+		public void TheTeacherAccountsLoginReachesTheClassLogin()
+		{
+			App.Start(3, paid: true);
+			Assert.True(App.Eventually(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			App.SubmitLogin("teacher@example.com", "chalk42");
+			Assert.True(App.Eventually(() => App.ActiveScene() == "TeacherLanding", 900), "no class login");
 		}
 
 		[Fact]

@@ -83,12 +83,20 @@ namespace Tests
 
 			Web("{\"action\":\"setUserTickets\",\"numberOfTickets\":\"7\"}");
 			Assert.Equal(7, CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_points);
+			Assert.Equal("7", ShellTests.Text("TicketsText"));
 			Web("{\"action\":\"validateLogin\",\"isGoTo\":false}");
 			Web("{\"action\":\"login\",\"emailAddress\":\"parent@example.com\",\"password\":\"garden42\"}");
 			Assert.Equal(2, restores.Count);
 
-			Web("{\"action\":\"inAppPurchase\",\"productId\":\"abc.monthly\",\"userId\":\"1000\"}");
-			Assert.Equal("abc.monthly", Assert.Single(purchases).productId);
+			var logs = new System.Collections.Generic.List<string>();
+			UnityEngine.Application.LogCallback log = (text, trace, type) => logs.Add(text);
+			UnityEngine.Application.logMessageReceived += log;
+			Web("{\"action\":\"inAppPurchase\",\"productId\":\"com.example.learningapp.monthly\",\"userId\":\"1000\"}");
+			UnityEngine.Application.logMessageReceived -= log;
+			Assert.Equal("com.example.learningapp.monthly", Assert.Single(purchases).productId);
+			// the store stand-in answers unpaid, and the page's indicator goes off
+			Assert.Contains(logs, l => l.Contains("purchase of com.example.learningapp.monthly failed: PurchasingUnavailable"));
+			Assert.False(CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing());
 			// the store stand-in never completes a purchase: a test hands the receipt on as if it had
 			Transmitter.instance.Send(new IAPPurchaseSucceedSC("{\"Payload\":\"receipt\",\"TransactionID\":\"t1\"}"));
 			Assert.True(Player.RunUntil(() => Driver.Server.RequestLog.Contains("process_purchase"), 200), "no purchase verification");

@@ -55,7 +55,7 @@ namespace StandIn.Server
 				case "unity_get_assets": handler = GetAssets; break;
 				case "unity_get_bundles": handler = GetBundles; break;
 				case "user_change": handler = UserChange; break;
-				case "user_get_family_info": handler = (r, c) => Ok(new JObject { ["member_info"] = new JArray(State.Members.Select(FamilyMember)) }); break;
+				case "user_get_family_info": handler = (r, c) => Ok(new JObject { ["member_info"] = new JArray(State.Members.Where(m => (string)m["type_of_user"] != "teacher").Select(FamilyMember)) }); break;
 				case "user_get_usage_statistics": handler = UsageStatistics; break;
 				case "user_start_activity": handler = StartActivity; break;
 				case "user_end_activity": handler = EndActivity; break;
@@ -802,7 +802,7 @@ namespace StandIn.Server
 			JObject parent = State.Member(State.MasterId);
 			return Ok(new JObject
 			{
-				["children"] = new JArray(State.Members.Where(m => !State.IsParent(m)).Select(ChildInfo)),
+				["children"] = new JArray(State.Members.Where(m => !State.IsParent(m) && (string)m["type_of_user"] != "teacher").Select(ChildInfo)),
 				["parent"] = parent != null ? ChildInfo(parent) : null
 			});
 		}
