@@ -139,7 +139,7 @@ namespace Tests
 			StartToHomePage(paid: true);
 			App.SubmitLogin(EMAIL, PASSWORD);
 			Assert.True(Player.RunUntil(() => PlayerPrefs.HasKey(AppSessionManager.TOKEN_PLAYER_PREFS), 300));
-			Assert.True(Player.RunUntil(() => CYDAVIK.Core.V1.Scenes.SceneLoader.instance.currentSceneName == "StudentHomepageMain", 900), "no homepage");
+			Assert.True(Player.RunUntil(App.AtHome, 900), "no homepage");
 
 			Transmitter.instance.Send(new LogoutSC());
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");

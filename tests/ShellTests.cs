@@ -119,6 +119,7 @@ namespace Tests
 			Option("ParentButton");
 			EnterPassword("not-it");
 			Assert.True(Shown("ErrorText"));
+			Assert.Equal("That password is not right. Please try again.", Text("ErrorText"));
 			Assert.Empty(loads);
 			EnterPassword("garden42");
 			Assert.Equal("ParentDashHome", Assert.Single(loads).m_scene);
