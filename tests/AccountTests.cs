@@ -93,6 +93,33 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OutsideTheUSMarketTheLoginPageOpensItsInternationalView()
+		{
+			string assets = Player.AssetsRoot;
+			string copy = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cydavik-tests", System.Guid.NewGuid().ToString("N"));
+			foreach (string file in System.IO.Directory.GetFiles(assets, "*", System.IO.SearchOption.AllDirectories))
+			{
+				string to = System.IO.Path.Combine(copy, System.IO.Path.GetRelativePath(assets, file));
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+				System.IO.File.Copy(file, to);
+			}
+			string config = System.IO.Path.Combine(copy, "Resources", "AppDataConfig.json");
+			System.IO.File.WriteAllText(config, System.IO.File.ReadAllText(config).Replace("\"market\": \"US\"", "\"market\": \"CN\""));
+			try
+			{
+				Player.AssetsRoot = copy;
+				StartToHomePage();
+				new Driver(System.Console.Out).Execute("click Go to login Server Ok");
+				Assert.True(Player.RunUntil(() => GameObject.Find("LoginUI_Tablet_INTL(Clone)") != null, 200), "no international login view");
+				Assert.NotNull(Driver.Find("LoginButton"));
+			}
+			finally
+			{
+				Player.AssetsRoot = assets;
+			}
+		}
+
+		[Fact]
 		public void WrongPasswordShowsTheIncorrectTextAndEmptyFieldsAreCaughtBeforeAnyRequest()
 		{
 			StartToHomePage();
