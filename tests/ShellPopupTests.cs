@@ -131,6 +131,7 @@ namespace Tests
 				Assert.False(ShellTests.Shown("ChangeUserButton"));
 				Driver.Click(Driver.Find("NewSessionButton"));
 				Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no new-session confirmation");
+				Assert.Contains("New session", Driver.Tree());
 				Driver.Click(Driver.Find("CancelButton"));
 				Player.Frames(30);
 				Assert.False(ShellTests.Shown("ConfirmButton"));
