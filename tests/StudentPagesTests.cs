@@ -65,6 +65,38 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WhatsNewCarouselPagesOnItsOwnAndItsTileOpensTheItemShown()
+		{
+			LogInToHomepage();
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Find("WhatsNewButton", "ScrollView/Arrows/NextButton"));
+			Player.Frames(60);
+			Assert.Equal(0, Find("ThingsToDoButton").GetComponent<StudentHomepageScrollableButtonView>().carouselCurrentPage);
+			Driver.Click(Find("WhatsNewButton", "ScrollView/Arrows/NextButton"));
+			Player.Frames(60);
+			Driver.Click(Find("WhatsNewButton", "ScrollView"));
+			Assert.Equal("ZooIntro", loads.Last().m_scene);
+		}
+
+		[Fact]
+		public void ALoginFetchesEveryImageTheHomepageNames()
+		{
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.IO.TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				LogInToHomepage();
+				Player.Frames(100);
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.DoesNotContain("404", log.ToString());
+		}
+
+		[Fact]
 		public void TutorialHandGreetsANewSessionButNotAReturnWithinTheHour()
 		{
 			LogInToHomepage(() => PlayerPrefs.SetString("LastLogout_1001", DateTime.Now.AddMinutes(-10).ToString("yyyy-M-d HH:mm:ss")));
@@ -73,7 +105,11 @@ namespace Tests
 
 			LogInToHomepage(() => PlayerPrefs.SetString("LastLogout_1001", DateTime.Now.AddHours(-2).ToString("yyyy-M-d HH:mm:ss")));
 			Assert.True(StudentHomepageTutorial.instance.gameObject.activeSelf);
+			GameObject cursor = StudentHomepageTutorial.instance.transform.Find("Cursor").gameObject;
+			Assert.True(Player.RunUntil(() => cursor.activeSelf, 200), "no hand");
+			float shown = Time.time;
 			Assert.True(Player.RunUntil(() => !StudentHomepageTutorial.instance.gameObject.activeSelf, 200), "the hand did not finish");
+			Assert.InRange(Time.time - shown, 2f, 2.2f);
 		}
 
 		private static string SpriteName(string name)
@@ -186,6 +222,9 @@ namespace Tests
 			Assert.Equal("4", Find("Grid").transform.GetChild(1).Find("Star/Count").GetComponent<TextMeshProUGUI>().text);
 			Driver.Click(Find("Grid").transform.GetChild(2).gameObject);
 			Assert.True(Player.RunUntil(() => GameObject.Find("CategoryPopUp") != null && Find("CategoryPopUp", "ScrollView/Content").transform.childCount == 2, 600), "no group popup");
+			Driver.Click(Find("CategoryPopUp", "buttonBack"));
+			Player.Frames(2);
+			Assert.Null(GameObject.Find("CategoryPopUp"));
 
 			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
 			Assert.True(App.Eventually(() => Grid().SequenceEqual(new[] { "Sing Along", "Rhymes" }), 300), "the Songs tab did not switch the grid");

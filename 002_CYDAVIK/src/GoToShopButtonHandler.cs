@@ -5,6 +5,7 @@ using System.Collections;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.UnityAudio.V1;
+using CYDAVIK.Core.Synapse.V1;
 
 [ButtonHandlerClass("GoToShop")]
 public class GoToShopButtonHandler : ButtonHandlerAdditionalContentParametersHandler
@@ -76,5 +77,7 @@ public class GoToShopButtonHandler : ButtonHandlerAdditionalContentParametersHan
 	IEnumerator MakeTransitionWithEffect(GameObject button)
 	{
 		yield return StartCoroutine(ChangeEffectAlpha(button, 1.0f, true, true));
+
+		Transmitter.instance.Send(new LoadSceneSC(LinkFromCategory));
 	}
 }

@@ -2,7 +2,7 @@
 // and timing only, nothing moves. No animator controller asset exists headless, so an Animator knows only the states
 // it is told of: Play(name) enters that state, and SetTrigger(name) enters the state of the trigger's name (the app
 // names its triggers after their target states). A state's time runs on the game clock (Time.time); with
-// no clip its length is taken as 1 s. A legacy Animation plays its clip (a placeholder clip lasts 0 s) for the clip's length.
+// no clip its length is taken as 1 s. A legacy Animation plays its clip (a clip's length comes from its plain file; a placeholder without one lasts 0 s) for the clip's length.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -115,9 +115,19 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A clip: Resources.Load reads its plain file &lt;path&gt;.json, {"length": seconds}; without one, a 0 s placeholder.</summary>
 	public partial class AnimationClip : Object
 	{
 		public float length { get; set; }
+
+		static AnimationClip()
+		{
+			UnityEngine.StandIn.Player.RegisterAssetFactory(typeof(AnimationClip), path =>
+			{
+				string file = Resources.FindFile(path, new[] { ".json" });
+				return new AnimationClip { length = file == null ? 0f : (float)Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file))["length"] };
+			});
+		}
 	}
 
 	public partial class Animation : Behaviour
@@ -125,7 +135,10 @@ namespace UnityEngine
 		private AnimationClip m_playing;
 		private float m_playStart;
 
-		public AnimationClip clip { get; set; }
+		[SerializeField]
+		private AnimationClip m_clip;
+
+		public AnimationClip clip { get { return m_clip; } set { m_clip = value; } }
 
 		/// <summary>The animation's clip of that name (a plain view gives an Animation at most its default clip).</summary>
 		public AnimationClip GetClip(string name)
