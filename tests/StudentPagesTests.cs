@@ -191,14 +191,20 @@ namespace Tests
 				.Select(t => t.Find("Label").GetComponent<TextMeshProUGUI>().text).ToArray();
 		}
 
-		/// <summary>Taps the tab (a host name: the tabs share one, "#2" is the second) once its page's activity group is in
-		/// (the pages arrive one by one after the page shows; a tab tapped before its page is in does nothing).</summary>
-		private static void ClickTab<T>(string name) where T : Component
+		/// <summary>Taps the tab with that label, by its host name (the tabs share one: "#2" is the second), once its page's
+		/// activity group is in (the pages arrive one by one after the page shows; a tab tapped before its page is in does nothing).</summary>
+		private static void ClickTab<T>(string label) where T : Component
 		{
-			string page = (string)typeof(T).GetProperty("PageID").GetValue(Driver.Find(name).GetComponent<T>());
+			T tab = GameObject.FindObjectsOfType<T>().First(c => c.GetComponentInChildren<TextMeshProUGUI>().text == label);
+			string page = (string)typeof(T).GetProperty("PageID").GetValue(tab);
 			Assert.True(App.Eventually(() => CYDAVIK.SubjectPage.ActivityGroup.ActivityManager.Instance.ActivityGroupPayloads.Any(p => p.m_pageId == page), 300),
-				"the page of the " + name + " tab is not in");
-			new Driver(Console.Out).Execute("click " + name);
+				"the page of the " + label + " tab is not in");
+			int n = 1;
+			while (Driver.Find(tab.name + "#" + n) != tab.gameObject)
+			{
+				n++;
+			}
+			new Driver(Console.Out).Execute("click " + tab.name + "#" + n);
 			Player.Frames(40);
 		}
 
@@ -224,9 +230,9 @@ namespace Tests
 			Player.Frames(2);
 			Assert.Null(GameObject.Find("CategoryPopUp"));
 
-			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("SubjectPageCategory#2");
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
 			Assert.True(App.Eventually(() => Grid().SequenceEqual(new[] { "Sing Along", "Rhymes" }), 300), "the Songs tab did not switch the grid");
-			ClickTab<CYDAVIK.SubjectPage.SubjectPageSubCategory>("SubjectPageSubCategory#2");
+			ClickTab<CYDAVIK.SubjectPage.SubjectPageSubCategory>("Dance");
 			Assert.True(App.Eventually(() => Grid().SequenceEqual(new[] { "Dance", "Freeze" }), 300), "the Dance tab did not switch the grid");
 
 			var loads = App.Record<LoadSceneSC>();
@@ -255,7 +261,7 @@ namespace Tests
 				Assert.True(Player.RunUntil(() => GameObject.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Length == 2, 400), "no tabs");
 				Player.Frames(60);
 				Assert.Empty(Grid());
-				ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("SubjectPageCategory#2");
+				ClickTab<CYDAVIK.SubjectPage.SubjectPageCategory>("Songs");
 				Assert.Equal(new[] { "Sing Along", "Rhymes" }, Grid());
 			}
 			finally
