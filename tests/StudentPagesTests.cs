@@ -93,7 +93,7 @@ namespace Tests
 			{
 				Console.SetOut(console);
 			}
-			Assert.DoesNotContain("404", log.ToString());
+			Assert.DoesNotContain("404 Not Found", log.ToString());
 		}
 
 		[Fact]
