@@ -19,9 +19,8 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 		{
 			if (value is string)
 			{
-				string[] parts = ((string)value).Split(',');
-				return new Color(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture),
-					float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
+				float[] parts = ParseFloats((string)value);
+				return new Color(parts[0], parts[1], parts[2], parts[3]);
 			}
 			return base.ConvertFrom(context, culture, value);
 		}
@@ -37,10 +36,21 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 			if (destinationType == typeof(string))
 			{
 				Color color = (Color)value;
-				return string.Join(",", new string[] { color.r.ToString("R", CultureInfo.InvariantCulture), color.g.ToString("R", CultureInfo.InvariantCulture),
-					color.b.ToString("R", CultureInfo.InvariantCulture), color.a.ToString("R", CultureInfo.InvariantCulture) });
+				return JoinFloats(color.r, color.g, color.b, color.a);
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
+		}
+
+		/// <summary>The invariant numbers of a comma-separated string (RectConverter reads its rects this way too).</summary>
+		internal static float[] ParseFloats(string text)
+		{
+			return Array.ConvertAll(text.Split(','), part => float.Parse(part, CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>The numbers as a comma-separated string, each in its round-trip invariant form.</summary>
+		internal static string JoinFloats(params float[] numbers)
+		{
+			return string.Join(",", Array.ConvertAll(numbers, number => number.ToString("R", CultureInfo.InvariantCulture)));
 		}
 	}
 }

@@ -19,9 +19,8 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 		{
 			if (value is string)
 			{
-				string[] parts = ((string)value).Split(',');
-				return new Rect(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture),
-					float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
+				float[] parts = ColorConverter.ParseFloats((string)value);
+				return new Rect(parts[0], parts[1], parts[2], parts[3]);
 			}
 			return base.ConvertFrom(context, culture, value);
 		}
@@ -37,8 +36,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 			if (destinationType == typeof(string))
 			{
 				Rect rect = (Rect)value;
-				return string.Join(",", new string[] { rect.x.ToString("R", CultureInfo.InvariantCulture), rect.y.ToString("R", CultureInfo.InvariantCulture),
-					rect.width.ToString("R", CultureInfo.InvariantCulture), rect.height.ToString("R", CultureInfo.InvariantCulture) });
+				return ColorConverter.JoinFloats(rect.x, rect.y, rect.width, rect.height);
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
