@@ -1,7 +1,8 @@
 // Stand-in for BestHTTP's HTTPRequest (a paid Unity HTTP asset whose source is only partly in the tree), written from
 // the app's calls: new HTTPRequest(Uri[, HTTPMethods], OnRequestFinishedDelegate), AddField, AddBinaryData, SetHeader,
 // IsCookiesEnabled, Send, Abort, State, Uri, Timeout/ConnectTimeout. The request goes out for real through HttpClient on
-// a worker task (HTTPManager), and the callback comes on the frame loop (UnityEngine.StandIn.Player), as in Unity.
+// a worker task (HTTPManager), and the callback comes on the frame loop (UnityEngine.StandIn.Player), as in Unity, no
+// sooner than the second frame after the send.
 // Fields make a url-encoded form, or a multipart form once binary data is added.
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,7 @@ namespace BestHTTP
 		private readonly List<BinaryField> m_binaryFields = new List<BinaryField>();
 		private readonly Dictionary<string, string> m_headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		private CancellationTokenSource m_abort;
+		private int m_sentFrame;
 		private volatile HTTPRequestStates m_state = HTTPRequestStates.Initial;
 
 		private sealed class BinaryField
@@ -125,6 +127,7 @@ namespace BestHTTP
 			Exception = null;
 			State = HTTPRequestStates.Queued;
 			m_abort = new CancellationTokenSource();
+			m_sentFrame = UnityEngine.Time.frameCount;
 			HttpRequestMessage message = BuildMessage();
 			CancellationTokenSource abort = m_abort;
 
@@ -253,6 +256,12 @@ namespace BestHTTP
 
 		private void Finish(HTTPRequestStates finalState, HTTPResponse response, Exception error)
 		{
+			// A reply comes no sooner than the second frame after its send, as a round trip spans frames on a device.
+			if (UnityEngine.Time.frameCount < m_sentFrame + 2)
+			{
+				Player.Post(() => Finish(finalState, response, error));
+				return;
+			}
 			State = finalState;
 			Response = response;
 			Exception = error;

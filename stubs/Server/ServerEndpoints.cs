@@ -658,12 +658,12 @@ namespace StandIn.Server
 			{
 				return Fail(POPUP_KEY_INVALID);
 			}
-			State.PopupResponses.Add(key);
 			string shown = (string)State.Account["popup"];
 			if (shown == key || (!string.IsNullOrEmpty(shown) && (string)State.Seed["popup_answered_by"]?[shown] == key))
 			{
 				State.Account["popup"] = string.Empty;
 			}
+			State.PopupResponses.Add(key);
 			return Ok(new JObject());
 		}
 
