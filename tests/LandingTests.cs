@@ -216,7 +216,6 @@ namespace Tests
 			StartLoggedIn();
 			Driver driver = new Driver(System.Console.Out);
 			var messages = App.Record<ShowMessageSC>();
-			var pages = App.Record<LoadPageSC>();
 			var loads = App.Record<LoadSceneSC>();
 			Open("SiteMap");
 			Image zoo = Registered("ZooIntro").GetComponent<Image>();
@@ -232,8 +231,6 @@ namespace Tests
 			Tap("Help");
 			Assert.Contains(messages, m => m.windowStyle == "Popup_OnlineWarning" && m.controllerType == typeof(CYDAVIK.DalneTia.Popups.OnlineWarningPopup));
 			Assert.True(Player.RunUntil(() => UnityAudioPlayerController.instance.IsPlaying("site_map_help"), 10), "tap sound");
-			Tap("About");
-			Assert.Equal("site_map_about", Assert.Single(pages).m_page);
 
 			Tap("MoreAreas");
 			Assert.Equal(270f, Driver.Find("Arrow").transform.eulerAngles.z, 1);

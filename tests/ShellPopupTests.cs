@@ -27,6 +27,8 @@ namespace Tests
 			Driver.Click(Driver.Find("LogoutButton"));
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no logout confirmation");
 			Player.Frames(2);
+			Assert.Equal("Log out", ShellTests.Text("TitleText"));
+			Assert.Equal("Are you sure you want to exit the app?", ShellTests.Text("MessageText"));
 			Assert.False(ShellTests.Shown("AvatarButton_ChangeuserParent"));
 			Driver.Click(Driver.Find("ConfirmButton"));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage after logout");
@@ -99,6 +101,9 @@ namespace Tests
 			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Driver.Find("ChangeUserButton"));
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no teacher logout confirmation");
+			Player.Frames(2);
+			Assert.Equal("End session", ShellTests.Text("TitleText"));
+			Assert.Equal(TeacherLogoutConfirmationWindow.END_SESSION_TEXT, ShellTests.Text("MessageText"));
 			Driver.Click(Driver.Find("ConfirmButton"));
 			Assert.True(Player.RunUntil(() => loads.Count > 0, 200), "no go-to load");
 			Assert.Equal("1000", CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetCurrentUser().m_id);

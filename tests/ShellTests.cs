@@ -169,6 +169,7 @@ namespace Tests
 			// the scene mapper turns both names into what they show
 			Assert.Equal(new[] { "/html5/parents/assessment_center", "StudentHomepageMain" }, loads.Select(l => l.m_scene).ToArray());
 			Assert.Equal("1000", UserDataManager.instance.GetCurrentUser().m_id);
+			Assert.True(App.Eventually(App.AtHome, 600), "the teacher's homepage does not show");
 		}
 
 		[Fact]
