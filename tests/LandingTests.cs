@@ -256,15 +256,32 @@ namespace Tests
 		}
 	
 		[Fact]
+		public void DebugStartActivityOpensTheActivityByItsPathAndStartReadToMeItsVideoButNoCidThatIsNoNumber()
+		{
+			StartLoggedIn();
+			var loads = App.Record<LoadSceneSC>();
+			Driver.Click(Driver.Find("SRDebuggerTrigger"));
+			Driver.Type(Driver.Find("cidValue"), "abc");
+			Driver.Click(Driver.Find("TestActivityByCID"));
+			Driver.Click(Driver.Find("TestReadToMeByCID"));
+			Player.Frames(30);
+			Assert.Empty(loads);
+			Driver.Type(Driver.Find("cidValue"), "2001");
+			Driver.Click(Driver.Find("TestActivityByCID"));
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "PaintByMain" && GameObject.Find("ColorButtonWords(Clone)") != null, 600), "no paint-by");
+			Driver.Type(Driver.Find("cidValue"), "3101");
+			Driver.Click(Driver.Find("TestReadToMeByCID"));
+			MediaPlayerCtrl video = null;
+			Assert.True(Player.RunUntil(() => App.ActiveScene() == "TestReadToMe" && (video = Object.FindObjectOfType<MediaPlayerCtrl>()) != null && video.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, 600), "no read-to-me video");
+		}
+
+		[Fact]
 		public void DebugOptionsOpenTheirScenesAndSwitchTheServer()
 		{
 			StartLoggedIn();
 			var loads = App.Record<LoadSceneSC>();
 			var webviewLoads = App.Record<LoadWebviewSceneSC>();
 			Driver.Click(Driver.Find("SRDebuggerTrigger"));
-			Driver.Type(Driver.Find("cidValue"), "2001");
-			Driver.Click(Driver.Find("TestActivityByCID"));
-			Assert.Contains(loads, l => l.m_scene == "Start_activity_test" && l.m_parameters["cid"] == "2001");
 			Driver.Click(Driver.Find("LoadUnityCallTest"));
 			Assert.Contains(webviewLoads, l => l.sceneName == "/html5/unitycalltest");
 			Driver.Type(Driver.Find("BookID"), "3001");

@@ -1,18 +1,20 @@
 /*
  * Starts content by its CID for the debug panel's Activity-Test actions, the way the app's pages
  * start it: a read-along book opens the ReadToMe scene with the id, a music video opens the movie
- * theater's video scene with a one-entry CID list, and any other activity opens the activity
- * test scene with the "cid" navigation parameter. An empty or non-numeric CID starts nothing.
+ * theater's video scene with a one-entry CID list, and any other activity asks the server for its
+ * info and opens its url, as an activity-group icon does. An empty or non-numeric CID starts nothing.
  */
 using System.Collections.Generic;
+using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
 using UnityEngine;
 
 public class ActivityCidStarter
 {
-    private const string ACTIVITY_SCENE_NAME = "Start_activity_test";
+    private const string GET_ACTIVITY_INFO = "activitygroup_getactivityinfo";
     private const string READ_TO_ME_SCENE_NAME = "ReadToMe";
     private const string VIDEO_SCENE_NAME = "TheaterVideo";
     private const string MUSIC_VIDEO_ACTIVITY_TYPE = "music_video";
@@ -38,9 +40,9 @@ public class ActivityCidStarter
             return;
         }
 
-        Dictionary<string, string> parameters = new Dictionary<string, string>();
-        parameters.Add("cid", cid);
-        Transmitter.instance.Send(new LoadSceneSC(ACTIVITY_SCENE_NAME, parameters));
+        WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<ActivityGroupInfoPayload>>(
+            GET_ACTIVITY_INFO, new Dictionary<string, string> { { "arguments", "[" + cid + "]" } },
+            response => Transmitter.instance.Send(new LoadSceneSC(response.m_payload.m_activityInfo[cid].m_url, null, false)));
     }
 
     public void StartReadToMeByCID(string cid)

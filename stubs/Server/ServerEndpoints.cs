@@ -515,12 +515,19 @@ namespace StandIn.Server
 			return Ok(plays);
 		}
 
-		/// <summary>activitygroup_getactivityinfo: arguments [group id] → {id, name, activity_ids, activity_info}.</summary>
+		/// <summary>
+		/// activitygroup_getactivityinfo: arguments [group id] → {id, name, activity_ids, activity_info}; the id of an
+		/// activity that is no group answers that activity alone.
+		/// </summary>
 		private JObject ActivityGroupInfo(Request request, Call call)
 		{
 			JObject groups = State.Seed["activity_groups"] as JObject;
 			string id = call.Scalar(0);
 			JObject group = id != null && groups != null ? groups[id] as JObject : null;
+			if (group == null && Activity(id) != null)
+			{
+				group = new JObject { ["id"] = id, ["name"] = Activity(id)["name"], ["activity_ids"] = new JArray(Activity(id)["id"]) };
+			}
 			if (group == null)
 			{
 				return Fail(INVALID_CONTENT_KEY);
