@@ -195,6 +195,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AShopsItemStoreButtonLoadsTheItemStorePageInTheWebView()
+		{
+			StartLoggedIn();
+			Open("BoysClothing");
+			Tap("clothing,boys");
+			Assert.True(Player.RunUntil(() => CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.LoadedUrls.Any(u => u.EndsWith("/html5#app/sitemap/clothing_itemstore?zone=boys")), 300), "no item store");
+		}
+
+		[Fact]
 		public void SiteMapListsTheAreasAndEachOpensItsScene()
 		{
 			StartLoggedIn();
