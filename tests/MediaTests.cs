@@ -274,7 +274,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ReadToMeVideoPlaysWithItsTimelinePausesAndReportsItsEnd()
+		public void ReadToMeVideoPlaysWithItsTimelinePausesOpensItsGlossaryAndReportsItsEnd()
 		{
 			App.LogIn();
 			var tickets = App.Record<TicketMachineDataSC>();
@@ -294,6 +294,8 @@ namespace Tests
 			Assert.True(App.Eventually(() => tickets.Count > 0, 200), "the end was not reported");
 			Assert.Contains("user_end_activity", Driver.Server.RequestLog);
 			Assert.True(App.Eventually(() => TicketMachine.Find() != null, 600), "the ticket machine is not shown");
+			Driver.Click(Driver.Find("GlossaryButton"));
+			Assert.True(App.Eventually(() => CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.LoadedUrls.Any(u => u.EndsWith("/html5/popups/movie_glossary.php?cid=3101")), 100), "the glossary is not opened");
 		}
 
 		[Fact]

@@ -12,6 +12,9 @@ public class ReadToMePayload : Payload
 	[JsonProperty("video_path")]
 	public ReadToMeVideoPath m_videoPath;
 
+	[JsonProperty("has_glossary")]
+	public bool m_hasGlossary;
+
 	[JsonProperty("foreground_image_path")]
 	public string m_foregroundImagePath;
 

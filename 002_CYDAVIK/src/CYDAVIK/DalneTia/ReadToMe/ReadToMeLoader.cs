@@ -170,7 +170,7 @@ namespace CYDAVIK.DalneTia.ReadToMe
 				{
 					m_readToMe.VideoName = m_readToMePayload.m_name;
 				}
-				StartVideoPlayer(m_readToMePayload.m_videoPath.m_mp4,m_readToMeActivityPayload.m_engineInfo.m_activityInfo.m_id,OnVideoEnd,null);
+				StartVideoPlayer(m_readToMePayload.m_videoPath.m_mp4,m_readToMeActivityPayload.m_engineInfo.m_activityInfo.m_id,OnVideoEnd,null,m_readToMePayload.m_hasGlossary);
 			}
 			else{
 				Debug.Log("Video path is missing. ");
