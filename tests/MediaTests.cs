@@ -259,8 +259,7 @@ namespace Tests
 				Assert.False(narration.isPlaying);
 				Assert.Equal(0, errors);
 				CYDAVIK.BookPlayer.V1.Animation.BookAnimation wave = book.transform.Find("PageContainer/PageLeft/Animation").GetComponent<CYDAVIK.BookPlayer.V1.Animation.BookAnimation>();
-				UnityEngine.EventSystems.PointerEventData tap = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = UIInput.ScreenPointOf(wave.gameObject) };
-				UnityEngine.EventSystems.ExecuteEvents.Execute(Driver.Find("InputGrabber"), tap, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+				new Driver(System.Console.Out).Execute("click Canvas/RootContainer_Bookplayer/BookContainer/PageFlipAnimatorInstance/PageContainer/PageLeft/Animation");
 				Assert.True(wave.IsPlaying());
 				Assert.True(App.Eventually(() => wave.GraphicAnim.GetCurrenFrame() > 0, 60), "the animation does not advance");
 				Driver.Click(Driver.Find("PlayPause"));

@@ -1,7 +1,8 @@
 /*
  * Part of the UI stand-in: how the host delivers a person's pointer and keyboard input to the UI, as
  * Unity's input module does for a touch. Click(go): pointer enter, down (selecting the pressed
- * Selectable), up, click on the object's click handler, exit. BeginDrag(go)/Move/End: down, potential
+ * Selectable), up, click on the object's click handler, exit; a tap on an object whose only pointer handler
+ * is a Button with no listener lands on the uppermost object at its point, as on a screen. BeginDrag(go)/Move/End: down, potential
  * drag, begin drag, one drag event per Move (position and delta in screen pixels), then up, drop on
  * what lies under the pointer, end drag, exit; no click after a drag. Type(go, text): focuses the
  * InputField / TMP_InputField on go, types the text over its content one character at a time, then
@@ -136,6 +137,21 @@ namespace UnityEngine.StandIn
 			es.pointerOverObject = null;
 		}
 
+		/// Where go takes pointer events only through Buttons that nothing listens to (one a script adds under a view's
+		/// input catcher, which finds what lies under the tap), the tap at go's point goes to the uppermost object there,
+		/// as on a screen.
+		private static GameObject UppermostIfBare(GameObject go, EventSystem es)
+		{
+			Button button = go.GetComponent<Button>();
+			if (button == null || !button.onClick.IsEmpty || go.GetComponents<IEventSystemHandler>().Length > 1)
+			{
+				return go;
+			}
+			List<RaycastResult> hits = new List<RaycastResult>();
+			es.RaycastAll(new PointerEventData(es) { position = ScreenPointOf(go) }, hits);
+			return hits.Count > 0 ? hits[0].gameObject : go;
+		}
+
 		/// A tap on go: enter, down, up, click, exit. False when go is missing or inactive.
 		public static bool Click(GameObject go)
 		{
@@ -144,6 +160,7 @@ namespace UnityEngine.StandIn
 				return false;
 			}
 			EventSystem es = EventSystem.current;
+			go = UppermostIfBare(go, es);
 			PointerEventData data = Press(go, es, ScreenPointOf(go));
 			bool handled = data.pointerPress != null;
 			Release(go, data, es);

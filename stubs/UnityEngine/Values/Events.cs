@@ -51,6 +51,12 @@ namespace UnityEngine.Events
 			m_listeners.Clear();
 		}
 
+		/// <summary>No listener and no persistent call: invoking it does nothing.</summary>
+		internal bool IsEmpty
+		{
+			get { return m_listeners.Count == 0 && m_PersistentCalls.Count == 0; }
+		}
+
 	}
 
 	[Serializable]
