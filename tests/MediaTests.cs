@@ -259,8 +259,7 @@ namespace Tests
 				Assert.False(narration.isPlaying);
 				Assert.Equal(0, errors);
 				CYDAVIK.BookPlayer.V1.Animation.BookAnimation wave = book.transform.Find("PageContainer/PageLeft/Animation").GetComponent<CYDAVIK.BookPlayer.V1.Animation.BookAnimation>();
-				UnityEngine.EventSystems.PointerEventData tap = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = UIInput.ScreenPointOf(wave.gameObject) };
-				UnityEngine.EventSystems.ExecuteEvents.Execute(Driver.Find("InputGrabber"), tap, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+				new Driver(System.Console.Out).Execute("click Canvas/RootContainer_Bookplayer/BookContainer/PageFlipAnimatorInstance/PageContainer/PageLeft/Animation");
 				Assert.True(wave.IsPlaying());
 				Assert.True(App.Eventually(() => wave.GraphicAnim.GetCurrenFrame() > 0, 60), "the animation does not advance");
 				Driver.Click(Driver.Find("PlayPause"));
@@ -274,7 +273,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ReadToMeVideoPlaysWithItsTimelinePausesAndReportsItsEnd()
+		public void ReadToMeVideoPlaysWithItsTimelinePausesOpensItsGlossaryAndReportsItsEnd()
 		{
 			App.LogIn();
 			var tickets = App.Record<TicketMachineDataSC>();
@@ -294,6 +293,8 @@ namespace Tests
 			Assert.True(App.Eventually(() => tickets.Count > 0, 200), "the end was not reported");
 			Assert.Contains("user_end_activity", Driver.Server.RequestLog);
 			Assert.True(App.Eventually(() => TicketMachine.Find() != null, 600), "the ticket machine is not shown");
+			Driver.Click(Driver.Find("GlossaryButton"));
+			Assert.True(App.Eventually(() => CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.LoadedUrls.Any(u => u.EndsWith("/html5/popups/movie_glossary.php?cid=3101")), 100), "the glossary is not opened");
 		}
 
 		[Fact]
