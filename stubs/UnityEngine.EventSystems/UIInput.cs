@@ -1,12 +1,12 @@
 /*
  * Part of the UI stand-in: how the host delivers a person's pointer and keyboard input to the UI, as
- * Unity's input module does for a touch. Click(go): pointer enter, down (selecting the pressed
- * Selectable), up, click on the object's click handler, exit; a tap on an object whose only pointer
- * handler is a Button with no listener lands on the uppermost object at its point, as on a screen.
- * BeginDrag(go)/Move/End: down, potential drag, begin drag, one drag event per Move (position and
- * delta in screen pixels), then up, drop on what lies under the pointer, end drag, exit; no click after a drag. Type(go, text): focuses the
- * InputField / TMP_InputField on go, types the text over its content one character at a time, then
- * ends the edit (onEndEdit). HoldDown(go): enter and down now; up, click and exit when the returned action runs.
+ * Unity's input module does for a touch. Click(go): pointer enter, down (selecting the pressed Selectable),
+ * up, click on the object's click handler, exit; a tap on an object whose only pointer handler is a Button
+ * with no listener lands on the uppermost object at its point, as on a screen. BeginDrag(go)/Move/End:
+ * down, potential drag, begin drag, one drag event per Move (position and delta in screen pixels), then up,
+ * drop on what lies under the pointer, end drag, exit; no click after a drag. Type(go, text): focuses the
+ * InputField / TMP_InputField on go, types the text over its content one character at a time, then ends the
+ * edit (onEndEdit). HoldDown(go): enter and down now; up, click and exit when the returned action runs.
  * Hover(go): enter now, exit when the returned action runs. A press, move and lift are also the touch that
  * Input reports (Input.SimulateTouch). A drag may start at a point of go's rect other than its centre.
  * Describe(go): the UI state of an object for the host's `tree`.
