@@ -524,9 +524,10 @@ namespace StandIn.Server
 			JObject groups = State.Seed["activity_groups"] as JObject;
 			string id = call.Scalar(0);
 			JObject group = id != null && groups != null ? groups[id] as JObject : null;
-			if (group == null && Activity(id) != null)
+			JObject lone = group == null ? Activity(id) : null;
+			if (lone != null)
 			{
-				group = new JObject { ["id"] = id, ["name"] = Activity(id)["name"], ["activity_ids"] = new JArray(Activity(id)["id"]) };
+				group = new JObject { ["id"] = id, ["name"] = lone["name"], ["activity_ids"] = new JArray(lone["id"]) };
 			}
 			if (group == null)
 			{
