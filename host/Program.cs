@@ -88,7 +88,7 @@ namespace Host
 			{
 				return Run(parts[0], rest);
 			}
-			catch (ArgumentException e)
+			catch (Exception e) when (e is ArgumentException || e is FormatException)
 			{
 				m_out.WriteLine(e.Message);
 				return true;

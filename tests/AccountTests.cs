@@ -88,6 +88,8 @@ namespace Tests
 			Driver typed = new Driver(said);
 			Assert.True(typed.Execute("click Buy subscription!"));
 			Assert.Equal("no active object 'Buy subscription!'", said.ToString().Trim());
+			Assert.True(typed.Execute("wait x"));
+			Assert.Contains("'x'", said.ToString().Split('\n')[1]);
 			typed.Execute("click Buy subcription!");
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "MarketingPage", 100), "no marketing page");
 		}

@@ -1,4 +1,5 @@
-// Issue 13's My Tickets job: the balance and today's tickets, counting them, the shop links and the back button;
+// Issue 13's My Tickets job: the balance and today's tickets, counting them, the shop links (the hamster and aquarium
+// ones to the pets shop) and the back button;
 // after a login, the page reached by the app's own scene-load command (the way in belongs to the About Me page).
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
@@ -39,6 +40,14 @@ namespace Tests
 			Assert.Equal(7, Driver.Find("TicksArea").GetComponentsInChildren<Transform>().Count(t => t.parent.name.StartsWith("Tally")));
 
 			var loads = App.Record<LoadSceneSC>();
+			foreach (string shop in new[] { "HamsterShop", "AquariumShop" })
+			{
+				Driver.Click(Driver.Find(shop));
+				Assert.True(Player.RunUntil(() => App.ActiveScene() == "PetsShop" && !CYDAVIK.Core.V1.Scenes.SceneLoader.instance.IsLoadingProcessActive, 300), "no pets shop from " + shop);
+				Transmitter.instance.Send(new LoadSceneSC("MyTickets"));
+				Assert.True(Player.RunUntil(() => GameObject.Find("TicketsLabel") != null && Text("TicketsLabel") == "7", 300), "no My Tickets page");
+				Player.Frames(5);
+			}
 			Driver.Click(Driver.Find("BoysClothing"));
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "BoysClothing"), 200), "no shop");
 			var backs = App.Record<NativeBackButtonPressedSC>();

@@ -2,7 +2,8 @@
  * Starts content by its CID for the debug panel's Activity-Test actions, the way the app's pages
  * start it: a read-along book opens the ReadToMe scene with the id, a music video opens the movie
  * theater's video scene with a one-entry CID list, and any other activity asks the server for its
- * info and opens its url, as an activity-group icon does. An empty or non-numeric CID starts nothing.
+ * info and opens its url, as an activity-group icon does. An empty or non-numeric CID, or one the server
+ * doesn't know, starts nothing.
  */
 using System.Collections.Generic;
 using CYDAVIK.Classroom.V1;
@@ -42,7 +43,20 @@ public class ActivityCidStarter
 
         WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<ActivityGroupInfoPayload>>(
             GET_ACTIVITY_INFO, new Dictionary<string, string> { { "arguments", "[" + cid + "]" } },
-            response => Transmitter.instance.Send(new LoadSceneSC(response.m_payload.m_activityInfo[cid].m_url, null, false)));
+            response => OnActivityInfo(cid, response),
+            () => Debug.LogError("ActivityCidStarter: activity info request failed for CID " + cid));
+    }
+
+    private void OnActivityInfo(string cid, CYDAVIKWebServicesResponse<ActivityGroupInfoPayload> response)
+    {
+        ActivityGroupInfo info;
+        if (response == null || !response.m_success || response.m_payload == null || response.m_payload.m_activityInfo == null
+            || !response.m_payload.m_activityInfo.TryGetValue(cid, out info))
+        {
+            Debug.LogError("ActivityCidStarter: no activity info for CID " + cid);
+            return;
+        }
+        Transmitter.instance.Send(new LoadSceneSC(info.m_url, null, false));
     }
 
     public void StartReadToMeByCID(string cid)
