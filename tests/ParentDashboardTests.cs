@@ -394,7 +394,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ParentHomepageLoadsItsDynamicLinksAndALinkOpensItsScene()
+		public void ParentHomepageLoadsItsDynamicLinksAndALinkOpensItsSceneWhoseBackReturns()
 		{
 			LogInAndEnter("ParentHomepage");
 			const string LINKS = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters";
@@ -420,6 +420,10 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS).transform.childCount == 3, 200), "no links again");
 			Click(Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS + "/MyAccount"));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentMyAccount", 200), "link went nowhere");
+			Under<ParentMyAccountPage>("Content");
+			var loads = App.Record<LoadSceneSC>();
+			new Driver(Console.Out).Execute("back");
+			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "ParentHomepage"), 100), "Back did not leave My Account");
 		}
 	}
 }
