@@ -46,31 +46,32 @@ namespace Tests
 		public void ColouringPageFillStrokeShapeUndoRedoChangeTheLayerPixels()
 		{
 			OpenActivity("/html5/abc/art/coloring_page?cid=2005");
-			Assert.Equal(0f, Pixel(20, 15).a);
+			Assert.Equal(0f, Pixel(320, 240).a);
 
 			// Masked filling (the page has a colour guide) in the default red: a tap fills the left room only, on the
 			// drawing layer above the picture.
 			Click("DrawingSurface");
-			Assert.Equal(Color.red, Pixel(20, 15));
-			Assert.Equal(Color.red, Pixel(2, 2));
-			Assert.Equal(0f, Pixel(30, 15).a);
-			Assert.Equal(0f, Pixel(26, 15).a);
+			Assert.Equal(Color.red, Pixel(320, 240));
+			Assert.Equal(Color.red, Pixel(32, 32));
+			Assert.Equal(0f, Pixel(480, 240).a);
+			Assert.Equal(0f, Pixel(416, 240).a);
 
 			Click("UndoButton");
-			Assert.Equal(0f, Pixel(2, 2).a);
+			Assert.Equal(0f, Pixel(32, 32).a);
 			Facade.instance.Run(new RedoIC());
 			Player.Frames(5);
-			Assert.Equal(Color.red, Pixel(2, 2));
+			Assert.Equal(Color.red, Pixel(32, 32));
 
 			// Free colouring with the pencil in blue: a drag to the right paints across the wall into the right room.
 			Click("ModeRight");
 			Click("PresetBlue");
-			Driver.Drag(Driver.Find("DrawingSurface"), 10 * BoardScale(), 0);
+			Driver.Drag(Driver.Find("DrawingSurface"), 160 * BoardScale(), 0);
 			Player.Frames(5);
-			Assert.Equal(Color.blue, Pixel(28, 15));
-			Assert.Equal(0f, Pixel(28, 20).a);
+			Assert.Equal(Color.blue, Pixel(448, 240));
+			Assert.Equal(0f, Pixel(448, 320).a);
 
-			// A square from the shape panel (tool switches are one a second), dragged, then set where its frame stands.
+			// A square from the shape panel (tool switches are one a second), dragged 60 px right: it lands to the right at
+			// its size (the page leaves room for the frame's margins); then set where its frame stands.
 			int blue = Count(Color.blue);
 			Click("ToolRight");
 			Player.Wait(1.5f);
@@ -80,11 +81,12 @@ namespace Tests
 			ShapeFrame shape = Object.FindObjectOfType<ShapeFrame>();
 			RectTransform frame = (RectTransform)typeof(ShapeFrame).GetField("m_frame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shape);
 			Vector3 at = frame.position;
+			Vector2 size = frame.sizeDelta;
 			UIInput.PointerDrag drag = UIInput.BeginDrag(shape.gameObject);
-			drag.Move(new Vector2(4 * BoardScale(), 0));
+			drag.Move(new Vector2(60, 0));
 			Player.Frame();
-			Assert.True(frame.position.x > at.x, "the placed shape does not move");
 			drag.End();
+			Assert.True(frame.position.x > at.x && frame.sizeDelta == size, "the placed shape does not land where dragged");
 			Click("SetButton");
 			Assert.True(Count(Color.blue) > blue + 10, "no square");
 
@@ -117,11 +119,11 @@ namespace Tests
 			Click("Brush");
 			Assert.Equal(2, PaintingPagesDrawingController.instance.activeTool.id);
 			Click("PresetGreen");
-			Driver.Drag(Driver.Find("DrawingSurface"), 4 * BoardScale(), 0);
+			Driver.Drag(Driver.Find("DrawingSurface"), 64 * BoardScale(), 0);
 			Player.Frames(5);
 			Color green = new Color(0, 0.6f, 0);
-			Assert.Equal(green, Pixel(22, 15));
-			Assert.Equal(green, Pixel(22, 22));
+			Assert.Equal(green, Pixel(352, 240));
+			Assert.Equal(green, Pixel(352, 246));
 
 			// The palette: a hue from the slider, then the darkest shade of it, is the pencil's next colour.
 			Click("ToolNavigation");
@@ -133,9 +135,9 @@ namespace Tests
 			Click("Tone0");
 			Assert.NotEqual(green, shade);
 			Assert.Equal(shade, PaintingPagesDrawingController.instance.primaryColor);
-			Driver.Drag(Driver.Find("DrawingSurface"), 0, 5 * BoardScale());
+			Driver.Drag(Driver.Find("DrawingSurface"), 0, 80 * BoardScale());
 			Player.Frames(5);
-			Assert.True(Near(shade, Pixel(20, 18)), "stroke not in the shade");
+			Assert.True(Near(shade, Pixel(320, 288)), "stroke not in the shade");
 
 			// The other hand, from the tool panel, turns the tool icon round.
 			Click("ToolNavigation");
@@ -168,9 +170,9 @@ namespace Tests
 			Click("PrintButton");
 			Texture2D printed = new Texture2D(2, 2);
 			printed.LoadImage(CYDAVIK.UI.V1.MobilePluginControl.instance.lastPrinted);
-			Assert.Equal(40, printed.width);
-			Assert.Equal(Color.red, printed.GetPixel(15, 15));
-			Assert.Equal(Color.white, printed.GetPixel(33, 15));
+			Assert.Equal(640, printed.width);
+			Assert.Equal(Color.red, printed.GetPixel(240, 240));
+			Assert.Equal(Color.white, printed.GetPixel(528, 240));
 
 			Click("MakePuzzleButton");
 			Assert.True(Player.RunUntil(() => loads.Exists(l => l.m_scene == "JigsawMain"), 200), "no puzzle");
@@ -189,21 +191,21 @@ namespace Tests
 			ChooseColour(Color.blue);
 			Click("DrawingSurface");
 			Assert.False(doc.layers.GetById(0).isPaintedCorrectly);
-			Assert.Equal(0f, drawing.texture.GetPixel(20, 15).a);
+			Assert.Equal(0f, drawing.texture.GetPixel(320, 240).a);
 			Assert.False(Driver.Find("Done").GetComponent<UnityEngine.UI.Button>().interactable);
 			ChooseColour(Color.red);
 			Click("DrawingSurface");
 			Assert.True(doc.layers.GetById(0).isPaintedCorrectly);
-			Assert.Equal(Color.red, drawing.texture.GetPixel(20, 15));
-			Assert.Equal(0f, drawing.texture.GetPixel(30, 15).a);
+			Assert.Equal(Color.red, drawing.texture.GetPixel(320, 240));
+			Assert.Equal(0f, drawing.texture.GetPixel(480, 240).a);
 
 			// The body, reached by a drag to the right, in blue; then Done ends the activity on the server.
 			var ended = App.Record<TicketMachineDataSC>();
 			ChooseColour(Color.blue);
-			Driver.Drag(Driver.Find("DrawingSurface"), 10 * Driver.Find("LayerViewParent").transform.localScale.x, 0);
+			Driver.Drag(Driver.Find("DrawingSurface"), 160 * Driver.Find("LayerViewParent").transform.localScale.x, 0);
 			Player.Frames(5);
 			Assert.True(doc.layers.GetById(1).isPaintedCorrectly);
-			Assert.Equal(Color.blue, drawing.texture.GetPixel(30, 15));
+			Assert.Equal(Color.blue, drawing.texture.GetPixel(480, 240));
 			Click("Done");
 			Assert.True(Player.RunUntil(() => ended.Count > 0, 200), "activity not ended");
 			Assert.NotNull(GameObject.Find("SaveButton"));
