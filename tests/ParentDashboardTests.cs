@@ -322,7 +322,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void MyAccountShowsMembershipAndTransactionsAndEditsEmailPasswordAndPhoneAsTheCodeChecks()
+		public void MyAccountShowsMembershipInChineseTooAndTransactionsAndEditsEmailPasswordAndPhoneAsTheCodeChecks()
 		{
 			LogInAndEnter("ParentMyAccount");
 			JObject account = Driver.Server.State.Account;
@@ -331,6 +331,8 @@ namespace Tests
 			{
 				const string GRID = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/";
 				const string MEMBER = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/";
+				Click(Under<ParentMyAccountPage>("Content/UIPanel/ButtonWithParameters/LanguageToggle"));
+				Enter("ParentMyAccount");
 				Click(Under<ParentMyAccountPage>(GRID + "Membership"));
 				Assert.True(Player.RunUntil(() => Text<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton/UpgradeText") == "Reinstate", 100), "no membership");
 				Assert.Matches(@"^Member since \d\d/\d\d/\d{4}$", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/MemberSince"));
@@ -390,6 +392,7 @@ namespace Tests
 				account["email"] = email;
 				account["password"] = password;
 				account["phone"] = phone;
+				Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.currentLanguage_parent_dashboard = Core.Localization.LinguaFranca.Runtime.Language.en_US;
 			}
 		}
 

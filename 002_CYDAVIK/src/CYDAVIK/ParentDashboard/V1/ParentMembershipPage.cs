@@ -111,6 +111,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
 			local = time.AddSeconds(payload.subscriptionInfo.memberSince).ToLocalTime();
 			m_memberSinceText.text = string.Format(m_memberSinceText.text, local.ToString(YEAR_FORMAT),
 				local.ToString(MONTH_FORMAT), local.ToString(DAY_FORMAT));
+			m_memberSinceText.GetComponent<TextToTranslate_ParentDashboard>().RefreshDumpKeyAndTranslate();
 
 			//Setup cancellation button
 			SetupCancellationButton(payload);
