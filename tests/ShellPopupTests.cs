@@ -23,6 +23,7 @@ namespace Tests
 			Assert.Equal(new[] { "Mia", "Pat", "Sam" }, names);
 			Transform sam = GameObject.FindObjectsOfType<TextMeshProUGUI>().First(t => t.name == "Username" && t.text == "Sam").transform.parent;
 			Assert.True(sam.Find("Selected").gameObject.activeSelf);
+			Assert.Equal("Change user", ShellTests.Text("title"));
 
 			Driver.Click(Driver.Find("LogoutButton"));
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("ConfirmButton"), 100), "no logout confirmation");
@@ -54,16 +55,28 @@ namespace Tests
 			WindowsManager.instance.OpenFeatureUnavailableDevice();
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("Header"), 100), "no feature-unavailable popup");
 			Assert.Equal("This feature is not available on this mobile device.", Driver.Find("Header").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+			Assert.Equal("Not available", ShellTests.Text("title"));
+			Player.Frames(2);
 			Driver.Click(Driver.Find("CloseButton"));
 			Player.Frames(2);
 			Assert.False(ShellTests.Shown("Header"));
+			// a button the account may not use asks for the popup without a message: the view's own shows
+			Transmitter.instance.Send(new OpenPopupSC("POPUP_FEATURE_UNAVAILABLE"));
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("Header"), 100), "no feature-unavailable popup");
+			Assert.Equal("This feature is not available right now.", Driver.Find("Header").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+			Player.Frames(2);
+			Driver.Click(Driver.Find("CloseButton"));
 
 			int responses = Driver.Server.State.PopupResponses.Count(r => r == "feedback");
 			WindowsManager.instance.OpenFeedback();
 			Assert.True(Player.RunUntil(() => ShellTests.Shown("PasswordInput"), 100), "no feedback popup");
+			Assert.Equal("Feedback", ShellTests.Text("title"));
+			Assert.Equal("Tell us what you think of the app.", ShellTests.Text("message"));
 			Driver.Type(Driver.Find("PasswordInput"), "More songs please");
 			Driver.Click(Driver.Find("CTAButton"));
-			Assert.True(Player.RunUntil(() => ShellTests.Shown("message"), 200), "no feedback confirmation");
+			Assert.True(Player.RunUntil(() => ShellTests.Shown("message") && !ShellTests.Shown("PasswordInput"), 200), "no feedback confirmation");
+			Assert.Equal("Thank you!", ShellTests.Text("title"));
+			Assert.Equal("Your feedback has been sent.", ShellTests.Text("message"));
 			Assert.Equal(responses + 1, Driver.Server.State.PopupResponses.Count(r => r == "feedback"));
 		}
 
@@ -180,6 +193,8 @@ namespace Tests
 				Player.Pause(true);
 				Player.Pause(false);
 				Assert.True(App.Eventually(() => ShellTests.Shown("RateButton"), 300), "no rate-app popup");
+				Assert.Equal("Rate this app", ShellTests.Text("title"));
+				Assert.Equal("Enjoying the app? Please rate it in the store.", ShellTests.Text("message"));
 				Driver.Click(Driver.Find("RateButton"));
 				Assert.True(App.Eventually(() => Driver.Server.State.PopupResponses.Contains("rate_app"), 300), "the rate-app popup is not answered");
 				Assert.Equal("", (string)Driver.Server.State.Account["popup"]);

@@ -1,7 +1,8 @@
 // Issue 8's time-limit job: the daily limit the start's UserTimeLimitController keeps, reported to the server each
 // minute of play; the clock overlay and its time-left popup before the limit, the expired popup at the limit, and
-// the parent's password before disabling the limit for the child.
+// the parent's password before disabling the limit for the child; the adjust-time popup and its confirmation.
 using System.Linq;
+using CYDAVIK.DalneTia.Popups;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine.StandIn;
@@ -30,6 +31,7 @@ namespace Tests
 				Driver.Click(Driver.Find("TimeLeftButton"));
 				Assert.True(Player.RunUntil(() => ShellTests.Shown("SectionText"), 100), "no time-left popup");
 				Assert.Equal("1 min", ShellTests.Text("SectionText"));
+				Assert.Equal("Time left today", ShellTests.Text("title"));
 				Driver.Click(Driver.Find("CloseButton"));
 
 				// the expired popup is the app's own on a native page (on a web page the site shows its own)
@@ -39,17 +41,28 @@ namespace Tests
 				Assert.True(Player.RunUntil(() => ShellTests.Shown("DisableTimeLimitButton"), 300), "no expired popup");
 				Assert.Equal(updates + 1, Driver.Server.RequestLog.Count(r => r == "user_update_timer_activity"));
 				Assert.Equal(60, (int)stats["time_used_seconds"]);
+				Assert.Equal("Time's up!", ShellTests.Text("title"));
 
 				Driver.Type(Driver.Find("PasswordInputField"), "not-it");
 				Driver.Click(Driver.Find("DisableTimeLimitButton"));
 				Assert.True(Player.RunUntil(() => ShellTests.Shown("ErrorText"), 100), "a wrong password was not refused");
+				Assert.Equal("Wrong password. Please try again.", ShellTests.Text("ErrorText"));
 				Driver.Type(Driver.Find("PasswordInputField"), "garden42");
 				Driver.Click(Driver.Find("DisableTimeLimitButton"));
 				Assert.True(Player.RunUntil(() => ShellTests.Shown("YesButton"), 100), "no disable confirmation");
+				Assert.Equal("Turn off time limit", ShellTests.Text("title"));
 				Driver.Click(Driver.Find("YesButton"));
 				Assert.True(Player.RunUntil(() => !(bool)settings["site_time_limit_active"], 100), "the limit was not disabled");
 				Player.Frames(5);
 				Assert.False(ShellTests.Shown("TimeLeftButton"));
+
+				// the adjust-time popup (the time-left and expired popups' Adjust button) and its confirmation
+				WindowsManager.instance.OpenUserTimeLimitExtendTimePopup();
+				Assert.True(Player.RunUntil(() => ShellTests.Shown("SubmitButton"), 100), "no adjust-time popup");
+				Assert.Equal("Adjust time limit", ShellTests.Text("title"));
+				Driver.Click(Driver.Find("SubmitButton"));
+				Assert.True(Player.RunUntil(() => !ShellTests.Shown("SubmitButton") && ShellTests.Shown("title"), 100), "no time-adjusted confirmation");
+				Assert.Equal("Time limit adjusted", ShellTests.Text("title"));
 			}
 			finally
 			{
@@ -57,6 +70,7 @@ namespace Tests
 				settings["site_time_limit_active"] = false;
 				settings["site_time_limit_minutes"] = 30;
 				stats["time_used_seconds"] = 0;
+				stats["time_extended_minutes"] = 0;
 			}
 		}
 

@@ -51,7 +51,10 @@ namespace CYDAVIK.DalneTia.Popups
             transform.SetParent(base.transform);
             transform.name = "Popup_FeatureUnavailable";
             TextMeshProUGUI component = transform.FindChild("Content/UIPanel/Header/Text").GetComponent<TextMeshProUGUI>();
-            component.text = this.m_message;
+            if (this.m_message != null)
+            {
+                component.text = this.m_message;
+            }
         }
 
         public void HandleSC(LoadSceneSC command)
