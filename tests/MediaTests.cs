@@ -240,7 +240,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void APageTurnedWhilePausedStartsAtItsSpreadAndTheFirstPageLightsAndAnAnimationPlaysOnItsTap()
+		public void APageTurnedWhilePausedStartsAndShowsItsSpreadsTimeAndTheFirstPageLightsAndAnAnimationPlaysOnItsTap()
 		{
 			BookplayerAudioPlayer narration = OpenBookAndWaitForNarration();
 			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
@@ -257,6 +257,7 @@ namespace Tests
 				Assert.InRange(narration.GetCurrentAudioTime(), 8f, 8.5f);
 				Player.Frames(30);
 				Assert.False(narration.isPlaying);
+				Assert.Equal("0:08", Driver.Find("TimeText").GetComponent<TextMeshProUGUI>().text);
 				Assert.Equal(0, errors);
 				CYDAVIK.BookPlayer.V1.Animation.BookAnimation wave = book.transform.Find("PageContainer/PageLeft/Animation").GetComponent<CYDAVIK.BookPlayer.V1.Animation.BookAnimation>();
 				new Driver(System.Console.Out).Execute("click Canvas/RootContainer_Bookplayer/BookContainer/PageFlipAnimatorInstance/PageContainer/PageLeft/Animation");

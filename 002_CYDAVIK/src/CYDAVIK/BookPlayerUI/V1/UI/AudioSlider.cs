@@ -1,6 +1,6 @@
 /*
  * The footer's narration timeline. Create puts the slider prefab into the footer's slider
- * container. While the narration plays the slider follows the player's relative position; when
+ * container. The slider follows the player's relative position, playing or paused; when
  * the user drags or clicks it, m_changingScrubber is set and the registered callback gets the new
  * position (0..1). It also shows how much of the streamed narration is downloaded and the time.
  */
@@ -110,7 +110,7 @@ namespace CYDAVIK.BookPlayerUI.V1.UI
 				return;
 			}
 
-			if (m_audioPlayer.IsAudioPlaying() && m_audioPlayer.GetCurrentTimeLength() > 0f)
+			if (m_audioPlayer.GetCurrentTimeLength() > 0f)
 			{
 				SetValue(m_audioPlayer.GetRelativePosition());
 				ShowTime(m_audioPlayer.GetCurrentAudioTime());
