@@ -254,6 +254,9 @@ namespace Tests
 			Open("SiteMap");
 			Tap("Library");
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "SubjectPageMain"), 100), "library");
+			Assert.True(App.Eventually(() => App.ActiveScene() == "SubjectPageMain" && GameObject.Find("Grid") != null && Driver.Find("Grid").transform.childCount == 3, 400), "no library page");
+			Assert.Equal("Library", Driver.Find("Header").transform.Find("Label").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.Equal(2, Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Length);
 		}
 
 		private static GameObject RequiredPath(string name)

@@ -36,7 +36,8 @@ namespace StandIn.Server
 
 		/// <summary>
 		/// get_navigation_build: arguments [classroom key, "", language, grade] → the seed's subject pages of that grade
-		/// (navigation_nodes, page_files, grade_level_info); a grade the seed lacks is an invalid content key.
+		/// (navigation_nodes, page_files, grade_level_info; the empty grade, which the site map's library asks for, is
+		/// the seed's "" build); a grade the seed lacks is an invalid content key.
 		/// </summary>
 		private JObject NavigationBuild(Request request, Call call)
 		{
