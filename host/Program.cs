@@ -138,7 +138,10 @@ namespace Host
 					Player.Wait(float.Parse(rest, CultureInfo.InvariantCulture));
 					break;
 				case "web":
-					UniWebView.SimulateMessage(rest);
+					if (UniWebView.SimulateMessage(rest) == 0)
+					{
+						m_out.WriteLine("no web page is showing");
+					}
 					Player.Frame();
 					break;
 				case "back":

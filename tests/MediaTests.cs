@@ -91,7 +91,7 @@ namespace Tests
 		[Fact]
 		public void RecorderRecordsFromThePageStopsSavesUploadsAndPlaysTheTakeBackAndStopsItselfAfterFiveSeconds()
 		{
-			App.LogIn();
+			ShellTests.LogInToAWebPage();
 			Driver driver = new Driver(System.Console.Out);
 			RecorderController recorder = RecorderController.Instance;
 			driver.Execute("web uniwebview://{\"action\":\"startRecording\",\"cid\":\"3001\",\"type\":\"activity\"}");

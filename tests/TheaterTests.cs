@@ -17,7 +17,7 @@ namespace Tests
 		[Fact]
 		public void TheaterLoadsItsCategoryPagesAndAChosenVideoPlaysInTheaterVideoWithLyricsAndGlossaryAndItsEndIsReported()
 		{
-			App.LogIn();
+			ShellTests.LogInToAWebPage();
 			new Driver(System.Console.Out).Execute("web uniwebview://loadscene:MovieTheater");
 			MovieTheaterPage page = null;
 			FieldInfo pages = typeof(MovieTheaterPage).GetField("m_pageMap", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -47,7 +47,7 @@ namespace Tests
 		[Fact]
 		public void PlayAllPlaysTheCategorysVideosInTurn()
 		{
-			App.LogIn();
+			ShellTests.LogInToAWebPage();
 			new Driver(System.Console.Out).Execute("web uniwebview://loadscene:MovieTheater");
 			Assert.True(App.Eventually(() => GameObject.Find("Theater Classic Songs") != null && Object.FindObjectOfType<MovieTheaterPage>() != null, 600), "no theater");
 			Player.Frames(30);

@@ -87,6 +87,8 @@ namespace Tests
 			Web("{\"action\":\"validateLogin\",\"isGoTo\":false}");
 			Web("{\"action\":\"login\",\"emailAddress\":\"parent@example.com\",\"password\":\"garden42\"}");
 			Assert.Equal(2, restores.Count);
+			Transmitter.instance.Send(new LoadSceneSC("/html5/abc/path_section"));
+			ShellTests.Settle();
 
 			var logs = new System.Collections.Generic.List<string>();
 			UnityEngine.Application.LogCallback log = (text, trace, type) => logs.Add(text);

@@ -3,8 +3,8 @@
 // page: the component records what it is asked to load, show, hide and evaluate, and raises the events a page load
 // would raise, through the frame loop: Load(url) raises OnLoadBegin(view, url) on the next frame and
 // OnLoadComplete(view, true, "") on the frame after (a newer load supersedes an older one). The page's calls to the
-// app (uniwebview://... messages) come from the host: UniWebView.SimulateMessage(rawMessage) hands one to every live
-// web view's OnReceivedMessage at once, as if the loaded page had sent it.
+// app (uniwebview://... messages) come from the host: UniWebView.SimulateMessage(rawMessage) hands one to every shown
+// web view's OnReceivedMessage at once, as if the loaded page had sent it (a hidden view shows no page that could call).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -123,7 +123,7 @@ public class UniWebView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hands rawMessage (e.g. "uniwebview://action?key=value") to every live web view's OnReceivedMessage at once, as
+	/// Hands rawMessage (e.g. "uniwebview://action?key=value") to every shown web view's OnReceivedMessage at once, as
 	/// if its page had sent it. Call it on the frame-loop thread (between frames). Returns how many views got it.
 	/// </summary>
 	public static int SimulateMessage(string rawMessage)
@@ -132,7 +132,7 @@ public class UniWebView : MonoBehaviour
 		foreach (UniWebView view in All)
 		{
 			ReceivedMessageDelegate handler = view.OnReceivedMessage;
-			if (handler != null)
+			if (handler != null && view.Visible)
 			{
 				handler(view, new UniWebViewMessage(rawMessage));
 				count++;
