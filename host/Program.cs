@@ -2,6 +2,7 @@
 // runs frames, and takes typed commands from standard input (or from the file named as the first argument):
 //   click <object path or name, or an OnGUI button's label>     type <path> <text>     drag <path> <dx> <dy>
 //   frames <n>     wait <seconds>     web <uniwebview://...>     back (the device's back key)     tree     quit
+//   pause (the app goes to the background and comes back)
 //   hold <path> <seconds> (press, wait, release)     hover <path> <seconds> (pointer enters, waits, leaves)
 // A path or name followed by #n (Name#2) is its n-th active match in tree's order. A drag starts at the target's centre,
 // or at <path>@x,y: fractions of its width and height from its lower left corner (@0.1,0.5 near its left edge). A name
@@ -148,6 +149,14 @@ namespace Host
 					Input.SimulateKeyDown(KeyCode.Escape);
 					Player.Frame();
 					Input.SimulateKeyUp(KeyCode.Escape);
+					Player.Frame();
+					break;
+				case "pause":
+					Player.Focus(false);
+					Player.Pause(true);
+					Player.Frame();
+					Player.Pause(false);
+					Player.Focus(true);
 					Player.Frame();
 					break;
 				case "tree":

@@ -267,6 +267,23 @@ namespace Tests
 		[Fact]
 		public void DebugStartActivityOpensTheActivityByItsPathAndStartReadToMeItsVideoButNoCidThatIsNoNumberOrUnknown()
 		{
+			// The unpaid account's subscription page: the server holds the member content back, so nothing opens.
+			App.Start();
+			Assert.True(App.Eventually(() => App.ActiveScene() == "NonMemberHomePage", 600), "no NonMemberHomePage");
+			App.SubmitLogin("parent@example.com", "garden42");
+			Assert.True(App.Eventually(() => App.ActiveScene() == "SubscriptionPage" && !SceneLoader.instance.IsLoadingProcessActive, 900), "no subscription page");
+			Driver.Click(Driver.Find("SRDebuggerTrigger"));
+			Driver.Type(Driver.Find("cidValue"), "2001");
+			Driver.Click(Driver.Find("TestActivityByCID"));
+			Assert.True(App.Eventually(() => Driver.Server.RequestLog.Contains("activitygroup_getactivityinfo"), 300), "no activity info asked");
+			Player.Frames(30);
+			Assert.Equal("SubscriptionPage", App.ActiveScene());
+			Driver.Type(Driver.Find("cidValue"), "3101");
+			Driver.Click(Driver.Find("TestReadToMeByCID"));
+			Assert.True(App.Eventually(() => App.ActiveScene() == "TestReadToMe" && Driver.Server.RequestLog.Contains("user_start_activity"), 600), "no read-to-me start asked");
+			Player.Frames(120);
+			Assert.All(Object.FindObjectsOfType<MediaPlayerCtrl>(), v => Assert.NotEqual(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, v.GetCurrentState()));
+
 			StartLoggedIn();
 			var loads = App.Record<LoadSceneSC>();
 			Driver.Click(Driver.Find("SRDebuggerTrigger"));

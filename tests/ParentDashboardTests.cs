@@ -331,11 +331,22 @@ namespace Tests
 			{
 				const string GRID = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/";
 				const string MEMBER = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/";
-				Click(Under<ParentMyAccountPage>("Content/UIPanel/ButtonWithParameters/LanguageToggle"));
-				Enter("ParentMyAccount");
-				Click(Under<ParentMyAccountPage>(GRID + "Membership"));
-				Assert.True(Player.RunUntil(() => Text<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton/UpgradeText") == "Reinstate", 100), "no membership");
-				Assert.Matches(@"^Member since \d\d/\d\d/\d{4}$", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/MemberSince"));
+				// Switched on an opened My Account after Membership was seen in English, then in Chinese from the start.
+				for (int open = 0; open < 3; open++)
+				{
+					if (open == 2)
+					{
+						Enter("ParentMyAccount");
+					}
+					Click(Under<ParentMyAccountPage>(GRID + "Membership"));
+					Assert.True(Player.RunUntil(() => Text<ParentMembershipPage>(MEMBER + "ButtonWithParameters/PurchaseButton/UpgradeText") == "Reinstate", 100), "no membership");
+					Assert.Matches(@"^Member since \d\d/\d\d/\d{4}$", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/MemberSince"));
+					if (open == 0)
+					{
+						Click(Under<ParentMembershipPage>("Content/UIPanel/ButtonWithParameters/BackButton"));
+						Click(Under<ParentMyAccountPage>("Content/UIPanel/ButtonWithParameters/LanguageToggle"));
+					}
+				}
 				Assert.Equal("Account Cancelled", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/BillingAmount"));
 				Assert.Equal("Expiration Date:", Text<ParentMembershipPage>(MEMBER + "ABCMouseAccount/NextBillingLabel"));
 				var popups = App.Record<LoadWebviewPopupSC>();
@@ -399,7 +410,8 @@ namespace Tests
 		[Fact]
 		public void ParentHomepageLoadsItsDynamicLinksAndALinkOpensItsSceneWhoseBackReturns()
 		{
-			LogInAndEnter("ParentHomepage");
+			App.LogIn(() => Driver.Server.State.Account["subscription"]["subscription_info"]["current_payment_type"] = "itunes");
+			Enter("ParentHomepage");
 			const string LINKS = "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters";
 			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>() != null
 				&& Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS).transform.childCount == 3, 200), "no links");
@@ -423,7 +435,10 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS).transform.childCount == 3, 200), "no links again");
 			Click(Under<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>(LINKS + "/MyAccount"));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "ParentMyAccount", 200), "link went nowhere");
-			Under<ParentMyAccountPage>("Content");
+			// A member who pays through the App Store sees the iTunes membership page; Back leaves it.
+			Click(Under<ParentMyAccountPage>("Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/Membership"));
+			Click(Under<ParentItunesMembershipPage>("Content/UIPanel/ButtonWithParameters/BackButton"));
+			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<ParentItunesMembershipPage>() == null, 100), "Back did not leave the iTunes membership page");
 			var loads = App.Record<LoadSceneSC>();
 			new Driver(Console.Out).Execute("back");
 			Assert.True(Player.RunUntil(() => loads.Any(l => l.m_scene == "ParentHomepage"), 100), "Back did not leave My Account");

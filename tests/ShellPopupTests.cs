@@ -176,8 +176,8 @@ namespace Tests
 			{
 				App.LogIn(() => Driver.Server.State.Account["popup"] = "cn_path_upgrade_level1");
 				// Back from the background on the homepage: the session is validated again and the reply's popup shown.
-				Player.Pause(true);
-				Player.Pause(false);
+				Driver driver = new Driver(System.Console.Out);
+				driver.Execute("pause");
 				Assert.True(App.Eventually(() => ShellTests.Shown("CTAButtonRight"), 300), "no level announcement");
 				Assert.True(App.Eventually(() => Driver.Server.State.PopupResponses.Contains("china_level_1"), 300), "the announcement is not marked seen");
 				Assert.Equal("", (string)Driver.Server.State.Account["popup"]);
@@ -190,14 +190,19 @@ namespace Tests
 				ShellTests.Settle();
 				Driver.Click(Driver.Find("HomeButton"));
 				Assert.True(App.Eventually(App.AtHome, 300), "not back home");
-				Player.Pause(true);
-				Player.Pause(false);
+				driver.Execute("pause");
 				Assert.True(App.Eventually(() => ShellTests.Shown("RateButton"), 300), "no rate-app popup");
 				Assert.Equal("Rate this app", ShellTests.Text("title"));
 				Assert.Equal("Enjoying the app? Please rate it in the store.", ShellTests.Text("message"));
 				Driver.Click(Driver.Find("RateButton"));
 				Assert.True(App.Eventually(() => Driver.Server.State.PopupResponses.Contains("rate_app"), 300), "the rate-app popup is not answered");
 				Assert.Equal("", (string)Driver.Server.State.Account["popup"]);
+				Assert.True(App.Eventually(() => !ShellTests.Shown("RateButton"), 300), "the rate-app popup stays");
+				int validations = Driver.Server.RequestLog.Count(k => k == "member_revalidate");
+				driver.Execute("pause");
+				Assert.True(App.Eventually(() => Driver.Server.RequestLog.Count(k => k == "member_revalidate") > validations, 300), "no validation after the second pause");
+				Player.Frames(60);
+				Assert.False(ShellTests.Shown("RateButton"));
 			}
 			finally
 			{

@@ -131,6 +131,16 @@ namespace Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("Classroom1stGradeUI(Clone)") != null && GameObject.Find("ClassroomKindergartenUI(Clone)") == null, 300), "no first grade");
 			Assert.True(Player.RunUntil(() => GameObject.Find("TeacherPlaceholder").transform.childCount > 0, 100), "no teacher");
 			Assert.EndsWith("1st(Clone)", GameObject.Find("TeacherPlaceholder").transform.GetChild(0).name);
+
+			// A tap on the teacher casts its ray through the classroom's camera.
+			int errors = 0;
+			Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors++; };
+			Application.logMessageReceived += log;
+			Player.Frames(60);
+			Driver.Click(Driver.Find("TeacherPlaceholder"));
+			Player.Frames(5);
+			Application.logMessageReceived -= log;
+			Assert.Equal(0, errors);
 		}
 
 		[Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the app's web server: the resource-enumerate reply and the API endpoints. Every reply is the
 // envelope the app's CYDAVIKWebServicesResponse<T> reads: {"success", "payload", "token"}, an error being
 // payload.error.code. Keys follow the app's payload classes (WebServices/V1, AppSession/V1, ResourceEnumerate,
-// DalneTia/Models, UsageStatistics, Bundles/V2). A purchase or subscription check answers unpaid / unsubscribed.
+// DalneTia/Models, UsageStatistics, Bundles/V2). A purchase or subscription check answers unpaid / unsubscribed, and
+// the member content (activities, student pages, animals) is answered only to a paid account.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +36,14 @@ namespace StandIn.Server
 
 		// Served without a session; everything else needs the token of a login.
 		private static readonly string[] s_openEndpoints = { "member_login", "member_revalidate", "log_event", "unity_get_assets", "unity_get_bundles" };
+
+		// The member content: while the account is unpaid these answer INVALID_INPUT, as to a call without a session.
+		private static readonly string[] s_memberEndpoints =
+		{
+			"activitygroup_getactivityinfo", "user_start_activity", "user_start_user_art", "activity_get_glossary_info",
+			"homepage_build_student", "user_get_classroom_info", "get_navigation_build", "get_navigation_build_by_key",
+			"animal_enumerate_farm_animals", "animal_enumerate_zoo_animals", "animal_get_info"
+		};
 
 		private static readonly string[] s_accountFields =
 		{
@@ -105,7 +114,8 @@ namespace StandIn.Server
 				return handler;
 			}
 			Func<Request, Call, JObject> inner = handler;
-			return (r, c) => c.Session == null ? Fail(INVALID_INPUT) : inner(r, c);
+			bool member = s_memberEndpoints.Contains(key);
+			return (r, c) => c.Session == null || (member && !State.Paid) ? Fail(INVALID_INPUT) : inner(r, c);
 		}
 
 		/// <summary>The endpoint keys this server answers, for the api_endpoints table of the enumerate reply.</summary>

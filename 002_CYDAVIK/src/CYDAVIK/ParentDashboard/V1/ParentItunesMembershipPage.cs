@@ -47,7 +47,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
 		}
 
 		void PreloadAudioButtons() {
-			LoadingIndicatorHandler.instance.ShowProgressIndicator();
+			LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
 			if (m_audioAssets == null) {
 				Debug.LogError("Couldn't load audio assets for My Tickets. No audio will play");
 				return;

@@ -16,12 +16,6 @@ namespace Core.Localization.LinguaFranca.Runtime
         protected virtual void Awake()
         {
             m_dump = GetComponent<TranslationKeyInInspectorDump>();
-
-            if (m_dump == null)
-            {
-                m_dump = gameObject.AddComponent<TranslationKeyInInspectorDump>();
-                m_dump.MakeLocalizationKeyInInspectorDump();
-            }
         }
 
         protected virtual void OnEnable()
@@ -37,29 +31,29 @@ namespace Core.Localization.LinguaFranca.Runtime
 
         public virtual void Translate()
         {
-            if (m_dump != null)
-            {
-                m_dump.ReplaceFieldValueToLocalizationKeys(!TranslationManager.instance.isLocalized);
-            }
+            Dump().ReplaceFieldValueToLocalizationKeys(!TranslationManager.instance.isLocalized);
         }
 
         public virtual void TranslateBack()
         {
-            if (m_dump != null)
-            {
-                m_dump.ReplaceFieldValueToLocalizationKeys(true);
-            }
+            Dump().ReplaceFieldValueToLocalizationKeys(true);
         }
 
         public virtual void RefreshDumpKeyAndTranslate()
         {
+            Dump().MakeLocalizationKeyInInspectorDump();
+            Translate();
+        }
+
+        /// <summary>The dump of this object, made with the keys its fields hold now at the first translation.</summary>
+        private TranslationKeyInInspectorDump Dump()
+        {
             if (m_dump == null)
             {
                 m_dump = gameObject.AddComponent<TranslationKeyInInspectorDump>();
+                m_dump.MakeLocalizationKeyInInspectorDump();
             }
-
-            m_dump.MakeLocalizationKeyInInspectorDump();
-            Translate();
+            return m_dump;
         }
     }
 }
