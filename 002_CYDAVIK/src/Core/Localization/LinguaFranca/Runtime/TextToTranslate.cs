@@ -45,9 +45,13 @@ namespace Core.Localization.LinguaFranca.Runtime
             Translate();
         }
 
-        /// <summary>The dump of this object, made with the keys its fields hold now at the first translation.</summary>
+        /// <summary>The dump of this object; made, with the keys its fields hold now, at its first translation.</summary>
         private TranslationKeyInInspectorDump Dump()
         {
+            if (m_dump == null)
+            {
+                m_dump = GetComponent<TranslationKeyInInspectorDump>();
+            }
             if (m_dump == null)
             {
                 m_dump = gameObject.AddComponent<TranslationKeyInInspectorDump>();
