@@ -1,9 +1,10 @@
 /*
  * Base of the components that hold one text whose inspector value is its translation key (the
- * field marked with [TranslationKeyIsValueInInspector] in each subclass). Awake records the keys
- * in a TranslationKeyInInspectorDump on the same object; while enabled the component follows the
- * language toggles of TranslationManager, showing the translation when the app is localized and
- * the key otherwise. RefreshDumpKeyAndTranslate takes a text set from code as the new key.
+ * field marked with [TranslationKeyIsValueInInspector] in each subclass). The first translation
+ * records the keys in a TranslationKeyInInspectorDump on the same object, or takes the one there (a
+ * parent dashboard text makes its own at its first translation out of English); while enabled the
+ * component follows the language toggles of TranslationManager, showing the translation when the
+ * app is localized and the key otherwise. RefreshDumpKeyAndTranslate takes a text set from code as the new key.
  */
 using UnityEngine;
 
@@ -15,7 +16,7 @@ namespace Core.Localization.LinguaFranca.Runtime
 
         protected virtual void Awake()
         {
-            m_dump = GetComponent<TranslationKeyInInspectorDump>();
+            // The dump is found or made at the first translation (Dump), not here.
         }
 
         protected virtual void OnEnable()
