@@ -73,6 +73,23 @@ namespace Tests
 			Driver.Click(Driver.Find("LoginButton"));
 		}
 
+		/// <summary>How many exceptions the app logs while run runs.</summary>
+		public static int Exceptions(Action run)
+		{
+			int errors = 0;
+			Application.LogCallback count = (text, trace, type) => { if (type == LogType.Exception) errors++; };
+			Application.logMessageReceived += count;
+			try
+			{
+				run();
+			}
+			finally
+			{
+				Application.logMessageReceived -= count;
+			}
+			return errors;
+		}
+
 		/// <summary>Records every command of type T sent on the bus from now on.</summary>
 		public static List<T> Record<T>() where T : SynapseCommand
 		{

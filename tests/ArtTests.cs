@@ -252,19 +252,11 @@ namespace Tests
 			Assert.True(Count(doc.layers.GetById(lines).texture, c => c.a > 0.5f) > drawn + 20, "not all lines");
 
 			// The finished picture turns into a colouring page with the art toolbox, without an exception.
-			int errors = 0;
-			Application.LogCallback count = (text, trace, type) => { if (type == LogType.Exception) errors++; };
-			Application.logMessageReceived += count;
-			try
+			Assert.Equal(0, App.Exceptions(() =>
 			{
 				Assert.True(Player.RunUntil(() => ArtToolBox.Find() != null, 600), "no colouring page");
 				Player.Frames(100);
-			}
-			finally
-			{
-				Application.logMessageReceived -= count;
-			}
-			Assert.Equal(0, errors);
+			}));
 
 			// A tap colours it in, on the layer the document selects; Done ends it with the end dialog, whose printed
 			// picture holds the colouring.

@@ -292,15 +292,13 @@ namespace Tests
 			Driver.Click(Driver.Find("TestReadToMeByCID"));
 			Player.Frames(30);
 			Assert.Empty(loads);
-			int errors = 0;
-			Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors++; };
-			Application.logMessageReceived += log;
-			Driver.Type(Driver.Find("cidValue"), "9999");
-			Driver.Click(Driver.Find("TestActivityByCID"));
-			Player.Frames(30);
-			Application.logMessageReceived -= log;
+			Assert.Equal(0, App.Exceptions(() =>
+			{
+				Driver.Type(Driver.Find("cidValue"), "9999");
+				Driver.Click(Driver.Find("TestActivityByCID"));
+				Player.Frames(30);
+			}));
 			Assert.Empty(loads);
-			Assert.Equal(0, errors);
 			Driver.Type(Driver.Find("cidValue"), "2001");
 			Driver.Click(Driver.Find("TestActivityByCID"));
 			Assert.True(Player.RunUntil(() => App.ActiveScene() == "PaintByMain" && GameObject.Find("ColorButtonWords(Clone)") != null, 600), "no paint-by");

@@ -246,10 +246,7 @@ namespace Tests
 			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
 			Assert.True(App.Eventually(() => narration.GetCurrentAudioTime() >= 4.4f, 300), "no narration at the first page");
 			Assert.True(book.GetComponentsInChildren<CYDAVIK.BookPlayer.V1.Highlight.Highlight>().Any(h => h.m_highlightForeground.enabled && h.gameObject.activeInHierarchy), "the first page's word is not lit");
-			int errors = 0;
-			Application.LogCallback count = (text, trace, type) => { if (type == LogType.Exception) errors++; };
-			Application.logMessageReceived += count;
-			try
+			Assert.Equal(0, App.Exceptions(() =>
 			{
 				Driver.Click(Driver.Find("PlayPause"));
 				Driver.Click(Driver.Find("PageInputRight"));
@@ -258,19 +255,14 @@ namespace Tests
 				Player.Frames(30);
 				Assert.False(narration.isPlaying);
 				Assert.Equal("0:08", Driver.Find("TimeText").GetComponent<TextMeshProUGUI>().text);
-				Assert.Equal(0, errors);
-				CYDAVIK.BookPlayer.V1.Animation.BookAnimation wave = book.transform.Find("PageContainer/PageLeft/Animation").GetComponent<CYDAVIK.BookPlayer.V1.Animation.BookAnimation>();
-				new Driver(System.Console.Out).Execute("click Canvas/RootContainer_Bookplayer/BookContainer/PageFlipAnimatorInstance/PageContainer/PageLeft/Animation");
-				Assert.True(wave.IsPlaying());
-				Assert.True(App.Eventually(() => wave.GraphicAnim.GetCurrenFrame() > 0, 60), "the animation does not advance");
-				Driver.Click(Driver.Find("PlayPause"));
-				Player.Frames(5);
-				Assert.InRange(narration.GetCurrentAudioTime(), 8.2f, 8.6f);
-			}
-			finally
-			{
-				Application.logMessageReceived -= count;
-			}
+			}));
+			CYDAVIK.BookPlayer.V1.Animation.BookAnimation wave = book.transform.Find("PageContainer/PageLeft/Animation").GetComponent<CYDAVIK.BookPlayer.V1.Animation.BookAnimation>();
+			new Driver(System.Console.Out).Execute("click Canvas/RootContainer_Bookplayer/BookContainer/PageFlipAnimatorInstance/PageContainer/PageLeft/Animation");
+			Assert.True(wave.IsPlaying());
+			Assert.True(App.Eventually(() => wave.GraphicAnim.GetCurrenFrame() > 0, 60), "the animation does not advance");
+			Driver.Click(Driver.Find("PlayPause"));
+			Player.Frames(5);
+			Assert.InRange(narration.GetCurrentAudioTime(), 8.2f, 8.6f);
 		}
 
 		[Fact]

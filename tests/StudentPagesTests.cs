@@ -133,14 +133,12 @@ namespace Tests
 			Assert.EndsWith("1st(Clone)", GameObject.Find("TeacherPlaceholder").transform.GetChild(0).name);
 
 			// A tap on the teacher casts its ray through the classroom's camera.
-			int errors = 0;
-			Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors++; };
-			Application.logMessageReceived += log;
 			Player.Frames(60);
-			Driver.Click(Driver.Find("TeacherPlaceholder"));
-			Player.Frames(5);
-			Application.logMessageReceived -= log;
-			Assert.Equal(0, errors);
+			Assert.Equal(0, App.Exceptions(() =>
+			{
+				Driver.Click(Driver.Find("TeacherPlaceholder"));
+				Player.Frames(5);
+			}));
 		}
 
 		[Fact]
