@@ -23,6 +23,11 @@ public class BackgroundHandler : MonoBehaviour {
 		SetAllCameraClearFlags ();
 	}
 
+	void OnDestroy()
+	{
+		SceneManager.sceneLoaded -= OnLevelLoaded;
+	}
+
 	private void OnLevelLoaded (Scene scene, LoadSceneMode mode)
 	{
 		SetAllCameraClearFlags ();
