@@ -71,7 +71,7 @@ public class BasePageLoader : MonoBehaviour
         if (m_uiControllerWithParameters != null && !string.IsNullOrEmpty(m_additionalContentJson))
         {
             ExtractAdditionalAssets();
-        }else
+        }else if (LoadingIndicatorHandler.instance != null)
         {
             LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
         }
