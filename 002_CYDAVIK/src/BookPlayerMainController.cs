@@ -34,7 +34,7 @@ public class BookPlayerMainController : MonoBehaviour
 
 	private void OnActivityStart(CYDAVIK.Core.V1.Frameworks.MonoMVC.SerializableObject p_navigateParameters)
 	{
-		if (SceneLoader.instance.navigateParameters.ContainsKey("cid"))
+		if (SceneLoader.instance != null && SceneLoader.instance.navigateParameters.ContainsKey("cid"))
 		{
 			m_CID = SceneLoader.instance.navigateParameters["cid"];
 		}
