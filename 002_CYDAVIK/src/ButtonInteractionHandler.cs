@@ -22,6 +22,7 @@ public class ButtonInteractionHandler : ButtonWithParametersHandler
 
   private Vector3 m_originalScale;
   private Vector3 m_originalForward;
+  private Quaternion m_originalRotation;
   private Coroutine m_sizeCoroutine;
 
 
@@ -32,6 +33,7 @@ public class ButtonInteractionHandler : ButtonWithParametersHandler
     // repeated presses.
     m_originalScale = transform.localScale;
     m_originalForward = transform.forward;
+    m_originalRotation = transform.localRotation;
 
     PointerEventHandler eventHandler = GetComponent<PointerEventHandler>();
 
@@ -86,7 +88,7 @@ public class ButtonInteractionHandler : ButtonWithParametersHandler
   {
     StopCoroutines();
     // The click flag is passed as it stands at release.
-    m_sizeCoroutine = StartCoroutine(UpdateButton(m_originalScale, CONTRACTION_TIME, Quaternion.AngleAxis(0, m_originalForward), m_buttonWasClicked));
+    m_sizeCoroutine = StartCoroutine(UpdateButton(m_originalScale, CONTRACTION_TIME, m_originalRotation, m_buttonWasClicked));
   }
 
 
