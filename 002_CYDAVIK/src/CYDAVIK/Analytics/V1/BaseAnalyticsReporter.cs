@@ -88,6 +88,7 @@ namespace CYDAVIK.Analytics.V1
 				{
 					if (m_readPayloadList != m_writePayloadList)
 					{
+						m_readPayloadList = m_writePayloadList;
 						CleanAllLogs();
 					}
 
@@ -183,6 +184,7 @@ namespace CYDAVIK.Analytics.V1
 					{
 						m_readPayloadList = m_writePayloadList;
 						ResetFileNumber();
+						WriteToFile(m_writePayloadList, m_writeFileName);
 					}
 					else if (FileExists(m_ppReadIndex))
 					{
