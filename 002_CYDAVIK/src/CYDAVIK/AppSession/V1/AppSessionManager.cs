@@ -289,7 +289,7 @@ namespace CYDAVIK.AppSession.V1
             }
 
             Dictionary<string, string> validateFields = new Dictionary<string, string>();
-            validateFields.Add(TOKEN, m_data.loginData.m_token);
+            validateFields.Add(TOKEN, GetToken());
             validateFields.Add(CONTENT_TOKEN, m_secretKey);
             validateFields.Add(CONTENT_HASH, m_loginHash);
 
