@@ -386,9 +386,15 @@ namespace CYDAVIK.Art.V1
                 }
                 else if (apiResponse.m_payload.nextMemberLessonActivityId != 0)
                 {
-                    continueUrl = apiResponse.m_payload.activityInfo[apiResponse.m_payload.nextMemberLessonActivityId].m_url;
+                    if (apiResponse.m_payload.activityInfo != null && apiResponse.m_payload.activityInfo.ContainsKey(apiResponse.m_payload.nextMemberLessonActivityId))
+                    {
+                        continueUrl = apiResponse.m_payload.activityInfo[apiResponse.m_payload.nextMemberLessonActivityId].m_url;
+                    }
 
-                    UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.SiteRootUrl), "member_lesson_id", m_navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
+                    if (m_navigateParameters.ContainsKey("member_lesson_id"))
+                    {
+                        UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.SiteRootUrl), "member_lesson_id", m_navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
+                    }
                 }
 
                 string cid = "0";
