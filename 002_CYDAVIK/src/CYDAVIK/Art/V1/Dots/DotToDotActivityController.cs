@@ -126,6 +126,13 @@ namespace CYDAVIK.Art.V1.Dots
 		public void OnChangeLevelStartActivityPayloadComplete(CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> response)
 		{
 			var webServicesResponse = response;
+
+			if (!webServicesResponse.m_success)
+			{
+				OnErrorOccured("Payload response failed!");
+				return;
+			}
+
 			m_startActivityPayload = webServicesResponse.m_payload;
 		}
 
