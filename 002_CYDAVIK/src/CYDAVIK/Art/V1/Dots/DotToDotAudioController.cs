@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace CYDAVIK.Art.V1.Dots
 {
-	public class DotToDotAudioController : MonoBehaviour, IMonoListener<StartActivityOC>
+	public class DotToDotAudioController : MonoBehaviour, IMonoListener<StartActivityOC>, IMonoListener<EndActivityOC>
 	{
 		private StartDotsActivityPayload<DotsLevel> m_dotsPayload;
 
