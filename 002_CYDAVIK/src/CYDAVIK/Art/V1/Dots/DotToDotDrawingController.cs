@@ -82,6 +82,10 @@ namespace CYDAVIK.Art.V1.Dots
 			outLineRectTransform.sizeDelta = new Vector2 (outlineWidth, outlineHeight);
 			maskRectTransform.sizeDelta = new Vector2 (boardWidth, boardHeight);
 
+			if (maskImage.sprite != null && maskImage.sprite.name == "maskImageSprite") {
+				Destroy (maskImage.sprite.texture);
+				Destroy (maskImage.sprite);
+			}
 			Texture2D whiteTexture = new Texture2D (boardWidth, boardHeight, TextureFormat.ARGB32, false);	
 			maskImage.sprite = Sprite.Create (whiteTexture, new Rect (0f, 0f, whiteTexture.width, whiteTexture.height), new Vector2 (0.5f, 0.5f));
 			maskImage.sprite.name = "maskImageSprite";
