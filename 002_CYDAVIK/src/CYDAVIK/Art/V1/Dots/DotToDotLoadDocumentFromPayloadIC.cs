@@ -34,6 +34,7 @@ namespace CYDAVIK.Art.V1.Dots
         public DotToDotLoadDocumentFromPayloadIC(StartDotsActivityPayload<DotsLevel> dotsPayload,
             Texture2D mainTexture)
         {
+            m_cidBundleKey = DotToDotActivityController.Find().cidBundleKey;
             payload = dotsPayload;
             activity = new DotsActivity(dotsPayload);
             this.mainTexture = mainTexture; // Загружаем основную текстуру
