@@ -25,6 +25,7 @@ namespace CYDAVIK.Art.V1.Dots
         public DotToDotStartAutoDrawingIC(int dotIndex)
         {
             this.firstDotIndex = dotIndex;
+            this.secondDotIndex = -1;
         }
 
         public override string ToString()
@@ -118,7 +119,7 @@ namespace CYDAVIK.Art.V1.Dots
                     oldActivelayerTexture = layer.texture;
                     layer.texture = this.newLayerTexture;
 
-                    if (this.newLayerTexture == layer.texture)
+                    if (this.newLayerTexture == oldActivelayerTexture)
                     {
                         oldActivelayerTexture = null;
                     }
@@ -144,7 +145,7 @@ namespace CYDAVIK.Art.V1.Dots
 
                 if (this.newLayerTexture != null)
                 {
-                    oldActivelayerTexture = layer.texture; // keep reference for undo
+                    oldActivelayerTexture = oldActivelayerTexture ?? layer.texture; // keep reference for undo
                     layer.texture = this.newLayerTexture; // apply
 
                     results.Add(new UpdateLayerTextureOC(layer.id, layer.texture, layer.rect,
@@ -162,6 +163,7 @@ namespace CYDAVIK.Art.V1.Dots
                 {
                     results.Add(new BlockDrawingInputOC(true, model.drawingLineTimeInterval));
                     results.Add(new PrepareToChangeActivityTypeOC(layer.texture));
+                    return results;
                 }
 
                 doc.currentDotIndex += 1;
