@@ -128,6 +128,8 @@ namespace CYDAVIK.Art.V1.EndDialog
             if (m_activitySaver != null && m_activitySaver.IsArtReady ()) {
                 m_activitySaver.ArtSaved += OnSaveArt;
                 m_activitySaver.SaveArtActivityToServer();
+            } else {
+                LoadingIndicatorHandler.instance.ShowProgressIndicator (false);
             }
         }
 
@@ -148,6 +150,8 @@ namespace CYDAVIK.Art.V1.EndDialog
         }
 
         private void OnSaveArtMakePuzzle(CYDAVIKWebServicesResponse<UserArtSavedPayload> payload) {
+            m_activitySaver.ArtSaved -= OnSaveArtMakePuzzle;
+
             LoadingIndicatorHandler.instance.ShowProgressIndicator (false);
 
             if (!payload.m_success) {
@@ -200,6 +204,8 @@ namespace CYDAVIK.Art.V1.EndDialog
             if (m_activitySaver != null && m_activitySaver.IsArtReady ()) {
                 m_activitySaver.ArtSaved += OnSaveArtMakePuzzle;
                 m_activitySaver.SaveArtActivityToServer();
+            } else {
+                LoadingIndicatorHandler.instance.ShowProgressIndicator (false);
             }
         }
 
