@@ -98,6 +98,9 @@ namespace CYDAVIK.Art.V1.EndDialog
             if (payload == null || !payload.m_success) {
                 Debug.LogError ("SaveArtToServer Failed!");
                 SetActivityIndicator (false);
+                if (ArtSaved != null) {
+                    ArtSaved (payload);
+                }
                 return;
             }
 
