@@ -145,6 +145,7 @@ namespace CYDAVIK.Art.V1.EndDialog
                 mergingLayers.Push(layer);
             }
 
+            Layer lastMerged = null;
             while (mergingLayers.Count > 1)
             {
                 Layer aboveLayer    = mergingLayers.Pop();
@@ -152,6 +153,9 @@ namespace CYDAVIK.Art.V1.EndDialog
                 var mergedLayer   = ( !isPaintBy ) ? Layer.MergeTwoLayers(aboveLayer, belowLayer) :
                     MergePaintByLayersByPixel(aboveLayer, belowLayer);
                 mergingLayers.Push(mergedLayer);
+                if ( aboveLayer == lastMerged && mergedLayer.texture != aboveLayer.texture )
+                    GameObject.Destroy(aboveLayer.texture);
+                lastMerged = mergedLayer;
             }
 
             Layer ret   = mergingLayers.Pop();
@@ -189,11 +193,16 @@ namespace CYDAVIK.Art.V1.EndDialog
             {     
                 Rect rect   = layerView.rect;
                 
-                rect.y      = height - layerView.texture.height - layerView.rect.y;
+                rect.y      = height - layerView.rect.height - layerView.rect.y;
+
+                Rect texRect    = document.layers.GetById(layerView.id).textureRect;
+                Rect srcRect    = ( texRect == default(Rect) ) ? new Rect( 0, 0, 1, 1 ) :
+                    new Rect( texRect.x / layerView.texture.width, texRect.y / layerView.texture.height,
+                              texRect.width / layerView.texture.width, texRect.height / layerView.texture.height );
 
                 Color combinedColor = layerView.GetColor() * 0.5f;
 
-                Graphics.DrawTexture(rect, layerView.texture, new Rect( 0, 0, 1, 1 ), 0, 0, 0, 0, combinedColor);
+                Graphics.DrawTexture(rect, layerView.texture, srcRect, 0, 0, 0, 0, combinedColor);
             }
 
             // Save image of current frame buffer
