@@ -60,6 +60,7 @@ namespace CYDAVIK.Art.V1.PaintByMVC
                 alphaMaskMaterial.SetColor("_Color", m_primaryColor);
                 var verts = this.GetGLVertsFromRect(m_maskLayer.rect, m_drawingTexture.height);
                 m_drawingTexture = Drawing.DrawGLQuads(verts, alphaMaskMaterial, m_primaryColor, m_drawingTexture, m_maskLayer.rect, false);
+                Object.Destroy(alphaMaskMaterial);
             }
             else if (Drawing.Mode == Drawing.DrawingMode.CPU)
             {
