@@ -232,8 +232,8 @@ namespace CYDAVIK.Art.V1.PaintByMVC
 
         public override void OnDestroy()
         {
-            m_levelSelector.ConfirmLevel -= OnLevelConfirm;
-            m_sideTray.OnTabButtonClick -= m_sideTray_OnTabButtonClick;
+            if (m_levelSelector != null) m_levelSelector.ConfirmLevel -= OnLevelConfirm;
+            if (m_sideTray != null) m_sideTray.OnTabButtonClick -= m_sideTray_OnTabButtonClick;
 
             base.OnDestroy();
         }
