@@ -148,6 +148,10 @@ namespace CYDAVIK.Art.V1.PaintByMVC
             List<int> colorIndexes = new List<int>();
             foreach (PaintingPiece paintingPiece in paintingPieces)
             {
+                if (ActivityBundleLoader.Instance.GetAsset<Texture2D>(bundleId, paintingPiece.m_imagePath.Split('.')[0]) == null)
+                {
+                    continue;
+                }
                 colorIndexes.Add(paintingPiece.m_colorKey - 1);
             }
 
