@@ -140,6 +140,11 @@ namespace CYDAVIK.Art.V1.PaintByMVC
 			if (background != null)
 			{
 				Debug.Log("Background exists creating calncelled");
+				Transform existingBackground = background.FindChild("WhiteBackground");
+				if (existingBackground != null)
+				{
+					m_background = existingBackground.gameObject;
+				}
 				return;
 			}
 			GameObject parent = layer.transform.parent.gameObject;
