@@ -53,7 +53,6 @@ namespace CYDAVIK.Art.V1.PaintingPages {
 				canvasGroup.interactable = false;
 				canvasGroup.blocksRaycasts = true;
 
-				m_drawingTexture = new Texture2D((int)targetRect.rect.width, (int)targetRect.rect.height, TextureFormat.ARGB32, false);
 				m_drawingTexture = CYDAVIK.Core.V1.Doodle.Layer.CreateMonoColorTexture((int)targetRect.rect.width, (int)targetRect.rect.height, new Color(0, 0, 0, 0f));
 				m_pixellArrayForDrawing = new Color32[m_drawingTexture.width * m_drawingTexture.height];
 
@@ -71,6 +70,9 @@ namespace CYDAVIK.Art.V1.PaintingPages {
 				drawSurfRect.SetAsFirstSibling();
 				drawSurfRect.localScale = m_savedScale;
 
+				if (m_drawingTexture != m_savedTexture2D) {
+					Destroy(m_drawingTexture);
+				}
 				m_drawingTexture = m_savedTexture2D;
 				m_pixellArrayForDrawing = new Color32[m_drawingTexture.width * m_drawingTexture.height];
 				AdjustImageSize(gameObject, m_drawingTexture, (int)m_savedSize.x, (int)m_savedSize.y);
