@@ -275,16 +275,22 @@ namespace CYDAVIK.Art.V1.PaintingPages
             {
                 m_parentForDrawingSurface.transform.SetParent(viewSet.transform);
 
-                for (int i = 0; i < viewSet.transform.childCount; i++)
+                Transform[] children = new Transform[viewSet.transform.childCount];
+                for (int c = 0; c < children.Length; c++)
+                {
+                    children[c] = viewSet.transform.GetChild(c);
+                }
+
+                for (int i = 0; i < children.Length; i++)
                 {
                     if (i == viewSet.transform.childCount - 2)
                     {
                         m_parentForDrawingSurface.transform.SetAsLastSibling();
                     }
 
-                    if (viewSet.transform.GetChild(i).gameObject.activeSelf)
+                    if (children[i].gameObject.activeSelf)
                     {
-                        viewSet.transform.GetChild(i).SetAsLastSibling();
+                        children[i].SetAsLastSibling();
                     }
 
                      PaintingPagesDrawingController.instance.SetCanvasOutlineAsLast();
