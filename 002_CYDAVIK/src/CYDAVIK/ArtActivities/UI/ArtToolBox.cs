@@ -1168,7 +1168,7 @@ namespace CYDAVIK.ArtActivities.UI
 		public void PlayVO(string voKey)
 		{
 			Debug.Log("PlayVO: " + voKey);
-			if (m_voiceovers.ContainsKey(voKey))
+			if (m_voiceovers != null && m_voiceovers.ContainsKey(voKey))
 			{
 				SoundConfigParamObject configParamObject = m_voiceovers[voKey];
 				configParamObject.m_pathToClip = ActivityControllerBase.contentUrl + this.m_soundMap[voKey];
