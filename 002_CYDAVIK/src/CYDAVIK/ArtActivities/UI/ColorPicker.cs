@@ -362,7 +362,11 @@ namespace CYDAVIK.ArtActivities.UI
             GameObject go = Instantiate(Resources.Load(prefabName)) as GameObject;
             go.name = containerName;
             go.transform.SetParent(parent, false);
-            ColorPicker comp = go.AddComponent<ColorPicker>();
+            ColorPicker comp = go.GetComponent<ColorPicker>();
+            if (comp == null)
+            {
+                comp = go.AddComponent<ColorPicker>();
+            }
             return comp;
         }
 
