@@ -51,22 +51,23 @@ namespace CYDAVIK.Assets.V2
         public string DetectCurrentSeasonForEvent()
         {
             var date = UserDataManager.instance != null ? UserDataManager.instance.GetDate() : System.DateTime.Now;
+            var southern = UserDataManager.instance != null && UserDataManager.instance.isUserCountrySouthernHemisphere;
 
             if (date.Month == 12 || date.Month <= 2)
             {
-                return UserDataManager.instance.isUserCountrySouthernHemisphere ? defaultEvent : "Winter";
+                return southern ? defaultEvent : "Winter";
             }
             else if (date.Month >= 3 && date.Month <= 5)
             {
-                return UserDataManager.instance.isUserCountrySouthernHemisphere ? "Autumn" : "Spring";
+                return southern ? "Autumn" : "Spring";
             }
             else if (date.Month >= 6 && date.Month <= 8)
             {
-                return UserDataManager.instance.isUserCountrySouthernHemisphere ? "Winter" : defaultEvent;
+                return southern ? "Winter" : defaultEvent;
             }
             else if (date.Month >= 9 && date.Month <= 11)
             {
-                return UserDataManager.instance.isUserCountrySouthernHemisphere ? "Spring" : "Autumn";
+                return southern ? "Spring" : "Autumn";
             }
             else
             {
@@ -78,8 +79,9 @@ namespace CYDAVIK.Assets.V2
         public string DetectCurrentNationalHoliday()
         {
             var date = UserDataManager.instance != null ? UserDataManager.instance.GetDate() : System.DateTime.Now;
+            var country = UserDataManager.instance != null ? UserDataManager.instance.country : null;
 
-            if (UserDataManager.instance.country != "CN" && date.Month == 1)
+            if (country != "CN" && date.Month == 1)
             {
                 if (date.Day == 1 || date.Day == 2)
                 {
@@ -87,11 +89,11 @@ namespace CYDAVIK.Assets.V2
                 }
             }
 
-            if (UserDataManager.instance.country == "CN" && date.Month == 2 && date.Day == 8)
+            if (country == "CN" && date.Month == 2 && date.Day == 8)
             {
                 return "ChineseNewYear";
             }
-            if (UserDataManager.instance.country == "US")
+            if (country == "US")
             {
                 if (date.Month == 5 && date.Day == 5)
                 {
