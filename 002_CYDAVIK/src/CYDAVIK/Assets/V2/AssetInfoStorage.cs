@@ -51,7 +51,8 @@ namespace CYDAVIK.Assets.V2
                     bundleDescription.pathToBundle = bundleDescription.pathToBundle.Replace ("./", AssetPathConfig.instance.plafformFolderName + "/");
                     var parts = bundleDescription.pathToBundle.Split ('.');
                     bundleDescription.pathToBundle = parts[0];
-                    bundleDescription.keyTemp = parts[1];
+                    if (parts.Length > 1)
+                        bundleDescription.keyTemp = parts[1];
                 }
             }
             catch (Exception e)
