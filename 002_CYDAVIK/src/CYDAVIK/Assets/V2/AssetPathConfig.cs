@@ -111,6 +111,10 @@ namespace CYDAVIK.Assets.V2
 
 		public string GetFullAssetBundlePath(string resName, AssetSourceType targetAssetBundleSource = AssetSourceType.REGULAR)
 		{
+			if (targetAssetBundleSource == AssetSourceType.REGULAR)
+			{
+				targetAssetBundleSource = GetCurrentDefaultSource();
+			}
 			if (targetAssetBundleSource == AssetSourceType.PREFAB_FOR_BUNDLE_ONLY)
 			{
 				return ("!PrefabsForBundlesOnly/" + resName);
