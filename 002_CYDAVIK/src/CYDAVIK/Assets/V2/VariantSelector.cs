@@ -42,7 +42,7 @@ namespace CYDAVIK.Assets.V2
 
         public List<string> GetDefaultMatchNamesList(AssetSourceType assetSource)
         {
-            if (defaultMatch != null)
+            if (defaultMatch != null && defaultMatch[0] == (assetSource == AssetSourceType.PREFAB_FOR_BUNDLE_ONLY ? "AnyPlatform" : AssetPathConfig.instance.plafformFolderName))
             {
                 return defaultMatch;
             }
@@ -130,7 +130,7 @@ namespace CYDAVIK.Assets.V2
 
             for (int i = 0; i < perfectMatch.Count; i++)
             {
-                var pickPerfectMatch = perfectMatch.Count - i < countOfDefaultParts;
+                var pickPerfectMatch = perfectMatch.Count - i > countOfDefaultParts;
                 combinedMatch.Add(pickPerfectMatch ? perfectMatch[i] : defaultMatch[i]);
             }
             return combinedMatch;
