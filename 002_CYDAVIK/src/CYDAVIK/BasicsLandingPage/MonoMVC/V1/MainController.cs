@@ -145,9 +145,10 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
                 return;
             }
             Dictionary<string, Dictionary<string, string>> l_assetInfo = p_assetPathPayload.assetInfo;
-            if (l_assetInfo != null && l_assetInfo.ContainsKey(PAYLOAD_KEY))
+            string l_payloadGroupKey = PAYLOAD_KEY + MarketAndLanguage.GetLanguageString();
+            if (l_assetInfo != null && l_assetInfo.ContainsKey(l_payloadGroupKey))
             {
-                foreach (KeyValuePair<string, string> l_kv in l_assetInfo[PAYLOAD_KEY])
+                foreach (KeyValuePair<string, string> l_kv in l_assetInfo[l_payloadGroupKey])
                 {
                     m_payloadPaths[l_kv.Key] = l_kv.Value;
                 }
