@@ -154,10 +154,9 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
                     {
                         if (m_pagesList.Count > 0)
                         {
-                            ShowSubpage(m_pagesList[m_pagesList.Count - 1], true);
-
                             BasicsSubpageTypes selectedPage = m_pagesList[m_pagesList.Count - 1];
                             m_pagesList.RemoveAt(m_pagesList.Count - 1);
+                            ShowSubpage(selectedPage, true);
                             if (selectedPage != BasicsSubpageTypes.NONE)
                             {
                                 return true;
@@ -424,24 +423,35 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 
         private IEnumerator LoadPayload(CYDAVIKWebServicesResponse<BasicsPayload> p_payload, string p_payloadName)
         {
-            if (TranslationManager.instance.currentLanguage != Language.en_US)
-            {
-                if (!p_payload.m_payload.m_assetInfo.m_basicsPayload.ContainsKey(p_payloadName) && p_payload.m_payload.m_assetInfo.m_basicsPayload.ContainsKey(p_payloadName + "_cn"))
-                    p_payloadName = p_payloadName + "_cn";
-            }
-
             if (p_payload.m_payload.m_assetInfo.m_basicsPayload_US.Count > 0)
                 p_payload.m_payload.m_assetInfo.m_basicsPayload = p_payload.m_payload.m_assetInfo.m_basicsPayload_US;
             if (p_payload.m_payload.m_assetInfo.m_basicsPayload_CN.Count > 0)
                 p_payload.m_payload.m_assetInfo.m_basicsPayload = p_payload.m_payload.m_assetInfo.m_basicsPayload_CN;
             if (p_payload.m_payload.m_assetInfo.m_basicsPayload_INT.Count > 0)
                 p_payload.m_payload.m_assetInfo.m_basicsPayload = p_payload.m_payload.m_assetInfo.m_basicsPayload_INT;
+
+            if (TranslationManager.instance.currentLanguage != Language.en_US)
+            {
+                if (!p_payload.m_payload.m_assetInfo.m_basicsPayload.ContainsKey(p_payloadName) && p_payload.m_payload.m_assetInfo.m_basicsPayload.ContainsKey(p_payloadName + "_cn"))
+                    p_payloadName = p_payloadName + "_cn";
+            }
+
             string payloadPath = WebServicesWrapper.instance.GetDomainWithKey("cdn_content_root_url") + p_payload.m_payload.m_assetInfo.m_basicsPayload[p_payloadName];
 
 
             WWW payloadLoader = new WWW(payloadPath);
             yield return payloadLoader;
+            if (!string.IsNullOrEmpty(payloadLoader.error))
+            {
+                Debug.LogError("Failed loading subpage json file with key '" + p_payloadName + "': " + payloadLoader.error);
+                yield break;
+            }
             string response = payloadLoader.text;
+            if (string.IsNullOrEmpty(response))
+            {
+                Debug.LogError("Empty subpage json file with key '" + p_payloadName + "'");
+                yield break;
+            }
 
             Debug.Log("Loaded subpage json file with key '" + p_payloadName + "' and got text:\n" + response);
             BasicsSubpageInfoPayload payload = JsonConvert.DeserializeObject<BasicsSubpageInfoPayload>(response);
@@ -508,12 +518,15 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
         private void OnBackButtonClicked()
         {
             Debug.Log("m_pagesList.Count = " + m_pagesList.Count, this);
-            Debug.Log("mbf m_pagesList = " + m_pagesList[m_pagesList.Count - 1] + " " + Time.time);
+            Debug.Log("mbf m_pagesList = " + (m_pagesList.Count > 0 ? m_pagesList[m_pagesList.Count - 1].ToString() : "empty") + " " + Time.time);
 
             var currentsceneName = SceneManager.GetActiveScene().name;
             if (sceneName == currentsceneName)
             {
-                m_subpageInstance.GetComponent<CYDAVIK.BasicsSubpages.Utils.SubpageTitleSound>().Pause();
+                if (m_subpageInstance != null)
+                {
+                    m_subpageInstance.GetComponent<CYDAVIK.BasicsSubpages.Utils.SubpageTitleSound>().Pause();
+                }
 
                 if (m_pagesList.Count > 0)
                 {
