@@ -545,7 +545,7 @@ namespace CYDAVIK.BookPlayer.V1.AssetBundle
 
             CurrentAudioDownloadProgress = 0.0f;
 
-			m_currentAudio = new AudioInfo ();
+			AudioInfo audioInfo = m_currentAudio = new AudioInfo ();
 
             SoundConfigParamObject soundConfig = new SoundConfigParamObject () {
 				m_pathToClip = finalAudioPath,
@@ -554,8 +554,8 @@ namespace CYDAVIK.BookPlayer.V1.AssetBundle
 				m_isStreamed = true,
 				m_groupType = AudioGroupType.VIDEO_AUDIO };
 			UnityAudioPlayerController.instance.PreloadSound (soundConfig, (bool success, string id) => {
-                m_currentAudio.Id = id;
-				p_callback (m_currentAudio);
+                audioInfo.Id = id;
+				p_callback (audioInfo);
 			});
 		}
 
