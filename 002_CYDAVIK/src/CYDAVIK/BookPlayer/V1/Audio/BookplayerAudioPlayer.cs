@@ -148,7 +148,7 @@ namespace CYDAVIK.BookPlayer.V1.Audio
 			}
 			else
 			{
-				audioFile = m_snd.FileName;
+				audioFile = m_snd.FileName.Replace( ".mp4", ".mp3" );
 			}
 			bool audioIsPlaying = UnityAudioPlayerController.instance.IsPlaying(m_currentAudioInfo.Id);
 			UnityAudioPlayerController.instance.StopAllSounds();
@@ -411,7 +411,7 @@ namespace CYDAVIK.BookPlayer.V1.Audio
 			if( HighlightPlayer != null && m_highlightEnabled && !m_pageFlipAnimator.PageInput.IsDragging() && !m_changingAudio && m_highlightTimer > 0.05f )
 			{
 				int pageFlipIndex = m_pageFlipAnimator.CurrentFlip * 2;
-				if(pageFlipIndex < m_bookData.Pages.Length)
+				if(pageFlipIndex < m_bookData.Pages.Length && m_bookData.Pages[pageFlipIndex].BreakPos != null)
 				{
 					float y = m_bookData.Pages[pageFlipIndex].BreakPos.Value * 0.999f;
 					if ( currentAudioLengthNormalized < y )
