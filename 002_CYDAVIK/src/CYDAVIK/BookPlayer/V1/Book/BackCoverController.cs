@@ -536,7 +536,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 				GeneralUtils.SetAncPosY(m_rectTransform, posy);
 				m_skew.SetSkew(0, -10 * l_relativeinvertedProgress);
 			}
-			else if (p_currentFlip == m_bookData.Pages.Length / 2 - 2)
+			if (p_currentFlip == m_bookData.Pages.Length / 2 - 2)
 			{
 				m_contentSkew.SetSkew(0, -10 * l_relativeinvertedProgress);
 				m_Contents.GetComponent<RawImage>().texture = m_pageFlipAnimator.m_pageRightRawImage.texture;
