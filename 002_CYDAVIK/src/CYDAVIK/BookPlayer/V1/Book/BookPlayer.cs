@@ -561,7 +561,7 @@ namespace CYDAVIK.BookPlayer.V1.Book{
 					sendTo += "&bid=" + SceneLoader.instance.navigateParameters["bid"];
 				}
 			}
-			else if (response.m_payload.nextMemberLessonActivityId != 0)
+			else if (response.m_payload.nextMemberLessonActivityId != 0 && response.m_payload.activityInfo != null)
 			{
 				sendTo = response.m_payload.activityInfo[response.m_payload.nextMemberLessonActivityId].m_url;
 				UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.SiteRootUrl), "member_lesson_id", SceneLoader.instance.navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
