@@ -13,6 +13,10 @@ namespace CYDAVIK.BookPlayerUI.V1.Util
     /// </summary>
     public static bool IsTablet()
     {
+      if (Screen.dpi <= 0f)
+      {
+        return !CYDAVIK.Core.V1.Settings.QualityManager.IsWideScreen();
+      }
       float horizDpi = (float)Screen.width / Screen.dpi;
       float verticalDpi = (float)Screen.height / Screen.dpi;
       float screenInches = Mathf.Sqrt(Mathf.Pow(horizDpi, 2) + Mathf.Pow(verticalDpi, 2));
