@@ -41,8 +41,8 @@ namespace CYDAVIK.Bundles.V2
         }
 
         /// <summary>
-        /// Returns the cached instance. If the scene holds more than one loader it logs an error
-        /// and adopts one of them; otherwise it creates a new one.
+        /// Returns the cached instance. If the scene already holds a loader it adopts one of them,
+        /// logging an error when there is more than one; otherwise it creates a new one.
         /// </summary>
         public static BundleLoadTool Instance
         {
@@ -53,10 +53,14 @@ namespace CYDAVIK.Bundles.V2
                     return m_instance;
                 }
 
-                if (FindObjectsOfType(typeof (BundleLoadTool)).Length > 1)
+                var loaders = FindObjectsOfType(typeof (BundleLoadTool));
+                if (loaders.Length > 0)
                 {
-                    Debug.LogError("In the scene more then one bundleLoadTool");
-                    m_instance = FindObjectOfType(typeof (BundleLoadTool)) as BundleLoadTool;
+                    if (loaders.Length > 1)
+                    {
+                        Debug.LogError("In the scene more then one bundleLoadTool");
+                    }
+                    m_instance = loaders[0] as BundleLoadTool;
                     return m_instance;
                 }
                 
