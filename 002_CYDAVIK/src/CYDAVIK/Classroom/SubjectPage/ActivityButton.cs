@@ -146,6 +146,11 @@ namespace CYDAVIK.Classroom.SubjectPage
 				m_button.onClick.RemoveListener(OnPress);
 			}
 
+			if(m_data != null)
+			{
+				m_data.receivedPlayCount -= OnPlayCountReceived;
+			}
+
 			RemoveSprite(m_activityPreview);
 
 			for(int _i = 0; _i < m_starSprites.Count; _i++)
@@ -378,7 +383,6 @@ namespace CYDAVIK.Classroom.SubjectPage
 			activitySoundPlayed = null;
 			m_data.receivedPlayCount -= OnPlayCountReceived;
 
-			m_iconLoaded = false;
 			m_downloadingIcon = false;
 			if(m_iconRequest != null)
 			{
@@ -389,6 +393,7 @@ namespace CYDAVIK.Classroom.SubjectPage
 			{
 				RemoveSprite(m_activityPreview);
 			}
+			m_iconLoaded = false;
 
 			//--
 			// Clear the activity labels
@@ -408,9 +413,12 @@ namespace CYDAVIK.Classroom.SubjectPage
 		{
 			if(image != null && image.sprite != null)
 			{
-				Destroy(image.material.mainTexture);
+				if(m_iconLoaded)
+				{
+					Destroy(image.sprite.texture);
 
-				Resources.UnloadAsset(image.material.mainTexture);
+					Destroy(image.sprite);
+				}
 
 				image.sprite = null;
 				
