@@ -134,7 +134,7 @@ namespace CYDAVIK.Classroom.V1
             {
                 teacherGAF[i].CleanTeacherGAF();
 
-                GameObject teacher = teacherGAF[0].gameObject;
+                GameObject teacher = teacherGAF[i].gameObject;
                 Destroy(teacher);
             }
 
@@ -255,7 +255,7 @@ namespace CYDAVIK.Classroom.V1
                 m_calendar.sprite = SpritesManager.Find(SPRITE_MANAGER).GetSprite(m_monthName);
             }
 
-            if (m_location == MarketLocation.US)
+            if (m_location == MarketLocation.US && m_calendar != null)
             {
                 InitializeCalendarText("day", DateTime.Now.DayOfWeek.ToString());
                 InitializeCalendarText("month", m_monthName);
