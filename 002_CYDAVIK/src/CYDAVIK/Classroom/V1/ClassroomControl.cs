@@ -326,10 +326,18 @@ namespace CYDAVIK.Classroom.V1
 		
         private void CompleteCreatingClassroom(bool isSuccess, GameObject gameObject, AssetBundleRequest gameObjectFromBundle)
         {
+            if(!isSuccess || gameObject == null)
+            {
+                Debug.LogError("Classroom prefab could not be loaded");
+                LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+                return;
+            }
             m_classroom = gameObject.GetComponent<Classroom>();
             if(m_classroom == null)
             {
                 Debug.LogError("Instantiated Classroom prefab does not contain a Classroom component");
+                LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+                return;
             }
             if(m_classroomLocation == MarketLocation.US)
             {
@@ -429,6 +437,10 @@ namespace CYDAVIK.Classroom.V1
 
 		private void CompleteCreatingToggle(bool isSuccess, GameObject gameObject, AssetBundleRequest gameObjectFromBundle)
 		{
+			if(!isSuccess || gameObject == null) {
+				Debug.LogError("Classroom toggle could not be loaded");
+				return;
+			}
 			m_toggle = gameObject;
 			m_toggleRectTransform = m_toggle.GetComponent<RectTransform>();
 			PlaceToggle();
