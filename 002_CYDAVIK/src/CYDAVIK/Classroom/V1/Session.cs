@@ -86,13 +86,13 @@ namespace CYDAVIK.Classroom.V1
 					}
 				}
 				m_prefixes = new List<string>();
+
+				SceneManager.sceneLoaded += OnLevelLoaded;
 			}
 			else
 			{
 				Destroy(gameObject);
 			}
-
-			SceneManager.sceneLoaded += OnLevelLoaded;
 		}
 
 		/// <summary>
@@ -121,6 +121,7 @@ namespace CYDAVIK.Classroom.V1
 		{
 			if(m_instance == this)
 			{
+				SceneManager.sceneLoaded -= OnLevelLoaded;
 				ClearAllPrefixes(m_prefixes.ToArray());
 			}
 		}
