@@ -282,9 +282,9 @@ namespace CYDAVIK.Classroom.V1
 					}
 				}
 
-				for (int i = 0; i < touchCount; i++)
+				for (int i = 0; touchCount > 0 && i < Input.touchCount; i++)
 				{
-					if (IsHit(Input.touches[i].position))
+					if (Input.touches[i].phase == TouchPhase.Began && IsHit(Input.touches[i].position))
 					{
 						if (m_isReadyForTap)
 						{
