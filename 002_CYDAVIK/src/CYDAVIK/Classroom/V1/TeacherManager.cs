@@ -188,6 +188,11 @@ namespace CYDAVIK.Classroom.V1
 		{
 			BundleStorage.GetGameObjectCallback a = delegate (bool success, GameObject go, CYDAVIK.Assets.V2.AssetBundleRequest request)
 			{
+				if (!success || go == null)
+				{
+					Debug.LogError("Teacher prefab could not be loaded: " + prefabName);
+					return;
+				}
 				onTeacherLoaded(go);
 			};
 
