@@ -67,6 +67,8 @@ namespace CYDAVIK.Core.Bundles.V1B
 		private Dictionary<string, Action> m_failureCallbacks = new Dictionary<string, Action>();
 
 		private Dictionary<string, BundlePackage> m_bundlePackageTable = new Dictionary<string, BundlePackage>();
+		private int m_loadedPackageCount;
+		private int m_expectedPackageCount;
 
 
 		private GameObject m_pendingObject;
@@ -163,6 +165,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 						isSuccess = true;
 					}
 				}//else
+				www.Dispose();
 
 				if(onFinish != null)
 				{
@@ -196,6 +199,11 @@ namespace CYDAVIK.Core.Bundles.V1B
 			// Stores the caller's list as the shared failed list, so DownloadFailed appends
 			// straight into it.
 			this.m_failedPackages = failedPackaged;
+			m_loadedPackageCount = 0;
+			m_expectedPackageCount = 1;
+			m_successCallbacks[bundleManifest.name] = success;
+			m_partialSuccessCallbacks[bundleManifest.name] = partialSuccess;
+			m_failureCallbacks[bundleManifest.name] = fail;
 
 			// The URL is joined with a slash. For example, cdnUrl "base" and url "a.bundle" give
 			// "base/a.bundle".
@@ -222,6 +230,8 @@ namespace CYDAVIK.Core.Bundles.V1B
 		{
 			// Each call starts a new, empty failed list.
 			this.m_failedPackages = new List<BundlePackageMetadata>();
+			m_loadedPackageCount = 0;
+			m_expectedPackageCount = bundleManifest.Length;
 
 			foreach (var manif in bundleManifest) 
 			{
@@ -237,6 +247,10 @@ namespace CYDAVIK.Core.Bundles.V1B
 					m_bundleType = manif.bundledContentType
 				};
 
+				m_successCallbacks[packageMetadata.m_packageName] = success;
+				m_partialSuccessCallbacks[packageMetadata.m_packageName] = partialSuccess;
+				m_failureCallbacks[packageMetadata.m_packageName] = fail;
+
 				// Yielding the manager's coroutine makes each download finish before the next one
 				// starts.
 				yield return StartCoroutine(m_manager.DownloadBundle(packageMetadata, DownloadFinished, DownloadFailed));
@@ -246,6 +260,8 @@ namespace CYDAVIK.Core.Bundles.V1B
 		private IEnumerator LoadAllBundles(Action success, Action partialSuccess, Action fail, BundledSystemContainer container)
 		{		
 			m_failedPackages = new List<BundlePackageMetadata>();
+			m_loadedPackageCount = 0;
+			m_expectedPackageCount = container.m_manifest.m_packages.Count;
 
 			foreach(var m in container.m_manifest.m_packages)
 			{
@@ -271,8 +287,9 @@ namespace CYDAVIK.Core.Bundles.V1B
 				// package.name is the name of the GameObject that holds the component, and
 				// GetBundlePackage looks packages up by that name.
 				m_bundlePackageTable[package.name] = package;
+				m_loadedPackageCount++;
 			}
-			if(failedPackages.Count > 0 && m_bundlePackageTable.Count + failedPackages.Count == m_bundledSystemContainer.m_manifest.m_packages.Count)
+			if(failedPackages.Count > 0 && m_loadedPackageCount + failedPackages.Count == m_expectedPackageCount)
 			{
 				m_partialSuccessCallbacks[package.metadata.m_packageName]();
 			}
