@@ -109,9 +109,12 @@ namespace CYDAVIK.Core.Bundles.V1B
 				}
 				else
 				{
-					// On error the bundle stays null and the method goes on to the extraction step
-					// with it.
+					// On error the fail action runs and the method ends.
 					Debug.LogError("WWW request for url " + www.url + "\nreturn error: \n" + www.error);
+					m_downloads.Remove(data.m_url);
+					www.Dispose();
+					fail(data);
+					yield break;
 				}
 				// Removing the URL after the request ends lets later calls try it again.
 				m_downloads.Remove(data.m_url);
@@ -123,7 +126,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 			Debug.Log("bundle url: " + data.m_url +
 			          " bundle type: " + data.m_bundleType);
 			
-			if(m_pendingObjects.ContainsKey(data.m_url))
+			if(bundle != null)
 			{
 				// Each content type picks the BundlePackage subclass to read off the prefab. Any
 				// other type throws NotSupportedException.
@@ -177,6 +180,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 			if(bundle != null)
 			{
 				bundle.Unload(false);
+				m_bundles.Remove(data.m_url);
 			}
 		}//method
 
