@@ -112,6 +112,13 @@ namespace Tests
 			driver.Execute("wait 6");
 			Assert.False(recorder.isInUse);
 			Assert.True(App.Eventually(() => Driver.Server.State.AudioRecordings.ContainsKey("3002"), 200), "no upload after the time limit");
+
+			// Started again while it records, the recording runs its own five seconds: the first start's timer does not end it.
+			driver.Execute("web uniwebview://{\"action\":\"startRecording\",\"cid\":\"3003\",\"type\":\"card\"}");
+			driver.Execute("wait 3");
+			driver.Execute("web uniwebview://{\"action\":\"startRecording\",\"cid\":\"3003\",\"type\":\"card\"}");
+			driver.Execute("wait 3");
+			Assert.True(recorder.isInUse, "the first start's timer ended the second recording");
 		}
 
 		/// <summary>Opens the book player on a book the way the app does: LoadSceneSC("BookPlayerMain", {cid}).</summary>

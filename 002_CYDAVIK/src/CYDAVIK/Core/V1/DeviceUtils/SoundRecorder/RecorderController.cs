@@ -399,6 +399,12 @@ public class RecorderController : MonoBehaviour
 
        
 
+        if (m_recordingTimerCoroutine != null)
+        {
+            StopCoroutine (m_recordingTimerCoroutine);
+            m_recordingTimerCoroutine = null;
+        }
+
         m_autoSaveOnComplete = autoSaveOnComplete;
 
         if (recordingDuration < 0 || recordingDuration > m_recorderParams.maxMaxRecordingDuration)
@@ -595,7 +601,8 @@ public class RecorderController : MonoBehaviour
         }
 
         RecorderTake take = m_sessionParams.takes[takeNum];
-        retVal = take.Load(m_sessionParams.saveLocation);
+        if (take != null)
+            retVal = take.Load(m_sessionParams.saveLocation);
 
         return retVal;
     }
@@ -673,6 +680,7 @@ public class RecorderController : MonoBehaviour
         m_audioSource.Play();
         m_isPlaying = true;
 
+        Timing.KillCoroutines("playback");
         Timing.RunCoroutine(ListenForAudioEnd(), "playback");
     }
 
@@ -692,7 +700,7 @@ public class RecorderController : MonoBehaviour
 
     private IEnumerator<float> ListenForAudioEnd()
     {
-        yield return Timing.WaitForSeconds(4.0f);
+        yield return Timing.WaitForSeconds(m_audioSource.clip.length);
 
         m_isPlaying = false;
 
