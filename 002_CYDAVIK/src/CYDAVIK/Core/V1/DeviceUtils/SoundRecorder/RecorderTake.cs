@@ -17,6 +17,7 @@ public class RecorderTake
 
     public RecorderTake()
     {
+        takeSettings = new TakeSettings ();
     }
 
     public RecorderTake(AudioClip clip, int index, string takeName, string session)
