@@ -93,7 +93,7 @@ public class WavSaver
 
     public static byte[] GetByteData(AudioClip clip)
     {
-        var samples = clip.samples;
+        var samples = clip.samples * clip.channels;
 
         int bufferSize = samples * BYTES_PER_SAMPLE;
 
