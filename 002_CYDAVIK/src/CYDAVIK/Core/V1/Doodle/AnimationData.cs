@@ -91,13 +91,13 @@ namespace CYDAVIK.Core.V1.Doodle
 					if (interpolation == 2)
 					{
 						var point0B = i != 0 ? points[i - 1] : points[0];
-						return Interpolate2(t, point0B, point0, point1);
+						return Interpolate2(t, point0, point0 + (point1 - point0B)/4f, point1);
 					}
 					if (interpolation == 3)
 					{
 						var point0B = i != 0 ? points[i - 1] : points[0];
 						var point1E = i != times.Count - 2 ? points[i + 2] : points[times.Count - 1];
-						return Interpolate3(t, point0B, point0, point1, point1E);
+						return Interpolate3(t, point0, point0 + (point1 - point0B)/6f, point1 - (point1E - point0)/6f, point1);
 					}
 				}
 			}
