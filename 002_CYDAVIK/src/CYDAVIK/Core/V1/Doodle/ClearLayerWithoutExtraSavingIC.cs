@@ -19,6 +19,7 @@ namespace CYDAVIK.Core.V1.Doodle
 
 		public ClearLayerWithoutExtraSavingIC()
 		{
+			this.origLayerId = -1;
 		}
 
 		public ClearLayerWithoutExtraSavingIC(int origLayerId = -1)
