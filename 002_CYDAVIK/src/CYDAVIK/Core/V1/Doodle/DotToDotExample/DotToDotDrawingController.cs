@@ -98,11 +98,11 @@ namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
 				}
 			}
 
-			Vector2 cursorPositionInTextureCoord = ConvertScreenToTextureCoord(data.position);
+			Vector2 cursorPositionInScreenCoord = data.position;
 
 			foreach (DotView c in m_dotViews)
 			{
-				if ((cursorPositionInTextureCoord - c.positionInTextureCoord).sqrMagnitude< sqrSearchRadius)
+				if ((cursorPositionInScreenCoord - c.positionInScreenCoord).sqrMagnitude< sqrSearchRadius)
 				{
 					return c;
 				}
