@@ -22,6 +22,8 @@ namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
 
 		private float circleSpeed = 6;
 
+		private Coroutine m_moveCircleRoutine;
+
 		public override void BuildNewDocument(Document doc)
 		{
 			if(m_circle == null)
@@ -81,12 +83,17 @@ namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
 
 		public void SetCirclePosition(int dotIndex)
 		{
+			if(m_moveCircleRoutine != null)
+			{
+				StopCoroutine(m_moveCircleRoutine);
+				m_moveCircleRoutine = null;
+			}
 			if(dotIndex == 0)
 			{
 				m_circle.transform.position = m_dots[dotIndex].transform.position;
 			}
 			else
-                StartCoroutine(MoveCircle(m_dots[dotIndex].transform.position));
+                m_moveCircleRoutine = StartCoroutine(MoveCircle(m_dots[dotIndex].transform.position));
 		}
 
 		public float HandleOC(UpdateCurrentCircleAroundDotPositionOC command)
