@@ -192,6 +192,8 @@ namespace CYDAVIK.Core.V1.Doodle
 			if(layerTextureForUpdate != null){
 				Rect rect = new Rect(0,0, layerTextureForUpdate.width, layerTextureForUpdate.height);
 				Facade.instance.Run(new UpdateLayerTextureIC(layerTextureForUpdate, activeTool.origLayerId, rect, rect));
+			} else {
+				m_isDrawing = false;
 			}
 		}
 
@@ -237,6 +239,13 @@ namespace CYDAVIK.Core.V1.Doodle
 		{
 			width = doc.width;
 			height = doc.height;
+			if (m_drawingTexture != null) {
+				Image oldImage = gameObject.GetComponent<Image>();
+				if (oldImage != null && oldImage.sprite != null) {
+					Destroy(oldImage.sprite);
+				}
+				Destroy(m_drawingTexture);
+			}
 			m_drawingTexture = Layer.CreateMonoColorTexture(width, height, default(Color));
 			m_pixellArrayForDrawing = m_drawingTexture.GetPixels32();
 			AdjustImageSize(gameObject, m_drawingTexture, width, height);
