@@ -83,7 +83,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			_relativePoint.Add( new Vector2(-10.1358f, 158.933f) );
 
 			for (int i=0; i<_relativePoint.Count; i++) {
-				_relativePoint[i] = (_relativePoint[i] - new Vector2(0, 190.8464f))/32f;
+				_relativePoint[i] = (_relativePoint[i] - new Vector2(0, 190.1964f))/32f;
 			}
 
 			relativePoints = _relativePoint;
