@@ -31,8 +31,10 @@ namespace CYDAVIK.Core.V1.Doodle{
 			clone.isHided 	= this.isHided;
 			clone.color		= this.color;
 			clone.rect		= this.rect;
+			clone.textureRect = this.textureRect;
 			clone.isMask	= this.isMask;
 			clone.texture 	= GameObject.Instantiate(this.texture) as Texture2D;
+			clone.isMonoColor = true;
 			clone.texture.name = "clonedLayer " + this.name;
 			clone.blendMode	= this.blendMode;
 			clone.zOrder	= this.zOrder;
@@ -103,6 +105,7 @@ namespace CYDAVIK.Core.V1.Doodle{
 			RenderTexture.active = renderTexture;
 			GL.Clear(true, true, Color.clear, 0f);
 			Graphics.Blit(texBelow, renderTexture, material);
+			GameObject.Destroy(material);
 			
 			Texture2D tex = resultingTexture;
 			if(tex == null){
@@ -286,6 +289,7 @@ namespace CYDAVIK.Core.V1.Doodle{
 			Texture2D mergedTex = MergeDrawingTextureToLayer(layerAbove.texture, layerAbove.rect, layerAbove.textureRect, layerBelow.texture, layerBelow.rect, layerBelow.textureRect);
 			Layer mergedLayer = CreateLayer(merRect, mergedTex, new Color(.5f, .5f, .5f, 0), false);
 			mergedLayer.name = "merTwo: " + layerAbove.id + "+" + layerBelow.id;
+			mergedLayer.isMonoColor = true;
 			return mergedLayer;
 		}
 
