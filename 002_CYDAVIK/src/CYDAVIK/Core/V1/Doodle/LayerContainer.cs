@@ -67,7 +67,7 @@ namespace CYDAVIK.Core.V1.Doodle{
 			Layer selectedLayer = GetById(selectedLayerId);
 			foreach(SerializableObject obj in this.children.Values){
 				Layer layer = obj as Layer;
-				if(layer.zOrder < selectedLayer.zOrder){
+				if(layer.zOrder <= selectedLayer.zOrder){
 					
 				}else{
 					layer.zOrder += 1;
