@@ -19,6 +19,7 @@ namespace CYDAVIK.Core.V1.Doodle
         public int colorIndex { get; set; }
         public Color newColor { get; set; }
         public Color oldColor { get; set; }
+        private int? oldActiveColorId;
 
         public override string ToString()
         {
@@ -41,6 +42,7 @@ namespace CYDAVIK.Core.V1.Doodle
                 oldColor = document.secondaryColor;
                 document.secondaryColor = newColor;
             }
+            oldActiveColorId = document.palette != null ? (int?) document.palette.ActiveColorId : null;
             if (document.palette == null)
             {
                 document.palette = new ColorInfoContainer();
@@ -65,6 +67,8 @@ namespace CYDAVIK.Core.V1.Doodle
             {
                 document.secondaryColor = oldColor;
             }
+            if (document.palette != null && oldActiveColorId.HasValue)
+                document.palette.ActiveColorId = oldActiveColorId.Value;
 
 
             var result = new List<OutputCommand>();
