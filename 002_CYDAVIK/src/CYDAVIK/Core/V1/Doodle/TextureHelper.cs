@@ -18,10 +18,12 @@ namespace CYDAVIK.Core.V1.Doodle
             newTexture.SetPixels32(testP);
 
 
-            for (int yPixel = 0; yPixel < newTexture.height; yPixel++)
+            for (int yPixel = 0; yPixel < textureOverlay.height; yPixel++)
             {
-                for (int xPixel = 0; xPixel < newTexture.width; xPixel++)
+                for (int xPixel = 0; xPixel < textureOverlay.width; xPixel++)
                 {
+                    if (xPixel + offsetX < 0 || xPixel + offsetX >= newTexture.width || yPixel + offsetY < 0 || yPixel + offsetY >= newTexture.height)
+                        continue;
                     Color clrOverlayPix = textureOverlay.GetPixel(xPixel, yPixel);
                     Color clrBGPix = newTexture.GetPixel(xPixel + offsetX, yPixel + offsetY);
 
@@ -86,7 +88,7 @@ namespace CYDAVIK.Core.V1.Doodle
             emptyTexture2d = FloodFill(emptyTexture2d, emptyTexture2d.width, emptyTexture2d.height, new Color(0, 0, 0, 0));
 
             string ttfChars = "abcdefghijklmnopqrstuvxywzABCDEFGHIJKLMNOPQRSTUVXYWZ `'~'^\"/?!@#$%^&*()[]{}<>.,;-_=+áéíóúâêîôûàèìòùãẽĩõũçÇÁÉÍÓÚÂÊÎÔÛÃẼĨÕŨ";
-            ttfFont.RequestCharactersInTexture(ttfChars, fontSize);
+            ttfFont.RequestCharactersInTexture(ttfChars + textToPrint, fontSize);
 
             CharacterInfo characterInfo;
             char[] arrayOftextToPrint = textToPrint.ToCharArray();
@@ -137,7 +139,7 @@ namespace CYDAVIK.Core.V1.Doodle
                 posXGoTo = (x + ofX + emptyTexture2d.width) % emptyTexture2d.width;
                 posYGoTo = (y + ofY + emptyTexture2d.height) % emptyTexture2d.height;
 
-                if (posXGoTo + ofX > emptyTexture2d.width)
+                if (posXGoTo + width > emptyTexture2d.width || posYGoTo + height > emptyTexture2d.height)
                 {
                     if (callback != null)
                         callback();
@@ -195,7 +197,7 @@ namespace CYDAVIK.Core.V1.Doodle
                     {
                         for (int ny = y - borderSize; ny <= y + borderSize; ny++)
                         {
-                            if (nx == x || ny == y) continue;
+                            if (nx == x && ny == y) continue;
                             if (nx < 0 || ny < 0) continue;
                             if (nx >= emptyImage.width || ny >= emptyImage.height) continue;
                             if (emptyImage.GetPixel(nx, ny).a != 0) continue;
