@@ -21,6 +21,8 @@ namespace CYDAVIK.Core.V1.Doodle
 		
 		public static void FloodFill(int startX, int startY, int width, int height, Color32 startColor, Color32 newColor, ref Color32[] pixels)
 		{
+			if (startColor.Equals(newColor))
+				return;
 			FillStruct firstNodes = new FillStruct(startX, startY);
 			
 			Queue<FillStruct> nodes = new Queue<FillStruct>();
@@ -139,7 +141,7 @@ namespace CYDAVIK.Core.V1.Doodle
 							filledPosition = (x * fillingTextureWidth) + fillingTextureWidth - 1 - y;
 							break; 
 						case FillingTextureRotation.ROTATE_90:
-							filledPosition = ((fillingTextureHeight - 1 - baseMinX - x) * fillingTextureWidth) + y;
+							filledPosition = ((fillingTextureHeight - 1 - x) * fillingTextureWidth) + y;
 							break; 					
 					}
 	
@@ -149,7 +151,7 @@ namespace CYDAVIK.Core.V1.Doodle
 							newColorFill = pixelsFill[filledPosition];
 						}
 						// wrap around into the filling texture
-						else if (filledPosition > fillingArrayLength) {
+						else if (filledPosition >= fillingArrayLength) {
 							if(filledPosition - fillingArrayLength >= 0 && filledPosition - fillingArrayLength < fillingArrayLength) {
 								newColorFill = pixelsFill[filledPosition - fillingArrayLength];
 							}
@@ -160,9 +162,9 @@ namespace CYDAVIK.Core.V1.Doodle
 					if(baseAlpha > 0.0f)
 					{
 						float filledAlphaVal = newColorFill.a;
-						newColorFill = Color.Lerp(Color.white, newColor, filledAlphaVal); // this is the place where the colouring into the texture happens!!
-						newColorFill.a = baseAlpha;
-						datas[indexMainTexture] = newColorFill;
+						Color blendedColor = Color.Lerp(Color.white, newColor, filledAlphaVal); // this is the place where the colouring into the texture happens!!
+						blendedColor.a = baseAlpha;
+						datas[indexMainTexture] = blendedColor;
 					}
 				}
 			}
@@ -177,6 +179,8 @@ namespace CYDAVIK.Core.V1.Doodle
 		public static void FloodFillSlow(int startX, int startY, int width, int height, Color32 startColor, Color32 newColor, ref Color32[] pixels)
 		{
 			FillStruct firstNodes = new FillStruct(startX, startY);
+			if (startColor.Equals(newColor))
+				return;
 			// we need to test the first hit before processing
 			if (!pixels[(firstNodes.y * width) + firstNodes.x].Equals( startColor))
 				return;
