@@ -97,7 +97,7 @@ namespace CYDAVIK.Core.V1.Doodle
             var model = modelBase as DrawingModel;
             var document = model.GetDrawingDocument();
             var layer = document.layers.GetById(origLayerId);
-            layer.texture = oldActivelayerTexture;
+            layer.texture = oldActivelayerTexture != null ? oldActivelayerTexture : newLayerTexture;
             layer.rect = rectOld;
             layer.textureRect = textureRectOld;
 
