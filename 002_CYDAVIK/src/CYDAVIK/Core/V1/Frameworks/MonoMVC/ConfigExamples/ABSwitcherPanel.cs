@@ -11,6 +11,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
   {
     private List<string> m_allABversions;
     private string customABversion = "initialdocs_custom";
+    private string hostName = "hostName";
 
     public ABSwitcherPanel()
     {
@@ -45,7 +46,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
       GUI.color = Color.white;
       row++;
       row++;
-      GUI.TextField(new Rect(0.0f, (float) (rowHeight * row), (float) (2 * columnWidth), (float) rowHeight), "hostName");
+      this.hostName = GUI.TextField(new Rect(0.0f, (float) (rowHeight * row), (float) (2 * columnWidth), (float) rowHeight), this.hostName);
       if (GUI.Button(new Rect(0.0f, (float) (rowHeight * row++), (float) Screen.width, (float) rowHeight), "download AB version config from server to SA"))
         this.DownloadConfigFiles(this.customABversion);
       if (GUI.Button(new Rect(0.0f, (float) (rowHeight * row++), (float) Screen.width, (float) rowHeight), "upload AB version config to server from SA (login/pass require)"))
