@@ -53,7 +53,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
       if (destinationType == typeof(string))
       {
         SipmpleElementExample element = (SipmpleElementExample) value;
-        return string.Concat((object) element.position.x, (object) ',', (object) element.position.y, (object) ';', (object) element.number, (object) ';', (object) element.color.r, (object) ',', (object) element.color.g, (object) ',', (object) element.color.b, (object) ',', (object) element.color.a);
+        return string.Concat((object) element.position.x.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.position.y.ToString(CultureInfo.InvariantCulture), (object) ';', (object) element.number.ToString(CultureInfo.InvariantCulture), (object) ';', (object) element.color.r.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.color.g.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.color.b.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.color.a.ToString(CultureInfo.InvariantCulture));
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }
