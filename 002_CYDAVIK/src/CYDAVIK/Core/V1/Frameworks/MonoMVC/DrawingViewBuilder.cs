@@ -40,6 +40,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 			if (m_defaulLabelPrefab == null) {
 				m_defaulLabelPrefab = new GameObject ();
 				m_defaulLabelPrefab.name = "default_tex_";
+				m_defaulLabelPrefab.AddComponent<Text> ();
 				m_defaulLabelPrefab.transform.SetParent (transform);
 				m_defaulLabelPrefab.transform.localPosition = new Vector3 (-10000, -10000, 0);
 				m_defaulLabelPrefab.transform.localScale = new Vector3 (1, 1, 1);
@@ -132,7 +133,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 						Text lab = labelObj.GetComponentInChildren<Text> ();
 						labelObj.transform.SetParent (m_labelParent.transform);
 						labelObj.transform.localScale = m_layerPrefab.transform.localScale;
-						labelObj.transform.localPosition = label.rect.center - new Vector2 (docWidth / 2, docHeight / 2);
+						labelObj.transform.localPosition = label.rect.center - new Vector2 (0.5f * docWidth, 0.5f * docHeight);
 						lab.text = label.text;
 						lab.color = label.color;
 						labelObj.name = label.name;
