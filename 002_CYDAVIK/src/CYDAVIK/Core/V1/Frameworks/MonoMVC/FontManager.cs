@@ -36,9 +36,9 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC{
 				
 				if(m_fontMap.ContainsKey(font.name)){
 					Debug.LogError("Two protoView with sane protoiId found protoId = " + font.name + " (second object will be ignored obj)");
-					continue;
+				}else{
+					m_fontMap.Add(font.name, font);
 				}
-				m_fontMap.Add(font.name, font);
 
 				
 				Texture2D	fontTexture = m_fontTextures[i] 			as Texture2D;
