@@ -31,14 +31,15 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 			foreach (ProtoView protoView in protoObjectViews) {
 				if (protoView == null) {
 					Debug.LogError ("Null ElementDetected in ProtoViewFactory index=" + index);
+					index++;
 					continue;
 				}
 				if (m_protoObjectMap.ContainsKey (protoView.protoId)) {
 					Debug.LogError ("Two protoView with sane protoiId found protoId = "+protoView.protoId+" (second object will be ignored obj= " + protoView.gameObject.name + ") first is " + m_protoObjectMap[protoView.protoId].gameObject.name);
 				}  else {
 					m_protoObjectMap.Add (protoView.protoId, protoView);
-					index++;
 				}
+				index++;
 			}
 		}
 
