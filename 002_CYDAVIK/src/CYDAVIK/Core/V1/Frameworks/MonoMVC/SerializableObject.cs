@@ -18,6 +18,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
         {
             name = other.name;
             id = GetNextInstanceId();
+            protoId = other.protoId;
             import = other.import;
             importChild = other.importChild;
 
