@@ -27,9 +27,17 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 		public void AddToBuildData(string bundleName, string jsonFileName, string platform, string quality, string variant, ManifestInfo manifestInfo)
 		{
 
-			PlatformInfo platformInfo = new PlatformInfo();
+			PlatformInfo platformInfo;
+			if (!bundle_info.platforms.TryGetValue(platform, out platformInfo))
+			{
+				platformInfo = new PlatformInfo();
+			}
 
-			QualityInfo qualityInfo = new QualityInfo();
+			QualityInfo qualityInfo;
+			if (!platformInfo.qualities.TryGetValue(quality, out qualityInfo))
+			{
+				qualityInfo = new QualityInfo();
+			}
 
 			VariantInfo variantInfo = new VariantInfo();
 			variantInfo.manifest = manifestInfo;
@@ -37,9 +45,9 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 
 			qualityInfo.Add(variant, variantInfo);
 
-			platformInfo.Add(quality, qualityInfo);
+			platformInfo.qualities[quality] = qualityInfo;
 
-			bundle_info.Add(platform, platformInfo);
+			bundle_info.platforms[platform] = platformInfo;
 
 			default_variant = variant;
 			if (!supported_variants.Contains(variant))
