@@ -78,7 +78,7 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 				}
 
 				
-				return str+"')";
+				return list.Count == 0 ? "array()" : str+"')";
 			} 
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
