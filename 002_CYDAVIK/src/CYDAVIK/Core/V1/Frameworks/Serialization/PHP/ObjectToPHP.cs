@@ -59,6 +59,11 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 
 		static string ObjectToPhpString(object obj, string prefixTab)
 		{			
+			if (obj == null)
+			{
+				return "null";
+			}
+
 			if (obj.GetType().IsEnum)
 			{			
 				return ((int)obj).ToString();
@@ -72,7 +77,7 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 
 			if (obj.GetType().IsPrimitive)
 			{
-				return obj.ToString();
+				return Convert.ToString(obj, CultureInfo.InvariantCulture);
 			}
 
 
@@ -109,7 +114,7 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 			foreach ( var key in dict.Keys)
 			{
 				var val = dict[key];				
-				ret += prefixTab + "'" + key.ToString() + "' => " ;
+				ret += prefixTab + "'" + key.ToString().Replace("\\", "\\\\").Replace("'", "\\'") + "' => " ;
 
 				ret += ObjectToPhpString(val, prefixTab + TAB);
 
