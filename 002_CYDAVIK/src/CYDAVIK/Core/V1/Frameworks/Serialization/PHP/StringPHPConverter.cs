@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.ComponentModel;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 {
@@ -29,7 +30,7 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 				string val = (string)value; 
 				
 				
-				return val.Substring(1, val.Length-2);
+				return Regex.Replace(val.Substring(1, val.Length-2), @"\\(.)", "$1", RegexOptions.Singleline);
 			}
 			return base.ConvertFrom(context, culture, value);
 		}
