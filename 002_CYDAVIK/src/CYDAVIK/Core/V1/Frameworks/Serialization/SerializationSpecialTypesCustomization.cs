@@ -227,7 +227,6 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
                 Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Slider in gameObject.name=" + gameObject.name + " property name = " + propertyInfo.Name);
                 return false;
             }
-            slider.value = (float)value;
             if (!(typeConvertorParam is Point))
             {
                 Debug.LogWarning("[WARNING]: " + " default value min= 0, max= 100 will be set for slider in IntUITypeConverterSlider require for type" + propertyInfo.PropertyType + " require Point Param" + gameObject.name + " property name = " + propertyInfo.Name + string.Empty);
@@ -240,6 +239,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
                 slider.minValue = point.x;
                 slider.maxValue = point.y;
             }
+            slider.value = (float)value;
             return true;
         }
 
@@ -279,7 +279,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
             var value = propertyInfo.GetValue(modelObject, null) as System.Collections.Generic.List<Texture2D>;
             if (value == null)
                 return true;
-            UnityEngine.UI.Image[] images = gameObject.GetComponentsInChildren<UnityEngine.UI.Image>() as UnityEngine.UI.Image[];
+            UnityEngine.UI.Image[] images = gameObject.GetComponentsInChildren<UnityEngine.UI.Image>(true) as UnityEngine.UI.Image[];
 
             if (images.Length == 0)
             {
@@ -300,6 +300,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
                     Rect rect = new Rect(0, 0, value[i].width, value[i].height);
                     image.sprite = Sprite.Create(value[i], rect, new Vector2(0.5f, 0.5f));
                     image.sprite.name = value[i].name;
+                    image.gameObject.SetActive(true);
                 }
                 else
                 {
@@ -319,7 +320,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
                 return false;
             }
             var texture2D = image.mainTexture as Texture2D;
-            propertyInfo.SetValue(modelObject, texture2D, null);
+            propertyInfo.SetValue(modelObject, new List<Texture2D> { texture2D }, null);
             return true;
         }
 
