@@ -119,18 +119,37 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization
 			}
 		}
 
+		private static List<string> SplitQuotedItems(string value)
+		{
+			List<string> result = new List<string>();
+			bool inQuotes = false;
+			int start = 0;
+			for (int i = 0; i < value.Length; i++)
+			{
+				if (value[i] == '"')
+					inQuotes = !inQuotes;
+				else if (value[i] == ',' && !inQuotes)
+				{
+					result.Add(value.Substring(start, i - start));
+					start = i + 1;
+				}
+			}
+			result.Add(value.Substring(start));
+			return result;
+		}
+
 		private void ParseListFromJArray(object obj, PropertyInfo propertyInfo, string atrName, string atrValue)
 		{
-			IList list = Activator.CreateInstance(propertyInfo.PropertyType) as IList;
-			Type type = propertyInfo.PropertyType.GetFirstGenericArgumentInHierarchy();
+			IList list = propertyInfo.PropertyType.IsArray ? new ArrayList() : Activator.CreateInstance(propertyInfo.PropertyType) as IList;
+			Type type = propertyInfo.PropertyType.IsArray ? propertyInfo.PropertyType.GetElementType() : propertyInfo.PropertyType.GetFirstGenericArgumentInHierarchy();
 			CustomTypeConverter typeConverter = CustomTypeDescriptor.GetCustomConverter(type);
 
-			string[] items = atrValue.Split(',');
+			string[] items = SplitQuotedItems(atrValue).ToArray();
 			foreach(string item in items)
 			{
 				int pos1 = item.IndexOf('"');
 				int pos2 = item.LastIndexOf('"');
-				string val = item.Substring(pos1+1,  pos2-pos1-1);
+				string val = pos2 > pos1 ? item.Substring(pos1+1,  pos2-pos1-1) : item.Trim();
 				
 				if (type == typeof(string))
 				{
@@ -166,7 +185,7 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization
 				}
 			}
 			
-			propertyInfo.SetValue(obj, list, null);
+			propertyInfo.SetValue(obj, propertyInfo.PropertyType.IsArray ? (object)((ArrayList)list).ToArray(type) : list, null);
 		}
 		
 		public void SetValueFromProperty(object obj, PropertyInfo propertyInfo, string atrName, string atrValue)
