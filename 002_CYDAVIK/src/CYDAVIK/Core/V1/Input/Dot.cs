@@ -80,7 +80,7 @@ namespace CYDAVIK.Core.V1.Input
                 Vector3 pos = pointerEvent.position;
                 if (cam != null)
                 {
-                    pos = cam.ScreenToWorldPoint(new Vector3(pos.x, pos.y, transform.position.z));
+                    pos = cam.ScreenToWorldPoint(new Vector3(pos.x, pos.y, transform.position.z - cam.transform.position.z));
                 }
 
                 bool[] succeeded = PathGesture.GestureAccuracy(pos);
@@ -126,7 +126,7 @@ namespace CYDAVIK.Core.V1.Input
                 Vector3 pos = pointerEvent.position;
                 if (cam != null)
                 {
-                    pos = cam.ScreenToWorldPoint(new Vector3(pos.x, pos.y, transform.position.z));
+                    pos = cam.ScreenToWorldPoint(new Vector3(pos.x, pos.y, transform.position.z - cam.transform.position.z));
                 }
 
                 bool[] succeeded = PathGesture.GestureAccuracy(pos);
@@ -136,11 +136,12 @@ namespace CYDAVIK.Core.V1.Input
                     if (DragSuccess != null)
                         DragSuccess(dots[currentIndex + 1]);
                     currentIndex++;
+                    m_validDrag = false;
                 }
                 else
                 {
                     m_validDrag = false;
-                    if (DragFail != null)
+                    if (DragFail != null && !(succeeded[0] && currentIndex > m_index))
                         DragFail();
                 }
             }
