@@ -245,8 +245,8 @@ namespace CYDAVIK.Core.V1.Scenes
 
             Debug.Log("SceneLoader: FinishChangingScene " + command.m_scene + ". Scene type: " + m_sceneType);
 
-            // Every case that loads returns; only a persistent scene that is already loaded, or an
-            // unknown name, falls through to OpenPopup below.
+            // Every case that loads returns; only an unknown name falls through to OpenPopup
+            // below.
             switch(m_sceneType)
             {
                 case SceneType.PERSISTENT:
@@ -263,13 +263,15 @@ namespace CYDAVIK.Core.V1.Scenes
                         return;
                     }
 
-                    break;
+                    if (!LoadScene(command.m_scene, command.OnComplete)) TurnOffLoadingFlag();
+
+                    return;
 
                 case SceneType.UNITY:
                     
                     Debug.Log("SceneLoader: Scene \"" + command.m_scene + "\" found in build list. Loading it.");
                     
-                    LoadScene(command.m_scene, command.OnComplete);
+                    if (!LoadScene(command.m_scene, command.OnComplete)) TurnOffLoadingFlag();
 
                     return;
 
@@ -284,7 +286,7 @@ namespace CYDAVIK.Core.V1.Scenes
                         isNonMember = true;
                     }
 
-                    LoadScene(command.m_scene, command.OnComplete);
+                    if (!LoadScene(command.m_scene, command.OnComplete)) TurnOffLoadingFlag();
                 
                     return;
 
@@ -295,7 +297,7 @@ namespace CYDAVIK.Core.V1.Scenes
                         isNonMember = true;
                     }
 
-                    LoadScene(command.m_scene, command.OnComplete);
+                    if (!LoadScene(command.m_scene, command.OnComplete)) TurnOffLoadingFlag();
 
                     return;
 
