@@ -228,14 +228,14 @@ namespace CYDAVIK.Core.V1.TicketMachine
 						if (level < 7) {
 							SessionManager.SetSubjectPageIdAndParams (ART_ID, KINDER_JSON);
 						} else {
-							SessionManager.SetSubjectPageIdAndParams (ART_AND_MUSIC_ID, FIRST_LIBRARY_JSON);
+							SessionManager.SetSubjectPageIdAndParams (ART_AND_MUSIC_ID, FIRST_JSON);
 						}
 						break;
 					case "Books":
 						if (level < 7) {
 							SessionManager.SetSubjectPageIdAndParams (READING_ID, KINDER_JSON);
 						} else {
-							SessionManager.SetSubjectPageIdAndParams (READING_AND_WRITING_ID, FIRST_LIBRARY_JSON);
+							SessionManager.SetSubjectPageIdAndParams (READING_AND_WRITING_ID, FIRST_JSON);
 						}
 						break;
 					case "Games":
