@@ -78,6 +78,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
 			if (jsonPayload == null)
 			{
 				Debug.Log("OnBundlePathRequestComplete ==> DeserializeObject failed");
+				m_onFinishCallback (null);
 			} 
 			else
 			{
@@ -92,6 +93,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
 					}, () => 
 					{
 						Debug.Log("Load TM bundle fail!");
+						m_onFinishCallback (null);
 					});
 			}
 		}
