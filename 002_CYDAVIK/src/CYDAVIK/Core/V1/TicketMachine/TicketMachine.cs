@@ -267,7 +267,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
 			set
 			{
 				m_isBlockingWindow = value;
-				if (m_isBlockingWindow && isTabOpen)
+				if (isTabOpen)
 				{
 					m_touchBlock.SetActive(m_isBlockingWindow);
 				}
@@ -606,6 +606,8 @@ namespace CYDAVIK.Core.V1.TicketMachine
 					StartCoroutine(ShowTicketsCounter(ticketSteps, ticketsReceived));
 
 					yield return new WaitForSeconds(clipLength - delay - .5f); //-.5f is for the settling + 22frames to be at frame 775
+					if (m_animationStopped)
+						yield break;
 					ShowPlayAgainButton();
 					StartCoroutine(ShowTicketNumbers(ticketsReceived));
 				}
@@ -639,7 +641,13 @@ namespace CYDAVIK.Core.V1.TicketMachine
 		private IEnumerator ShowTicketNumbers(int ticketsReceived)
         {
 
-        	for (int i = m_ticketMachineData.totalNumOfTickets - ticketsReceived; i <= m_ticketMachineData.totalNumOfTickets; i++)
+			int totalNumberOfTickets = m_ticketMachineData.totalNumOfTickets;
+			if (totalNumberOfTickets == 0 && UserDataManager.instance.GetCurrentUser().m_points != null)
+			{
+				totalNumberOfTickets = (int) UserDataManager.instance.GetCurrentUser().m_points;
+			}
+
+        	for (int i = totalNumberOfTickets - ticketsReceived; i <= totalNumberOfTickets; i++)
 			{
 				m_earnedTicketsText.text = i.ToString("N0", CultureInfo.CurrentCulture);
 				yield return new WaitForSeconds(DELAY_BETWEEN_NUMBERS);
@@ -752,7 +760,8 @@ namespace CYDAVIK.Core.V1.TicketMachine
 
 		public void FavoriteButtonClicked()
 		{
-			CallAnalytics(string.Format("native ticket machine:play again:native {0}:native {1}", m_ticketMachineData.activityType, m_ticketMachineData.currentCid));
+			RaiseEvent_Favorite();
+			CallAnalytics(string.Format("native ticket machine:favorite:native {0}:native {1}", m_ticketMachineData.activityType, m_ticketMachineData.currentCid));
 		}
 
 		public void ShoppingButtonClicked()
