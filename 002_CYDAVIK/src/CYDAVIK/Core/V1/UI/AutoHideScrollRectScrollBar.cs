@@ -46,6 +46,12 @@ namespace CYDAVIK.Core.V1.UI
 			}
 		}
 
+		protected void OnDisable()
+		{
+			m_isRunning = false;
+			m_coroutineHandle = null;
+		}
+
 		private void OnScrollbarValueChanged(float val)
 		{
 			if(m_scrollBar.gameObject.activeInHierarchy && m_handleImage != null && !m_isRunning)
@@ -62,14 +68,14 @@ namespace CYDAVIK.Core.V1.UI
 		private IEnumerator BeginAutoHideCountdown()
 			{
 			m_isRunning = true;
-			while(m_handleImage.color.a != 0 || m_handleImage.color.a != 1)
+			do
 			{
 				
 		// make fade in and fade out
 
 				ColorCheck();
 				yield return null;
-			}
+			} while(m_handleImage.color.a != 0);
 			m_isRunning = false;
 		}
 
