@@ -202,8 +202,8 @@ namespace CYDAVIK.Core.V1.UI{
 		{
 			m_Orientation = orientation;
 			m_NavigationMode = navigation;
-			m_previousButton = previousButton;
-			m_nextButton = nextButton;
+			if (isActiveAndEnabled) { this.previousButton = previousButton; this.nextButton = nextButton; }
+			else { m_previousButton = previousButton; m_nextButton = nextButton; }
 			m_ItemSelectedIndex = itemSelected;
 
 			addChildItens ();
@@ -314,6 +314,8 @@ namespace CYDAVIK.Core.V1.UI{
 		/// </summary>
 		protected virtual void SetContentAnchoredPosition()
 		{
+			if (m_ItemSelected == null)
+				return;
 			if (m_Orientation == Orientation.HORIZONTAL) 
 			{
 				float centerPositionX = -(((Vector2)m_ItemSelected.anchoredPosition).x + m_ContentStartPosition.x - (m_ItemSelected.rect.width * m_ItemSelected.pivot.x));
@@ -392,11 +394,11 @@ namespace CYDAVIK.Core.V1.UI{
 		/// <returns>The switch</returns>
 		protected IEnumerator BlockSwitch()
 		{
-			previousButton.interactable = false;
-			nextButton.interactable = false;
+			if (previousButton != null) previousButton.interactable = false;
+			if (nextButton != null) nextButton.interactable = false;
 			yield return new WaitForSeconds(switchCooldown);
-			previousButton.interactable = true;
-			nextButton.interactable = true;
+			if (previousButton != null) previousButton.interactable = true;
+			if (nextButton != null) nextButton.interactable = true;
 		}
 		
 		/// <summary>
@@ -417,6 +419,8 @@ namespace CYDAVIK.Core.V1.UI{
 		/// <param name="itemNum">Item number.</param>
 		public void selectItem(int itemNum)
 		{
+			if (itemNum < 0 || itemNum >= m_itensList.Count)
+				return;
 			var itemObject = m_itensList.GetRange(itemNum, 1)[0];
 			
 			m_ItemSelected = itemObject;
