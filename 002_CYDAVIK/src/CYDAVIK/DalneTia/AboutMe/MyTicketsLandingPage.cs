@@ -98,13 +98,14 @@ namespace CYDAVIK.DalneTia.AboutMe
 
         #region Data Members
         private float m_timer;
-        private float m_oldTimer = UnityEngine.Time.time;
+        private float m_oldTimer;
         #endregion
 
         #region Base Class Implementation
         protected override void Awake()
         {
             base.Awake();
+            m_oldTimer = UnityEngine.Time.time;
 
             m_contentURL = WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.CdnContentRootUrl);
 
@@ -352,7 +353,7 @@ namespace CYDAVIK.DalneTia.AboutMe
                 if(ticketNumber > m_dailyTickets)
                     ticketNumber = m_dailyTickets;
 
-                if (m_audioAssets == null)
+                if (m_audioAssets == null || m_audioAssets.Count == 0)
                 {
                     UnityEngine.Debug.LogError("Couldn't load audio assets for My Tickets. No audio will play");
                 }
@@ -581,7 +582,7 @@ namespace CYDAVIK.DalneTia.AboutMe
         {
             LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
 
-            if (m_audioAssets == null)
+            if (m_audioAssets == null || m_audioAssets.Count == 0)
             {                
                 UnityEngine.Debug.LogError("Couldn't load audio assets for My Tickets. No audio will play");
                 return;
@@ -634,7 +635,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 
         private void OnTotalTicketsButtonHold()
         {
-            if (m_audioAssets == null)
+            if (m_audioAssets == null || m_audioAssets.Count == 0)
             {
                 UnityEngine.Debug.LogError("Couldn't load audio assets for My Tickets. No audio will play");
                 return;
@@ -755,7 +756,7 @@ namespace CYDAVIK.DalneTia.AboutMe
                 players.Add(hundreds);
 
                 if (number - hundredCount > 0)
-                    players.AddRange(GetTicketNumberParamObjects(number - hundredCount, isDaily));
+                    players.AddRange(GetTicketNumberParamObjects(number - hundredCount, isDaily, audioChannel));
 
 
                 return players;
@@ -768,7 +769,7 @@ namespace CYDAVIK.DalneTia.AboutMe
                 // Extract the thousands as int
                 int thousandCount = number / 1000;
                 // Output format is "%Thousands%" "thousand" " %Hundreds%" " hundred " %Tens%" " %Units%
-                players.AddRange(GetTicketNumberParamObjects(thousandCount, isDaily));
+                players.AddRange(GetTicketNumberParamObjects(thousandCount, isDaily, audioChannel));
 
                 SoundConfigParamObject thousand = new SoundConfigParamObject();
                 thousand.m_pathToClip = m_contentURL + m_audioAssets[THOUSAND];
@@ -779,7 +780,7 @@ namespace CYDAVIK.DalneTia.AboutMe
                 number -= thousandCount * 1000;
 
                 if (number > 0)
-                    players.AddRange(GetTicketNumberParamObjects(number, isDaily));
+                    players.AddRange(GetTicketNumberParamObjects(number, isDaily, audioChannel));
 
 
                 return players;
