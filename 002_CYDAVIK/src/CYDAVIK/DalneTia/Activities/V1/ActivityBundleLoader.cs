@@ -105,6 +105,11 @@ namespace CYDAVIK.DalneTia.Activities.V1
                 (CYDAVIKWebServicesResponse<GetBundlesPayload> response) =>
                 {
                     GetBundlesPayload payload = response.m_payload;
+                    if (payload == null || payload.m_bundleInfo == null || payload.m_bundleInfo.Count == 0)
+                    {
+                        OnBundleDownloadFail(request, null);
+                        return;
+                    }
                     BundleManifest mani = payload.m_bundleInfo.Values.ElementAt(0).m_manifest;
                     mani.Url = WebClientBridge.Instance.GetDomainWithKey("cdn_content_root_url") + "/" + payload.m_bundlePaths[payload.m_bundleInfo.Keys.ElementAt(0)];
 
@@ -119,7 +124,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
 
         private void OnBundleDownloadSuccess(BundleLoadRequest request, AssetBundle bundle, BundleManifest manifest)
         {
-            m_loadedAssetBundles.Add(manifest.Key, bundle);
+            m_loadedAssetBundles[manifest.Key] = bundle;
             request.successCallback.Invoke(request);
         }
 
