@@ -228,6 +228,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
 			
 			RenderTexture.active = temp;
 			texture.ReadPixels( new Rect( 0f, 0f, texture.width, texture.height ), 0, 0 );
+			texture.Apply();
 			RenderTexture.active = null;
 			RenderTexture.ReleaseTemporary( temp );
 		}
