@@ -24,6 +24,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
  
             StreamReader reader = new StreamReader( xmlFilePath );
             string xmlContent = reader.ReadToEnd();
+            reader.Close();
             string convertedLyrics = ConvertFormatFromString(xmlContent);
 
             if (convertedLyrics.EqualsIgnoreCase("-1"))
