@@ -178,6 +178,7 @@ namespace CYDAVIK.DalneTia.AnimalPages
 			if (response.m_success == false)
 			{
 				Debug.LogError("[AnimalPage]: " + response.m_payload.m_error);
+				return;
 			}
 
 			m_gameResultId = response.m_payload.m_game;
@@ -437,10 +438,11 @@ namespace CYDAVIK.DalneTia.AnimalPages
 					if (!contentDisplayUrl.Contains("bid") && SceneLoader.instance.navigateParameters.ContainsKey("bid"))
 						contentDisplayUrl += '&' + "bid" + '=' + SceneLoader.instance.navigateParameters["bid"];
 				}
-				else if (apiResponse.m_payload.nextMemberLessonActivityId != 0)
+				else if (apiResponse.m_payload.nextMemberLessonActivityId != 0 && apiResponse.m_payload.activityInfo != null && apiResponse.m_payload.activityInfo.ContainsKey(apiResponse.m_payload.nextMemberLessonActivityId))
 				{
 					contentDisplayUrl = apiResponse.m_payload.activityInfo[apiResponse.m_payload.nextMemberLessonActivityId].m_url;
-					UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.SiteRootUrl), "member_lesson_id", SceneLoader.instance.navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
+					if (SceneLoader.instance.navigateParameters.ContainsKey("member_lesson_id"))
+						UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.SiteRootUrl), "member_lesson_id", SceneLoader.instance.navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
 				}
 				string currentCid = "0";
 				if (SceneLoader.instance.navigateParameters.ContainsKey(ACTIVITY_KEY))
