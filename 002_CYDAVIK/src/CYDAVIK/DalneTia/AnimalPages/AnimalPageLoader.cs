@@ -35,8 +35,8 @@ namespace CYDAVIK.DalneTia.AnimalPages
         AnimalInfo m_animalInfo;
         List<string> m_animalList;
         /// <summary>
-        /// Starts empty and is replaced only when the asset reply contains this animal's key, so a
-        /// failed request keeps whatever map was there before.
+        /// Starts empty and is replaced when the asset reply contains this animal's key; otherwise
+        /// it is reset to an empty map.
         /// </summary>
         Dictionary<string, string> m_audioAssets = new Dictionary<string, string>();
 
@@ -88,6 +88,7 @@ namespace CYDAVIK.DalneTia.AnimalPages
             else
             {
                 Debug.LogError("Could not download assets list from GetAssets, using key: animal_pages_" + m_id);
+                m_audioAssets = new Dictionary<string, string>();
             }
 
             m_additionalContentJson     = m_id + ADDITIONAL_JSON_FILENAME;
