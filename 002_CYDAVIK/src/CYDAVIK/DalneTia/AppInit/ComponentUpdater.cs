@@ -121,7 +121,15 @@ namespace CYDAVIK.DalneTia.AppInit {
 				{
 					var updatable = (comp as IUpdateAfterServerInit);
 
-					var count = updatable.GetUpdatedElementAfterServerInitCount();
+					var count = 0;
+					try
+					{
+						count = updatable.GetUpdatedElementAfterServerInitCount();
+					}
+					catch (Exception e)
+					{
+						Debug.LogException(e);
+					}
 					for (var i = 0; i < count; ++i)
 					{
 						yield return updatable.WaitForResourcesUpdateAfterServerInit(i);
@@ -165,7 +173,15 @@ namespace CYDAVIK.DalneTia.AppInit {
 				{
 					var updatable = (comp as IUpdateAfterLogin);
 
-					var count = updatable.GetUpdatedElementAfterLoginCount();
+					var count = 0;
+					try
+					{
+						count = updatable.GetUpdatedElementAfterLoginCount();
+					}
+					catch (Exception e)
+					{
+						Debug.LogException(e);
+					}
 					Debug.LogWarning("UpdateAllAfterLogin After:  comp.name = " + comp.name + "\nCount = " + count);
 					for (var i = 0; i < count; ++i)
 					{
