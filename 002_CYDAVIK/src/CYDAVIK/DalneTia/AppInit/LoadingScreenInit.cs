@@ -51,6 +51,7 @@ namespace CYDAVIK.DalneTia.AppInit
 				WWW www = new WWW (filePath);
 				yield return www;
 				texture = www.texture;
+				www.Dispose ();
 			}
 
 			if (texture != null)
@@ -61,7 +62,7 @@ namespace CYDAVIK.DalneTia.AppInit
 					if (t.GetComponent<Image> () != null)
 					{
 						t.GetComponent<Image> ().sprite = Sprite.Create (texture,
-							new Rect (0, 0, texture.width - 1, texture.height - 1),
+							new Rect (0, 0, texture.width, texture.height),
 							new Vector2 (0.5f, 0.5f));
 						t.gameObject.SetActive (true);
 						break;
@@ -84,6 +85,7 @@ namespace CYDAVIK.DalneTia.AppInit
 				WWW www = new WWW (filePath);
 				yield return www;
 				texture = www.texture;
+				www.Dispose ();
 			}
 
 			if (texture != null)
@@ -94,7 +96,7 @@ namespace CYDAVIK.DalneTia.AppInit
 					if (t.GetComponent<Image> () != null)
 					{
 						t.GetComponent<Image> ().sprite = Sprite.Create (texture,
-							new Rect (0, 0, texture.width - 1, texture.height - 1),
+							new Rect (0, 0, texture.width, texture.height),
 							new Vector2 (0.5f, 0.5f));
 						t.gameObject.SetActive (true);
 						break;
