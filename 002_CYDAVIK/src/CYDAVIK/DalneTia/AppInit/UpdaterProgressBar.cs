@@ -97,12 +97,13 @@ namespace CYDAVIK.DalneTia.AppInit
             }
 
             m_selectedFacts = new string[m_chosenFactIDs.Count];
+            m_selectedIndex = 0;
             for (int i = 0; i < m_selectedFacts.Length; ++i)
             {
                 m_selectedFacts[i] = m_facts[m_chosenFactIDs[i]];
             }
 
-            if (m_progressText != null)
+            if (m_progressText != null && m_selectedFacts.Length > 0)
             {
                 m_progressText.text = m_selectedFacts[m_selectedIndex];
             }
