@@ -55,18 +55,19 @@ namespace CYDAVIK.DalneTia.AssetLoader
         object sender) where T : UnityEngine.Object
         {
             UnityEngine.Object assetLoaded = null;
+            string assetPath = loadRequest.m_partialAssetPath;
 
             if (loadRequest.m_source == AssetSource.RESOURCES_ALWAYS_IN_BUILD)
             {
-                loadRequest.m_partialAssetPath = BUILD_ONLY_FOLDER_NAME + loadRequest.m_partialAssetPath;
+                assetPath = BUILD_ONLY_FOLDER_NAME + assetPath;
             }
             
             else if (loadRequest.m_source == AssetSource.PREFAB_FOR_BUNDLE_ONLY)
             {
-                loadRequest.m_partialAssetPath = BUNDLE_ONLY_FOLDER_NAME + loadRequest.m_partialAssetPath;
+                assetPath = BUNDLE_ONLY_FOLDER_NAME + assetPath;
             }
 
-            if (CheckParams(loadRequest.m_partialAssetPath, callback) == false)
+            if (CheckParams(assetPath, callback) == false)
             {
                 InvokeCallback(false, null as T, sender, loadRequest, callback);
                 yield break;
@@ -74,7 +75,7 @@ namespace CYDAVIK.DalneTia.AssetLoader
 
             if (loadRequest != null)
             {
-                assetLoaded = Resources.Load(loadRequest.m_partialAssetPath, typeof(T)) as T;
+                assetLoaded = Resources.Load(assetPath, typeof(T)) as T;
             }
 
             yield return null;
@@ -96,7 +97,7 @@ namespace CYDAVIK.DalneTia.AssetLoader
             else
             {
                 InvokeCallback(false, assetLoaded as T, sender, loadRequest, callback);
-                Debug.Log("WaitAssetFromResources, texture not found = " + loadRequest.m_partialAssetPath);
+                Debug.Log("WaitAssetFromResources, texture not found = " + assetPath);
             }
         }
 
@@ -172,6 +173,11 @@ namespace CYDAVIK.DalneTia.AssetLoader
           }
 
             AssetBundle loadedBundle = BundleLoadTool.Instance.GetAssetBundle(bundleDescription.Key);
+            if (loadedBundle == null)
+            {
+                InvokeCallback(false, null as T, sender, loadRequest, callback);
+                yield break;
+            }
             T[] assets = loadedBundle.LoadAllAssets<T>();
 
             var asset = assets.FirstOrDefault(o => o.name == loadRequest.m_assetBundleKey);
