@@ -73,7 +73,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
         {
             StringBuilder builder = new StringBuilder();
 
-            foreach (Element element in this.elements)
+            foreach (Element element in this.elements ?? new List<Element>())
             {
                 builder.Append("\n");
                 builder.Append(element.ToString());
