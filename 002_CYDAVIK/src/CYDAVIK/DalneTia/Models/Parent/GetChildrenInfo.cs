@@ -21,12 +21,12 @@ namespace CYDAVIK.DalneTia.Models.Parent
 		{
 			StringBuilder childStringBuilder = new StringBuilder ();
 			
-			foreach (Child child in children) {
+			foreach (Child child in children ?? new List<Child> ()) {
 				childStringBuilder.Append ("\n");
 				childStringBuilder.Append (child.ToString ());
 			}
 			
-			return string.Format ("[GetChildrenInfo] children:{0}\n[GetChildrenInfo] parent:\n{1}", childStringBuilder.ToString (), parent.ToString ());
+			return string.Format ("[GetChildrenInfo] children:{0}\n[GetChildrenInfo] parent:\n{1}", childStringBuilder.ToString (), parent);
 		}
 
 		public override IEndpointError GetErrorObject ()
