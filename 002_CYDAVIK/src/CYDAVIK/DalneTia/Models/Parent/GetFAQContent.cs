@@ -26,7 +26,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
         {
             StringBuilder builder = new StringBuilder();
 
-            foreach (Faq faq in faqs)
+            foreach (Faq faq in faqs ?? new List<Faq>())
             {
                 builder.Append("\n");
                 builder.Append(faq.ToString());
