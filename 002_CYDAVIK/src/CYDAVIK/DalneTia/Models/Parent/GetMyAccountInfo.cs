@@ -19,7 +19,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
 
         public override string ToString()
         {
-            return string.Format("[GetMyAccountInfo] myAccountInfo:\n{0}", myAccountInfo.ToString());
+            return string.Format("[GetMyAccountInfo] myAccountInfo:\n{0}", myAccountInfo);
         }
 
         /// <summary>
