@@ -26,7 +26,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
         {
             StringBuilder builder = new StringBuilder();
 
-            foreach (TransactionHistory history in transactionHistory)
+            foreach (TransactionHistory history in transactionHistory ?? new List<TransactionHistory>())
             {
                 builder.Append("\n");
                 builder.Append(history.ToString());
