@@ -28,7 +28,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
         {
             StringBuilder builder = new StringBuilder();
 
-            foreach (UserSettings settings in userSettings)
+            foreach (UserSettings settings in userSettings ?? new List<UserSettings>())
             {
                 builder.Append("\n");
                 builder.Append(settings.ToString());
