@@ -335,6 +335,10 @@ namespace CYDAVIK.DalneTia.Models.Parent
 			System.Action<IEndpointError> familyInfoFailure = delegate(IEndpointError error)
 			{
 				UnityEngine.Debug.LogError("GetAllUserSettings encountered an error: " + error.ToString());
+				if (errorCallback != null)
+				{
+					errorCallback(error);
+				}
 			};
 
 			CYDAVIK.DalneTia.Client.Endpoints.User.GetFamilyInfo(familyInfoCallback, familyInfoFailure, p_autoManageLoadingIndicator);
