@@ -11,7 +11,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
         
         public override string ToString()
         {
-            return string.Format("[UpdateAccountPassword] cookies:{0}\n[UpdateAccountPasswordErrorCode] m_error:{1}", cookies.ToString(), m_error.ToString());
+            return string.Format("[UpdateAccountPassword] cookies:{0}\n[UpdateAccountPasswordErrorCode] m_error:{1}", cookies, m_error);
         }
 
         public override IEndpointError GetErrorObject()
