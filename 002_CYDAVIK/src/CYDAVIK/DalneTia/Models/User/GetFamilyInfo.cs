@@ -36,6 +36,7 @@ namespace CYDAVIK.DalneTia.Models.User
         public override string ToString()
         {
             StringBuilder sb = new StringBuilder();
+            if (memberInfo != null)
             foreach(FamilyMember member in memberInfo)
             {
                 sb.Append("\n");
