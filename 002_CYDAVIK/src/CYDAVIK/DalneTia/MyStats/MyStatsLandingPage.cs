@@ -314,6 +314,10 @@ namespace CYDAVIK.DalneTia.MyStats
             else
             {
                 key += "_INT";
+                if (m_configs.ContainsKey(key) == false)
+                {
+                    return;
+                }
                 for (int i = 0; i < currentSoundConfigs.Count; i++)
                 {
                     if (UnityAudioPlayerController.instance.GetConfig(currentSoundConfigs[i].m_uniqueId) != null)
