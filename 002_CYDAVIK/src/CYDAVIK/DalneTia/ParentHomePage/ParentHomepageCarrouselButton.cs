@@ -210,8 +210,11 @@ namespace CYDAVIK.DalneTia.ParentHomePage
             m_currentPage++;
             if (m_currentPage >  m_loadedSprites.Count - 1)
             {
-                m_currentPage = m_loadedSprites.Count - 1;
-                UpdatePagePosition();
+                m_currentPage = Mathf.Max(0, m_loadedSprites.Count - 1);
+                if (m_loadedSprites.Count > 0)
+                {
+                    UpdatePagePosition();
+                }
             }
             else if(oldPage != m_currentPage)
             {
@@ -324,7 +327,10 @@ namespace CYDAVIK.DalneTia.ParentHomePage
 
         private void GoToCurrentPageLink()
         {
-            Transmitter.instance.Send(new LoadSceneSC(m_infoList[m_currentPage].link));
+            if (m_currentPage >= 0 && m_currentPage < m_sortHelper.Count)
+            {
+                Transmitter.instance.Send(new LoadSceneSC(m_infoList[m_sortHelper[m_currentPage]].link));
+            }
         }
 
         /// <summary>
