@@ -46,6 +46,7 @@ namespace CYDAVIK.DalneTia.Popups
         private ActivityGroupInfo m_activityInfo;
         private string m_contentURL = string.Empty;
         private string m_audioID = string.Empty;
+        private Sprite m_iconSprite = null;
 
         #endregion
 
@@ -54,6 +55,21 @@ namespace CYDAVIK.DalneTia.Popups
             base.Awake();
 
             m_contentURL = WebServicesWrapper.instance.GetDomainWithKey("real_cdn_root_url");
+        }
+
+        private void OnDestroy()
+        {
+            ReleaseIcon();
+        }
+
+        private void ReleaseIcon()
+        {
+            if (m_iconSprite != null)
+            {
+                Destroy(m_iconSprite.texture);
+                Destroy(m_iconSprite);
+                m_iconSprite = null;
+            }
         }
 
         public void Initialize(ActivityGroupInfo data)
@@ -150,16 +166,23 @@ namespace CYDAVIK.DalneTia.Popups
                     {
                         // Create a Sprite and apply it to the image component
                         m_activityImage.sprite = null;
+                        ReleaseIcon();
                         int texWidth = tex.width;
                         int texHeight = tex.height;
-                        m_activityImage.sprite = Sprite.Create(tex,
+                        m_iconSprite = Sprite.Create(tex,
                             new Rect(0.0f, 0.0f, texWidth, texHeight),
                             new Vector2(0.5f, 0.5f), 1.0f);
+                        m_activityImage.sprite = m_iconSprite;
 
                         m_activityImage.color = Color.white;
                         m_activityImage.enabled = true;
                         response.UnloadTexture();
                         tex = null;
+                    }
+                    else
+                    {
+                        response.UnloadTexture();
+                        Destroy(tex);
                     }
                 }
                 else
