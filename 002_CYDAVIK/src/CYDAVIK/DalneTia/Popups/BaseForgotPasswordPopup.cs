@@ -140,6 +140,7 @@ namespace CYDAVIK.DalneTia.Popups
             {
                 object[] args = new object[] { this.m_bundleName, this.PrefabPathWebView };
                 Debug.LogErrorFormat("The prefab: {0} wasn't found/loaded by the bundle: {1}", args);
+                this.InitPrefabByDeviceType();
             }
             else
             {
