@@ -188,7 +188,7 @@ namespace CYDAVIK.DalneTia.Popups
         public void ChangeUser( string szPassword = "" )
         {
             string change_to_user_id = m_currentAccount.m_id;
-            string p_szPassword = szPassword;
+            string p_szPassword = ( szPassword ?? "" ).Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" );
 
             Dictionary<string, string> arguments = new Dictionary<string, string>();
             arguments.Add("arguments", "[" + '"' + change_to_user_id + '"' + "," + '"' + p_szPassword + '"' + "]");
@@ -198,8 +198,8 @@ namespace CYDAVIK.DalneTia.Popups
             if ( UserDataManager.instance.GetCurrentUser().m_id != change_to_user_id )
             {
                 WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<UserDataModel>>( CHANGE_USER_ENDPOINT, arguments, OnChangeUser );
+                StudentHomepageControl.instance.m_changingUser = true;
             }
-            StudentHomepageControl.instance.m_changingUser = true;
 
             OnCloseButtonClick();
         }
