@@ -87,7 +87,8 @@ namespace CYDAVIK.DalneTia.Popups {
 		{
 			if(m_maps != null)
 			{
-				var popup = m_maps["POPUP_KEY_MAPS"] as JObject;
+				object popupMaps;
+				var popup = m_maps.TryGetValue("POPUP_KEY_MAPS", out popupMaps) ? popupMaps as JObject : null;
 				if(popup  != null)
 				{
 					foreach(JProperty item in (IEnumerable<JToken>)popup )
