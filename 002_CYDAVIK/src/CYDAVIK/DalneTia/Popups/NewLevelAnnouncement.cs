@@ -35,6 +35,7 @@ namespace CYDAVIK.DalneTia.Popups
 		private List<SoundConfigParamObject> m_configs_rollover_int = new List<SoundConfigParamObject>();
 
 		private Image m_headerTextImage;
+		private Texture2D m_headerTexture;
 		private Button m_gotoButton;
 
 		private List<SoundConfigParamObject> currentSoundConfigs = new List<SoundConfigParamObject>();
@@ -227,9 +228,14 @@ namespace CYDAVIK.DalneTia.Popups
 
 			if (filePath.Contains("://"))
 			{
-				WWW www = new WWW(filePath);
-				yield return www;
-				texture2D = www.texture;
+				using (WWW www = new WWW(filePath))
+				{
+					yield return www;
+					if (string.IsNullOrEmpty(www.error))
+					{
+						texture2D = www.texture;
+					}
+				}
 			}
 
 			if (texture2D != null)
@@ -238,6 +244,11 @@ namespace CYDAVIK.DalneTia.Popups
 				{
 					Destroy(m_headerTextImage.sprite);
 				}
+				if (m_headerTexture != null)
+				{
+					Destroy(m_headerTexture);
+				}
+				m_headerTexture = texture2D;
 				m_headerTextImage.sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(.5f, .5f));
 				m_headerTextImage.gameObject.SetActive(true);
 			}
@@ -396,6 +407,10 @@ namespace CYDAVIK.DalneTia.Popups
 		private IEnumerator PlayRollOverSound()
 		{
 			yield return new WaitForSeconds(ROLLOVER_TIME);
+			if ((MarketAndLanguage.GetLanguage() == Language.en_US ? m_configs_rollover : m_configs_rollover_int).Count == 0)
+			{
+				yield break;
+			}
 			if (MarketAndLanguage.GetLanguage() == Language.en_US)
 			{
 				UnityAudioPlayerController.instance.PlaySound(m_configs_rollover[0]);
