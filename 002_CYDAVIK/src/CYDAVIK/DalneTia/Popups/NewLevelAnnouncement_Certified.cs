@@ -24,6 +24,7 @@ namespace CYDAVIK.DalneTia.Popups
 
         private const string IMAGE_PATH = "Content/UIPanel/PopupContent/Header/Image";
         private Image m_headerTextImage;
+        private Texture2D m_headerTexture;
         private Button m_gotoButton;
         
         private const string WEVE_SEPARATED = "weve_separated_the_often";
@@ -86,7 +87,10 @@ namespace CYDAVIK.DalneTia.Popups
 
         protected override void OnDestroy()
         {
-            TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+            if (TranslationManager.instance != null)
+            {
+                TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+            }
             UnityAudioPlayerController.instance.StopAllSounds(false);
 
             if (m_RollOverCoroutine != null)
@@ -238,6 +242,11 @@ namespace CYDAVIK.DalneTia.Popups
                 {
                     Destroy(m_headerTextImage.sprite);
                 }
+                if (m_headerTexture != null)
+                {
+                    Destroy(m_headerTexture);
+                }
+                m_headerTexture = textureToUse;
                 m_headerTextImage.sprite = Sprite.Create(textureToUse, new Rect(0, 0, textureToUse.width, textureToUse.height), new Vector2(0.5f, 0.5f));
                 m_headerTextImage.gameObject.SetActive(true);
             }
@@ -395,6 +404,7 @@ namespace CYDAVIK.DalneTia.Popups
                 trigger.triggers.Add(entry);
 
                 entry = new EventTrigger.Entry();
+                entry.eventID = EventTriggerType.PointerExit;
                 entry.callback.AddListener((data) => { OnGoToButtonUp((PointerEventData)data); });
                 trigger.triggers.Add(entry);
             }
@@ -409,6 +419,10 @@ namespace CYDAVIK.DalneTia.Popups
         private IEnumerator PlayRollOverSound()
         {
             yield return new WaitForSeconds(ROLLOVER_TIME);
+            if ((MarketAndLanguage.GetLanguage() == Language.en_US ? m_configs_rollover : m_configs_rollover_int).Count == 0)
+            {
+                yield break;
+            }
             if (MarketAndLanguage.GetLanguage() == Language.en_US)
             {
                 UnityAudioPlayerController.instance.PlaySound(m_configs_rollover[0]);
