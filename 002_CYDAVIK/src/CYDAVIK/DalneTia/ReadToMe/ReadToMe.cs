@@ -80,7 +80,7 @@ namespace CYDAVIK.DalneTia.ReadToMe
 			int numOfTickets = 0;
 			string moreText = string.Empty;
 			string moreType = string.Empty;
-			if (response != null)
+			if (response != null && response.m_payload != null)
 			{
 				numOfTickets = response.m_payload.points;
 				moreText = "More " + response.m_payload.meta_type;
