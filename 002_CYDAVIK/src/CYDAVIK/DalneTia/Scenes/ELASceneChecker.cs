@@ -143,6 +143,7 @@ namespace CYDAVIK.DalneTia.Scenes
         /// </summary>
         public override bool Check(LoadSceneSC parameters)
         {
+            string previousScene = m_previousScene;
             if (!MayEnterScene(parameters))
             {
                 print("CANT ENTER SCENE!");
@@ -155,7 +156,13 @@ namespace CYDAVIK.DalneTia.Scenes
                 return true;
             }
 
-            return m_check[parameters.m_scene]();
+            if (m_check[parameters.m_scene]())
+            {
+                return true;
+            }
+
+            m_previousScene = previousScene;
+            return false;
         }
 
         private static bool AssessmentCheck()
@@ -197,7 +204,7 @@ namespace CYDAVIK.DalneTia.Scenes
             }
             else
             {
-                scene.m_scene = "AssessmentsMain";
+                scene.m_scene = "ParentHomepage";
             }
 
             Transmitter.instance.Send(scene);
