@@ -173,6 +173,7 @@ namespace CYDAVIK.DalneTia.ToddlerTime
 			else
 			{
 				Debug.LogError("Could not download assets list from GetAssets, using key: " + AUDIO_ASSETS_KEY);
+				LoadingIndicatorHandler.instance.ShowProgressIndicator(state:false);
 			}
 		}
 
