@@ -41,17 +41,20 @@ namespace CYDAVIK.DalneTia.Webview.Components
 
 			m_instance = this;
 
-			if(gameObject.GetComponent<UnityWebviewAppCallsMedia>() == null)
+			mediaAppCalls = gameObject.GetComponent<UnityWebviewAppCallsMedia>();
+			if(mediaAppCalls == null)
 			{
 				mediaAppCalls = gameObject.AddComponent<UnityWebviewAppCallsMedia>();
 			}
 
-			if(gameObject.GetComponent<UnityWebviewAppCallsGeneric>() == null)
+			genericAppCalls = gameObject.GetComponent<UnityWebviewAppCallsGeneric>();
+			if(genericAppCalls == null)
 			{
 				genericAppCalls = gameObject.AddComponent<UnityWebviewAppCallsGeneric>();
 			}
 
-			if(gameObject.GetComponent<UnityWebviewAppCallsAccount>() == null)
+			accountAppCalls = gameObject.GetComponent<UnityWebviewAppCallsAccount>();
+			if(accountAppCalls == null)
 			{
 				accountAppCalls = gameObject.AddComponent<UnityWebviewAppCallsAccount>();
 			}
@@ -61,8 +64,11 @@ namespace CYDAVIK.DalneTia.Webview.Components
 		{
 			string tJsonObjectStr = rawMessage.Substring("unity::call::".Length);
 			tJsonObjectStr = WWW.UnEscapeURL(tJsonObjectStr);
-			Debug.Log("AppCallParser: Unity-call JSONobject: "+ tJsonObjectStr);
 			string action = JsonConvert.DeserializeObject<SiteToUnityCall>(tJsonObjectStr).action;
+			if(action != "login")
+			{
+				Debug.Log("AppCallParser: Unity-call JSONobject: "+ tJsonObjectStr);
+			}
 			Debug.Log("AppCallParser: Unity-call action identified: " + action);
 
 			switch(action)
