@@ -230,6 +230,15 @@ namespace CYDAVIK.DalneTia.Webview.Components
             RecorderController.Instance.OnStopPlayback += OnAudioPlaybackDone;
         }
 
+        private void OnDestroy()
+        {
+            if (RecorderController.Instance != null)
+            {
+                RecorderController.Instance.OnStopRecording -= OnRecordingStopped;
+                RecorderController.Instance.OnStopPlayback -= OnAudioPlaybackDone;
+            }
+        }
+
         #endregion
 
 
@@ -338,13 +347,17 @@ namespace CYDAVIK.DalneTia.Webview.Components
             {
                 CYDAVIK.UnityAudio.V1.Sound2D soundToPlay = this.m_audioController.GetSound2D(playAudio.playerId.ToString());
 
-                if (!soundToPlay.isPlaying)
+                if (soundToPlay != null && !soundToPlay.isPlaying)
                 {
                     m_audioController.PlaySoundById(
                         playAudio.playerId.ToString(),
                         (soundUniqueID) =>
                         {
                             m_WebviewEventDispatcher.AudioPlayingEvent(playAudio.playerId);
+                            if (m_audioPosition != null)
+                            {
+                                StopCoroutine(m_audioPosition);
+                            }
                             m_audioPosition = UpdateAudioPosition(playAudio.playerId);
                             StartCoroutine(m_audioPosition);
                             Debug.Log("Audio should have played for " + playAudio.playerId);
