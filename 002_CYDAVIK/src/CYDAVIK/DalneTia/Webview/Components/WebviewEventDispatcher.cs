@@ -92,14 +92,14 @@ namespace CYDAVIK.DalneTia.Webview.Components
             SetCustomeDebugLog(string.Format("AudioLoadedEvent: {0} : {1}", soundID, soundDuration));
 
             string JSMessage = "WebviewToSiteAudioMessage(";
-            JSMessage += soundID + ", 'loaded', " + soundDuration + ")";
+            JSMessage += soundID + ", 'loaded', " + soundDuration.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")";
 
             PostEventToSite(JSMessage);
         }
         public void AudioPositionEvent(int soundID, float soundPosition)
         {
             StringBuilder JSMessage = new StringBuilder("WebviewToSiteAudioMessage(");
-            JSMessage.Append(soundID).Append(", 'position', ").Append(soundPosition).Append(")");
+            JSMessage.Append(soundID).Append(", 'position', ").Append(soundPosition.ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(")");
 
             PostEventToSite(JSMessage.ToString());
         }
@@ -176,7 +176,7 @@ namespace CYDAVIK.DalneTia.Webview.Components
             Debug.Log("WebviewEventDispatcher: WWW response received.");
             if (www.error == null)
             {
-                Debug.Log("WebviewEventDispatcher: WWW without error: " + www.text);
+                Debug.Log("WebviewEventDispatcher: WWW without error.");
 
                 iap_site_response newResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<iap_site_response>(www.text);
                 if (newResponse.success != null)
@@ -253,7 +253,11 @@ namespace CYDAVIK.DalneTia.Webview.Components
 
             }
 
-            Debug.LogError("WWW Error: " + www.error);
+            if (www.error != null)
+            {
+                Debug.LogError("WWW Error: " + www.error);
+                LoadingIndicatorHandler.instance.ShowProgressIndicator(false, null);
+            }
         }
 
         private void SetCustomeDebugLog(string inDebugLog)
