@@ -147,13 +147,16 @@ namespace CYDAVIK.DalneTia.Webview
 				return;
 			}
 
+			bool pOtherInsetsZero = m_Webview.insets.top == 0 && m_Webview.insets.bottom == 0 && m_Webview.insets.right == 0;
+			int pPrevLeftInset = m_Webview.insets.left;
 			m_Webview.insets.top = 0;
 			m_Webview.insets.bottom = 0;
 			m_Webview.insets.right = 0;
 			m_Webview.insets.left = 0;
 			pHideSideInset = Mathf.CeilToInt(Shell.Shell.instance.navBarRealScreenWidth / UniWebViewHelper.screenScale);
 
-			if (m_Webview.insets.left == pHideSideInset) {
+			if (pOtherInsetsZero && pPrevLeftInset == pHideSideInset) {
+				m_Webview.insets.left = pHideSideInset;
 				return;
 			}
 
@@ -177,8 +180,8 @@ namespace CYDAVIK.DalneTia.Webview
 			pCtntWidthDIP = (Screen.width - m_Webview.insets.left) / DisplayMetricsAndroid.density;
 			pCtntHeightDIP = (Screen.height - m_Webview.insets.bottom - m_Webview.insets.top) / DisplayMetricsAndroid.density;
 
-			string pNewUserAgent = Regex.Replace(m_Webview.userAgent,@"(.*)\|ctnt-size:(\d+)x(\d+)(.*)",@"$1|ctnt-size:" + pCtntWidth + "x" + pCtntHeight + "$4", RegexOptions.IgnoreCase);
-			pNewUserAgent = Regex.Replace(pNewUserAgent,@"(.*)\|ctnt-sizeDIP:(\d+)x(\d+)(.*)",@"$1|ctnt-sizeDIP:" + pCtntWidthDIP + "x" + pCtntHeightDIP + "$4", RegexOptions.IgnoreCase);
+			string pNewUserAgent = Regex.Replace(m_Webview.userAgent,@"(.*)\|ctnt-size:(\d+)x(\d+)(.*)",@"$1|ctnt-size:" + Mathf.RoundToInt(pCtntWidth) + "x" + Mathf.RoundToInt(pCtntHeight) + "$4", RegexOptions.IgnoreCase);
+			pNewUserAgent = Regex.Replace(pNewUserAgent,@"(.*)\|ctnt-sizeDIP:(\d+)x(\d+)(.*)",@"$1|ctnt-sizeDIP:" + Mathf.RoundToInt(pCtntWidthDIP) + "x" + Mathf.RoundToInt(pCtntHeightDIP) + "$4", RegexOptions.IgnoreCase);
 
 			m_Webview.SetUserAgent(pNewUserAgent);
 
