@@ -65,6 +65,7 @@ namespace UnityEngine
 	public static partial class SystemInfo
 	{
 		public static string deviceName { get { return Environment.MachineName; } }
+		public static string deviceUniqueIdentifier { get { return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))); } }
 		public static string deviceModel { get { return "Headless"; } }
 		public static string operatingSystem { get { return StandIn.Player.Platform == RuntimePlatform.Android ? "Android OS 13" : Environment.OSVersion.ToString(); } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }

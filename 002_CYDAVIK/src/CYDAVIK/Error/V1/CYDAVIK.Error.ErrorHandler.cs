@@ -37,7 +37,10 @@ namespace CYDAVIK.Error.V1
                 // A null exception becomes the fixed text exception_is_null instead of failing on
                 // e.Message.
                 var exceptionCallstack = e != null ? e.Message + "\n" + e.StackTrace : "exception_is_null";
-                Debug.LogException(e);
+                if (e != null)
+                {
+                    Debug.LogException(e);
+                }
                 TrackError(errorCategory, errorType, resourceNameOrAnotherUniqueName, errorMessage, exceptionCallstack);
             }
             catch (Exception exception)
@@ -85,7 +88,7 @@ namespace CYDAVIK.Error.V1
                 string machineInfo = "uName : " + System.Environment.UserName;
                 machineInfo += "\nmName : " + System.Environment.MachineName;
 
-                machineInfo += "\ndeID: " + SystemInfo.deviceName;
+                machineInfo += "\ndeID: " + SystemInfo.deviceUniqueIdentifier;
                 machineInfo += "\ndName: " + SystemInfo.deviceName;
                 machineInfo += "\ndModel : " + SystemInfo.deviceModel;
 
