@@ -11,7 +11,7 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return 0;
         }
     }
 }
