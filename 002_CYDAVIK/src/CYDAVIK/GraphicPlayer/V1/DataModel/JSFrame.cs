@@ -26,7 +26,7 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
                 return false;
             }
             JSFrame other = (JSFrame)obj;
-            return index == other.index && opacity == other.opacity && x == other.x && y == other.y && width == other.width && height == other.height && matrix.Equals(other.matrix);
+            return index == other.index && opacity == other.opacity && x == other.x && y == other.y && width == other.width && height == other.height && System.Object.Equals(matrix, other.matrix);
         }
         public override int GetHashCode()
         {
