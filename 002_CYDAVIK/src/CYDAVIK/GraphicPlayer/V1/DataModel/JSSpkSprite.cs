@@ -38,9 +38,9 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
         public override int GetHashCode()
         {
             return
-                (this.spkArray == null ? 0 : this.spkArray.GetHashCode()) ^
+                (this.spkArray == null ? 0 : this.spkArray.Length.GetHashCode()) ^
                 (this.spkAudio == null ? 0 : this.spkAudio.GetHashCode()) ^
-                (this.spk == null ? 0 : this.spk.GetHashCode()) ^
+                (this.spk == null ? 0 : this.spk.Length.GetHashCode()) ^
                 this.spkAudioLength.GetHashCode();
         }
     }
