@@ -58,9 +58,9 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
                 this.hideFrame.GetHashCode() ^
                 this.appearFrame.GetHashCode() ^
                 this.frameRate.GetHashCode() ^
-                (this.images == null ? 0 : this.images.GetHashCode()) ^
-                (this.frames == null ? 0 : this.frames.GetHashCode()) ^
-                (this.events == null ? 0 : this.events.GetHashCode());
+                (this.images == null ? 0 : this.images.Length.GetHashCode()) ^
+                (this.frames == null ? 0 : this.frames.Length.GetHashCode()) ^
+                (this.events == null ? 0 : this.events.Length.GetHashCode());
         }
 
         public override string ToString()
