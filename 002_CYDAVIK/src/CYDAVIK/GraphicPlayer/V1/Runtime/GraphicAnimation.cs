@@ -25,7 +25,7 @@ namespace CYDAVIK.GraphicPlayer.V1.Runtime
             GraphicCamera cam = GraphicCamera.Create(p_layerNumber);
             cam.transform.SetParent(m_gp.transform);
             cam.GetComponent<Camera>().targetTexture = p_renderTexture;
-            (m_gp.transform.position) = new Vector3(GraphicPlayer.lastID * 100, m_gp.transform.position.y,
+            (m_gp.transform.position) = new Vector3(m_id * 100, m_gp.transform.position.y,
                 m_gp.transform.position.z);
         }
 
