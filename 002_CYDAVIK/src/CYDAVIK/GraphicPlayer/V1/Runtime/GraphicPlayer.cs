@@ -97,6 +97,7 @@ namespace CYDAVIK.GraphicPlayer.V1.Runtime
         {
             m_currentTime = p_frameNumber*(1f/m_jsAnimationData.frameRate);
             m_currentFrame = p_frameNumber;
+            m_playing = true;
         }
 
         public void GoToAndStop(int p_frameNumber)
@@ -214,10 +215,11 @@ namespace CYDAVIK.GraphicPlayer.V1.Runtime
 
         void VerifyEvents()
         {
-            for (int i = 0; i < m_attachedEvents.Count; i++)
+            List<GraphicAnimationEvent> events = new List<GraphicAnimationEvent>(m_attachedEvents);
+            for (int i = 0; i < events.Count; i++)
             {
-                GraphicAnimationEvent ev = m_attachedEvents[i];
-                switch (m_attachedEvents[i].m_eventType)
+                GraphicAnimationEvent ev = events[i];
+                switch (ev.m_eventType)
                 {
                     case GraphicAnimationEventParams.GraphicEventType.ANIMATION_COMPLETE_EVENT:
                         if (m_currentFrame == m_animationData.FrameNumber - 1)
