@@ -62,9 +62,9 @@ namespace CYDAVIK.GraphicPlayer.V1.Util
                     return false;
                 }
 
-                if (src[pair.Key].GetType().IsArray)
+                if (src[pair.Key] != null && src[pair.Key].GetType().IsArray)
                 {
-                    if (!(src[pair.Key] as object[]).ContentEquals(dst[pair.Key] as object[]))
+                    if (!ToObjectArray(src[pair.Key]).ContentEquals(ToObjectArray(dst[pair.Key])))
                     {
                         Debug.Log(string.Format("content of arryas with  key[{0}] are different", pair.Key));
                         return false;
@@ -81,6 +81,25 @@ namespace CYDAVIK.GraphicPlayer.V1.Util
             }
 
             return true;
+        }
+
+        private static object[] ToObjectArray(object value)
+        {
+            var objects = value as object[];
+            var array = value as System.Array;
+            if (objects != null || array == null)
+            {
+                return objects;
+            }
+
+            var result = new object[array.Length];
+            int i = 0;
+            foreach (var item in array)
+            {
+                result[i++] = item;
+            }
+
+            return result;
         }
     }
 }
