@@ -51,7 +51,7 @@ namespace CYDAVIK.MovieTheater.V1
         private List<string> m_currentActivitiesCids = new List<string>();
         private List<string> m_currentActivitiesTypes = new List<string>();
         private float m_dir = 0;
-        private Texture2D m_textureBlank = new Texture2D(10, 10);
+        private Texture2D m_textureBlank = null;
         private Coroutine m_growPlayAll = null;
 
         private bool m_pageLoadFinish = false;
@@ -64,6 +64,8 @@ namespace CYDAVIK.MovieTheater.V1
         protected override void Awake()
         {
             base.Awake();
+
+            m_textureBlank = new Texture2D(10, 10);
 
             m_isLowMemDevice = IsLowMemDevice();
 
@@ -140,9 +142,18 @@ namespace CYDAVIK.MovieTheater.V1
             {
                 yield return www;
 
+                if (!string.IsNullOrEmpty(www.error)) yield break;
+
                 MovieTheaterPagePayload payload = JsonConvert.DeserializeObject<MovieTheaterPagePayload>(www.text);
 
+                if (payload == null) yield break;
+
                 m_pageMap.Add(payload.id, payload);
+
+                if (m_isLowMemDevice && payload.id == m_currentPage.ToString())
+                {
+                    LoadPage_AfterImageLoaded(payload.id);
+                }
 
                 foreach (KeyValuePair<string, ActivityInfo> kvp in payload.activityInfo)
                 {
@@ -180,7 +191,7 @@ namespace CYDAVIK.MovieTheater.V1
         void LoadPage_AfterImageLoaded(string id)
         {
 
-            if (m_activityButton != null && m_pageMap.Count > 0)
+            if (m_activityButton != null && m_pageMap.ContainsKey(id))
             {
 
                 m_currentPage = id.ToInt();
@@ -389,6 +400,10 @@ namespace CYDAVIK.MovieTheater.V1
             if (!m_buttonIconsMap.ContainsKey(cid))
             {
                 m_buttonIconsMap.Add(cid.ToString(), texture);
+            }
+            else
+            {
+                Destroy(texture);
             }
         }
 
