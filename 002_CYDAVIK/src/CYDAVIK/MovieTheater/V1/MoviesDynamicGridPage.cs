@@ -300,7 +300,7 @@ namespace CYDAVIK.MovieTheater.V1
         {
             GridLayoutGroup layoutGroup = container.GetComponent<GridLayoutGroup>();
 
-            float x = layoutGroup.spacing.x;
+            float x = layoutGroup.spacing.y;
             float y = layoutGroup.cellSize.y;
             float rows = Mathf.Ceil((float)m_buttonsList[id].Count / (float)layoutGroup.constraintCount);
             float newHeight = y * (rows + 3) + (rows * x) ;
