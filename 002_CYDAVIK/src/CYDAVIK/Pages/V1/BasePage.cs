@@ -231,7 +231,7 @@ namespace CYDAVIK.Pages.V1
         {
             //get a list of all the unique button names from left to right
             List<ButtonHandler> uniqueButtonHandlers = GetFirstInstanceOfEachUniqueButtonName();
-            uniqueButtonHandlers.Sort((a, b) => Mathf.FloorToInt(a.transform.position.x - b.transform.position.x));
+            uniqueButtonHandlers.Sort((a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
 
             for (int i = 0; i < uniqueButtonHandlers.Count; ++i)
             {
