@@ -96,7 +96,7 @@ namespace CYDAVIK.Pages.V1
 
     public virtual void AddAdditionalData(BasePageContent basePageContent)
     {
-      if (basePageContent.m_baseParameters != null)
+      if (basePageContent != null && basePageContent.m_baseParameters != null)
       {
         HandleBaseParameters(basePageContent.m_baseParameters);
       }
