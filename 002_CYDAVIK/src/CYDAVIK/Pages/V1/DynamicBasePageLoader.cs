@@ -37,7 +37,7 @@ namespace CYDAVIK.Pages.V1
             m_mainUIAssetSource = assetSource;
             m_mainUIBundleKey = assetBundleKey;
             m_mainUIBundlePackageName = bundlePackageName;
-            m_mainUIPrefabName = bundlePackageName;
+            m_mainUIPrefabName = prefabName;
             m_additionalContentJson = additionalJsonName;
             m_pendingContent = 0;
             m_loadedContent = new Dictionary<AdditionalContent, GameObject>();
@@ -125,6 +125,11 @@ namespace CYDAVIK.Pages.V1
                             m_pendingContent++;
                         }
                     }
+
+                    if (m_pendingContent == 0)
+                    {
+                        StartCoroutine(OnAllPendingContentInstantiated());
+                    }
                 }
                 else
                 {
@@ -142,6 +147,11 @@ namespace CYDAVIK.Pages.V1
             if (!isSuccess)
             {
                 Debug.LogErrorFormat("Could not instantiate game object from {0} - {1}", goRequest.bundleName, goRequest.assetName);
+                m_pendingContent--;
+                if (m_pendingContent == 0)
+                {
+                    StartCoroutine(OnAllPendingContentInstantiated());
+                }
                 return;
             }
 
@@ -158,6 +168,11 @@ namespace CYDAVIK.Pages.V1
             if (hierarchyPath == null)
             {
                 Debug.LogError("DynamicBasePageLoader, Hierarchy path not found");
+                UnityEngine.Object.Destroy(gameObject);
+                if (m_pendingContent == 0)
+                {
+                    StartCoroutine(OnAllPendingContentInstantiated());
+                }
                 return;
             }
             gameObject.transform.SetParent(hierarchyPath, false);
