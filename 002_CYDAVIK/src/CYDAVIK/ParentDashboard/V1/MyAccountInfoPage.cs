@@ -495,31 +495,32 @@ namespace CYDAVIK.ParentDashboard.V1
 		}
 
 		/// <summary>
-		/// Toggles first so DisableOtherDropdowns sees the new IsActive value, then clears all
-		/// input fields, which also drops any half-typed entries in the section being closed.
+		/// Toggles first so DisableOtherDropdowns sees the new IsActive value; all input fields are
+		/// cleared before it runs so their color reset does not undo the dimming, which also drops
+		/// any half-typed entries in the section being closed.
 		/// </summary>
 		void OnPasswordChevronClicked()
 		{
 			PasswordToggle.OnClicked();
-			DisableOtherDropdowns(PASSWORD_CHEVRON_NAME);
-
 			InitAllInputFields();
+
+			DisableOtherDropdowns(PASSWORD_CHEVRON_NAME);
 		}
 
 		void OnEmailChevronClicked()
 		{
 			EmailToggle.OnClicked();
-			DisableOtherDropdowns(EMAIL_CHEVRON_NAME);
-
 			InitAllInputFields();
+
+			DisableOtherDropdowns(EMAIL_CHEVRON_NAME);
 		}
 
 		void OnPhoneNumberChevronClicked()
 		{
 			PhoneNumberToggle.OnClicked();
-			DisableOtherDropdowns(PHONE_NUMBER_CHEVRON_NAME);
-
 			InitAllInputFields();
+
+			DisableOtherDropdowns(PHONE_NUMBER_CHEVRON_NAME);
 		}
 
 		void ResetColorStates()
@@ -721,6 +722,15 @@ namespace CYDAVIK.ParentDashboard.V1
 
 		private void OnPasswordValidatedError(IEndpointError error)
 		{
+			if(error.ResponseErrors() != null && error.ResponseErrors().Count > 0 && !string.IsNullOrEmpty(error.ResponseErrors()[0].errorMessage))
+			{
+				Debug.LogError(error.ResponseErrors()[0].errorMessage);
+			}
+			else
+			{
+				Debug.LogError("Password validation request failed.");
+			}
+			SetPasswordErrorText("Unable to verify your password. Please try again.");
 			FinishOnPasswordValidated();
 		}
 
