@@ -77,7 +77,7 @@ namespace CYDAVIK.ParentDashboard.V1
                     childPage.InitPage();
                 }
 
-                if (m_pagesLoaded)
+                if (m_pagesLoaded && m_currentPage != command.m_page)
                 {
                     pages[m_currentPage].gameObject.SetActive(false);
                 }
