@@ -64,6 +64,7 @@ namespace Tests
 
 			Assert.NotNull(GameObject.Find("ImageBG_CN"));
 			Click("LanguageToggle");
+			Assert.False(CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing(), "the loading indicator stays up after the language toggle");
 			Assert.Null(GameObject.Find("ImageBG_CN"));
 			Assert.NotNull(GameObject.Find("ImageBG_EN"));
 

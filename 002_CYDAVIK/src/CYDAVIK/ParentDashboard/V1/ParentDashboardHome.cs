@@ -372,6 +372,7 @@ namespace CYDAVIK.ParentDashboard.V1
             global::Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.ToggleLanguage_parent_dashboard();
             yield return null;
             SetTranslationToggle(global::Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.currentLanguage_parent_dashboard);
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
         }        
     }
 }
