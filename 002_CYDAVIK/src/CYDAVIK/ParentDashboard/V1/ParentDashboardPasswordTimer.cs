@@ -92,7 +92,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
         void Update()
         {
-            if (Input.touchCount > 0)
+            if (Input.touchCount > 0 || Input.mousePosition != m_lastMousePos)
             {
                 SetLastFocusTime();
             }
