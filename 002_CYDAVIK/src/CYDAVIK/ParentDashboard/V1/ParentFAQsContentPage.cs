@@ -156,7 +156,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
                   string currentTitle = string.Empty;
 
                   foreach (Faq faqItem in CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetDefaultLanguageFAQContentData.faqs) {
-                    if (faqItem.analyticsId == p_data.analyticsId) {
+                    if (faqItem.analyticsId == p_data.analyticsId && faqItem.elements != null && i < faqItem.elements.Count && faqItem.elements[i] != null && faqItem.elements[i].videoContent != null) {
                       currentTitle = faqItem.elements[i].videoContent.title;
                     }
                   }
