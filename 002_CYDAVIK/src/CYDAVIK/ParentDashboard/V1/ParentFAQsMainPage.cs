@@ -100,6 +100,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
         AddFaq(faqData);
       }
 
+      Destroy(m_questionPrefab);
       m_questionPrefab = null;
     }
 
