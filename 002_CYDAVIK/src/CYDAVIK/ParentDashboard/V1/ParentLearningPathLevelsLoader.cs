@@ -67,7 +67,7 @@ namespace CYDAVIK.ParentDashboard.V1
                     pagesInPage[pageIndex].InitPage();
                 }
 
-                if (m_pagesLoaded)
+                if (m_pagesLoaded && m_currentPage != command.m_page)
                     pages[m_currentPage].gameObject.SetActive(false);
 
                 m_currentPage = command.m_page;
