@@ -30,6 +30,8 @@ namespace CYDAVIK.ParentDashboard.V1
         Dictionary<string, System.Action> m_childActions;
         Dictionary<string, ToggleButtonAnimatorController> m_toggleButtons;
         Button m_clothingLearnMoreBtn = null;
+        bool m_savedClothingBoy;
+        bool m_savedClothingGirl;
 
 
         private ToggleButtonAnimatorController BoysToggle {
@@ -318,6 +320,8 @@ namespace CYDAVIK.ParentDashboard.V1
         void UpdateApi() {
             SetUserSettingsInput.Required required = new SetUserSettingsInput.Required(UserDataManager.instance.CurrentMasterUserSettings.memberID);
             SetUserSettingsInput.Optional optional = new SetUserSettingsInput.Optional();
+            m_savedClothingBoy = UserDataManager.instance.CurrentMasterUserSettings.clothingBoy;
+            m_savedClothingGirl = UserDataManager.instance.CurrentMasterUserSettings.clothingGirl;
             if (GirlsToggle.IsDirty) {
                 bool girlClothing = (GirlsToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On) ? true : false;
                 UserDataManager.instance.CurrentMasterUserSettings.clothingGirl = girlClothing;
@@ -356,6 +360,12 @@ namespace CYDAVIK.ParentDashboard.V1
         void OnSetUserSettingsError(IEndpointError error)
         {
             Debug.Log("OnSetUserSettingsError | error contents: " + error.ToString());
+            UserDataManager.instance.CurrentMasterUserSettings.clothingBoy = m_savedClothingBoy;
+            UserDataManager.instance.CurrentMasterUserSettings.clothingGirl = m_savedClothingGirl;
+            SetToggleStateToApi(BoysToggle, m_savedClothingBoy, false);
+            SetToggleStateToApi(GirlsToggle, m_savedClothingGirl, false);
+            GirlsToggle.ResetDirty();
+            BoysToggle.ResetDirty();
         }
         
     }
