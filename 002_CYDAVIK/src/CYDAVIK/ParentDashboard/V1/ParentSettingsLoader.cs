@@ -82,7 +82,7 @@ namespace CYDAVIK.ParentDashboard.V1
                     groupedPage.InitPage();
                 }
 
-                if (m_pagesLoaded)
+                if (m_pagesLoaded && m_currentPage != command.m_page)
                 {
                     pages[m_currentPage].gameObject.SetActive(false);
                 }
