@@ -294,6 +294,28 @@ namespace CYDAVIK.ParentDashboard.V1
         private void OnSetUserSettingsError(IEndpointError error)
         {
             Debug.Log("OnSetUserSettingsError | error contents: " + error.ToString());
+
+            if (LanguageToggle != null && LanguageToggle.IsDirty)
+            {
+                bool oldValue = (LanguageToggle.ToggleState != ToggleButtonAnimatorController.ToggleStateValues.On);
+                if (UserDataManager.instance.CurrentMasterUserSettings != null)
+                {
+                    UserDataManager.instance.CurrentMasterUserSettings.allowLangToggle = oldValue;
+                }
+                LanguageToggle.SetToggleState(oldValue ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off, false);
+                LanguageToggle.ResetDirty();
+            }
+
+            if (SpendingTicketsToggle != null && SpendingTicketsToggle.IsDirty)
+            {
+                bool oldValue = (SpendingTicketsToggle.ToggleState != ToggleButtonAnimatorController.ToggleStateValues.On);
+                if (UserDataManager.instance.CurrentMasterUserSettings != null)
+                {
+                    UserDataManager.instance.CurrentMasterUserSettings.allowSpendTickets = oldValue;
+                }
+                SpendingTicketsToggle.SetToggleState(oldValue ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off, false);
+                SpendingTicketsToggle.ResetDirty();
+            }
         }
 
         private ToggleButtonAnimatorController GetToggle(string name)
