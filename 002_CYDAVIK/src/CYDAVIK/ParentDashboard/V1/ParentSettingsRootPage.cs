@@ -275,7 +275,7 @@ namespace CYDAVIK.ParentDashboard.V1
 			{
 				GetAssetsPayload payload = data.m_payload;
 
-				m_audioAssets = payload.m_assets[ASSETS_KEY];
+				m_audioAssets = payload.m_assets.ContainsKey(ASSETS_KEY) ? payload.m_assets[ASSETS_KEY] : null;
 
 			}
 			else
