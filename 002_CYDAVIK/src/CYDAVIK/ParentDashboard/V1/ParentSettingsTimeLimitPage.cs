@@ -150,7 +150,7 @@ public class ParentSettingsTimeLimitPage : GroupedPage, ISynapseListener<NativeB
 
         m_apiOverride = true;
         UpdateAPI();
-        while (((SelectedHours != GetHoursAPI) &&
+        while (((SelectedHours != GetHoursAPI) ||
             (SelectedMinutes != GetMinutesAPI))
             || (GetHoursAPI == 0 && GetMinutesAPI == 0))
         {
@@ -230,7 +230,7 @@ public class ParentSettingsTimeLimitPage : GroupedPage, ISynapseListener<NativeB
                 SetMinutes(GetMinutesAPI);
             }
         }
-        while (((SelectedHours != GetHoursAPI) &&
+        while (((SelectedHours != GetHoursAPI) ||
             (SelectedMinutes != GetMinutesAPI))
             || (GetHoursAPI == 0 && GetMinutesAPI == 0))
         {
@@ -469,6 +469,7 @@ public class ParentSettingsTimeLimitPage : GroupedPage, ISynapseListener<NativeB
                 if (setting.memberID == userSettings.memberID)
                 {
                     setting.siteTimeLimitMinutes = userSettings.siteTimeLimitMinutes;
+                    setting.siteTimeLimitActive = userSettings.siteTimeLimitActive;
                 }
             }
 
@@ -495,6 +496,7 @@ public class ParentSettingsTimeLimitPage : GroupedPage, ISynapseListener<NativeB
             if (m_analyticsKVP.Keys.Count > 0)
             {
                 AnalyticsReceiver.instance.LogEvent(new CustomAnalyticsEvent("@familySettings:timeLimitsChanged:" + UserDataManager.instance.SelectedIsParentAsString, m_analyticsKVP));
+                m_analyticsKVP = new Dictionary<string, string>();
             }
         }
         if (sendNativeBack)
