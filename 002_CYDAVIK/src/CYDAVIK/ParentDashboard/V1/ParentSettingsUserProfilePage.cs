@@ -193,7 +193,7 @@ namespace CYDAVIK.ParentDashboard.V1
         private IEnumerator SetDateTextCoroutine(string year)
         {
             // Hold off so we can grab the translated string
-            string month = ((Months)UserDataManager.instance.CurrentMasterUserSettings.dobMonth).ToString();
+            string month = GetBirthMonth ?? "July";
             GameObject item = null;
 
             while(item == null)
@@ -266,7 +266,7 @@ namespace CYDAVIK.ParentDashboard.V1
             get
             {
                 string birthMonth = null;
-                if (UserDataManager.instance.CurrentMasterUserSettings != null)
+                if (UserDataManager.instance.CurrentMasterUserSettings != null && Enum.IsDefined(typeof(Months), UserDataManager.instance.CurrentMasterUserSettings.dobMonth))
                 {
                     birthMonth = ((Months)UserDataManager.instance.CurrentMasterUserSettings.dobMonth).ToString();
                 }
@@ -789,6 +789,7 @@ namespace CYDAVIK.ParentDashboard.V1
                     else
                     {
                         Debug.LogError("Invalid year when populating birth years ParentSettingsUserProfilePage");
+                        break;
                     }
                 }
             }
