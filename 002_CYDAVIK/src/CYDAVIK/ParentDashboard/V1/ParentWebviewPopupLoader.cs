@@ -80,6 +80,10 @@ namespace CYDAVIK.ParentDashboard.V1
 
                 Load(p_webviewPopup, p_horizontalPrefab, color);
             }
+            else
+            {
+                Load(p_webviewPopup, p_horizontalPrefab);
+            }
         }
 
         public void Load(ParentWebviewPopups p_webviewPopup, bool p_horizontalPrefab = true, Color? p_backBtnColor = null)
