@@ -70,7 +70,7 @@ namespace CYDAVIK.Puzzles.V1.Audio
 
                 for(int j = 0; j < split.Length; j++)
                 {
-                    if(split[j].Length == 1 && split[j].Contains("-"))
+                    if(split[j].Length == 1 && split[j].Contains("-") && j + 1 < split.Length)
                     {
                         split[j + 1] = split[j] + " " + split[j + 1];
                         split[j] = split[j + 1];
@@ -146,7 +146,7 @@ namespace CYDAVIK.Puzzles.V1.Audio
                     m_gotoIndex.text = m_indexer.ToString();
                 }
 
-                m_charIndexer = m_clearHighlighting ? m_charIndexer += m_words[m_indexer - 1].Length : m_charIndexer += (m_words[m_indexer].Length + m_colorHex.Length);
+                m_charIndexer = m_clearHighlighting ? m_charIndexer += m_words[m_indexer - 1].Length + 1 : m_charIndexer += (m_words[m_indexer - 1].Length + m_colorHex.Length + "</color>".Length + 1);
                 HighlightWord(m_indexer);
             }
         }
@@ -156,7 +156,7 @@ namespace CYDAVIK.Puzzles.V1.Audio
             if(m_indexer > 0)
             {
                 ClearHighlighting(m_indexer);
-                m_charIndexer = m_clearHighlighting ? m_charIndexer -= m_words[m_indexer - 1].Length : m_charIndexer -= (m_words[m_indexer].Length + m_colorHex.Length);
+                m_charIndexer = m_clearHighlighting ? m_charIndexer -= m_words[m_indexer - 1].Length + 1 : m_charIndexer -= (m_words[m_indexer - 1].Length + m_colorHex.Length + "</color>".Length + 1);
                 m_indexer--;
 
                 if(m_gotoIndex)
@@ -185,7 +185,7 @@ namespace CYDAVIK.Puzzles.V1.Audio
 
                 foreach(var word in list)
                 {
-                    m_charIndexer += word.Length;
+                    m_charIndexer += word.Length + 1;
                 }
                 HighlightWord(m_indexer);
             }
@@ -193,9 +193,10 @@ namespace CYDAVIK.Puzzles.V1.Audio
 
         public void SkipTo(string index)
         {
-            if(index != string.Empty)
+            int parsed;
+            if(index != string.Empty && int.TryParse(index, out parsed))
             {
-                SkipTo(System.Convert.ToInt16(index));
+                SkipTo(parsed);
             }
         }
 
