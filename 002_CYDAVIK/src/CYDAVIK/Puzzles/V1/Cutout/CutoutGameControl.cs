@@ -211,6 +211,10 @@ namespace CYDAVIK.Puzzles.V1.Cutout {
         }
 
         protected void OnApiRequestUpdateGameResultId (CYDAVIKWebServicesResponse<StartCutoutActivityPayload<CutoutLevel>> apiResponse) {
+            if (apiResponse == null || !apiResponse.m_success || apiResponse.m_payload == null) {
+                OnErrorOccured ("Payload request failed. JSON string=" + JsonConvert.SerializeObject (apiResponse));
+                return;
+            }
             m_gameResultId = apiResponse.m_payload.m_game;
             SetupLevel (int.Parse (m_navigationParameters["level"]), true);
         }
