@@ -172,11 +172,11 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 				var position = Vector2.zero;
 				foreach (var piece in Pieces)
 				{
-					position.x += piece.worldPosition.x * piece.worldPosition.x;
-					position.y += piece.worldPosition.y * piece.worldPosition.y;
+					position.x += piece.worldPosition.x;
+					position.y += piece.worldPosition.y;
 				}
-				position.x = Mathf.Sqrt(position.x / m_pieces.Count);
-				position.y = Mathf.Sqrt(position.y / m_pieces.Count);
+				position.x = position.x / m_pieces.Count;
+				position.y = position.y / m_pieces.Count;
 
 				return position;
 			}
