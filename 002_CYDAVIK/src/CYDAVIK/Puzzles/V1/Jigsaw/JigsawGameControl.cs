@@ -250,6 +250,10 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
                 var puzzleTextureRef = new Ref<Texture2D>();
                 yield return StartCoroutine(LoadUserArtTexture(activity.m_backgroundImagePath, puzzleTextureRef));
                 puzzleTexture = puzzleTextureRef.reference;
+                if (puzzleTexture == null)
+                {
+                    yield break;
+                }
             }
             else
             {
@@ -299,10 +303,13 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
             if (!string.IsNullOrEmpty(www.error))
             {
-                throw new Exception(string.Format("www error: {0}", www.error));
+                OnErrorOccured(string.Format("www error: {0}", www.error));
+                www.Dispose();
+                yield break;
             }
 
             textureRef.reference = www.texture;
+            www.Dispose();
         }
 
         private void OnBoardInitialized()
@@ -444,6 +451,12 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
         protected void OnApiRequestUpdateGameResultId(CYDAVIKWebServicesResponse<StartPuzzleActivityPayload<JigsawLevel>> apiResponse)
         {
+            if (!apiResponse.m_success)
+            {
+                OnErrorOccured(JsonConvert.SerializeObject(apiResponse));
+                return;
+            }
+
             m_gameResultId= apiResponse.m_payload.m_game;
         }
 
@@ -582,7 +595,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
             siblings = newsiblingsArr;
 
-            for(int i = 0; i < dragitems.Length - 1; i++)
+            for(int i = 0; i < dragitems.Length; i++)
             {
                 dragitems[i].transform.SetSiblingIndex(siblings[i]);
             }
