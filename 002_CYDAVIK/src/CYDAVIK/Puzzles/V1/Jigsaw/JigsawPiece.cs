@@ -410,14 +410,14 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
                 movePieceBackBy.x = screenWidthMargin - pieceHorizontalSize * (1 - distanceFromPivotOnXAixs) - localPiecePoint.x;
             }
             //top
-            if (localPiecePoint.y > screenHeightMargin - pieceVerticalSize * distanceFromPivotOnYAixs)
+            if (localPiecePoint.y > screenHeightMargin - pieceVerticalSize * (1 - distanceFromPivotOnYAixs))
             {
-                movePieceBackBy.y = screenHeightMargin - pieceVerticalSize * distanceFromPivotOnYAixs - localPiecePoint.y;
+                movePieceBackBy.y = screenHeightMargin - pieceVerticalSize * (1 - distanceFromPivotOnYAixs) - localPiecePoint.y;
             }
             //bottom
-            if (localPiecePoint.y < -screenHeightMargin + pieceVerticalSize * (1 - distanceFromPivotOnYAixs))
+            if (localPiecePoint.y < -screenHeightMargin + pieceVerticalSize * distanceFromPivotOnYAixs)
             {
-                movePieceBackBy.y = -screenHeightMargin + pieceVerticalSize * (1 - distanceFromPivotOnYAixs) - localPiecePoint.y;
+                movePieceBackBy.y = -screenHeightMargin + pieceVerticalSize * distanceFromPivotOnYAixs - localPiecePoint.y;
             }
 
             m_rectTransform.anchoredPosition += movePieceBackBy;
