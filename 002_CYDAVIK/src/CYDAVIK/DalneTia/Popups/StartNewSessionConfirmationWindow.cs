@@ -55,9 +55,8 @@ namespace CYDAVIK.DalneTia.Popups
             if ( UserDataManager.instance.GetCurrentUser().m_id != lAccountMasterID )
             {
                 WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<UserDataModel>>(CHANGE_USER_ENDPOINT, lArguments, OnChangeUser, null, null);
+                StudentHomepageControl.instance.m_changingUser = true;
             }
-
-            StudentHomepageControl.instance.m_changingUser = true;
         }
 
 
