@@ -150,7 +150,7 @@ namespace CYDAVIK.Classroom.V1
 
             BundleStorage.GetGameObjectCallback _callback = (bool isSuccess, GameObject obj, CYDAVIK.Assets.V2.AssetBundleRequest gameObjectFromBundle) =>
             {
-                if (obj != null)
+                if (obj != null && obj.GetComponent<Classroom>() != null)
                 {
                     Classroom classroomS = obj.GetComponent<Classroom>();
                     classroomS.m_type = classroomType;
