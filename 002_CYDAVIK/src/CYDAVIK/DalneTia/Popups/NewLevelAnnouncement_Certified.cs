@@ -231,9 +231,14 @@ namespace CYDAVIK.DalneTia.Popups
 
             if (filePath.Contains("://"))
             {
-                WWW www = new WWW(filePath);
-                yield return www;
-                textureToUse = www.texture;
+                using (WWW www = new WWW(filePath))
+                {
+                    yield return www;
+                    if (string.IsNullOrEmpty(www.error))
+                    {
+                        textureToUse = www.texture;
+                    }
+                }
             }
 
             if (textureToUse != null)
