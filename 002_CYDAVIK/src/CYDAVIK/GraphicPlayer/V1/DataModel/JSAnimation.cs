@@ -116,13 +116,13 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
                 totalFrames.GetHashCode() ^
                 frameRate.GetHashCode() ^
                 buildTime.GetHashCode() ^
-                (sprites == null ? 0 : sprites.GetHashCode()) ^
-                (events == null ? 0 : events.GetHashCode()) ^
-                (depthArray == null ? 0 : depthArray.GetHashCode()) ^
-                (sequences == null ? 0 : sequences.GetHashCode()) ^
-                (allSound == null ? 0 : allSound.GetHashCode()) ^
-                (audio == null ? 0 : audio.GetHashCode()) ^
-                (allImages == null ? 0 : allImages.GetHashCode())
+                (sprites == null ? 0 : sprites.Length.GetHashCode()) ^
+                (events == null ? 0 : events.Length.GetHashCode()) ^
+                (depthArray == null ? 0 : depthArray.Count.GetHashCode()) ^
+                (sequences == null ? 0 : sequences.Length.GetHashCode()) ^
+                (allSound == null ? 0 : allSound.Length.GetHashCode()) ^
+                (audio == null ? 0 : audio.Length.GetHashCode()) ^
+                (allImages == null ? 0 : allImages.Length.GetHashCode())
             ;
         }
     }
