@@ -74,7 +74,7 @@ namespace CYDAVIK.DalneTia.ReadToMe
 
 			string continueUrl = string.Empty;
 
-            if (response != null && response.m_payload != null && response.m_payload.activityInfo != null &&  response.m_payload.activityInfo[response.m_payload.nextCidInBlock] != null && !string.IsNullOrEmpty(response.m_payload.activityInfo[response.m_payload.nextCidInBlock].m_url))
+            if (response != null && response.m_payload != null && response.m_payload.activityInfo != null &&  response.m_payload.activityInfo.ContainsKey(response.m_payload.nextCidInBlock) && response.m_payload.activityInfo[response.m_payload.nextCidInBlock] != null && !string.IsNullOrEmpty(response.m_payload.activityInfo[response.m_payload.nextCidInBlock].m_url))
 				continueUrl = response.m_payload.activityInfo[response.m_payload.nextCidInBlock].m_url;
 
 			int numOfTickets = 0;

@@ -561,10 +561,11 @@ namespace CYDAVIK.BookPlayer.V1.Book{
 					sendTo += "&bid=" + SceneLoader.instance.navigateParameters["bid"];
 				}
 			}
-			else if (response.m_payload.nextMemberLessonActivityId != 0 && response.m_payload.activityInfo != null)
+			else if (response.m_payload.nextMemberLessonActivityId != 0 && response.m_payload.activityInfo != null && response.m_payload.activityInfo.ContainsKey(response.m_payload.nextMemberLessonActivityId))
 			{
 				sendTo = response.m_payload.activityInfo[response.m_payload.nextMemberLessonActivityId].m_url;
-				UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.SiteRootUrl), "member_lesson_id", SceneLoader.instance.navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
+				if (SceneLoader.instance.navigateParameters.ContainsKey("member_lesson_id"))
+					UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(WebServicesWrapper.DomainKey.SiteRootUrl), "member_lesson_id", SceneLoader.instance.navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
 			}
 			else if (SceneLoader.instance.navigateParameters.ContainsKey("continueTo") && !string.IsNullOrEmpty(SceneLoader.instance.navigateParameters["continueTo"]))
 			{
