@@ -897,7 +897,7 @@ namespace CYDAVIK.DalneTia.Webview
         public void OnReceivedMessage(UniWebView webView, UniWebViewMessage message)
         {
             string rawMessage = message.rawMessage;
-            Debug.LogWarning("<color=#ff00ffff>OnReceivedMessage</color> rawMessage = " + rawMessage);
+            Debug.LogWarning("<color=#ff00ffff>OnReceivedMessage</color> rawMessage = " + (rawMessage.Contains("password") ? "<hidden>" : rawMessage));
 
             string[] rawMessageValueArray = rawMessage.Split(":".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
