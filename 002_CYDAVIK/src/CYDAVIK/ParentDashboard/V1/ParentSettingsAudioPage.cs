@@ -226,6 +226,20 @@ namespace CYDAVIK.ParentDashboard.V1
         void OnSetUserSettingsError(IEndpointError error)
         {
             Debug.Log("OnSetUserSettingsError | error contents: " + error.ToString());
+
+            if (MusicToggle.IsDirty)
+            {
+                MusicToggle.SetToggleState(MusicToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On, false);
+                UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic = (MusicToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On);
+                MusicToggle.ResetDirty();
+            }
+
+            if (TicketMachineSoundToggle.IsDirty)
+            {
+                TicketMachineSoundToggle.SetToggleState(TicketMachineSoundToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On, false);
+                UserDataManager.instance.CurrentMasterUserSettings.audioTicketEffects = (TicketMachineSoundToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.Off);
+                TicketMachineSoundToggle.ResetDirty();
+            }
         }
 
         ToggleButtonAnimatorController MusicToggle
