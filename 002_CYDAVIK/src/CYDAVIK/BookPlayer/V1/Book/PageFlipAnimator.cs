@@ -553,7 +553,10 @@ namespace CYDAVIK.BookPlayer.V1.Book
 				{
 					m_audioPlayer.Pause (false);
 
-					m_highlightPlayer.UpdateHighlights(m_bookData.Pages [m_currentFlip * 2].BreakPos.Value * 0.999f);
+					if (m_bookData.Pages [m_currentFlip * 2].BreakPos != null)
+					{
+						m_highlightPlayer.UpdateHighlights(m_bookData.Pages [m_currentFlip * 2].BreakPos.Value * 0.999f);
+					}
 				}
 				return true;
 			}
@@ -2714,7 +2717,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 			{
 				float l_time = m_audioPlayer.GetCurrentAudioTime ();
 
-				if (m_shouldPauseAfterPageFinish && !m_audioPlayer.m_disablePauseAfterPage)
+				if (m_shouldPauseAfterPageFinish && !m_audioPlayer.m_disablePauseAfterPage && m_bookData.Pages [m_currentFlip * 2].BreakPos != null)
 				{
 					float l_currentPause = m_bookData.Pages [m_currentFlip * 2].BreakPos.Value * 0.999f;
 
