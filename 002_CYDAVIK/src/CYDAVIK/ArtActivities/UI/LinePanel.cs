@@ -37,7 +37,7 @@ namespace CYDAVIK.ArtActivities.UI
 			var go = Object.Instantiate(Resources.Load(prefabName)) as GameObject;
 			go.name = containerName;
 			go.transform.SetParent(parent, false);
-			var panel = go.AddComponent<LinePanel>();
+			var panel = go.GetComponent<LinePanel>();
 			return panel;
 		}
 		

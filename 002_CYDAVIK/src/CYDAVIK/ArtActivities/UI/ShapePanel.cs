@@ -39,7 +39,7 @@ namespace CYDAVIK.ArtActivities.UI
             var go = Object.Instantiate(Resources.Load(prefabName)) as GameObject;
             go.name = containerName;
             go.transform.SetParent(parent, false);
-            var panel = go.AddComponent<ShapePanel>();
+            var panel = go.GetComponent<ShapePanel>();
             return panel;
         }
 

@@ -56,7 +56,7 @@ namespace CYDAVIK.ArtActivities.UI
 			container.name = containerName;
 			container.transform.SetParent(parent,false);
 			
-			ToolPanel toolPanel = container.AddComponent<ToolPanel>();
+			ToolPanel toolPanel = container.GetComponent<ToolPanel>();
 			return toolPanel;
 		}
 		

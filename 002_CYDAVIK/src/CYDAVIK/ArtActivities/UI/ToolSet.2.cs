@@ -168,7 +168,7 @@ namespace CYDAVIK.ArtActivities.UI
 			container.name = containerName;
 			container.transform.SetParent(parent,false);
 			
-			ToolSet toolSet = container.AddComponent<ToolSet>();
+			ToolSet toolSet = container.GetComponent<ToolSet>();
 			return toolSet;
 		}
 		
