@@ -74,7 +74,7 @@ namespace CYDAVIK.Core.V1.Scenes
 
             if (IsPersistantScene(sceneName))
             {
-                SceneLoader.instance.LoadScene(sceneName, command.OnComplete);
+                if (!SceneLoader.instance.LoadScene(sceneName, command.OnComplete)) SceneLoader.instance.IsLoadingProcessActive = false;
             }
             else
             {
