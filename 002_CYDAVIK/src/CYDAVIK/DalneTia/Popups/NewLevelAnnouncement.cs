@@ -84,7 +84,10 @@ namespace CYDAVIK.DalneTia.Popups
 
 		protected override void OnDestroy()
 		{
-			TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+			if (TranslationManager.instance != null)
+			{
+				TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+			}
 			UnityAudioPlayerController.instance.StopAllSounds();
 			if(m_RollOverCoroutine != null)
             {
