@@ -150,9 +150,9 @@ namespace CYDAVIK.Classroom.V1
 
             BundleStorage.GetGameObjectCallback _callback = (bool isSuccess, GameObject obj, CYDAVIK.Assets.V2.AssetBundleRequest gameObjectFromBundle) =>
             {
-                if (obj != null && obj.GetComponent<Classroom>() != null)
+                Classroom classroomS = obj != null ? obj.GetComponent<Classroom>() : null;
+                if (classroomS != null)
                 {
-                    Classroom classroomS = obj.GetComponent<Classroom>();
                     classroomS.m_type = classroomType;
                     classroomS.m_location = location;
                     classroomS.Initialize(level, teacherName, teacherAudio);
