@@ -34,6 +34,21 @@ public class ToggleButtonAnimatorController : ButtonAnimatorController
         m_dirty = false;
     }
 
+    /// <summary>
+    /// Undoes a tap the server refused: a dirty toggle goes back to its other state and is no longer
+    /// dirty. Returns whether there was a tap to undo.
+    /// </summary>
+    public bool RevertDirty()
+    {
+        if (!m_dirty)
+        {
+            return false;
+        }
+        SetActive(m_toggleState != ToggleStateValues.On, false);
+        m_dirty = false;
+        return true;
+    }
+
     void SetActive( bool value, bool updateDirty = true) {
         SetActiveObjects(value);
 

@@ -227,18 +227,14 @@ namespace CYDAVIK.ParentDashboard.V1
         {
             Debug.Log("OnSetUserSettingsError | error contents: " + error.ToString());
 
-            if (MusicToggle.IsDirty)
+            if (MusicToggle.RevertDirty())
             {
-                MusicToggle.SetToggleState(MusicToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On, false);
                 UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic = (MusicToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On);
-                MusicToggle.ResetDirty();
             }
 
-            if (TicketMachineSoundToggle.IsDirty)
+            if (TicketMachineSoundToggle.RevertDirty())
             {
-                TicketMachineSoundToggle.SetToggleState(TicketMachineSoundToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On ? ToggleButtonAnimatorController.ToggleStateValues.Off : ToggleButtonAnimatorController.ToggleStateValues.On, false);
                 UserDataManager.instance.CurrentMasterUserSettings.audioTicketEffects = (TicketMachineSoundToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.Off);
-                TicketMachineSoundToggle.ResetDirty();
             }
         }
 

@@ -295,26 +295,14 @@ namespace CYDAVIK.ParentDashboard.V1
         {
             Debug.Log("OnSetUserSettingsError | error contents: " + error.ToString());
 
-            if (LanguageToggle != null && LanguageToggle.IsDirty)
+            if (LanguageToggle != null && LanguageToggle.RevertDirty() && UserDataManager.instance.CurrentMasterUserSettings != null)
             {
-                bool oldValue = (LanguageToggle.ToggleState != ToggleButtonAnimatorController.ToggleStateValues.On);
-                if (UserDataManager.instance.CurrentMasterUserSettings != null)
-                {
-                    UserDataManager.instance.CurrentMasterUserSettings.allowLangToggle = oldValue;
-                }
-                LanguageToggle.SetToggleState(oldValue ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off, false);
-                LanguageToggle.ResetDirty();
+                UserDataManager.instance.CurrentMasterUserSettings.allowLangToggle = (LanguageToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On);
             }
 
-            if (SpendingTicketsToggle != null && SpendingTicketsToggle.IsDirty)
+            if (SpendingTicketsToggle != null && SpendingTicketsToggle.RevertDirty() && UserDataManager.instance.CurrentMasterUserSettings != null)
             {
-                bool oldValue = (SpendingTicketsToggle.ToggleState != ToggleButtonAnimatorController.ToggleStateValues.On);
-                if (UserDataManager.instance.CurrentMasterUserSettings != null)
-                {
-                    UserDataManager.instance.CurrentMasterUserSettings.allowSpendTickets = oldValue;
-                }
-                SpendingTicketsToggle.SetToggleState(oldValue ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off, false);
-                SpendingTicketsToggle.ResetDirty();
+                UserDataManager.instance.CurrentMasterUserSettings.allowSpendTickets = (SpendingTicketsToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On);
             }
         }
 
