@@ -4,7 +4,7 @@
  * until), KillCoroutines(tag), KillAllCoroutines. Coroutines advance once a frame on a hidden runner
  * object (made on first use, kept across scene loads): a yielded value at or below the local time
  * (e.g. 0) waits one frame, a larger one waits until the local time reaches it. The local time is the
- * sum of Time.deltaTime over the frames; a coroutine steps at most once a frame. Segment is the tree's own enum (002_CYDAVIK/src/MovementEffects).
+ * sum of Time.deltaTime over the frames; a coroutine steps at most once a frame. Segment is the tree's own enum (src/MovementEffects).
  */
 using System;
 using System.Collections.Generic;

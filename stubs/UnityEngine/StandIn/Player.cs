@@ -46,7 +46,7 @@ namespace UnityEngine.StandIn
 		public static bool QuitRequested { get; private set; }
 
 		/// <summary>The folder holding Resources/ and Scenes/: env CYDAVIK_ASSETS, else the first
-		/// "002_CYDAVIK/Assets" found walking up from the program's folder or the current folder.</summary>
+		/// "Assets" found walking up from the program's folder or the current folder.</summary>
 		public static string AssetsRoot
 		{
 			get
@@ -93,14 +93,14 @@ namespace UnityEngine.StandIn
 			{
 				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 				{
-					string candidate = Path.Combine(dir.FullName, "002_CYDAVIK", "Assets");
+					string candidate = Path.Combine(dir.FullName, "Assets");
 					if (Directory.Exists(candidate))
 					{
 						return candidate;
 					}
 				}
 			}
-			return Path.Combine(Environment.CurrentDirectory, "002_CYDAVIK", "Assets");
+			return Path.Combine(Environment.CurrentDirectory, "Assets");
 		}
 
 		/// <summary>Destroys every object (OnDisable/OnDestroy run), forgets the scenes, the clock, the queues, the input

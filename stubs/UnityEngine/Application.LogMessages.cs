@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: UnityEngine.Application's log message event (U2's part of Application; Debug raises it).
+// Stand-in for Unity's engine: UnityEngine.Application's log message event (Debug raises it).
 using System;
 
 namespace UnityEngine
