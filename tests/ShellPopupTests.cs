@@ -1,4 +1,4 @@
-// Issue 8's popups: change user (the family, the current child marked) and the logout it leads to, feature
+// The shell's popups: change user (the family, the current child marked) and the logout it leads to, feature
 // unavailable, feedback, forgotten password, teacher logout, level selection; each opened the way the app opens it.
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;

@@ -1,4 +1,4 @@
-// Issue 8's jobs: the shell's nav bar and options panel with the parent password gate, web view pages and the
+// The shell jobs: the shell's nav bar and options panel with the parent password gate, web view pages and the
 // site's calls to the app, popups, time limits and language; each from the start, after a login through the app.
 using System.Linq;
 using CYDAVIK.AppSession.V1;
@@ -15,8 +15,8 @@ namespace Tests
 {
 	public class ShellTests
 	{
-		/// <summary>From the start through the login page to the go-to scene, then (the student home page being
-		/// another issue's) to a web page through the app's own scene-load command, where the shell shows. beforeLogin runs
+		/// <summary>From the start through the login page to the go-to scene, then (the student home page having
+		/// tests of its own) to a web page through the app's own scene-load command, where the shell shows. beforeLogin runs
 		/// on the filled login form.</summary>
 		public static void LogInToAWebPage(System.Action beforeLogin = null)
 		{

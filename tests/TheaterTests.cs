@@ -1,4 +1,4 @@
-// Issue 11's movie theater: after a login, the page's scene-load call opens the theater, whose category pages come
+// The movie theater: after a login, the page's scene-load call opens the theater, whose category pages come
 // from get_navigation_build_by_key and the CDN; a video chosen opens TheaterVideo, which plays it with its lyrics and
 // glossary and reports its end.
 using System.Collections;

@@ -1,4 +1,4 @@
-// Stand-in for the app's web server: the media endpoints (issue 11): the sound recorder's uploads, kept per content
+// Stand-in for the app's web server: the media endpoints: the sound recorder's uploads, kept per content
 // id as base64 WAV in ServerState.AudioRecordings, and the movie theater's navigation build.
 using System;
 using Newtonsoft.Json.Linq;
