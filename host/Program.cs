@@ -116,10 +116,10 @@ namespace Host
 					Type(Find(space < 0 ? rest : rest.Substring(0, space)), space < 0 ? "" : rest.Substring(space + 1));
 					break;
 				case "drag":
-					string[] d = rest.Split(' ');
-					string[] at = string.Join(" ", d, 0, d.Length - 2).Split('@');
+					string[] words = rest.Split(' ');
+					string[] at = string.Join(" ", words, 0, words.Length - 2).Split('@');
 					string[] start = (at.Length > 1 ? at[1] : "0.5,0.5").Split(',');
-					Drag(Find(at[0]), float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture),
+					Drag(Find(at[0]), float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture),
 						float.Parse(start[0], CultureInfo.InvariantCulture), float.Parse(start[1], CultureInfo.InvariantCulture));
 					break;
 				case "hold":
