@@ -20,7 +20,7 @@ namespace Picker
 
 		private Transform Items
 		{
-			get { return content != null ? (Transform)content : transform; }
+			get { return content != null ? content : transform; }
 		}
 
 		public int ItemCount
