@@ -1,4 +1,4 @@
-// The account jobs: splash and kill switch, log in, session restore, log out, version wipe, analytics, placeholder
+// The account tests: splash and kill switch, log in, session restore, log out, version wipe, analytics, placeholder
 // pages; each from the start, through the app's own scenes and the server stand-in.
 using System.Linq;
 using CYDAVIK.AppSession.V1;

@@ -1,4 +1,4 @@
-// The art jobs: the drawing engine, the art toolbox and the colouring page, each from the start: log in, open the
+// The art tests: the drawing engine, the art toolbox and the colouring page, each from the start: log in, open the
 // activity the way the site does (a loadscene link with its cid), then use it as a child would.
 using CYDAVIK.Art.V1.PaintByMVC;
 using CYDAVIK.Art.V1.PaintingPages;

@@ -1,4 +1,4 @@
-// The landing jobs: the zoo and farm landings, their maps and animal pages with the fact player, the shopping plaza and
+// The landing tests: the zoo and farm landings, their maps and animal pages with the fact player, the shopping plaza and
 // its shops, the site map, the parameter button handlers and the debug options; each after a login, reached through
 // the app's own scene-load command and then by the pages' buttons.
 using Action = System.Action<Newtonsoft.Json.Linq.JObject>;

@@ -1,4 +1,4 @@
-// The language job: the shell's language button in a market with a localized language toggles every text
+// The language test: the shell's language button in a market with a localized language toggles every text
 // to translate on screen from the app's translation catalogs; a parent setting that forbids it shows the notice.
 using System.Reflection;
 using Core.Localization.LinguaFranca.Runtime;

@@ -1,4 +1,4 @@
-// The media jobs: the audio service and its mixer groups, the music keyboard, the sound recorder, the book player,
+// The media tests: the audio service and its mixer groups, the music keyboard, the sound recorder, the book player,
 // videos; each after a login through the app, reached by the code path that opens it.
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;

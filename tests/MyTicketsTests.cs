@@ -1,4 +1,4 @@
-// The My Tickets job: the balance and today's tickets, counting them, the shop links (the hamster and aquarium
+// The My Tickets test: the balance and today's tickets, counting them, the shop links (the hamster and aquarium
 // ones to the pets shop) and the back button;
 // after a login, the page reached by the app's own scene-load command (the way in belongs to the About Me page).
 using System.Linq;

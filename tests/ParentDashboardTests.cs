@@ -1,4 +1,4 @@
-// The parent dashboard jobs: the parent dashboard, from the start through the login page, then into the parent section with the
+// The parent dashboard tests: the parent dashboard, from the start through the login page, then into the parent section with the
 // app's own scene-load command (as the password gate sends it after a right password), against the server stand-in.
 using System;
 using System.Collections.Generic;

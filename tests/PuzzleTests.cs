@@ -1,4 +1,4 @@
-// The puzzle jobs: the jigsaw (from a server payload and from saved user art), the cutout, the ticket machine at the
+// The puzzle tests: the jigsaw (from a server payload and from saved user art), the cutout, the ticket machine at the
 // end of an activity and its buttons; each after a login, the puzzle scene reached by the app's own scene-load command.
 using System.Collections.Generic;
 using System.IO;

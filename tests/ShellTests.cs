@@ -1,5 +1,5 @@
-// The shell jobs: the shell's nav bar and options panel with the parent password gate, web view pages and the
-// site's calls to the app, popups, time limits and language; each from the start, after a login through the app.
+// The shell tests: the shell's nav bar and options panel with the parent password gate, and the helpers the web view,
+// shell popup, time-limit and language tests share; each from the start, after a login through the app.
 using System.Linq;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;

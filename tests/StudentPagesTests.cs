@@ -1,4 +1,4 @@
-// The student page jobs: the student homepage after a login, and the pages reached from it (classroom, subject page, basics,
+// The student page tests: the student homepage after a login, and the pages reached from it (classroom, subject page, basics,
 // teacher, About Me), each from the start through the app's own scenes and the server stand-in.
 using System;
 using System.Linq;

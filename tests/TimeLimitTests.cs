@@ -1,4 +1,4 @@
-// The time-limit job: the daily limit the start's UserTimeLimitController keeps, reported to the server each
+// The time-limit test: the daily limit the start's UserTimeLimitController keeps, reported to the server each
 // minute of play; the clock overlay and its time-left popup before the limit, the expired popup at the limit, and
 // the parent's password before disabling the limit for the child; the adjust-time popup and its confirmation.
 using System.Linq;

@@ -1,4 +1,4 @@
-// The web view jobs: site pages in the app's web view with the session cookies, as a scene and as a popup,
+// The web view tests: site pages in the app's web view with the session cookies, as a scene and as a popup,
 // blank-and-hide, the offline page and back through the web history; and the site's calls to the app.
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
