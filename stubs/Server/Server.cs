@@ -346,8 +346,7 @@ namespace StandIn.Server
 				return new JArray();
 			}
 			JToken token = JToken.Parse(text);
-			JArray array = token as JArray;
-			return array ?? new JArray(token);
+			return token as JArray ?? new JArray(token);
 		}
 
 		/// <summary>One API call as a handler sees it.</summary>
