@@ -23,7 +23,7 @@ namespace StandIn.Server
 			}
 			long id = State.NextGameResultId++;
 			State.GameResults[id] = new JObject { ["cid"] = (string)template["cid"], ["member_id"] = call.Session.UserId, ["state"] = "started" };
-			JObject payload = (JObject)((JObject)template["reply"]).DeepClone();
+			JObject payload = (JObject)template["reply"].DeepClone();
 			payload["engine_info"]["content_info"]["background_image_path"] = image;
 			payload["game_result_id"] = id;
 			return Ok(payload);
