@@ -66,8 +66,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			ToolContainer container = new ToolContainer();
 			container.id = containerId;
 			model.toolbox.Add(container);
-			BucketTool bucket = new BucketTool(0);
-			container.Add(bucket);
+			container.Add(new BucketTool(0));
 		}
 	}
 
