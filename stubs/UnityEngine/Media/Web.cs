@@ -46,8 +46,7 @@ namespace UnityEngine
 				AssetBundle cached;
 				if (s_bundleCache.TryGetValue(key, out cached) && cached != null && !cached.m_unloaded)
 				{
-					WWW hit = new WWW(url, cached);
-					return hit;
+					return new WWW(url, cached);
 				}
 			}
 			WWW www = new WWW(url);
