@@ -46,7 +46,7 @@ namespace CYDAVIK.Classroom.SubjectPage
                         {
                             throw new Exception("Cannot instantiate SpriteStorage");
                         }
-                        stage = (GameObject)Instantiate(prefab);
+                        stage = Instantiate(prefab);
                         DontDestroyOnLoad(stage);
                     }
                     instance = stage.GetComponent<SpriteStorage>();
