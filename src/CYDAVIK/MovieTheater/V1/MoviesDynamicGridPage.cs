@@ -300,10 +300,10 @@ namespace CYDAVIK.MovieTheater.V1
         {
             GridLayoutGroup layoutGroup = container.GetComponent<GridLayoutGroup>();
 
-            float x = layoutGroup.spacing.y;
+            float rowSpacing = layoutGroup.spacing.y;
             float y = layoutGroup.cellSize.y;
             float rows = Mathf.Ceil((float)m_buttonsList[id].Count / (float)layoutGroup.constraintCount);
-            float newHeight = y * (rows + 3) + (rows * x) ;
+            float newHeight = y * (rows + 3) + (rows * rowSpacing) ;
             RectTransform rectC = layoutGroup.transform.GetComponent<RectTransform>();
 
             rectC.sizeDelta = new Vector2(rectC.sizeDelta.x, newHeight);
