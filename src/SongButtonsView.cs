@@ -31,8 +31,7 @@ public class SongButtonsView : MonoBehaviour, IListener, IMonoListener<PlayTuneO
 				continue;
 			}
 
-			MusicPlayButton pressed = songButton;
-			button.onClick.AddListener(() => OnSongPressed(pressed));
+			button.onClick.AddListener(() => OnSongPressed(songButton));
 			m_wiredButtons.Add(songButton);
 		}
 	}

@@ -23,8 +23,7 @@ namespace CYDAVIK.ParentDashboard.V1
                     m_toggles = GetComponentsInChildren<Toggle>(true);
                     foreach (Toggle toggle in m_toggles)
                     {
-                        Toggle current = toggle;
-                        current.onValueChanged.AddListener(isOn => OnToggleChanged(current, isOn));
+                        toggle.onValueChanged.AddListener(isOn => OnToggleChanged(toggle, isOn));
                     }
                 }
                 return m_toggles;

@@ -122,8 +122,7 @@ namespace CYDAVIK.Puzzles.V1
 			{
 				return eventData.position;
 			}
-			Vector3 world = cam.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, 1f));
-			return world;
+			return cam.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, 1f));
 		}
 	}
 }
