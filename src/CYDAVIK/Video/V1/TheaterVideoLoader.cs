@@ -126,7 +126,7 @@ namespace CYDAVIK.Video.V1
                 }
             }
 
-            m_activityApiHandler.EndActivity<CYDAVIKWebServicesResponse<EndActivityPayload>>(m_gameResultId, SceneLoader.instance.navigateParameters, (CYDAVIKWebServicesResponse<EndActivityPayload> payload) =>
+            m_activityApiHandler.EndActivity<CYDAVIKWebServicesResponse<EndActivityPayload>>(m_gameResultId, SceneLoader.instance.navigateParameters, (CYDAVIKWebServicesResponse<EndActivityPayload> response) =>
             {
                 m_currentIndex++;
                 StartCurrentVideo();
