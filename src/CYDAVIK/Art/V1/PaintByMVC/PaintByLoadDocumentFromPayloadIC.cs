@@ -1,6 +1,7 @@
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using Doozy.Toolkit.Audio;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

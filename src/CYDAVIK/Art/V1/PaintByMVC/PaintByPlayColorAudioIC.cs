@@ -1,5 +1,6 @@
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using Doozy.Toolkit.Audio;
 using System.Collections.Generic;
 using UnityEngine;
 
