@@ -32,7 +32,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 
     public override string ToString()
     {
-      return string.Format("{0}: {1}/{2}/{3}/{4}/{5}", (object) this.GetType().Name, (object) this.documentFolderType, (object) this.modelName, (object) this.subFolderName, (object) this.documentName, (object) this.fileName);
+      return string.Format("{0}: {1}/{2}/{3}/{4}/{5}", this.GetType().Name, this.documentFolderType, this.modelName, this.subFolderName, this.documentName, this.fileName);
     }
   }
 }

@@ -83,29 +83,29 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
 
     public void OnProgressAllFilesUpdated(Point xFilesLoadedFromY)
     {
-      Debug.Log((object) string.Concat(new object[4]
+      Debug.Log(string.Concat(new object[4]
       {
-        (object) "loaded one file  ",
-        (object) xFilesLoadedFromY.x,
-        (object) " of ",
-        (object) xFilesLoadedFromY.y
+        "loaded one file  ",
+        xFilesLoadedFromY.x,
+        " of ",
+        xFilesLoadedFromY.y
       }));
     }
 
     public void OnAllFilesUpdatedCompleet(Point xFilesLoadedFromY)
     {
-      Debug.Log((object) string.Concat(new object[4]
+      Debug.Log(string.Concat(new object[4]
       {
-        (object) "falied  file  ",
-        (object) xFilesLoadedFromY.x,
-        (object) " of ",
-        (object) xFilesLoadedFromY.y
+        "falied  file  ",
+        xFilesLoadedFromY.x,
+        " of ",
+        xFilesLoadedFromY.y
       }));
     }
 
     public void OnAllFilesUpdatedFail(string erorr)
     {
-      Debug.Log((object) ("falied  update all file error=   " + erorr));
+      Debug.Log("falied  update all file error=   " + erorr);
     }
   }
 }

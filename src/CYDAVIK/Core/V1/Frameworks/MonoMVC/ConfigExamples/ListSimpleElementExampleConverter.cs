@@ -28,13 +28,13 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
         List<SipmpleElementExample> sipmpleElementExampleList = new List<SipmpleElementExample>();
         string str = value as string;
         if (string.IsNullOrEmpty(str))
-          return (object) sipmpleElementExampleList;
+          return sipmpleElementExampleList;
         foreach (string text in ((string) value).Split('|'))
         {
-          SipmpleElementExample sipmpleElementExample = customConverter.ConvertFrom(context, culture, (object) text) as SipmpleElementExample;
+          SipmpleElementExample sipmpleElementExample = customConverter.ConvertFrom(context, culture, text) as SipmpleElementExample;
           sipmpleElementExampleList.Add(sipmpleElementExample);
         }
-        return (object) sipmpleElementExampleList;
+        return sipmpleElementExampleList;
       }
       return base.ConvertFrom(context, culture, value);
     }
@@ -53,15 +53,15 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
       {
         List<SipmpleElementExample> sipmpleElementExampleList = (List<SipmpleElementExample>) value;
         string str = string.Empty;
-        int num = 0;
+        int index = 0;
         foreach (SipmpleElementExample element in sipmpleElementExampleList)
         {
-          str += customConverter.ConvertTo(context, culture, (object) element, destinationType);
-          if (num < sipmpleElementExampleList.Count - 1)
+          str += customConverter.ConvertTo(context, culture, element, destinationType);
+          if (index < sipmpleElementExampleList.Count - 1)
             str += '|'.ToString();
-          ++num;
+          ++index;
         }
-        return (object) str;
+        return str;
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }

@@ -32,11 +32,11 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
       if (value is string)
       {
         string[] parts = ((string) value).Split(';');
-        Vector2 position = (Vector2) SipmpleElementExampleConverter.vector2Converter.ConvertFrom(context, culture, (object) parts[0]);
+        Vector2 position = (Vector2) SipmpleElementExampleConverter.vector2Converter.ConvertFrom(context, culture, parts[0]);
         int number = 0;
         int.TryParse(parts[1], out number);
-        Color color = (Color) SipmpleElementExampleConverter.colorConverter.ConvertFrom(context, culture, (object) parts[2]);
-        return (object) new SipmpleElementExample(position, number, color);
+        Color color = (Color) SipmpleElementExampleConverter.colorConverter.ConvertFrom(context, culture, parts[2]);
+        return new SipmpleElementExample(position, number, color);
       }
       return base.ConvertFrom(context, culture, value);
     }
@@ -53,7 +53,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
       if (destinationType == typeof(string))
       {
         SipmpleElementExample element = (SipmpleElementExample) value;
-        return string.Concat((object) element.position.x.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.position.y.ToString(CultureInfo.InvariantCulture), (object) ';', (object) element.number.ToString(CultureInfo.InvariantCulture), (object) ';', (object) element.color.r.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.color.g.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.color.b.ToString(CultureInfo.InvariantCulture), (object) ',', (object) element.color.a.ToString(CultureInfo.InvariantCulture));
+        return string.Concat(element.position.x.ToString(CultureInfo.InvariantCulture), ',', element.position.y.ToString(CultureInfo.InvariantCulture), ';', element.number.ToString(CultureInfo.InvariantCulture), ';', element.color.r.ToString(CultureInfo.InvariantCulture), ',', element.color.g.ToString(CultureInfo.InvariantCulture), ',', element.color.b.ToString(CultureInfo.InvariantCulture), ',', element.color.a.ToString(CultureInfo.InvariantCulture));
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }

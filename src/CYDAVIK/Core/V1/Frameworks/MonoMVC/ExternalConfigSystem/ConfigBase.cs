@@ -66,11 +66,11 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ExternalConfigSystem
 
     public void ConfigLoad()
     {
-      string path1 = "Config/" + this.m_name;
-      string path2 = path1 + ".json";
-      if (FileSystem.instance.IsFileExist(DocumentFolderType.DATA, path2))
+      string basePath = "Config/" + this.m_name;
+      string configPath = basePath + ".json";
+      if (FileSystem.instance.IsFileExist(DocumentFolderType.DATA, configPath))
       {
-        string fileContent = FileSystem.instance.GetFileContent(DocumentFolderType.DATA, path2);
+        string fileContent = FileSystem.instance.GetFileContent(DocumentFolderType.DATA, configPath);
         if (0 < fileContent.Length)
         {
           try
@@ -79,23 +79,23 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ExternalConfigSystem
           }
           catch (Exception ex)
           {
-            Debug.Log((object) ("Config File: " + path2 + " is malformed."));
+            Debug.Log("Config File: " + configPath + " is malformed.");
           }
         }
       }
-      string path = path1 + ".debug.json";
-      if (!FileSystem.instance.IsFileExist(DocumentFolderType.DATA, path))
+      string debugConfigPath = basePath + ".debug.json";
+      if (!FileSystem.instance.IsFileExist(DocumentFolderType.DATA, debugConfigPath))
         return;
-      string fileContent1 = FileSystem.instance.GetFileContent(DocumentFolderType.DATA, path);
-      if (0 >= fileContent1.Length)
+      string debugFileContent = FileSystem.instance.GetFileContent(DocumentFolderType.DATA, debugConfigPath);
+      if (0 >= debugFileContent.Length)
         return;
       try
       {
-        this.JsonImportDebugOnly(JsonMapper.ToObject(fileContent1));
+        this.JsonImportDebugOnly(JsonMapper.ToObject(debugFileContent));
       }
       catch (Exception ex)
       {
-        Debug.Log((object) ("Config File: " + path + " is malformed."));
+        Debug.Log("Config File: " + debugConfigPath + " is malformed.");
       }
     }
   }
