@@ -10,7 +10,7 @@ public class ABButton : MonoBehaviour
   private void OnGUI()
   {
     int size = Screen.height / 12;
-    if (!GUI.Button(new Rect((float) (Screen.width / 2 - size), (float) (Screen.height - size), (float) (size * 2), (float) size), "A/B"))
+    if (!GUI.Button(new Rect(Screen.width / 2 - size, Screen.height - size, size * 2, size), "A/B"))
       return;
     SceneManager.LoadScene("ABSwitcher");
   }

@@ -26,7 +26,7 @@ public class AnimalBackgroundAnimationManager : MonoBehaviour
             Destroy(m_currentAnimObject);
         }
 
-        m_currentAnimObject = Object.Instantiate(animPrefab, new Vector3(-512, 384), Quaternion.Euler(0, 0, 0)) as GameObject;
+        m_currentAnimObject = Object.Instantiate(animPrefab, new Vector3(-512, 384), Quaternion.Euler(0, 0, 0));
         m_currentAnimObject.transform.SetParent(this.transform, false);
         m_isPlaying = true;
     }

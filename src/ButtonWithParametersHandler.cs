@@ -77,7 +77,7 @@ public class ButtonWithParametersHandler : ButtonHandlerAdditionalContentParamet
             return false;
         }
 
-        result = (string)dynamicParameters[key];
+        result = dynamicParameters[key];
 
         return true;
     }

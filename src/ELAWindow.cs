@@ -153,7 +153,7 @@ public class ELAWindow : Window
             page_section = page_section.Replace("{section}", AnalyticsTranslator.instance.GetPageSectionOnly());
         }
 
-        ViewAnalyticsEvent viewEvent = new ViewAnalyticsEvent(url, area, page_detail, false, (string)null, (string)null);
+        ViewAnalyticsEvent viewEvent = new ViewAnalyticsEvent(url, area, page_detail, false, null, null);
         AnalyticsReceiver.instance.LogEvent(viewEvent);
     }
 

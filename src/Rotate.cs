@@ -39,7 +39,7 @@ public class Rotate : MarkerFormPSD
         
         startTime = Time.time;
 
-        float randomColor = (float)(((float)UnityEngine.Random.Range(0, 1000))/1000f);
+        float randomColor = (float)(UnityEngine.Random.Range(0, 1000)/1000f);
 
         // Blends the bounds by a random fraction from 0 to 0.999; e.g. fraction 0.25 with 90 and
         // 180 gives 0.25*90 + 0.75*180 = 157.5 degrees per second.
@@ -49,7 +49,7 @@ public class Rotate : MarkerFormPSD
 
         if (randomPhase)
         {
-            randomPhaseSeed = (((float)Random.Range(0, 1000))/1000f) * Mathf.PI * 2;
+            randomPhaseSeed = (Random.Range(0, 1000)/1000f) * Mathf.PI * 2;
 
         }
     }

@@ -39,7 +39,7 @@ public class TextureCycle : MarkerFormPSD
         if (randomPhase)
         {
             // The seed is a fraction of one texture repeat, 0 to 0.999, and is added to both axes.
-            randomPhaseSeed = (((float)Random.Range(0, 1000))/1000f);
+            randomPhaseSeed = (Random.Range(0, 1000)/1000f);
             
         }
         

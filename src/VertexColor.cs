@@ -59,7 +59,7 @@ public class VertexColor : MonoBehaviour
 					// The shared mesh is cloned and the clone assigned back, so only this
 					// renderer's colours change.
 					m_oldMeshSkinnedMeshRenderer = colorObject.GetComponent<SkinnedMeshRenderer>().sharedMesh;
-					m_meshObject = (Mesh)Instantiate(m_oldMeshSkinnedMeshRenderer);
+					m_meshObject = Instantiate(m_oldMeshSkinnedMeshRenderer);
 					colorObject.GetComponent<SkinnedMeshRenderer>().sharedMesh = m_meshObject;
 				}
 			}
@@ -107,7 +107,7 @@ public class VertexColor : MonoBehaviour
 			for (int i = 0; i < vertices.Length; i ++)							// Cycle through each vertex in the vertices array
 			{
 				m_lerpAmount = vertices[i].x * Mathf.Sin(colorAngle * Mathf.Deg2Rad) + vertices[i].y * Mathf.Cos(colorAngle * Mathf.Deg2Rad);
-				m_lerpAmount = Mathf.Clamp01((float)m_lerpAmount - 1 + 2 * colorPercentage);
+				m_lerpAmount = Mathf.Clamp01(m_lerpAmount - 1 + 2 * colorPercentage);
 
 				colors [i] = Color.Lerp(firstColor, secondColor, m_lerpAmount);
 			}
@@ -117,7 +117,7 @@ public class VertexColor : MonoBehaviour
 			for (int i = 0; i < vertices.Length; i ++)
 			{
 				m_lerpAmount = vertices[i].y * Mathf.Sin(colorAngle * Mathf.Deg2Rad) + vertices[i].x * Mathf.Cos(colorAngle * Mathf.Deg2Rad);
-				m_lerpAmount = Mathf.Clamp01((float)m_lerpAmount - 1 + 2 * colorPercentage);
+				m_lerpAmount = Mathf.Clamp01(m_lerpAmount - 1 + 2 * colorPercentage);
 				colors [i] = Color.Lerp(firstColor, secondColor, m_lerpAmount);
 			}
 		}

@@ -42,7 +42,7 @@ public class WaveR : MarkerFormPSD
         {
             // The seed, up to 2π, is added to time in seconds, shifting the swing by up to about
             // 6.3 s.
-            randomPhaseSeed = (((float)Random.Range(0, 1000))/1000f) * Mathf.PI * 2;
+            randomPhaseSeed = (Random.Range(0, 1000)/1000f) * Mathf.PI * 2;
             
         }
     }

@@ -41,7 +41,7 @@ public class WaveS : MarkerFormPSD
         
         if (randomPhase)
         {
-            randomPhaseSeed = (((float)Random.Range(0, 1000))/1000f) * Mathf.PI * 2;
+            randomPhaseSeed = (Random.Range(0, 1000)/1000f) * Mathf.PI * 2;
             
         }
     }

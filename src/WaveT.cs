@@ -44,7 +44,7 @@ public class WaveT : MarkerFormPSD
         
         if (randomPhase)
         {
-            randomPhaseSeed = (((float)Random.Range(0, 1000))/1000f) * Mathf.PI * 2;
+            randomPhaseSeed = (Random.Range(0, 1000)/1000f) * Mathf.PI * 2;
             
         }
     }

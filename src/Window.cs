@@ -294,7 +294,7 @@ public class Window : MonoBehaviour
     {
         for (int i = 0; i < images.Count; i++)
         {
-            Texture2D tex = images[i] as Texture2D;
+            Texture2D tex = images[i];
             if (tex != null)
             {
                 ReplaceImageInChild(tex, "image_" + i, windowsStyle);

@@ -8,9 +8,9 @@ namespace BestHTTP.Statistics
     [Flags]
     public enum StatisticsQueryFlags : byte
     {
-        Connections = (byte)1,
-        Cache = (byte)2,
-        Cookies = (byte)4,
-        All = (byte)255,
+        Connections = 1,
+        Cache = 2,
+        Cookies = 4,
+        All = 255,
     }
 }

@@ -186,7 +186,7 @@ namespace CYDAVIK.AppSession.V1
 				{
 					m_data = new SessionData();
                 }
-                m_data.loginData = (UserDataModel)payload.m_payload;
+                m_data.loginData = payload.m_payload;
 
 				UserDataManager.instance.Initialize(m_data.loginData);
 
@@ -216,7 +216,7 @@ namespace CYDAVIK.AppSession.V1
 				PlayerPrefs.Save();
 
                 // Alert list of objects listening to the response.
-                Transmitter.instance.Send(new LoginSuccessSC((UserDataModel)payload.m_payload));
+                Transmitter.instance.Send(new LoginSuccessSC(payload.m_payload));
             }
 			else
 			{

@@ -218,7 +218,7 @@ namespace CYDAVIK.ArtActivities.UI
 			}
 			GameObject originalPrefab = Resources.Load<GameObject>(PrefabName);
 			m_shapeFrameObject = Resources.Load<GameObject>(shapeFrameResourceName);
-			GameObject artToolBoxObject = Instantiate(originalPrefab) as GameObject;
+			GameObject artToolBoxObject = Instantiate(originalPrefab);
 
 			artToolBoxObject.transform.SetParent(parent, false);
 			artToolBoxObject.name = ContainerName;
@@ -672,9 +672,9 @@ namespace CYDAVIK.ArtActivities.UI
 
 		public Color DecimalToColor(int value)
 		{
-			float blue = (int)(value & 0xFF);
-			float green = (int)((value >> 8) & 0xFF);
-			float red = (int)((value >> 16) & 0xFF);
+			float blue = value & 0xFF;
+			float green = (value >> 8) & 0xFF;
+			float red = (value >> 16) & 0xFF;
 			Color newColor = new Color(red / 255, green / 255, blue / 255);
 
 			return newColor;

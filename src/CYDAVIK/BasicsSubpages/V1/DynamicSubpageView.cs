@@ -124,7 +124,7 @@ namespace CYDAVIK.BasicsSubpages.V1
 
 			foreach (BasicsSubpageContent l_item in p_list)
 			{
-				GameObject l_newInstance = GameObject.Instantiate (m_itemPrefab) as GameObject;
+				GameObject l_newInstance = GameObject.Instantiate (m_itemPrefab);
 				// Passing false keeps the prefab's local layout instead of its world position.
 				l_newInstance.transform.SetParent (m_container.transform, false);
 

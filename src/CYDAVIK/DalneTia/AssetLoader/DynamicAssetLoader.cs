@@ -69,7 +69,7 @@ namespace CYDAVIK.DalneTia.AssetLoader
 
             if (CheckParams(assetPath, callback) == false)
             {
-                InvokeCallback(false, null as T, sender, loadRequest, callback);
+                InvokeCallback(false, null, sender, loadRequest, callback);
                 yield break;
             }
 
@@ -107,7 +107,7 @@ namespace CYDAVIK.DalneTia.AssetLoader
             string partialPathFromJson = loadRequest.m_partialAssetPath;
             if ( CheckParams(partialPathFromJson, callback) == false)
             {
-                InvokeCallback(false, null as T, sender, loadRequest, callback);
+                InvokeCallback(false, null, sender, loadRequest, callback);
                 yield break;
             }
 
@@ -168,14 +168,14 @@ namespace CYDAVIK.DalneTia.AssetLoader
 
           if (string.IsNullOrEmpty(bundleDescription.Key))
           {
-            InvokeCallback(false, null as T, sender, loadRequest, callback);
+            InvokeCallback(false, null, sender, loadRequest, callback);
             yield break;
           }
 
             AssetBundle loadedBundle = BundleLoadTool.Instance.GetAssetBundle(bundleDescription.Key);
             if (loadedBundle == null)
             {
-                InvokeCallback(false, null as T, sender, loadRequest, callback);
+                InvokeCallback(false, null, sender, loadRequest, callback);
                 yield break;
             }
             T[] assets = loadedBundle.LoadAllAssets<T>();

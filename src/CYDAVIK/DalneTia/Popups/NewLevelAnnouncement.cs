@@ -60,7 +60,7 @@ namespace CYDAVIK.DalneTia.Popups
 		#region Res
 		private void Start()
 		{
-			Transmitter.instance.Send(new HideAllMessageWindowsSC(this as Window));
+			Transmitter.instance.Send(new HideAllMessageWindowsSC(this));
 		}
 
 		public override void InitAndShowWidow(string title, string message, string windowsStyle, Action<string> externalCallBack, List<string> lables, List<Texture2D> images, bool blockCollect = true)

@@ -71,7 +71,7 @@ namespace CYDAVIK.DalneTia.TimeLimitWarning
         public void HandleSC(UserTimeLimitTimeLeftSC command)
         {
             // a full rotation of the timer is 60 units of time left. we convert the time left to a rotation in degrees.
-            float normalizedRotation = ((float) command.userTimeLimitTimeLeft / 60f) * 360f;
+            float normalizedRotation = (command.userTimeLimitTimeLeft / 60f) * 360f;
 
             timeLeftButtonGameObject.transform.localEulerAngles = new Vector3(timeLeftButtonGameObject.transform.localEulerAngles.x, timeLeftButtonGameObject.transform.localEulerAngles.y, Mathf.Clamp(normalizedRotation, 0f, 360f));
 

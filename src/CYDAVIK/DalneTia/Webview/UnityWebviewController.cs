@@ -152,7 +152,7 @@ namespace CYDAVIK.DalneTia.Webview
                 // Add webviews.
                 if (containerGO.GetComponent<UnityWebview>() == null)
                 {
-                    m_Webview = containerGO.AddComponent<UnityWebview>() as UnityWebview;
+                    m_Webview = containerGO.AddComponent<UnityWebview>();
 
                     // Hide first so that it would not block user interface.
                     m_Webview.Hide();
@@ -274,7 +274,7 @@ namespace CYDAVIK.DalneTia.Webview
 
             if (m_redirectController == null)
             {
-                m_redirectController = gameObject.AddComponent<WebviewRedirectController>() as WebviewRedirectController;
+                m_redirectController = gameObject.AddComponent<WebviewRedirectController>();
             }
 
             SceneLoader.instance.AddToStackResetScenes( m_stackResetScenes );

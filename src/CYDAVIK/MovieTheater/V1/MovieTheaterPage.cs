@@ -235,7 +235,7 @@ namespace CYDAVIK.MovieTheater.V1
         {
             foreach (KeyValuePair<string, ActivityInfo> kvp in m_pagePayload.activityInfo)
             {
-                GameObject activity = Instantiate(m_activityButton) as GameObject;
+                GameObject activity = Instantiate(m_activityButton);
 
                 activity.transform.SetParent(m_activityParent);
                 activity.name = kvp.Value.name;
@@ -632,7 +632,7 @@ namespace CYDAVIK.MovieTheater.V1
             {
                 if (child.name == kvp.Value.name)
                 {
-                    info = kvp.Value as ActivityInfo;
+                    info = kvp.Value;
                 }
             }
 

@@ -51,7 +51,7 @@ namespace CYDAVIK.MovieTheater.V1
             m_buttonsList = new List<List<ThumbnailButton>>();
             m_theatreScrollPrefab = Resources.Load("MovieTheaterScrollUI") as GameObject;
             m_theatreItemPrefab = Resources.Load("TheatreItem") as GameObject;
-            Transform go = (Instantiate(m_theatreScrollPrefab, Vector3.zero, Quaternion.identity) as GameObject).transform;
+            Transform go = Instantiate(m_theatreScrollPrefab, Vector3.zero, Quaternion.identity).transform;
             m_theatreScroll = go.FindChild("Content/MovieTheater/ScreenTarget/NavigationUI/TheatreScroll");
             m_wrapper = m_theatreScroll.parent.gameObject;
             m_theatreScroll.localScale = Vector3.one;
@@ -277,7 +277,7 @@ namespace CYDAVIK.MovieTheater.V1
 
         private GameObject InstantiateItem(Transform container)
         {
-            GameObject container1 = Instantiate(m_theatreItemPrefab, Vector3.one, Quaternion.identity) as GameObject;
+            GameObject container1 = Instantiate(m_theatreItemPrefab, Vector3.one, Quaternion.identity);
             container1.transform.SetParent(container);
             container1.transform.localScale = Vector3.one;
             return container1;
@@ -302,7 +302,7 @@ namespace CYDAVIK.MovieTheater.V1
 
             float rowSpacing = layoutGroup.spacing.y;
             float y = layoutGroup.cellSize.y;
-            float rows = Mathf.Ceil((float)m_buttonsList[id].Count / (float)layoutGroup.constraintCount);
+            float rows = Mathf.Ceil(m_buttonsList[id].Count / (float)layoutGroup.constraintCount);
             float newHeight = y * (rows + 3) + (rows * rowSpacing) ;
             RectTransform rectC = layoutGroup.transform.GetComponent<RectTransform>();
 

@@ -44,7 +44,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
     //response from getassets
     protected override void OnReceivedData(CYDAVIKWebServicesResponse<GetAssetsPayload> data) {
       if ( data.m_payload != null ) {
-        GetAssetsPayload payload = data.m_payload as GetAssetsPayload;
+        GetAssetsPayload payload = data.m_payload;
         m_audioAssets = payload.m_assets[ ASSETS_KEY ];
       } else {
         Debug.LogError( "Could not download assets list from GetAssets, using key: " + ASSETS_KEY );
@@ -108,7 +108,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
 
             if (p_data.elements[i].elementType == "TEXT" && !string.IsNullOrEmpty(p_data.elements[i].bodyTx)) {
 
-              GameObject textElement = Instantiate(m_textPrefab, m_contentTransform, false) as GameObject;
+              GameObject textElement = Instantiate(m_textPrefab, m_contentTransform, false);
               TextMeshProUGUI textObject = textElement.GetComponentInChildren<TextMeshProUGUI>();
 
               if (textObject != null) {
@@ -125,7 +125,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
             // Add video element
             if (p_data.elements[i].elementType == "VIDEO" && p_data.elements[i].videoContent != null) {
 
-              GameObject elementPrefab = Instantiate(m_videoPrefab, m_contentTransform, false) as GameObject;
+              GameObject elementPrefab = Instantiate(m_videoPrefab, m_contentTransform, false);
 
               Transform elementItem = elementPrefab.transform.FindChild(TIMING_PATH);
 

@@ -46,7 +46,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
 
 		protected override void OnReceivedData(CYDAVIKWebServicesResponse<GetAssetsPayload> data) {
       if ( data.m_payload != null ) {
-        GetAssetsPayload payload = data.m_payload as GetAssetsPayload;
+        GetAssetsPayload payload = data.m_payload;
         m_audioAssets = payload.m_assets[ ASSETS_KEY ];
       } else {
         Debug.LogError( "Could not download assets list from GetAssets, using key: " + ASSETS_KEY );
@@ -105,7 +105,7 @@ namespace CYDAVIK.ParentDashboard.V1 {
     }
 
     private void AddFaq(Faq p_faq) {
-      GameObject questionPrefab = Instantiate(m_questionPrefab, m_contentTransform, false) as GameObject;
+      GameObject questionPrefab = Instantiate(m_questionPrefab, m_contentTransform, false);
 
       FaqContainer faqContainer = questionPrefab.AddComponent<FaqContainer>();
       faqContainer.SetupData();

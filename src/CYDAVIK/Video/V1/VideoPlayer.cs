@@ -361,7 +361,7 @@ namespace CYDAVIK.Video.V1
         /// </summary>
         private void SetTime(int time)
         {
-            int timef = (int)(time / 1000);
+            int timef = time / 1000;
             int min = timef / 60;
             timef -= min * 60;
             m_currentTime.text = min.ToString("00") + ":" + timef.ToString("00");
@@ -388,7 +388,7 @@ namespace CYDAVIK.Video.V1
             PlayPause(true);
             m_scrubber.interactable = true;
 
-            int timef = (int)(m_videoLength / 1000);
+            int timef = m_videoLength / 1000;
             int min = timef / 60;
             timef -= min * 60;
             m_totalTime.text = min.ToString("00") + ":" + timef.ToString("00");

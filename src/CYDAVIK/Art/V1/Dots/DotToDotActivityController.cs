@@ -173,7 +173,7 @@ namespace CYDAVIK.Art.V1.Dots
 			GameObject uiPrefab = null;
 			uiPrefab = Resources.Load<GameObject>(MAIN_PREFAB_NAME);
 
-			GameObject ui = Instantiate(uiPrefab) as GameObject;
+			GameObject ui = Instantiate(uiPrefab);
 
 			ActivityCameraController.Find().InitializeUILayerCanvas();
 

@@ -75,7 +75,7 @@ namespace CYDAVIK.Art.V1.Dots
 
             if (m_circle == null)
             {
-                m_circle = Instantiate(m_dotCirclePrefab) as GameObject;
+                m_circle = Instantiate(m_dotCirclePrefab);
                 m_circle.transform.SetParent(m_circleContainer.transform, false);
                 m_circle.SetActive(doc.levelInfo.isVisibleDotHelper);
             }
@@ -175,7 +175,7 @@ namespace CYDAVIK.Art.V1.Dots
             foreach (DotInfo d in dots.children.Values)
             {
                 GameObject prefab = m_dotShape == DotToDotDocument.DotShapes.STAR ? m_starPrefab : m_dotPrefab;
-                GameObject gmObj = Instantiate(prefab) as GameObject;
+                GameObject gmObj = Instantiate(prefab);
                 DotView dv = gmObj.AddComponent<DotView>();
                 m_dots.Add(dv);
                 dv.index = d.id;
@@ -184,7 +184,7 @@ namespace CYDAVIK.Art.V1.Dots
                 dv.positionInScreenCoord = DrawingController.instance.ConvertDotPositionToScreen(d.position);
                 gmObj.transform.SetParent(m_dotViewContainer.transform, false);
                 dv.transform.localScale = m_dotViewContainer.transform.localScale;
-                dv.transform.localPosition = d.position - new Vector2((int)(doc.width / 2), (int)(doc.height / 2));
+                dv.transform.localPosition = d.position - new Vector2(doc.width / 2, doc.height / 2);
                 gmObj.name = "dot_" + d.id;
                 gmObj.transform.SetAsFirstSibling();
                 gmObj.GetComponent<Image>().color = baseColor;
@@ -194,14 +194,14 @@ namespace CYDAVIK.Art.V1.Dots
 
         public override Text BuildNewLabel(Label label, int docWidth, int docHeight)
         {
-            GameObject labelGameObject = Instantiate(m_defaulLabelPrefab) as GameObject;
+            GameObject labelGameObject = Instantiate(m_defaulLabelPrefab);
 
             Text text = labelGameObject.GetComponentInChildren<Text>();
             labelGameObject.transform.SetParent(m_labelParent.transform);
 
             labelGameObject.transform.localScale = m_layerPrefab.transform.localScale;
 
-            labelGameObject.transform.localPosition = label.position - new Vector3((int)(docWidth / 2), (int)(docHeight / 2));
+            labelGameObject.transform.localPosition = label.position - new Vector3(docWidth / 2, docHeight / 2);
 
             text.text = label.text;
             text.color = label.color;

@@ -83,8 +83,8 @@ namespace CYDAVIK.Art.V1.EndDialog
             {
                 for (x = xStart; x < xEnd; x++)
                 {
-                    float   nx  = ((float)x - upRect.x) / (upRect.width);
-                    float   ny  = ((float)y - upRect.y) / (upRect.height);
+                    float   nx  = (x - upRect.x) / (upRect.width);
+                    float   ny  = (y - upRect.y) / (upRect.height);
 
                     float   texx    = nPCUpTexRect.x + nx * nPCUpTexRect.width;
                     float   texy    = nPCUpTexRect.y + ny * nPCUpTexRect.height;
@@ -108,8 +108,8 @@ namespace CYDAVIK.Art.V1.EndDialog
             {
                 for (y = yStart; y < yEnd; y++)
                 {
-                    float   nx      = ((float)x - upRect.x) / (upRect.width);
-                    float   ny      = ((float)y - upRect.y) / (upRect.height);
+                    float   nx      = (x - upRect.x) / (upRect.width);
+                    float   ny      = (y - upRect.y) / (upRect.height);
 
                     float   texx    = nPCUpTexRect.x + nx * nPCUpTexRect.width;
                     float   texy    = nPCUpTexRect.y + ny * nPCUpTexRect.height;

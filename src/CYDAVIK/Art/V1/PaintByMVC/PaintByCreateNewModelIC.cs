@@ -14,7 +14,7 @@ namespace CYDAVIK.Art.V1.PaintByMVC
 
         protected override List<OutputCommand> Execute(Model oldModel)
         {
-            PaintByModel newModel = (PaintByModel)new PaintByModel();
+            PaintByModel newModel = new PaintByModel();
             newModel.maxLayerNumber = 50;
             InitDefaultTool(newModel);
             newModel.difficulty = LevelDifficulty.BEGINER;

@@ -59,7 +59,7 @@ namespace CYDAVIK.Art.V1.PaintByMVC
 		{
 			GameObject sideTrayPrefab = null;
 			sideTrayPrefab = Resources.Load<GameObject>(PREFAB_NAME);
-			GameObject sideTrayObject = Instantiate(sideTrayPrefab) as GameObject;
+			GameObject sideTrayObject = Instantiate(sideTrayPrefab);
 			sideTrayObject.name = PREFAB_NAME;
 			SideTray sideTray = sideTrayObject.GetComponent<SideTray>();
 			sideTrayObject.transform.SetParent( parent, false );

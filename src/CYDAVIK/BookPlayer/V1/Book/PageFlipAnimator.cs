@@ -287,22 +287,22 @@ namespace CYDAVIK.BookPlayer.V1.Book
 			m_usernameFromUser = UserDataManager.instance.GetCurrentUser().m_firstname;
 			m_userName.GetComponent<Text>().text = m_usernameFromUser;
 
-			m_pageLeftRawImage.material = Instantiate(m_material) as Material;
+			m_pageLeftRawImage.material = Instantiate(m_material);
             m_pageLeft.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageLeftRawImage.material;
 
-            m_pageLeftNewRawImage.material = Instantiate(m_material) as Material;
+            m_pageLeftNewRawImage.material = Instantiate(m_material);
             m_pageLeftNew.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageLeftNewRawImage.material;
 
-            m_pageLeftAnimatedRawImage.material = Instantiate(m_shadowMaterial) as Material;
+            m_pageLeftAnimatedRawImage.material = Instantiate(m_shadowMaterial);
             m_pageLeftAnimated.transform.FindChild("PageTxt").GetComponent<RawImage>().material = new Material(m_pageLeftAnimatedRawImage.material);
 
-            m_pageRightRawImage.material = Instantiate(m_material) as Material;
+            m_pageRightRawImage.material = Instantiate(m_material);
             m_pageRight.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageRightRawImage.material;
 
-            m_pageRightNewRawImage.material = Instantiate(m_material) as Material;
+            m_pageRightNewRawImage.material = Instantiate(m_material);
             m_pageRightNew.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageRightNewRawImage.material;
 
-            m_pageRightAnimatedRawImage.material = Instantiate(m_shadowMaterial) as Material;
+            m_pageRightAnimatedRawImage.material = Instantiate(m_shadowMaterial);
             m_pageRightAnimated.transform.FindChild("PageTxt").GetComponent<RawImage>().material = new Material(m_pageRightAnimatedRawImage.material);
 
             //if this is a IsFallback shader, then it means that this is a old Android Device and we should
@@ -318,16 +318,16 @@ namespace CYDAVIK.BookPlayer.V1.Book
                 Debug.Log("Activate FALLBACK");
                 Debug.Log("############################################");
 
-                m_pageLeftRawImage.material = Instantiate(m_NOshadowMaterial) as Material;
+                m_pageLeftRawImage.material = Instantiate(m_NOshadowMaterial);
                 m_pageLeft.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageLeftRawImage.material;
 
-                m_pageLeftNewRawImage.material = Instantiate(m_NOshadowMaterial) as Material;
+                m_pageLeftNewRawImage.material = Instantiate(m_NOshadowMaterial);
                 m_pageLeftNew.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageLeftNewRawImage.material;
                               
-                m_pageRightRawImage.material = Instantiate(m_NOshadowMaterial) as Material;
+                m_pageRightRawImage.material = Instantiate(m_NOshadowMaterial);
                 m_pageRight.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageRightRawImage.material;
 
-                m_pageRightNewRawImage.material = Instantiate(m_NOshadowMaterial) as Material;
+                m_pageRightNewRawImage.material = Instantiate(m_NOshadowMaterial);
                 m_pageRightNew.transform.FindChild("PageTxt").GetComponent<RawImage>().material = m_pageRightNewRawImage.material;
 			}
 
@@ -1218,7 +1218,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
         
         private void AdjustBordersHeight()
         {
-				float subBorderLeft = (float)m_currentFlip / ((float)m_bookData.Pages.Length / 2f);
+				float subBorderLeft = m_currentFlip / (m_bookData.Pages.Length / 2f);
 				float subBorderRight = 1f - subBorderLeft;
 
 	            if (subBorderLeft < 0.25f) {
@@ -1827,7 +1827,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 				}
 			}			
 
-			if((float)m_currentFlip / ((float)m_bookData.Pages.Length / 2f) < 0.65f)
+			if(m_currentFlip / (m_bookData.Pages.Length / 2f) < 0.65f)
 			{
 				m_BackCoverController.m_Contents.SetActive( false );
 			}
@@ -1969,7 +1969,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 
 	        
 
-            float subBorderLeft = (float)m_currentFlip / ((float)m_bookData.Pages.Length / 2f);
+            float subBorderLeft = m_currentFlip / (m_bookData.Pages.Length / 2f);
             float subBorderRight = 1f - subBorderLeft;
 
 
@@ -2425,7 +2425,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 
             float l_percentageOfWidthPerPage = (1f / ((m_bookData.Pages.Length / 2) - 2)) * l_biggerSideBorderWidthToRemove;
 
-            float l_LeftBorderSideWidthInSteps =  SIDE_BORDER_SMALLER_WIDTH +  ( ( (float)m_currentFlip - 1f ) / ( ( m_bookData.Pages.Length / 2 ) - 2 ) ) * l_biggerSideBorderWidthToRemove;
+            float l_LeftBorderSideWidthInSteps =  SIDE_BORDER_SMALLER_WIDTH +  ( (m_currentFlip - 1f ) / ( ( m_bookData.Pages.Length / 2 ) - 2 ) ) * l_biggerSideBorderWidthToRemove;
 
 			if (forward)
 			{
@@ -2461,7 +2461,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 
             float l_percentageOfWidthPerPage = (1f / ( (m_bookData.Pages.Length / 2) - 2)) * l_biggerSideBorderWidthToRemove;
 
-            float l_LeftBorderSideWidthInSteps = BOTTOM_BORDER_SMALLER_WIDTH + ( ( (float)m_currentFlip - 1f ) / ( ( m_bookData.Pages.Length / 2 ) - 2 ) ) * l_biggerSideBorderWidthToRemove;
+            float l_LeftBorderSideWidthInSteps = BOTTOM_BORDER_SMALLER_WIDTH + ( (m_currentFlip - 1f ) / ( ( m_bookData.Pages.Length / 2 ) - 2 ) ) * l_biggerSideBorderWidthToRemove;
 
 			if (forward)
 			{
@@ -2522,7 +2522,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
         	float l_imageHeight = 8f;
             float l_percentageOfWidthPerPage = (1f / ( (m_bookData.Pages.Length / 2) - 2)) * l_imageHeight;
             
-            float l_leftBorderHeightInSteps = BOTTOM_BORDER_SMALLER_HEIGHT + ( ( (float)m_currentFlip - 1f ) / ( ( m_bookData.Pages.Length / 2 ) - 2 ) ) * l_imageHeight;
+            float l_leftBorderHeightInSteps = BOTTOM_BORDER_SMALLER_HEIGHT + ( (m_currentFlip - 1f ) / ( ( m_bookData.Pages.Length / 2 ) - 2 ) ) * l_imageHeight;
 
 			if (forward)
 			{

@@ -158,7 +158,7 @@ namespace CYDAVIK.BookPlayer.V1.Book {
       PointerEventData ped = new PointerEventData(null);
       ped.pointerId = 1;
 
-      EndDrag((BaseEventData)ped);
+      EndDrag(ped);
     }
 
     public void OnTap(BaseEventData bed) {

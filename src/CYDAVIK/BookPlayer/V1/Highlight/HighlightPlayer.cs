@@ -447,10 +447,10 @@ namespace CYDAVIK.BookPlayer.V1.Highlight
 			{
 				JsonBox box = hilight.Boxes[index2];
 				accumulatedWidth +=  box.Width;
-				if (timeInContainer/hilight.SndLen < (float)accumulatedWidth/(float)boxesWidth)
+				if (timeInContainer/hilight.SndLen < accumulatedWidth/(float)boxesWidth)
 				{
-					float boxRatio = (float)box.Width/(float)boxesWidth;
-					position = 1.0f - ((float)accumulatedWidth/(float)boxesWidth - timeInContainer/hilight.SndLen)/boxRatio;
+					float boxRatio = box.Width/(float)boxesWidth;
+					position = 1.0f - (accumulatedWidth/(float)boxesWidth - timeInContainer/hilight.SndLen)/boxRatio;
 					return index2;
 				}
 			}

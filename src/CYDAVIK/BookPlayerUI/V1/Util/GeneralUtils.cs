@@ -17,8 +17,8 @@ namespace CYDAVIK.BookPlayerUI.V1.Util
       {
         return !CYDAVIK.Core.V1.Settings.QualityManager.IsWideScreen();
       }
-      float horizDpi = (float)Screen.width / Screen.dpi;
-      float verticalDpi = (float)Screen.height / Screen.dpi;
+      float horizDpi = Screen.width / Screen.dpi;
+      float verticalDpi = Screen.height / Screen.dpi;
       float screenInches = Mathf.Sqrt(Mathf.Pow(horizDpi, 2) + Mathf.Pow(verticalDpi, 2));
 
       // Anything >= six inches would be considered a table rather than a mobile device.

@@ -76,7 +76,7 @@ ISynapseListener<ShowMessageSC>, ISynapseListener<HideAllMessageWindowsSC>, ISyn
             Screen.fullScreen = true;
         }
 
-        Screen.sleepTimeout = (int)UnityEngine.SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
 
         instance = this;
         DontDestroyOnLoad(gameObject);

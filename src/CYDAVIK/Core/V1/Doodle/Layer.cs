@@ -33,7 +33,7 @@ namespace CYDAVIK.Core.V1.Doodle{
 			clone.rect		= this.rect;
 			clone.textureRect = this.textureRect;
 			clone.isMask	= this.isMask;
-			clone.texture 	= GameObject.Instantiate(this.texture) as Texture2D;
+			clone.texture 	= GameObject.Instantiate(this.texture);
 			clone.isMonoColor = true;
 			clone.texture.name = "clonedLayer " + this.name;
 			clone.blendMode	= this.blendMode;
@@ -171,7 +171,7 @@ namespace CYDAVIK.Core.V1.Doodle{
 		}
 
 		public static Texture2D CloneTexture(Texture2D originalTexture){
-			Texture2D newTexture = GameObject.Instantiate(originalTexture) as Texture2D;	
+			Texture2D newTexture = GameObject.Instantiate(originalTexture);	
 			Debug.Log("Layer: cloning texture " + originalTexture.name);
 			return newTexture;
 		}
@@ -201,8 +201,8 @@ namespace CYDAVIK.Core.V1.Doodle{
 			int rectW = (int)upRect.width + rectX;
 			int rectH = (int)upRect.height + rectY;
 			
-			int w = (int)rectW;
-			int h = (int)rectH;
+			int w = rectW;
+			int h = rectH;
 			for( int u = rectX; u < w; u++ ) {
 				for( int v = rectY; v < h; v++ ) {
 					

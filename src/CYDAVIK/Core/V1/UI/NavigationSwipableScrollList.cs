@@ -318,13 +318,13 @@ namespace CYDAVIK.Core.V1.UI{
 				return;
 			if (m_Orientation == Orientation.HORIZONTAL) 
 			{
-				float centerPositionX = -(((Vector2)m_ItemSelected.anchoredPosition).x + m_ContentStartPosition.x - (m_ItemSelected.rect.width * m_ItemSelected.pivot.x));
+				float centerPositionX = -(m_ItemSelected.anchoredPosition.x + m_ContentStartPosition.x - (m_ItemSelected.rect.width * m_ItemSelected.pivot.x));
 				Vector2 newPosition = new Vector2(m_ContentStartPosition.x + centerPositionX, m_Content.anchoredPosition.y);
 				m_Content.anchoredPosition = newPosition; 
 			}
 			else 
 			{
-				float centerPositionY = -(((Vector2)m_ItemSelected.anchoredPosition).y + m_ContentStartPosition.y - (m_ItemSelected.rect.height * m_ItemSelected.pivot.y));
+				float centerPositionY = -(m_ItemSelected.anchoredPosition.y + m_ContentStartPosition.y - (m_ItemSelected.rect.height * m_ItemSelected.pivot.y));
 				Vector2 newPosition = new Vector2(m_Content.anchoredPosition.x, m_ContentStartPosition.y + centerPositionY);
 				m_Content.anchoredPosition = newPosition; 
 			}

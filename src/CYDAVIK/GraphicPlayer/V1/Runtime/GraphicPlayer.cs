@@ -130,7 +130,7 @@ namespace CYDAVIK.GraphicPlayer.V1.Runtime
 
         public float GetTotalTime()
         {
-            return ((float)jsAnimationData.totalFrames)/((float)jsAnimationData.frameRate);
+            return jsAnimationData.totalFrames/((float)jsAnimationData.frameRate);
         }
 
         public GraphicAnimationEvent AddEventListener(GraphicAnimationEventParams.GraphicEventType p_eventType,

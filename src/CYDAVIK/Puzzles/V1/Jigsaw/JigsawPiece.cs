@@ -136,10 +136,10 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
             //Remapping the UV and saving in the shared material
             Vector4 normalizedRect = new Vector4(
-                (float)pieceCoordsInTexture.x / (float)mainTexture.width,
-                (float)pieceCoordsInTexture.y / (float)mainTexture.height,
-                (float)(pieceCoordsInTexture.x + m_size.mainRectSize.x) / (float)mainTexture.width,
-                (float)(pieceCoordsInTexture.y + m_size.mainRectSize.y) / (float)mainTexture.height);
+                pieceCoordsInTexture.x / (float)mainTexture.width,
+                pieceCoordsInTexture.y / (float)mainTexture.height,
+                (pieceCoordsInTexture.x + m_size.mainRectSize.x) / (float)mainTexture.width,
+                (pieceCoordsInTexture.y + m_size.mainRectSize.y) / (float)mainTexture.height);
             materialMain.SetTexture("_MaskTex", maskTexture);
             materialMain.SetVector("_MainRect", normalizedRect);
 

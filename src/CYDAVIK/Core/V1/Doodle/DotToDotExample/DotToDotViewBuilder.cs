@@ -28,7 +28,7 @@ namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
 		{
 			if(m_circle == null)
 			{
-				m_circle = (GameObject) GameObject.Instantiate(m_dotCirclePrefab);
+				m_circle = GameObject.Instantiate(m_dotCirclePrefab);
 				m_circle.transform.SetParent(m_dotViewContainer.transform);
 				m_circle.SetActive((doc as DotToDotDocument).levels.GetById(doc.currentLevelDifficulty).isVisibleDotHelper);
 			}
@@ -65,7 +65,7 @@ namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
 
 			foreach( DotInfo c in dots.children.Values)
 			{
-				GameObject go  = (GameObject) GameObject.Instantiate(m_dotPrefab);
+				GameObject go  = GameObject.Instantiate(m_dotPrefab);
 				DotView dotView = go.AddComponent<DotView>();
 				m_dots.Add(dotView);
 				dotView.index = c.id;

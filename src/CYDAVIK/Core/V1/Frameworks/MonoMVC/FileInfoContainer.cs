@@ -11,12 +11,12 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
     public static FileInfoContainer Test_CreateTest()
     {
       FileInfoContainer fileInfoContainer = new FileInfoContainer();
-      fileInfoContainer.Add((SerializableObject) new FileInfo(DocumentFolderType.WEB_SERVER, "configexamplemodel", Facade.currentFolderNameABtesting, "model", "main.json"));
-      fileInfoContainer.Add((SerializableObject) new FileInfo(DocumentFolderType.WEB_SERVER, "dottodotmodel", Facade.currentFolderNameABtesting, "model", "main.json"));
-      fileInfoContainer.Add((SerializableObject) new FileInfo(DocumentFolderType.WEB_SERVER, "dottodotmodel", Facade.currentFolderNameABtesting, "doc_1", "main.json"));
-      fileInfoContainer.Add((SerializableObject) new FileInfo(DocumentFolderType.WEB_SERVER, "drawingmodel", Facade.currentFolderNameABtesting, "model", "main.json"));
-      fileInfoContainer.Add((SerializableObject) new FileInfo(DocumentFolderType.WEB_SERVER, "paintbymodel", Facade.currentFolderNameABtesting, "model", "main.json"));
-      fileInfoContainer.Add((SerializableObject) new FileInfo(DocumentFolderType.WEB_SERVER, "paintbymodel", Facade.currentFolderNameABtesting, "doc_1", "main.json"));
+      fileInfoContainer.Add(new FileInfo(DocumentFolderType.WEB_SERVER, "configexamplemodel", Facade.currentFolderNameABtesting, "model", "main.json"));
+      fileInfoContainer.Add(new FileInfo(DocumentFolderType.WEB_SERVER, "dottodotmodel", Facade.currentFolderNameABtesting, "model", "main.json"));
+      fileInfoContainer.Add(new FileInfo(DocumentFolderType.WEB_SERVER, "dottodotmodel", Facade.currentFolderNameABtesting, "doc_1", "main.json"));
+      fileInfoContainer.Add(new FileInfo(DocumentFolderType.WEB_SERVER, "drawingmodel", Facade.currentFolderNameABtesting, "model", "main.json"));
+      fileInfoContainer.Add(new FileInfo(DocumentFolderType.WEB_SERVER, "paintbymodel", Facade.currentFolderNameABtesting, "model", "main.json"));
+      fileInfoContainer.Add(new FileInfo(DocumentFolderType.WEB_SERVER, "paintbymodel", Facade.currentFolderNameABtesting, "doc_1", "main.json"));
       return fileInfoContainer;
     }
 

@@ -28,7 +28,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC{
 			m_fontTextureMap = new Dictionary<string, Texture2D>();
 
 			for (int i = 0; i < m_fonts.Count; i++) {
-				Font		font = m_fonts[i] 			as Font;
+				Font		font = m_fonts[i];
 				if(font == null){
 					Debug.LogError("Null font in FontManager index=" + i);
 					continue;
@@ -41,7 +41,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC{
 				}
 
 				
-				Texture2D	fontTexture = m_fontTextures[i] 			as Texture2D;
+				Texture2D	fontTexture = m_fontTextures[i];
 				if(fontTexture == null){
 					Debug.LogError("Null font in FontManager index=" + i);
 					continue;
@@ -57,28 +57,28 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC{
 
 		public Font GetFont(string name = null){
 			if(name != null && m_fontMap.ContainsKey(name)){
-				return m_fontMap[name] as Font;
+				return m_fontMap[name];
 			}
 			
 			Debug.LogError("Try to get font with name = " + name + " but font with name not found in ProtoViewFactory");
-			return m_defaultFont as Font; 
+			return m_defaultFont; 
 		}
 
 		public Texture2D GetFontTexture(string name = null){
 			if(name != null && m_fontTextureMap.ContainsKey(name)){
-				return m_fontTextureMap[name] as Texture2D;
+				return m_fontTextureMap[name];
 			}
 			
 			Debug.LogError("Try to get font texture with name = " + name + " but font texture with name not found in ProtoViewFactory");
-			return m_defaultFontTexture as Texture2D; 
+			return m_defaultFontTexture; 
 		}
 
 		public Font GetDefaultFont(){
-			return m_defaultFont as Font;
+			return m_defaultFont;
 		}
 
 		public Texture2D GetDefaultFontTexture(string name = null){
-			return m_defaultFontTexture as Texture2D;
+			return m_defaultFontTexture;
 		}
 	}
 }

@@ -219,7 +219,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 			JToken importNode = (node is JArray == false) ? node ["import"] : null;
 
 			if (importNode != null) {
-				string importFileName = (string)(JToken)importNode;
+				string importFileName = (string)importNode;
 
 				obj = LoadFromFileByFileName (importFileName, recomendedType);
 
@@ -485,7 +485,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 					Debug.Log ("2.3");
 				}
 
-				CustomTypeConverter converter = (CustomTypeConverter)CustomTypeDescriptor.GetCustomConverter (propertyInfo.PropertyType);
+				CustomTypeConverter converter = CustomTypeDescriptor.GetCustomConverter (propertyInfo.PropertyType);
 				if (converter == null) {
 					if (atrName == "activityContainer") {
 						Debug.Log ("2.4");
@@ -517,7 +517,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 		
 
 			if (fieldInfo.FieldType.IsSubclassOf (typeof(SerializableObject))) {
-				CustomTypeConverter converter = (CustomTypeConverter)CustomTypeDescriptor.GetCustomConverter (fieldInfo.FieldType);
+				CustomTypeConverter converter = CustomTypeDescriptor.GetCustomConverter (fieldInfo.FieldType);
 				if (converter == null) {
 					SerializableObject val = LoadObjectFromNode (token, obj, null, null);
 					fieldInfo.SetValue (obj, val);

@@ -158,7 +158,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 						continue;
 					}
 
-					CustomTypeConverter converter = (CustomTypeConverter)CustomTypeDescriptor.GetCustomConverter (prop.FieldType);
+					CustomTypeConverter converter = CustomTypeDescriptor.GetCustomConverter (prop.FieldType);
 					if (converter != null) {
 						ICollection atrValueAsCollection = null;
 
@@ -227,7 +227,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 				return FileSystem.instance.SaveTextureListToCurrentDocument (iconList, documentFolderType, documentPath);
 
 			} else if (atrValue is SerializableObject) {
-				CustomTypeConverter converter = (CustomTypeConverter)CustomTypeDescriptor.GetCustomConverter (propertyInfo.PropertyType);
+				CustomTypeConverter converter = CustomTypeDescriptor.GetCustomConverter (propertyInfo.PropertyType);
 				if (converter == null) {
 					JObject childnode = SerializableObjectToJObject (atrValue as SerializableObject, parentObj);
 					return childnode;
@@ -248,7 +248,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 					return null;
 				}
 
-				CustomTypeConverter converter = (CustomTypeConverter)CustomTypeDescriptor.GetCustomConverter (propertyInfo.PropertyType);
+				CustomTypeConverter converter = CustomTypeDescriptor.GetCustomConverter (propertyInfo.PropertyType);
 				if (converter != null) {
 					ICollection atrValueAsCollection = null;
 

@@ -33,7 +33,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 
         public override bool SetModelObjectByGameObject(GameObject gameObject, SerializableObject modelObject, PropertyInfo propertyInfo, object typeConvertorParam)
         {
-            Toggle toggle = gameObject.GetComponent<UnityEngine.UI.Toggle>() as UnityEngine.UI.Toggle;
+            Toggle toggle = gameObject.GetComponent<UnityEngine.UI.Toggle>();
             if (toggle == null)
             {
                 var toggles = gameObject.GetComponentsInChildren<UnityEngine.UI.Toggle>();
@@ -147,10 +147,10 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
         {
             var propertyValue = propertyInfo.GetValue(modelObject, null);
             var value = propertyValue != null ? propertyValue.ToString() : null;
-            Text textComponent = gameObject.GetComponent<UnityEngine.UI.Text>() as UnityEngine.UI.Text;
+            Text textComponent = gameObject.GetComponent<UnityEngine.UI.Text>();
             if (textComponent == null)
             {
-                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>() as TMPro.TextMeshProUGUI;
+                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>();
                 if (tmProText == null)
                 {
                     Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Text or TextMeshPro in gameObject.name=" + gameObject.name);
@@ -165,7 +165,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 
         public override bool SetModelObjectByGameObject(GameObject gameObject, SerializableObject modelObject, PropertyInfo propertyInfo, object typeConvertorParam)
         {
-            Text textComponent = gameObject.GetComponent<UnityEngine.UI.Text>() as UnityEngine.UI.Text;
+            Text textComponent = gameObject.GetComponent<UnityEngine.UI.Text>();
             if (textComponent == null)
             {
                 var texts = gameObject.GetComponentsInChildren<UnityEngine.UI.Text>();
@@ -183,7 +183,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
             }
             if (textComponent == null)
             {
-                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>() as TMPro.TextMeshProUGUI;
+                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>();
                 if (tmProText == null)
                 {
                     Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Text or TextMeshPro in gameObject.name=" + gameObject.name);
@@ -217,10 +217,10 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
         public override bool SetGameObjectByModelObject(GameObject gameObject, SerializableObject modelObject, PropertyInfo propertyInfo, object typeConvertorParam)
         {
             var value = (int)propertyInfo.GetValue(modelObject, null);
-            Slider slider = gameObject.GetComponent<UnityEngine.UI.Slider>() as UnityEngine.UI.Slider;
+            Slider slider = gameObject.GetComponent<UnityEngine.UI.Slider>();
             if (slider == null)
             {
-                slider = gameObject.GetComponentInChildren<UnityEngine.UI.Slider>() as UnityEngine.UI.Slider;
+                slider = gameObject.GetComponentInChildren<UnityEngine.UI.Slider>();
             }
             if (slider == null)
             {
@@ -239,16 +239,16 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
                 slider.minValue = point.x;
                 slider.maxValue = point.y;
             }
-            slider.value = (float)value;
+            slider.value = value;
             return true;
         }
 
         public override bool SetModelObjectByGameObject(GameObject gameObject, SerializableObject modelObject, PropertyInfo propertyInfo, object typeConvertorParam)
         {
-            Slider slider = gameObject.GetComponent<UnityEngine.UI.Slider>() as UnityEngine.UI.Slider;
+            Slider slider = gameObject.GetComponent<UnityEngine.UI.Slider>();
             if (slider == null)
             {
-                slider = gameObject.GetComponentInChildren<UnityEngine.UI.Slider>() as UnityEngine.UI.Slider;
+                slider = gameObject.GetComponentInChildren<UnityEngine.UI.Slider>();
             }
             if (slider == null)
             {
@@ -279,7 +279,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
             var value = propertyInfo.GetValue(modelObject, null) as System.Collections.Generic.List<Texture2D>;
             if (value == null)
                 return true;
-            UnityEngine.UI.Image[] images = gameObject.GetComponentsInChildren<UnityEngine.UI.Image>(true) as UnityEngine.UI.Image[];
+            UnityEngine.UI.Image[] images = gameObject.GetComponentsInChildren<UnityEngine.UI.Image>(true);
 
             if (images.Length == 0)
             {
@@ -313,7 +313,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 
         public override bool SetModelObjectByGameObject(GameObject gameObject, SerializableObject modelObject, PropertyInfo propertyInfo, object typeConvertorParam)
         {
-            Image image = gameObject.GetComponent<UnityEngine.UI.Image>() as UnityEngine.UI.Image;
+            Image image = gameObject.GetComponent<UnityEngine.UI.Image>();
             if (image == null)
             {
                 Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Image in gameObject.name=" + gameObject.name);
@@ -340,10 +340,10 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
         {
             var value = propertyInfo.GetValue(modelObject, null) as string;
             value = TranslationInterpreter.instance.LocalizeString(value);
-            Text textComponent = gameObject.GetComponent<UnityEngine.UI.Text>() as UnityEngine.UI.Text;
+            Text textComponent = gameObject.GetComponent<UnityEngine.UI.Text>();
             if (textComponent == null)
             {
-                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>() as TMPro.TextMeshProUGUI;
+                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>();
                 if (tmProText == null)
                 {
                     Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Text or TextMeshPro in gameObject.name=" + gameObject.name);
@@ -359,10 +359,10 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 
         public override bool SetModelObjectByGameObject(GameObject gameObject, SerializableObject modelObject, PropertyInfo propertyInfo, object typeConvertorParam)
         {
-            Text text = gameObject.GetComponent<UnityEngine.UI.Text>() as UnityEngine.UI.Text;
+            Text text = gameObject.GetComponent<UnityEngine.UI.Text>();
             if (text == null)
             {
-                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>() as TMPro.TextMeshProUGUI;
+                TextMeshProUGUI tmProText = gameObject.GetComponent<TMPro.TextMeshProUGUI>();
                 if (tmProText == null)
                 {
                     Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Text or TextMeshPro in gameObject.name=" + gameObject.name);
@@ -397,7 +397,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
             var value = propertyInfo.GetValue(modelObject, null) as Texture2D;
             if (value == null)
                 return true;
-            UnityEngine.UI.Image image = gameObject.GetComponent<UnityEngine.UI.Image>() as UnityEngine.UI.Image;
+            UnityEngine.UI.Image image = gameObject.GetComponent<UnityEngine.UI.Image>();
             if (image == null)
             {
                 Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Image in gameObject.name=" + gameObject.name);
@@ -411,7 +411,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 
         public override bool SetModelObjectByGameObject(GameObject gameObject, SerializableObject modelObject, PropertyInfo propertyInfo, object typeConvertorParam)
         {
-            Image image = gameObject.GetComponent<UnityEngine.UI.Image>() as UnityEngine.UI.Image;
+            Image image = gameObject.GetComponent<UnityEngine.UI.Image>();
             if (image == null)
             {
                 Debug.LogError("Property with type " + propertyInfo.PropertyType + " require component Image in gameObject.name=" + gameObject.name);

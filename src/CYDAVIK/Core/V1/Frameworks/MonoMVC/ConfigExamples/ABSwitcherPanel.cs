@@ -22,34 +22,34 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
       int columnWidth = Screen.width / 6;
       int rowHeight = Screen.height / 12;
       int row = 0;
-      if (GUI.Button(new Rect((float) (Screen.width - 2 * columnWidth), (float) (rowHeight * row), (float) (2 * columnWidth), (float) rowHeight), "go to previous scene"))
+      if (GUI.Button(new Rect(Screen.width - 2 * columnWidth, rowHeight * row, 2 * columnWidth, rowHeight), "go to previous scene"))
         this.GoToPreviousScene();
-      GUI.Label(new Rect(0.0f, (float) (rowHeight * row++), (float) (Screen.width - 2 * columnWidth), (float) rowHeight), "You can swith new AB version using buttons");
+      GUI.Label(new Rect(0.0f, rowHeight * row++, Screen.width - 2 * columnWidth, rowHeight), "You can swith new AB version using buttons");
       foreach (string str in this.m_allABversions)
       {
         string text = string.Empty;
         if (str == Facade.currentFolderNameABtesting)
           GUI.color = Color.yellow;
-        if (GUI.Button(new Rect(0.0f, (float) (rowHeight * row), (float) (2 * columnWidth), (float) rowHeight), str))
+        if (GUI.Button(new Rect(0.0f, rowHeight * row, 2 * columnWidth, rowHeight), str))
           this.ChangeABversion(str);
         if (str == Facade.defaultFolderNameABtesting)
           text += " * default ";
-        GUI.Label(new Rect((float) (2 * columnWidth + 5), (float) (rowHeight * row++), (float) (2 * columnWidth), (float) rowHeight), text);
+        GUI.Label(new Rect(2 * columnWidth + 5, rowHeight * row++, 2 * columnWidth, rowHeight), text);
         GUI.color = Color.white;
       }
-      GUI.Label(new Rect(0.0f, (float) (rowHeight * row++), (float) Screen.width, (float) rowHeight), "  or set up custom version here");
+      GUI.Label(new Rect(0.0f, rowHeight * row++, Screen.width, rowHeight), "  or set up custom version here");
       if (this.customABversion == Facade.currentFolderNameABtesting)
         GUI.color = Color.yellow;
-      this.customABversion = GUI.TextField(new Rect((float) (2 * columnWidth + 5), (float) (rowHeight * row), (float) (2 * columnWidth), (float) rowHeight), this.customABversion);
-      if (GUI.Button(new Rect(0.0f, (float) (rowHeight * row++), (float) (2 * columnWidth), (float) rowHeight), "set custom AB version"))
+      this.customABversion = GUI.TextField(new Rect(2 * columnWidth + 5, rowHeight * row, 2 * columnWidth, rowHeight), this.customABversion);
+      if (GUI.Button(new Rect(0.0f, rowHeight * row++, 2 * columnWidth, rowHeight), "set custom AB version"))
         this.ChangeABversion(this.customABversion);
       GUI.color = Color.white;
       row++;
       row++;
-      this.hostName = GUI.TextField(new Rect(0.0f, (float) (rowHeight * row), (float) (2 * columnWidth), (float) rowHeight), this.hostName);
-      if (GUI.Button(new Rect(0.0f, (float) (rowHeight * row++), (float) Screen.width, (float) rowHeight), "download AB version config from server to SA"))
+      this.hostName = GUI.TextField(new Rect(0.0f, rowHeight * row, 2 * columnWidth, rowHeight), this.hostName);
+      if (GUI.Button(new Rect(0.0f, rowHeight * row++, Screen.width, rowHeight), "download AB version config from server to SA"))
         this.DownloadConfigFiles(this.customABversion);
-      if (GUI.Button(new Rect(0.0f, (float) (rowHeight * row++), (float) Screen.width, (float) rowHeight), "upload AB version config to server from SA (login/pass require)"))
+      if (GUI.Button(new Rect(0.0f, rowHeight * row++, Screen.width, rowHeight), "upload AB version config to server from SA (login/pass require)"))
         this.UploadConfigFiles(this.customABversion);
     }
 

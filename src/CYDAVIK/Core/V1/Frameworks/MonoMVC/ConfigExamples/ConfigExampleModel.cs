@@ -132,8 +132,8 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
       ChlidElementExample chlidElementExample = new ChlidElementExample(new Vector2(8f, 9f), 25, Color.yellow);
       configExampleModel.chlidElementExample = chlidElementExample;
       ChlidContainerExample childContainerExample = new ChlidContainerExample();
-      childContainerExample.Add((SerializableObject) new ChlidElementExample(new Vector2(8f, 9f), 25, Color.yellow));
-      childContainerExample.Add((SerializableObject) new ChlidElementExample(new Vector2(80f, 90f), 250, Color.gray));
+      childContainerExample.Add(new ChlidElementExample(new Vector2(8f, 9f), 25, Color.yellow));
+      childContainerExample.Add(new ChlidElementExample(new Vector2(80f, 90f), 250, Color.gray));
       configExampleModel.containerOfMyCustomClass = childContainerExample;
       configExampleModel.notSerializedItemBecauseOfAtribute = 888;
       configExampleModel.notSerializedItemBecauseNotPublic = 999;
