@@ -47,7 +47,7 @@ public class AnimalPageManager : MonoBehaviour
         int index = 0;
         foreach (JsonFact jsonFact in animal.facts)
         {
-            facts[index] = new Fact(jsonFact.text, jsonFact.voiceOver);
+            facts[index] = new Fact(index.ToString(), jsonFact.text) { m_soundPath = jsonFact.voiceOver };
             index++;
         }
         m_currentAnimal = new Animal(animal.id, animal.name, animal.setting, animal.videoCameraButtonRO, animal.soundsButtonRO
