@@ -36,15 +36,6 @@ namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
 
 				if(checkStart)
 				{
-					if(drawingDoc.currentDotIndex == drawingDoc.dots.GetMaxId())
-					{
-						totalCommands.Add(new ShowMessageOC("Congratulations!", "Level complete!"));
-						totalCommands.Add(new BlockDrawingInputOC(true));
-						return totalCommands;
-					}
-
-					drawingDoc.currentDotIndex ++;
-
 					if(newLayerTexture!=null)
 					{
 						Layer layer = drawingDoc.GetActiveLayer();
@@ -53,6 +44,15 @@ namespace CYDAVIK.Core.V1.Doodle.DotToDotExample
 						layer.texture = newLayerTexture;
 						totalCommands.Add(new UpdateLayerTextureOC(layer.id, layer.texture, layer.rect, layer.textureRect));
 					}
+
+					if(drawingDoc.currentDotIndex == drawingDoc.dots.GetMaxId())
+					{
+						totalCommands.Add(new ShowMessageOC("Congratulations!", "Level complete!"));
+						totalCommands.Add(new BlockDrawingInputOC(true));
+						return totalCommands;
+					}
+
+					drawingDoc.currentDotIndex ++;
 					totalCommands.Add(new UpdateCurrentCircleAroundDotPositionOC(drawingDoc.currentDotIndex, 2));
 				}
 				totalCommands.Add(new DotToDotStartDrawingOC(dotIndex));
