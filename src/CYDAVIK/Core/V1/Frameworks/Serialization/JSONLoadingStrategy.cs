@@ -519,7 +519,7 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
 			if (fieldInfo.FieldType.IsSubclassOf (typeof(SerializableObject))) {
 				CustomTypeConverter converter = CustomTypeDescriptor.GetCustomConverter (fieldInfo.FieldType);
 				if (converter == null) {
-					SerializableObject val = LoadObjectFromNode (token, obj, null, null);
+					SerializableObject val = LoadObjectFromNode (token, obj, null, fieldInfo.FieldType);
 					fieldInfo.SetValue (obj, val);
 					return;
 				}
