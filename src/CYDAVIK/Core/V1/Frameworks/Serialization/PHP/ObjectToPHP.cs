@@ -84,7 +84,9 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 		   string ret = string.Empty;
 			if (obj is IDictionary)
 			{
+				ret += " array(\n";
 				ret += ConvertAsDictionary(obj as IDictionary, prefixTab);
+				ret += "\n"+prefixTab+")";
 			}
 			else
 			if (obj is IList)
@@ -165,7 +167,7 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 
 			
 				if (val is IDictionary) { 
-					ret += ObjectToPhpString(val,prefixTab ); 
+					ret += ConvertAsDictionary(val as IDictionary,prefixTab ); 
 				}
 				else ret += prefixTab +"'" + name + "'  =>  " + ObjectToPhpString(val, prefixTab + TAB);
 					ret += ",\n";
@@ -191,7 +193,7 @@ namespace  CYDAVIK.Core.V1.Frameworks.Serialization.PHP
 
 				if (val is IDictionary)
 				{ 
-					ret2 += ObjectToPhpString(val, prefixTab); 
+					ret2 += ConvertAsDictionary(val as IDictionary, prefixTab); 
 				}
 				else
 				
