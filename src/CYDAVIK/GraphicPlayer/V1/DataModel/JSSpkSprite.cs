@@ -29,6 +29,7 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
             var other = (JSSpkSprite)obj;
 
             return
+                base.Equals(obj) &&
                 ArrayUtil.ContentEquals(this.spkArray, other.spkArray) &&
                 ArrayUtil.ContentEquals(this.spk, other.spk) &&
                 this.spkAudio == other.spkAudio &&

@@ -29,7 +29,7 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
                 return false;
             if (System.Object.ReferenceEquals(this, obj))
                 return true;
-            if (obj.GetType() != typeof(JSSprite))
+            if (obj.GetType() != GetType())
             {
                 return false;
             }
