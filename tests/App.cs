@@ -73,6 +73,33 @@ namespace Tests
 			Driver.Click(Driver.Find("LoginButton"));
 		}
 
+		/// <summary>Runs run while the server stand-in has lost its logins (as when a session lapses), so that it refuses each
+		/// call that needs one with INVALID_INPUT; the logins are back after.</summary>
+		public static void WithoutServerSessions(Action run)
+		{
+			StandIn.Server.ServerState state = Driver.Server.State;
+			Dictionary<string, StandIn.Server.Session> sessions;
+			lock (state.Lock)
+			{
+				sessions = new Dictionary<string, StandIn.Server.Session>(state.Sessions);
+				state.Sessions.Clear();
+			}
+			try
+			{
+				run();
+			}
+			finally
+			{
+				lock (state.Lock)
+				{
+					foreach (KeyValuePair<string, StandIn.Server.Session> session in sessions)
+					{
+						state.Sessions[session.Key] = session.Value;
+					}
+				}
+			}
+		}
+
 		/// <summary>How many exceptions the app logs while run runs.</summary>
 		public static int Exceptions(Action run)
 		{

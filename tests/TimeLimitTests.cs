@@ -51,6 +51,15 @@ namespace Tests
 				Driver.Click(Driver.Find("DisableTimeLimitButton"));
 				Assert.True(Player.RunUntil(() => ShellTests.Shown("YesButton"), 100), "no disable confirmation");
 				Assert.Equal("Turn off time limit", ShellTests.Text("title"));
+				// a refused request is sent once, and the confirmation stays for the parent to press Yes again
+				int sets = Driver.Server.RequestLog.Count(r => r == "parent_set_user_settings");
+				App.WithoutServerSessions(() =>
+				{
+					Driver.Click(Driver.Find("YesButton"));
+					Player.Frames(30);
+				});
+				Assert.Equal(sets + 1, Driver.Server.RequestLog.Count(r => r == "parent_set_user_settings"));
+				Assert.True(ShellTests.Shown("YesButton"), "the refusal closed the confirmation");
 				Driver.Click(Driver.Find("YesButton"));
 				Assert.True(Player.RunUntil(() => !(bool)settings["site_time_limit_active"], 100), "the limit was not disabled");
 				Player.Frames(5);

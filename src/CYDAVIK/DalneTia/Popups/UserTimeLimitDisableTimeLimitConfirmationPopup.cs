@@ -130,7 +130,6 @@ namespace CYDAVIK.DalneTia.Popups
     private void OnSetUserSettingsError(CYDAVIK.WebServices.V1.IEndpointError error)
     {
       Debug.LogError("UserTimeLimitDisableTimeLimitConfirmationPopup | OnSetUserSettingsError error: " + error.ToString());
-      this.DisableUserTimeLimit();
     }
 
     private void OpenTimeLimitExpiredPopup()
