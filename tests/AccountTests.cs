@@ -45,21 +45,27 @@ namespace Tests
 		[Fact]
 		public void RestrictiveKillSwitchForThisVersionShowsTheUpdatePopupAndTheAppStays()
 		{
-			App.Start(0);
-			JObject killSwitch = (JObject)Driver.Server.State.Seed["kill_switch"];
-			killSwitch["restrictive"] = new JArray(new JObject { ["identifier"] = "old", ["title"] = "Update", ["message"] = "Please update.", ["app_version_min"] = "1.0.0" });
-			try
+			// also with a build number after the version
+			foreach (string version in new[] { "1.0.0", "1.0.0 (45)" })
 			{
-				var messages = App.Record<ShowMessageSC>();
-				Player.Frames(300);
-				Assert.True(KillSwitch.hasRestrictive);
-				Assert.Contains(messages, m => m.windowStyle == "Popup_KillSwitchRestrictive");
-				Assert.Equal("InitBeforeLoginSplashPage", App.ActiveScene());
-			}
-			finally
-			{
-				killSwitch["restrictive"] = new JArray();
-				KillSwitch.hasRestrictive = false;
+				Player.Version = version;
+				App.Start(0);
+				JObject killSwitch = (JObject)Driver.Server.State.Seed["kill_switch"];
+				killSwitch["restrictive"] = new JArray(new JObject { ["identifier"] = "old", ["title"] = "Update", ["message"] = "Please update.", ["app_version_min"] = "1.0.0" });
+				try
+				{
+					var messages = App.Record<ShowMessageSC>();
+					Player.Frames(300);
+					Assert.True(KillSwitch.hasRestrictive);
+					Assert.Contains(messages, m => m.windowStyle == "Popup_KillSwitchRestrictive");
+					Assert.Equal("InitBeforeLoginSplashPage", App.ActiveScene());
+				}
+				finally
+				{
+					killSwitch["restrictive"] = new JArray();
+					KillSwitch.hasRestrictive = false;
+					Player.Version = "1.0.0";
+				}
 			}
 		}
 

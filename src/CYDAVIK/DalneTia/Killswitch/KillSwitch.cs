@@ -291,7 +291,7 @@ namespace CYDAVIK.DalneTia.Killswitch
 
             for (int index = 0; index < currentSplit.Length; index++)
             {
-                current = int.Parse(currentSplit[index]);
+                int.TryParse(new string(currentSplit[index].TakeWhile(char.IsDigit).ToArray()), out current);
                 min = index < minSplit.Length ? int.Parse(minSplit[index]) : 0;
                 max = index < maxSplit.Length ? int.Parse(maxSplit[index]) : 0;
 
