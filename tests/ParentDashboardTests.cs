@@ -155,6 +155,19 @@ namespace Tests
 			Player.Frames(30);
 			Assert.Equal(!limit, (bool)Setting("1002", "site_time_limit_active"));
 			Assert.Equal(150, (int)Setting("1002", "site_time_limit_minutes"));
+			// 0:00 turns to 0:15, whose save the server refuses (it has lost the login); the next change is saved again
+			DragPicker(Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnTwo"), "0");
+			Player.Frames(30);
+			Assert.Equal(30, (int)Setting("1002", "site_time_limit_minutes"));
+			App.WithoutServerSessions(() =>
+			{
+				DragPicker(Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnOne"), "0");
+				Player.Frames(30);
+			});
+			Assert.Equal(30, (int)Setting("1002", "site_time_limit_minutes"));
+			DragPicker(Under<ParentSettingsTimeLimitPage>(TIME + "TimeLimitPicker/ColumnOne"), "45");
+			Player.Frames(30);
+			Assert.Equal(45, (int)Setting("1002", "site_time_limit_minutes"));
 			Click(Under<ParentSettingsTimeLimitPage>("Content/UIPanel/ButtonWithParameters/BackButton"));
 			Assert.True(Player.RunUntil(() => Under<ParentSettingsRootPage>(SUBTITLES).activeInHierarchy, 100), "Back did not return to the settings");
 			Assert.Equal("Permissions_SubTitle", shown());

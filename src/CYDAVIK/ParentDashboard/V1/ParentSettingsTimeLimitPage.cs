@@ -481,6 +481,19 @@ public class ParentSettingsTimeLimitPage : GroupedPage, ISynapseListener<NativeB
     void OnSetUserSettingsError(IEndpointError error)
     {
         Debug.Log(string.Concat("OnSetUserSettingsError | error contents: ", error.ToString()));
+
+        // The refused save ends the wait for the saved time, so the parent's next change is saved again.
+        if (m_handleZeroCoroutine != null)
+        {
+            StopCoroutine(m_handleZeroCoroutine);
+            m_handleZeroCoroutine = null;
+        }
+        if (m_handleFirstTimeAccountSavingCoroutine != null)
+        {
+            StopCoroutine(m_handleFirstTimeAccountSavingCoroutine);
+            m_handleFirstTimeAccountSavingCoroutine = null;
+        }
+        m_hasFinishedInit = true;
     }
 
 
