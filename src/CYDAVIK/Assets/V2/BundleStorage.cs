@@ -148,7 +148,7 @@ namespace CYDAVIK.Assets.V2
 			{
 				AssetBundle bundle =  CYDAVIK.Bundles.V2.BundleLoadTool.Instance.GetAssetBundle(manifest.Key);
 				UnityEngine.Object[] assets = bundle.LoadAllAssets();
-				T assetLoaded = (T) assets.FirstOrDefault(asset => asset.name == requestInfo.assetName);
+				T assetLoaded = assets.OfType<T>().FirstOrDefault(asset => asset.name == requestInfo.assetName);
 
 				bool found = true;
 				if (assetLoaded == null)
@@ -410,7 +410,7 @@ namespace CYDAVIK.Assets.V2
 					targetAssetName = requestInfo.bundleName;
 				}
 
-				bundleGameObejct = (T) bundle.LoadAsset(targetAssetName);
+				bundleGameObejct = bundle.LoadAsset<T>(targetAssetName);
 
 				bundle.Unload(false);
 			}
@@ -423,7 +423,7 @@ namespace CYDAVIK.Assets.V2
 			{
 				if (callback != null)
 				{
-					callback(true, bundleGameObejct, requestInfo);
+					callback(bundleGameObejct != null, bundleGameObejct, requestInfo);
 				}
 			} catch (Exception exception)
 			{
