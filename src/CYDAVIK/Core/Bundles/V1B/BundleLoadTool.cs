@@ -302,7 +302,8 @@ namespace CYDAVIK.Core.Bundles.V1B
 		/// <summary>
 		/// The caller's failure callback runs only when both the package and the container's
 		/// metadata are marked required. In every case the package goes into the failed list, so a
-		/// later DownloadFinished can report partial success.
+		/// later DownloadFinished can report partial success. When the failure callback does not
+		/// run and this package is the last of the manifest, partial success runs here instead.
 		/// </summary>
 		private void DownloadFailed(BundlePackageMetadata meta)
 		{
@@ -319,6 +320,10 @@ namespace CYDAVIK.Core.Bundles.V1B
 				
 			}
 			failedPackages.Add(meta);
+			if(!(meta.m_isRequired && m_bundledSystemContainer.m_manifest.m_metadata.m_isRequired) && m_loadedPackageCount + failedPackages.Count == m_expectedPackageCount)
+			{
+				m_partialSuccessCallbacks[meta.m_packageName]();
+			}
 		}
 
 
