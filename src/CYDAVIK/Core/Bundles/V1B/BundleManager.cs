@@ -79,10 +79,12 @@ namespace CYDAVIK.Core.Bundles.V1B
 			}
 			else
 			{
-				// While the same URL is still downloading, a second request ends at once and
-				// neither callback runs.
+				// While the same URL is still downloading, a second request waits for that
+				// download to end and then runs again, so it finds the bundle or fetches it anew.
 				if(m_downloads.Contains(data.m_url))
 				{
+					yield return new WaitWhile(() => m_downloads.Contains(data.m_url));
+					yield return StartCoroutine(DownloadBundle(data, success, fail));
 					yield break;
 				}
 				m_downloads.Add(data.m_url);
