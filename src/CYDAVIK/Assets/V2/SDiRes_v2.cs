@@ -225,8 +225,8 @@ namespace CYDAVIK.Assets.V2
         public delegate void GetTextListCallback(bool isSuccess, List<string> result, List<AssetBundleRequest> requestList);
         public delegate void GetTexture2DCallback(bool isSuccess, Texture2D image, AssetBundleRequest request);
         public delegate void GetTexture2DListCallback(bool isSuccess, List<Texture2D> image, List<AssetBundleRequest> requestList);
-        public delegate void GetAudioClipCallback(bool isSuccess, Texture2D image, AssetBundleRequest request);
-        public delegate void GetAudioClipListCallback(bool isSuccess, List<Texture2D> image, List<AssetBundleRequest> requestList);
+        public delegate void GetAudioClipCallback(bool isSuccess, AudioClip clip, AssetBundleRequest request);
+        public delegate void GetAudioClipListCallback(bool isSuccess, List<AudioClip> clips, List<AssetBundleRequest> requestList);
     }
 
 }
