@@ -3,6 +3,7 @@
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Webview;
+using CYDAVIK.UnityAudio.V1;
 using Host;
 using UnityEngine.StandIn;
 using Xunit;
@@ -77,6 +78,17 @@ namespace Tests
 			Web("{\"action\":\"play\",\"playerId\":5,\"position\":0}", 90);
 			Assert.Contains("WebviewToSiteAudioMessage(5, 'playing', 'nil')", View.EvaluatedScripts);
 			Assert.Contains("WebviewToSiteAudioMessage(5, 'complete', 'nil')", View.EvaluatedScripts);
+			Web("{\"action\":\"addSound\",\"audioPath\":\"/audio/song.mp3?v=1\",\"soundId\":6,\"type\":\"background\"}", 60);
+			Web("{\"action\":\"play\",\"playerId\":6,\"position\":0}", 10);
+			UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+			UniWebView.SimulateMessage("uniwebview://{\"action\":\"getPlayerProperties\",\"playerId\":6}");
+			Assert.Equal("WebviewToSiteAudioMessage(6, 'position', " + audio.GetTimeAsSeconds("6").ToString(System.Globalization.CultureInfo.InvariantCulture) + ")", View.EvaluatedScripts.Last());
+			Player.Frames(10);
+			Assert.True(audio.IsPlaying("6"), "asking for the sound's properties stopped it");
+			// the parent turns background music off (as the parent audio settings page does), then the page opens another page
+			CYDAVIK.DalneTia.UserData.UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic = true;
+			Assert.Equal(0, App.Exceptions(() => Web("loadscene:/html5/abc/path_section")));
+			ShellTests.Settle();
 			Web("{\"action\":\"showVideo\",\"videoPath\":\"/video/a.mp4\",\"showControl\":true,\"movieId\":3}", 60);
 			Assert.Contains("videoEnded()", View.EvaluatedScripts);
 			Web("{\"action\":\"noSuchAction\"}");

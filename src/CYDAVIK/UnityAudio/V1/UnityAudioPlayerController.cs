@@ -183,7 +183,7 @@ namespace CYDAVIK.UnityAudio.V1
 			if (command.m_rules != null && !m_soundRules.RulesNames.Equals(command.m_rules.RulesNames))
 			{
 				m_soundRules = command.m_rules;
-				foreach (Sound2D sound in m_soundsCurrentlyPlaying)
+				foreach (Sound2D sound in m_soundsCurrentlyPlaying.ToArray())
 				{
 					if (MayPlaySound(sound))
 					{
@@ -1288,7 +1288,7 @@ namespace CYDAVIK.UnityAudio.V1
 					StopAllSounds(false);
 				} else
 				{
-					foreach (Sound2D sound in m_soundsCurrentlyPlaying)
+					foreach (Sound2D sound in m_soundsCurrentlyPlaying.ToArray())
 					{
 						if (sound.audioGroupType == audioGroup)
 						{

@@ -398,7 +398,7 @@ namespace CYDAVIK.DalneTia.Webview.Components
 
             if (getProperties != null)
             {
-                m_audioController.StopSound(getProperties.playerId.ToString());
+                m_WebviewEventDispatcher.AudioPositionEvent(getProperties.playerId, m_audioController.GetTimeAsSeconds(getProperties.playerId.ToString()));
             }
         }
 
