@@ -42,6 +42,10 @@ namespace Tests
 			Assert.Single(audio.GetComponentsInChildren<Sound2D>(), s => s.soundName == "chime");
 			Assert.True(sound.isPlaying);
 
+			bool? streamed = null;
+			audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = Content("/audio/missing.mp3"), m_isStreamed = true }, (success, id) => streamed = success);
+			Assert.True(App.Eventually(() => streamed == false, 200), "a failed streamed download is not reported");
+
 			UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "greetings" });
 			Assert.True(App.Eventually(() => audio.IsPlaying("hello_greetings_en-US"), 100), "the localized sound is not playing");
 
@@ -148,6 +152,8 @@ namespace Tests
 			BookplayerAudioPlayer narration = null;
 			Assert.True(App.Eventually(() => (narration = Object.FindObjectOfType<BookplayerAudioPlayer>()) != null && narration.CurrentAudioInfo != null
 				&& audio.IsPlaying(narration.CurrentAudioInfo.Id), 600), "narration not playing");
+			Transmitter.instance.Send(new ReleaseMemorySC(true));
+			Assert.True(audio.IsPlaying(narration.CurrentAudioInfo.Id), "a memory release lost the streamed narration");
 			PageFlipAnimator book = GameObject.Find("PageFlipAnimatorInstance").GetComponent<PageFlipAnimator>();
 			Assert.Equal(0, book.CurrentFlip);
 			Assert.False(AnyHighlightShown());

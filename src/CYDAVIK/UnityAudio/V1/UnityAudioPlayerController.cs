@@ -416,7 +416,7 @@ namespace CYDAVIK.UnityAudio.V1
 					addClipToDict = false;
 					System.Func<bool> isReadyToPlay = () =>
 					{
-						return request.progress > 0.1f && clip.loadState == AudioDataLoadState.Loaded;
+						return (request.progress > 0.1f && clip.loadState == AudioDataLoadState.Loaded) || !string.IsNullOrEmpty(request.error) || clip.loadState == AudioDataLoadState.Failed;
 					};
 					// The local file:// URI scheme refers to a file on the local machine, and is intended only for use during development and local testing.
 					// Otherwise should use the web server when the platform is a server or webplayer
@@ -438,6 +438,7 @@ namespace CYDAVIK.UnityAudio.V1
 					} else
 					{
 						Debug.LogError(request.error);
+						clip = null;
 					}
 				} else
 				{
@@ -698,7 +699,6 @@ namespace CYDAVIK.UnityAudio.V1
 				if (!m_cachedClips.TryGetValue(sound.clipKey, out clip))
 				{
 					Debug.LogWarning("Sound was created without an audio clip. This is inconsistent and should be fixed.");
-					continue;
 				}
 				if (sound != null && ShouldReleaseSound(sound))
 				{
@@ -710,7 +710,7 @@ namespace CYDAVIK.UnityAudio.V1
 					{
 						m_soundConfigs.Add(entry.Key, m_cachedConfigs[entry.Key]);
 					}
-					if (!m_clips.ContainsKey(sound.clipKey))
+					if (clip != null && !m_clips.ContainsKey(sound.clipKey))
 					{
 						m_clips.Add(sound.clipKey, clip);
 					}
