@@ -312,7 +312,8 @@ namespace CYDAVIK.Core.Bundles.V1B
 				m_loadedBundle.Unload(true);
 			}
 			
-			if(meta.m_isRequired && m_bundledSystemContainer.m_manifest.m_metadata.m_isRequired)
+			bool isFailureReported = meta.m_isRequired && m_bundledSystemContainer.m_manifest.m_metadata.m_isRequired;
+			if(isFailureReported)
 			{
 				{
 					m_failureCallbacks[meta.m_packageName]();
@@ -320,7 +321,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 				
 			}
 			failedPackages.Add(meta);
-			if(!(meta.m_isRequired && m_bundledSystemContainer.m_manifest.m_metadata.m_isRequired) && m_loadedPackageCount + failedPackages.Count == m_expectedPackageCount)
+			if(!isFailureReported && m_loadedPackageCount + failedPackages.Count == m_expectedPackageCount)
 			{
 				m_partialSuccessCallbacks[meta.m_packageName]();
 			}
