@@ -4,14 +4,6 @@ using System.Text;
 
 namespace CYDAVIK.WebServices.V1 {
 
-  public interface IEndpointError {
-
-    ReadOnlyCollection<ResponseError> ResponseErrors();
-
-    ReadOnlyCollection<ResponseError> AllPossibleResponseErrors();
-
-  }
-
   public abstract class EndpointError : IEndpointError {
 
     protected readonly List<ResponseError> responseErrors;
